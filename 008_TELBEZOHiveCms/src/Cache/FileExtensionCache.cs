@@ -1,0 +1,62 @@
+using TELBEZO.Hive.Cms.Clients;
+using TELBEZO.Hive.Cms.Models;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace TELBEZO.Hive.Cms.Cache
+{
+    /// <summary>
+    /// Simple cache class to use as a pass through between list of file extensions and IntIdName used for filtering
+    /// </summary>
+    public class FileExtensionCache : CacheBase<IntIdName>, IFileExtensionCache
+    {
+        private readonly IFileExtensionClient _fileExtensionClient;
+        /// <summary>
+        /// Refresh keeps the current items when the client returns null; only a non-null list
+        /// clears and replaces them.
+        /// </summary>
+        public override async Task RefreshAsync()
+        {
+            var exts = await _fileExtensionClient.ReadFileExtensionsAsync();
+            if (exts == null)
+                return;
+            Clear();
+            var list = FormatFileExtensionsAsIntIdName(exts);
+            foreach (var cat in list)
+                Add(cat);
+        }
+
+        /// <summary>
+        /// Each extension becomes an IntIdName carrying only its Name, so Id stays at its default
+        /// until Move swaps it. Throws on a null list.
+        /// </summary>
+        public IReadOnlyCollection<IntIdName> FormatFileExtensionsAsIntIdName(List<string> exts)
+        {
+            var list = new List<IntIdName>(exts.Count);
+            foreach (var ext in exts)
+                list.Add(new IntIdName() { Name = ext});
+            return list;
+        }
+
+        /// <summary>
+        /// Swaps the Id values of the two items before moving, so Id follows position: moving index
+        /// 0 to 2 gives the item at 0 the Id of the item at 2.
+        /// </summary>
+        void IObservableRangeCollection<IntIdName>.Move(int oldIndex, int newIndex)
+        {
+            var oldItem = this[oldIndex];
+            var newItem = this[newIndex];
+            var oldOldIndex = oldItem.Id;
+            var newOldIndex = newItem.Id;
+
+            // Swap old indexes, then move
+            oldItem.Id = newOldIndex;
+            newItem.Id = oldOldIndex;
+
+            // Calls the base Move, since this explicit interface method is reachable only through
+            // the interface.
+            Move(oldIndex, newIndex);
+        }
+    }
+}

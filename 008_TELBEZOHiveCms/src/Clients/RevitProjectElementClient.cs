@@ -1,0 +1,25 @@
+using System.Net.Http;
+using System.Threading.Tasks;
+
+using TELBEZO.Hive.Cms.Shared.Revit.Requests;
+using TELBEZO.Client.Shared;
+
+namespace TELBEZO.Hive.Cms.Clients
+{
+    public class RevitProjectElementClient : ClientBase, IRevitProjectElementClient
+    {
+        #region Method(s)
+
+        /// <summary>
+        /// Sends the request as JSON and reads no body, so success only means nothing was thrown.
+        /// </summary>
+        public async Task UpsertAsync(UpsertRevitProjectElementRequest request)
+        {
+            var response = await HttpClient.PostAsJsonAsync($"api/RevitProjectElement/", request);
+            response.EnsureSuccessStatusCode();
+            await HandleErrorResponse(response);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace TELBEZO.Hive.Cms.DesignApplication
+{
+    /// <summary>
+    /// Starts tracking which design application window has focus.
+    /// </summary>
+    public interface IDesignApplicationWindowFocusTracker
+    {
+        void Start();
+    }
+}

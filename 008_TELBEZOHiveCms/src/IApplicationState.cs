@@ -1,0 +1,66 @@
+using System;
+using System.Threading.Tasks;
+using TELBEZO.Hive.Cms.Abstractions;
+using TELBEZO.Hive.Cms.Cache;
+using TELBEZO.Hive.Cms.Clients;
+using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.ViewModels;
+
+namespace TELBEZO.Hive.Cms
+{
+    /// <summary>
+    /// Shared session state; raises PropertyChanged so WPF bindings can follow changes such as
+    /// IsBusy and ActiveView.
+    /// </summary>
+    public interface IApplicationState : System.ComponentModel.INotifyPropertyChanged
+    {
+        ActiveUser ActiveUser { get; }
+
+        ActiveView ActiveView { get; set; }
+
+        IDialogPresenter DialogPresenter { get; }
+
+        IEventHub EventHub { get; }
+
+        IExceptionHandler ExceptionHandler { get; }
+
+        bool IsBusy { get; set; }
+
+        ILogger Logger { get; }
+
+        string Name { get; }
+
+        Shared.Models.AppSettings Settings { get; }
+
+        Shared.Models.HiveCmsUris Uris { get; }
+
+        ISearchBarViewModel SearchBarViewModel { get; set; }
+
+        IHiveCmsClient Client { get; }
+
+        ICacheManager Cache { get; }
+
+        Version Version { get; }
+
+        string Environment { get; set; }
+
+        /// <summary>
+        /// Raised when a session starts or ends, so listeners can reset user-bound state.
+        /// </summary>
+        event System.EventHandler OnSignIn;
+        event System.EventHandler OnSignOut;
+
+        /// <summary>
+        /// Asynchronous, because ending a session may involve server calls.
+        /// </summary>
+        Task EndSessionAsync();
+
+        /// <summary>
+        /// Settings, user and URIs arrive together, so Settings, ActiveUser and Uris belong to the
+        /// same session.
+        /// </summary>
+        void StartSession(Shared.Models.AppSettings settings, ActiveUser activeUser, Shared.Models.HiveCmsUris uris);
+
+        int AccountType { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace TELBEZO.Hive.Cms.Models
+{
+    /// <summary>
+    /// How many content items are selected, which drives the details view.
+    /// </summary>
+    public enum ContentSelection
+    {
+        None,
+        Single,
+        Multiple
+    }
+}

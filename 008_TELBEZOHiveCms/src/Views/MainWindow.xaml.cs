@@ -1,0 +1,196 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using TELBEZO.Accounts.Api.Client;
+using TELBEZO.Hive.Cms.Abstractions;
+using TELBEZO.Hive.Cms.ViewModels;
+
+namespace TELBEZO.Hive.Cms.Views
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window, IWindow
+    {
+        private bool _ignoreTabChangedEvent;
+        private readonly IMainViewModel _viewModel;
+
+        public Window Self => this;
+
+        internal MainWindow(IMainViewModel mainViewModel)
+        {
+            InitializeComponent();
+        }
+
+        private void SearchContentView_UpdateItem(object sender, UpdateItemEventArgs e)
+        {
+        }
+
+        private void SearchContentView_CopyItem(object sender, CopyItemEventArgs e)
+        {
+        }
+
+        private void MainViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            // Matches the change notification by the enum member's name, so renaming SearchTab
+            // changes which notification resets the search view.
+            if (e.PropertyName == EnumUtil<ViewTabs>.GetName(nameof(ViewTabs.SearchTab)))
+            {
+                SearchContentView.NavigateToStartingPage();
+            }
+        }
+
+        private void DialogPresenter_DialogShown(object sender, EventArgs e)
+        {
+        }
+
+        private void MainWindow_ContentRendered(object sender, EventArgs e)
+        {
+            try
+            {
+            }
+            catch (ApiException ex)
+            {
+                var results = new LogEventArgs()
+                {
+                    Message = ex.Message,
+                    Exception = ex
+                };
+                _viewModel.Logger.Error(results);
+            }
+            finally
+            {
+                // Runs whether or not the API call fails, so the window is always fitted to the
+                // screen after first render.
+                AdjustWindowSize();
+            }
+        }
+
+        /// <summary>
+        /// Shrinks the window to the work area, which excludes the taskbar, minus a 20 px margin.
+        /// For example, a 1366 px wide work area with a 1400 px wide window gives a width of 1346.
+        /// Every size band applies the same rule.
+        /// </summary>
+        private void AdjustWindowSize()
+        {
+            var screenWidth = SystemParameters.WorkArea.Width;
+            var screenHeight = SystemParameters.WorkArea.Height;
+            if (screenWidth < 700)
+            {
+                if (ActualWidth > screenWidth)
+                    Width = screenWidth - 20;
+            }
+            else if (screenWidth < 900)
+            {
+                if (ActualWidth > screenWidth)
+                    Width = screenWidth - 20;
+            }
+            else
+            {
+                if (ActualWidth > screenWidth)
+                    Width = screenWidth - 20;
+            }
+
+            if (screenHeight < 768)
+            {
+                // Screen height is less than 768
+                if (ActualHeight > screenHeight)
+                    Height = screenHeight - 20;
+            }
+            else if (screenHeight < 900)
+            {
+                // Screen height is less than 900
+                if (ActualHeight > screenHeight)
+                    Height = screenHeight - 20;
+            }
+            else if (screenHeight < 1024)
+            {
+                // Screen height is less than 1024
+                if (ActualHeight > screenHeight)
+                    Height = screenHeight - 20;
+            }
+            else
+            {
+                if (ActualHeight > screenHeight)
+                    Height = screenHeight - 20;
+            }
+
+            // On a work area under 700 px in either dimension, the window is maximized regardless
+            // of the resizing above.
+            if (screenHeight < 700 || screenWidth < 700)
+            {
+                WindowState = WindowState.Maximized;
+            }
+        }
+
+        private void TitleBar_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left)
+            {
+                // DragMove only works while the left button is pressed; WPF throws
+                // InvalidOperationException otherwise, hence the button check.
+                DragMove();
+            }
+        }
+
+        private async void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // While this flag is set, selection changes leave the view model's selected tab
+            // untouched.
+            if (_ignoreTabChangedEvent)
+            {
+                return;
+            }
+
+            // The cast assumes the tab order in the XAML matches the ViewTabs order. An index with
+            // no matching member, including -1 when nothing is selected, throws.
+            switch ((ViewTabs)MainMenuTabControl.SelectedIndex)
+            {
+                case ViewTabs.SearchTab:
+                    _viewModel.SelectedViewTab = _viewModel.SearchTabViewModel;
+                    break;
+
+                case ViewTabs.ConstraintsTab:
+                    _viewModel.SelectedViewTab = _viewModel.ConstraintsTabViewModel;
+                    break;
+
+                case ViewTabs.MainRequestTab:
+                    _viewModel.SelectedViewTab = _viewModel.MainRequestTabViewModel;
+                    break;
+
+                case ViewTabs.AddContentTab:
+                    _viewModel.SelectedViewTab = _viewModel.AddContentTabViewModel;
+                    break;
+
+                case ViewTabs.SearchOptionsTab:
+                    _viewModel.SelectedViewTab = _viewModel.SearchOptionsTabViewModel;
+                    break;
+
+                case ViewTabs.HelpTab:
+                    _viewModel.SelectedViewTab = _viewModel.HelpTabViewModel;
+                    break;
+
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(e));
+            }
+        }
+
+        private void MinimizeWindowButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            WindowState = WindowState.Minimized;
+        }
+
+        private void MaximizeWindowButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            // Any state other than Normal, including Minimized, switches back to Normal.
+            WindowState = WindowState == WindowState.Normal ? WindowState.Maximized : WindowState.Normal;
+        }
+
+        void IWindow.Close()
+        {
+            Close();
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using TELBEZO.Accounts.Shared.Models;
+using TELBEZO.Hive.Cms.Abstractions;
+using TELBEZO.Hive.Cms.ViewModels;
+using TELBEZO.Util.LoggingTools.LoggingBaseClasses;
+
+using UserSettingsModel = TELBEZO.Hive.Cms.Models.UserSettings;
+namespace TELBEZO.Hive.Cms.Views
+{
+    /// <summary>
+    /// Interaction logic for UserSettingsView.xaml
+    /// </summary>
+    public partial class UserSettingsDialog : IWindow
+    {
+        /// <summary>
+        /// The view model and owner are accepted but not stored here.
+        /// </summary>
+        public UserSettingsDialog(UserSettingsViewModel viewModel, IWindow ownerWindow)
+        {
+            
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Returns null, so callers of Self get no window.
+        /// </summary>
+        public Window Self => null;
+        #region IWindow
+
+        void IWindow.Close()
+        {
+            // can only be closed from witin itself
+        }
+
+        #endregion
+    }
+}

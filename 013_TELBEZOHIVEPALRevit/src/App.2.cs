@@ -1,0 +1,587 @@
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using Autodesk.Revit.DB.Events;
+using TELBEZO.HIVE.PAL.Revit.Extensions;
+using System;
+using System.ComponentModel;
+using System.Collections.Generic;
+using Autodesk.Revit.DB;
+using TELBEZO.PAL.Shared;
+
+namespace TELBEZO.HIVE.PAL.Revit
+{
+
+    /*
+     *  App
+     *  This class, is executed when revit application is opened and used to connect
+     *  with revit events and can be used to open new tabs, buttons etc.
+     * 
+     *  This App.cs starts with the execution of OnStartup function, and there, is connected to
+     *  all events of revit we need to track from revit, that will be recorded in DB. (Events are started/stopped here)
+     *  We are starting and stopping in-application session recording functionality for each possible event here.
+     */
+
+    public partial class App : IExternalApplication, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Subscribes the handlers to the application events
+        /// </summary>
+        /// <param name="application"></param>
+        private void SubscribeEvents(UIControlledApplication application)
+        {
+            // Every handler added here has a matching removal in UnsubscribeEvents. Add new
+            // handlers to both, or they stay attached after shutdown.
+            application.ApplicationClosing += AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+            
+            application.ControlledApplication.ApplicationInitialized += DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+            
+            // Change doc event
+            application.ControlledApplication.DocumentChanged += ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+
+            // Doc events
+            application.ControlledApplication.DocumentOpening += OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
+            application.ControlledApplication.DocumentOpened += KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
+            application.ControlledApplication.DocumentClosing += IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentSavingAs += OnDocumentSavingAs;
+            application.ControlledApplication.DocumentSavedAs += OnDocumentSavedAs;
+            application.ControlledApplication.DocumentSaving += OnDocumentSaving;
+            application.ControlledApplication.DocumentSaved += OnDocumentSaved;
+            application.ControlledApplication.DocumentSynchronizingWithCentral += KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
+            application.ControlledApplication.DocumentSynchronizedWithCentral += DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+
+            // Doc Printing Events
+            application.ControlledApplication.DocumentPrinting += FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinted += OnDocumentPrinted;
+
+            // View related events, such as active view change
+            application.ViewActivated += OnViewActivated;
+            application.ViewActivating += OnViewActivating;
+        }
+
+        /// <summary>
+        /// Unsubscribes the handlers from the application events
+        /// </summary>
+        /// <param name="application"></param>
+        private void UnsubscribeEvents(UIControlledApplication application)
+        {
+            // Removal order does not matter, but the set of handlers must match SubscribeEvents
+            // exactly.
+            application.ApplicationClosing -= AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+
+            application.ControlledApplication.ApplicationInitialized -= DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+
+            // Change doc event
+            application.ControlledApplication.DocumentChanged -= ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+
+            // Doc events
+            application.ControlledApplication.DocumentOpening -= OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
+            application.ControlledApplication.DocumentOpened -= KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
+            application.ControlledApplication.DocumentClosing -= IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentSavingAs -= OnDocumentSavingAs;
+            application.ControlledApplication.DocumentSavedAs -= OnDocumentSavedAs;
+            application.ControlledApplication.DocumentSaving -= OnDocumentSaving;
+            application.ControlledApplication.DocumentSynchronizingWithCentral -= KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
+            application.ControlledApplication.DocumentSynchronizedWithCentral -= DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+            application.ControlledApplication.DocumentSaved -= OnDocumentSaved;
+
+            // View related events, such as active view change
+            application.ViewActivated -= OnViewActivated;
+            application.ViewActivating -= OnViewActivating;
+
+            // Doc Printing Events
+            application.ControlledApplication.DocumentPrinting -= FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinted -= OnDocumentPrinted;
+
+        }
+
+        /// <summary>
+        /// 
+        /// This function, tracks the event when file is saved as another file
+        /// 
+        /// </summary>                   
+        #region Doc Save As
+        private void OnDocumentSavedAs(object sender, DocumentSavedAsEventArgs args)
+        {
+            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(0, args.Document, "", 0L);
+        }
+        #endregion Doc Save As
+        
+
+        /// <summary>
+        /// 
+        /// This function, tracks the event when file is about to be saved as another file
+        /// 
+        /// </summary>
+        #region Doc Saving As
+        private void OnDocumentSavingAs(object sender, DocumentSavingAsEventArgs args)
+        {
+            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(1, args.Document, "", 0L);
+        }
+        #endregion Doc Saving As
+
+        /// <summary>
+        /// 
+        /// Commit Doc Session upload is happening here
+        /// 
+        /// </summary>
+        #region Doc Save  
+
+        // Handling event while saving the document
+        private void OnDocumentSaving(object sender, DocumentSavingEventArgs args)
+        {
+            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(2, args.Document, "", 0L);
+        }
+        #endregion Doc Save        
+        #region Doc Saved
+
+        private void OnDocumentSaved(object sender, DocumentSavedEventArgs args)
+        {
+            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(3, args.Document, "", 0L);
+        }        
+        #endregion Doc Saved
+
+
+        /// <summary>
+        /// 
+        /// Records the views and sheets that failed to print
+        /// 
+        /// </summary>
+
+        #region Doc Printing
+        private void OnDocumentPrinted(object sender, DocumentPrintedEventArgs args)
+        {
+            // Family documents are never tracked. Only documents reported as central go on to be
+            // recorded.
+            if (args.Document.IsFamilyDocument)
+            {
+                return;
+            }
+
+            string file;
+            bool isCentral;
+            // The central flag decides whether anything is recorded, and the returned name is the
+            // key for the document session guid.
+            file = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.Document, out isCentral);
+            if (isCentral)
+            {
+                
+                try
+                {
+                    var document = args.Document;
+                    foreach (var elemId in args.GetFailedViewElementIds())
+                    {
+                        var elem = document.GetElement(elemId);
+                        try
+                        {
+                            // The `as` cast yields null for a view that is not a sheet. Reading
+                            // SheetNumber then throws, and the catch falls back to the plain view
+                            // name.
+                            var viewSheetElem = elem as ViewSheet;
+                            if (String.IsNullOrWhiteSpace(viewSheetElem.SheetNumber))
+                            {
+                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.Name);
+                            }
+                            else
+                            {
+                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.SheetNumber);
+                            }
+                        }
+                        catch
+                        {
+                            var viewElem = elem as View;
+                            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewElem.Name);
+                        }
+                    }
+
+                    // This keeps every record from the first list that is not among the failed
+                    // names. When nothing failed, both branches add every record.
+                    foreach (string record in NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN)
+                    {
+                        if (PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Count == 0)
+                        {
+                            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                        }
+                        else
+                        {
+                            if (!PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Contains(record))
+                            {
+                                HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                            }
+                        }
+                    }
+
+                    // An unknown file yields Guid.Empty, which is still passed on to the record
+                    // call.
+                    Guid docSessionGuid = GetDocSessionGuid(file);
+
+                    string stringOfViews = String.Join("|", HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC);
+
+                    string stringOfSheets = String.Join("|", PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI);
+
+                    // Fewer than two joined entries leave no separator. In that case the value is
+                    // replaced by a fixed placeholder, so a list of one name is sent the same way
+                    // as an empty list.
+                    if (!stringOfViews.Contains("|"))
+                    {
+                        stringOfViews = "HIVE|UNKNOWN-VIEW";
+                    }
+
+                    if (!stringOfSheets.Contains("|"))
+                    {
+                        stringOfSheets = "HIVE|UNKNOWN-VIEW";
+                    }
+
+                    // The trailing separator is appended before counting, so the split always
+                    // yields one extra empty part. The counts below rely on that.
+                    stringOfViews += "|";
+                    stringOfSheets += "|";
+
+                    int NumLinesTxt = stringOfViews.Split(new char[] { '|' }).Length;
+                    int NumLinesCsv = stringOfSheets.Split(new char[] { '|' }).Length;
+
+                    // The placeholder gets a count of zero rather than its split length of three.
+                    // Two names "A|B" become "A|B|" and split into 3 parts, so real lists are
+                    // counted as entries plus one.
+                    if (stringOfViews == "HIVE|UNKNOWN-VIEW|")
+                    {
+                        NumLinesTxt = 0;
+                    }
+                    if (stringOfSheets == "HIVE|UNKNOWN-VIEW|")
+                    {
+                        NumLinesCsv = 0;
+                    }
+
+                    // The outer catch drops the whole record if any step above throws, so one bad
+                    // element loses the entire print entry.
+                    IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, PECFGKIGFONEIICPPJPCFJNCFMOBHMGDHPPE,
+                                                         stringOfViews, stringOfSheets, NumLinesTxt, NumLinesCsv,
+                                                         HGNPLKIKBOAMNFCHCKLKOMBLIIFFAMHLHPFH, DateTime.Now, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+                }
+                catch { }
+            }
+        }
+        #endregion Doc Printing
+
+
+        #region View events
+        private void OnViewActivated(object sender, ViewActivatedEventArgs args)
+        {
+            // Nothing is recorded while either flag is set, and family documents return early.
+            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            {
+                if (args.CurrentActiveView.Document.IsFamilyDocument)
+                {
+                    return;
+                }
+
+                bool isCentral;
+                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                if (isCentral)
+                {
+                    // The document path is stored before the record call so it is available to
+                    // later code even if that call fails.
+                    LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = args.CurrentActiveView.Document.PathName;
+                    string aViewName = args.CurrentActiveView.Name;                     // Get View name
+                    int anId = args.CurrentActiveView.Id.ConvertedValue();              // and id
+                    // Names of 255 characters or more keep their rightmost 255. A 300-character
+                    // name becomes Substring(45, 255), and a name of exactly 255 passes through
+                    // unchanged.
+                    int viewNameLen = aViewName.Length;                                         // Max size in backend is 255, exception occurs if more than 255
+                    if (viewNameLen >= 255)
+                    {
+                        aViewName = aViewName.Substring(viewNameLen - 255, 255);      // Get rightmost chars
+                    }
+
+                    // The first argument distinguishes the event. Each handler passes its own
+                    // constant (0, 1, 2, 3, 6 or 7), so a new handler needs a value not already
+                    // used.
+                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(7, args.Document, aViewName, anId);
+                }
+            }
+        }
+
+
+
+        private void OnViewActivating(object sender, ViewActivatingEventArgs args)
+        {
+            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            {
+                if (args.CurrentActiveView.Document.IsFamilyDocument)
+                {
+                    return;
+                }
+
+                bool isCentral;
+                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                if (isCentral)
+                {
+                    MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = args.CurrentActiveView.Document.PathName;
+                    // This reads the active UI document's current view rather than the event
+                    // arguments. While activating, that is the view being left, so the id and name
+                    // can differ from those in the activated handler.
+                    int anId = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Id.ConvertedValue();              // Get unique id
+                    string aViewName = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Name;                     // Get View name
+                    int viewNameLen = aViewName.Length;                                         // Max size in backend is 255, exception occurs if more than 255
+                    if (viewNameLen >= 255)
+                    {
+                        aViewName = aViewName.Substring(viewNameLen - 255, 255);      // Get rightmost chars
+                    }
+
+
+                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(6, args.Document, aViewName, anId);
+                }
+            }
+        }
+        #endregion View events
+
+        #region Session counters
+
+        /// <summary>
+        /// The print handler only appends to these three lists. Their entries accumulate across
+        /// prints until this is called.
+        /// </summary>
+        private void ClearPrintedElementLists()
+        {
+            NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN.Clear();
+            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Clear();
+            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Clear();
+        }
+
+        /// <summary>
+        /// A guid with no list throws KeyNotFoundException, which is caught and reported as zero. A
+        /// document with no recorded changes therefore counts 0, not an error.
+        /// </summary>
+        private int GetAddedElementCount(Guid docGuid)
+        {
+            try
+            {
+                return MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Count;
+            }
+            catch
+            {
+                return 0;
+            }
+        }
+
+        private int GetDeletedElementCount(Guid docGuid)
+        {
+            try
+            {
+                return EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Count;
+            }
+            catch
+            {
+                return 0;
+            }
+        }
+
+        private int GetModifiedElementCount(Guid docGuid)
+        {
+            try
+            {
+                return BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Count;
+            }
+            catch
+            {
+                return 0;
+            }
+        }
+
+        private void UpdateSessionStc(Guid docGuid, DateTime stcTime, double stcDuration)
+        {
+            // Unknown document guids are ignored silently, so no record is ever created here.
+            if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docGuid))
+            {
+                // The stored time and duration are replaced only by an equal or longer duration,
+                // so the record keeps the longest one seen. Session hours are updated on every
+                // call regardless.
+                if (stcDuration >= DocSessionRecords[docGuid].STCDuration)
+                {
+                    DocSessionRecords[docGuid].STCDateTime = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(stcTime);
+                    DocSessionRecords[docGuid].STCDuration = stcDuration;
+                }
+                // Milliseconds are divided by 3,600,000 to get hours. A 90-minute span since the
+                // log date gives 1.5.
+                double sessionHours = ((DateTimeOffset)stcTime - DocSessionRecords[docGuid].LogDate).TotalMilliseconds / 3600000d;
+                DocSessionRecords[docGuid].SessionHours = sessionHours;
+            }
+        }
+
+        private void UpdateLastStc(Guid docGuid, DateTime stcTime, double stcDuration)
+        {
+            if (LastSTCs.ContainsKey(docGuid))
+            {
+                // Time and duration are stored as strings formatted with the current culture. Any
+                // reader of LastSTCs has to parse them with the same culture.
+                LastSTCs[docGuid] = new MyPair { Key = stcTime.ToString(), Value = stcDuration.ToString() };
+                return;
+            }
+            LastSTCs.Add(docGuid, new MyPair { Key = stcTime.ToString(), Value = stcDuration.ToString() });
+        }
+
+        /// <summary>
+        /// The counts are copied from the collected lists at call time. Changes collected
+        /// afterwards appear only after another call.
+        /// </summary>
+        private void UpdateElementCounts(Guid docGuid)
+        {
+            if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docGuid))
+            {
+                DocSessionRecords[docGuid].ElemAddedCt = GetAddedElementCount(docGuid);
+                DocSessionRecords[docGuid].ElemDeletedCt = GetDeletedElementCount(docGuid);
+                DocSessionRecords[docGuid].ElemModifiedCt = GetModifiedElementCount(docGuid);
+            }
+        }
+
+        private double GetSecondsSince(DateTime start)
+        {
+            try
+            {
+                TimeSpan elapsed = DateTime.Now - start;
+                return elapsed.TotalSeconds;
+            }
+            catch
+            {
+                return 0d;
+            }
+        }
+
+        /// <summary>
+        /// This returns Guid.Empty when the map is null, the name is unknown or a lookup throws.
+        /// Callers cannot tell these cases apart from each other.
+        /// </summary>
+        internal Guid GetDocSessionGuid(string docName)
+        {
+            Guid docGuid = Guid.Empty;
+            try
+            {
+                if (DocIds == null)
+                {
+                    return Guid.Empty;
+                }
+                if (DocIds.Count > 0 && DocIds.ContainsKey(docName))
+                {
+                    docGuid = DocIds[docName];
+                }
+            }
+            catch
+            {
+            }
+            return docGuid;
+        }
+
+        /// <summary>
+        /// The name is removed from both this map and the shared one in Common, so the two stay in
+        /// step when a document goes away.
+        /// </summary>
+        private void RemoveDocId(string docName)
+        {
+            if (DocIds.Count > 0 && DocIds.ContainsKey(docName))
+            {
+                DocIds.Remove(docName);
+            }
+            if (Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.ContainsKey(docName))
+            {
+                Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.Remove(docName);
+            }
+        }
+
+        private void CollectAddedElements(Guid docGuid, ICollection<ElementId> elementIds)
+        {
+            // An empty id set returns early, so no empty list is created for the guid and the
+            // count stays at zero through the missing-key path.
+            if (elementIds.Count == 0)
+            {
+                return;
+            }
+            // A failure partway through keeps the ids already added, so counts can be partial.
+            try
+            {
+                if (!MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.ContainsKey(docGuid))
+                {
+                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.Add(docGuid, new List<MyElementInfo>());
+                }
+                foreach (ElementId elementId in elementIds)
+                {
+                    // ActionType 0 marks additions, 1 deletions and 2 modifications. Each
+                    // collection uses its own value, and every element gets its own timestamp
+                    // taken as it is logged.
+                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 0 });
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void CollectDeletedElements(Guid docGuid, ICollection<ElementId> elementIds)
+        {
+            if (elementIds.Count == 0)
+            {
+                return;
+            }
+            try
+            {
+                if (!EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.ContainsKey(docGuid))
+                {
+                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.Add(docGuid, new List<MyElementInfo>());
+                }
+                foreach (ElementId elementId in elementIds)
+                {
+                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 1 });
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void CollectModifiedElements(Guid docGuid, ICollection<ElementId> elementIds)
+        {
+            if (elementIds.Count == 0)
+            {
+                return;
+            }
+            try
+            {
+                if (!BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.ContainsKey(docGuid))
+                {
+                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.Add(docGuid, new List<MyElementInfo>());
+                }
+                foreach (ElementId elementId in elementIds)
+                {
+                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 2 });
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// The counter starts at 1 for a new guid. The empty-dictionary branch gives the same
+        /// result as the missing-key branch.
+        /// </summary>
+        private void IncrementEventCounter(Guid docGuid)
+        {
+            if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count == 0)
+            {
+                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+            }
+            else if (!MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docGuid))
+            {
+                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+            }
+            else
+            {
+                // A new entry replaces the old one with the count plus one and a fresh time, so
+                // the stored time is always that of the latest event.
+                int x = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+                EventIdAndTime y = new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = x, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now };
+                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid] = y;
+            }
+        }
+
+        #endregion Session counters
+    }
+}

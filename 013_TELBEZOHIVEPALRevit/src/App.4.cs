@@ -1,0 +1,646 @@
+using Autodesk.Revit.UI;
+using Autodesk.Revit.DB;
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.IO;
+using System.Linq;
+using TELBEZO.PAL.Shared;
+using System.Collections.ObjectModel;
+using System.Collections.Generic;
+
+namespace TELBEZO.HIVE.PAL.Revit
+{
+    /// <summary>
+    /// Main App For HIVE PAL Add-In for Revit Application
+    /// </summary>
+    public partial class App : IExternalApplication, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// This is used to save newly uploaded warnings to 'all' the existing (unique) ones.
+        /// This method returns only the newly uploaded warnings to the calling method.
+        /// </summary>
+        /// <param name="uniqueDoc"></param>
+        /// <param name="theseWarnings"></param>
+        /// <param name="overwrite"></param>
+        /// <param name="newOnly"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SaveNewWarningHashes(Guid uniqueDoc, List<LogWarningObj> theseWarnings, bool overwrite, out List<LogWarningObj> newOnly)
+        {
+            // Always assigned first, so the out value is an empty list, never null, on every path,
+            // including overwrite mode and an empty input list.
+            newOnly = new List<LogWarningObj>();
+
+            // Overwrite rebuilds the hash set from this batch alone and returns no new warnings,
+            // so a fresh baseline never reports its whole contents as new.
+            if (overwrite)
+            {
+                // Clearing first means hashes left over from a previous document cannot survive a
+                // rebuild for the current session.
+                DocWarningItemHashes.Clear();
+
+                foreach (var theseWarning in theseWarnings)
+                {
+                    DocWarningItemHashes.Add(new WarningHashObj()
+                    {
+                        DocSessionId = uniqueDoc,
+                        HashValue = theseWarning.HashValue
+                    });
+                }
+            }
+            else
+            {
+                // Append mode compares each warning to every stored hash, a linear scan per item.
+                // Example: 200 incoming against 1,000 stored is up to 200,000 comparisons.
+                foreach (var theseWarning in theseWarnings)
+                {
+                    // Matching is by hash value only, across all sessions held in the list, so an
+                    // identical warning recorded under another session id counts as already seen.
+                    var testWarningHashObj = DocWarningItemHashes.Where(w => w.HashValue == theseWarning.HashValue).FirstOrDefault();
+
+                    // not found - insert to both hash object and return only the new hashes
+                    if (testWarningHashObj == null || testWarningHashObj.DocSessionId == Guid.Empty)
+                    {
+                        WarningHashObj whObj = new WarningHashObj()
+                        {
+                            DocSessionId = uniqueDoc,
+                            HashValue = theseWarning.HashValue
+                        };
+
+                        // Adding within the loop means a duplicate hash later in the same batch
+                        // will match this entry and will not be returned a second time.
+                        DocWarningItemHashes.Add(whObj);
+                        newOnly.Add(theseWarning);
+                    }
+                }
+            }
+
+            return;
+        }
+
+        /// <summary>
+        /// Notify the transmitter (the view model) it is time to pass the data from the model to the related view.
+        /// </summary>
+        public string RefreshType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA = value; FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(value)); }
+        }
+
+        /// <summary>
+        /// Implementing INotifyPropertyChanged interface
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                // The add and remove accessors use a compare-and-swap loop so concurrent subscribe
+                // and unsubscribe calls do not overwrite each other's change to the handler chain.
+                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler previous;
+                do
+                {
+                    previous = current;
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)Delegate.Combine(previous, value);
+                    // If another thread replaced the field between the read and this swap, the
+                    // returned value differs from previous and the loop retries with the newer
+                    // chain.
+                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, combined, previous);
+                } while (current != previous);
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler previous;
+                do
+                {
+                    previous = current;
+                    PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, reduced, previous);
+                } while (current != previous);
+            }
+        }
+
+        /// <summary>
+        /// Perform PropertyChanged event
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
+            FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>
+        /// Update the document properties
+        /// </summary>
+        /// <param name="doc1"></param>
+        /// <param name="pth1"></param>
+        /// <param name="uniqueDoc1"></param>
+        /// <param name="logOnly"></param>
+        /// <param name="logWarnings"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void UpdateDocumentProperties(global::Autodesk.Revit.DB.Document doc1, string pth1, Guid uniqueDoc1, bool logOnly, bool logWarnings)
+        {
+            try
+            {
+                // Links are refreshed only when this is not a log-only pass. On log-only passes
+                // ExternalLinks and LinkCt keep their earlier values.
+                if (!logOnly)
+                {
+                    UpdateExternalLinks(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, doc1, pth1, uniqueDoc1);
+                }
+
+                if (logWarnings)
+                {
+                    int warningCt1 = 0;
+
+                    // The count comes back through the out parameter, apart from the list, and is
+                    // shown as text.
+                    Warnings = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWarnings(doc1, uniqueDoc1, pth1, out warningCt1);
+                    WarningCt = warningCt1.ToString();
+                }
+
+                // The dictionary indexer throws KeyNotFoundException for an unknown document id.
+                // The catch below swallows it, so every later step in this block is skipped for
+                // that call.
+                DocSession = DocSessionRecords[uniqueDoc1];
+
+                GetLastStc(uniqueDoc1);
+
+                List<MyItem> levels = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetLevelsAsMyItem(doc1);
+                LevelAsMyItem = levels;
+
+                List<MyPair> roomsByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetRoomsCount(doc1);
+                RoomsByLevel = roomsByLevel;
+
+                List<MyPair> spacesByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSpacesCount(doc1);
+                SpacesByLevel = spacesByLevel;
+
+                // Rooms are chosen only when there are strictly more room levels than space
+                // levels. A tie, including both empty, picks spaces (1). Example: 3 room levels
+                // and 3 space levels gives 1.
+                if (RoomsByLevel.Count > SpacesByLevel.Count)
+                {
+                    RoomOrSpace = 0;
+                }
+                else
+                {
+                    RoomOrSpace = 1;
+                }
+
+                List<MyPair> ftByCategory = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetFamilyCategoryCount(doc1);
+                FamilyCountsByCat = ftByCategory;
+
+                int sheetCt1 = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSheetCount(doc1);
+                TotalSheetCt = sheetCt1.ToString();
+            }
+            catch
+            {
+
+            }
+
+            // The refresh notice is raised even when the block above failed, so the view always
+            // rereads whatever values are currently held.
+            RefreshType = Enum.GetName(typeof(RefreshTypeEnum), RefreshTypeEnum.Startup);
+        }
+
+        /// <summary>
+        /// Get last stc and duration
+        /// </summary>
+        /// <param name="doco11"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void GetLastStc(Guid doco11)
+        {
+            // With no stored sync entry for the document, both the time and the duration get the
+            // same fallback text, so the display is never left with the previous document's
+            // values.
+            if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs.ContainsKey(doco11))
+            {
+                LastSTCDateTime = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Key;
+                LastSTCDuration = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Value;
+            }
+            else
+            {
+                LastSTCDateTime = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+                LastSTCDuration = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+            }
+        }
+
+        /// <summary>
+        /// Get any viewports
+        /// </summary>
+        /// <param name="rdsvc2"></param>
+        /// <param name="doc2"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateViewports(IRevitDataService rdsvc2, global::Autodesk.Revit.DB.Document doc2)
+        {
+            // Vports is set to an empty list before the query, so if GetVports throws, the
+            // property holds an empty list, not the previous document's viewports.
+            List<MyVport> _vports = new List<MyVport>();
+            Vports = _vports;
+
+            _vports = rdsvc2.GetVports(doc2);
+            Vports = _vports;
+        }
+
+        /// <summary>
+        /// Update external links
+        /// </summary>
+        /// <param name="rdsvc3"></param>
+        /// <param name="doc3"></param>
+        /// <param name="pth3"></param>
+        /// <param name="uniqueDoc3"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void UpdateExternalLinks(IRevitDataService rdsvc3, global::Autodesk.Revit.DB.Document doc3, string pth3, Guid uniqueDoc3)
+        {
+            // PathName is used as it stands. Contains would throw if it were null.
+            string fullPath3 = doc3.PathName;
+
+            // possible cloud path
+            if (fullPath3.Contains(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1062)))
+            {
+                // Only paths containing the marker are translated by GetC4rPath. Other paths are
+                // passed to GetLinks unchanged.
+                fullPath3 = rdsvc3.GetC4rPath(doc3, fullPath3);
+            }
+
+            //retrieve the external links from the document
+            List<LogLinkObj> extLinks = rdsvc3.GetLinks(doc3, pth3, uniqueDoc3, fullPath3);
+
+            // The links are copied into a new collection, not added to the existing one, so the
+            // setter runs and LinkCt is updated from the new count.
+            ObservableCollection<LogLinkObj> _extLinksColl = new ObservableCollection<LogLinkObj>();
+
+            foreach (LogLinkObj _extLinksCollMember in extLinks)
+            {
+                _extLinksColl.Add(_extLinksCollMember);
+            }
+
+            ExternalLinks = _extLinksColl;
+        }
+
+        /// <summary>
+        /// This one requires MyItem because WPF list display does not recognize ids.
+        /// This custom MyItem object is designed to facilitate this requirement.
+        /// </summary>
+        public List<MyItem> RoomsAsMyItem
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK = value; }
+        }
+
+        /// <summary>
+        /// This one requires MyItem because WPF list display does not recognize ids.
+        /// This custom MyItem object is designed to facilitate this requirement.
+        /// </summary>
+        public List<MyItem> LevelAsMyItem
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD = value; }
+        }
+
+        /// <summary>
+        /// Simple list of Level and Count
+        /// </summary>
+        public List<MyPair> RoomsOrSpacesByLevel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC = value; }
+        }
+
+        /// <summary>
+        /// Simple list of Level and Count
+        /// </summary>
+        public List<MyPair> RoomsByLevel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF = value; }
+        }
+
+        /// <summary>
+        /// Simple list of Level and Count
+        /// </summary>
+        public List<MyPair> SpacesByLevel
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN = value; }
+        }
+
+        /// <summary>
+        /// Do we display Rooms or Spaces when refreshing data
+        /// </summary>
+        public int RoomOrSpace
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH = value; }
+        }
+
+        /// <summary>
+        /// Simple list of Cat and Count
+        /// </summary>
+        public List<MyPair> FamilyCountsByCat
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN = value; }
+        }
+
+        /// <summary>
+        /// Total view count in doc
+        /// </summary>
+        public string TotalViewCt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC = value; }
+        }
+
+        /// <summary>
+        /// Total sheet count in doc
+        /// </summary>
+        public string TotalSheetCt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG = value; }
+        }
+
+        /// <summary>
+        /// Total warning count in doc
+        /// </summary>
+        public string WarningCt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA = value; }
+        }
+
+        /// <summary>
+        /// Total warning type count in doc
+        /// </summary>
+        public string WarningTypeCt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD = value; }
+        }
+
+        /// <summary>
+        /// Document being processed
+        /// </summary>
+        public LogDocSessionExpandedObj DocSession
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN = value; }
+        }
+
+        /// <summary>
+        /// Unique documents from User DB in LogDocSession table
+        /// </summary>
+        /// 
+        public Dictionary<Guid, LogDocSessionExpandedObj> DocSessionRecords
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID = value; }
+        }
+
+        /// <summary>
+        /// Document IDs unique to each document opened in modelView pane
+        /// </summary>
+        /// 
+        public Dictionary<string, Guid> DocIds
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND = value; }
+        }
+
+        /// <summary>
+        /// List of view type objects
+        /// </summary>
+        /// 
+        public List<LogViewTypeObj> ViewTypes
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH = value; }
+        }
+
+        /// <summary>
+        /// Dictionary of last stc pal has uploaded for each doc
+        /// </summary>
+        /// 
+        public Dictionary<Guid, MyPair> LastSTCs
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB = value; }
+        }
+
+        /// <summary>
+        /// Used if the list of warnings needs to be shared amongst types in one session. Temporary.
+        /// </summary>
+        /// 
+        public List<LogWarningObj> Warnings
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK = value; }
+        }
+
+        /// <summary>
+        /// Unique warnings in current document, cleared on document hook-up
+        /// </summary>
+        /// 
+        public List<WarningHashObj> DocWarningItemHashes
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE = value; }
+        }
+
+        /// <summary>
+        /// List of AddIns
+        /// </summary>
+        /// 
+        public List<LogAddInObj> AddIns
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH = value; }
+        }
+
+        /// <summary>
+        /// Total external link count in doc
+        /// </summary>
+        /// 
+        public string LinkCt
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA = value; }
+        }
+
+        /// <summary>
+        /// External links in doc
+        /// </summary>
+        public ObservableCollection<LogLinkObj> ExternalLinks
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF = value; LinkCt = value.Count.ToString(); }
+        }
+
+        /// <summary>
+        /// Viewports on sheets in doc
+        /// </summary>
+        public List<MyVport> Vports
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC = value; }
+        }
+
+        /// <summary>
+        /// date time of last sync
+        /// </summary>
+        public string LastSTCDateTime
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL = value; }
+        }
+
+        /// <summary>
+        /// duration of last sync
+        /// </summary>
+        public string LastSTCDuration
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN = value; }
+        }
+
+        /// <summary>
+        /// Getting image from resource
+        /// </summary>
+        /// <param name="sampleImageResource"></param>
+        /// <returns>ImageSource</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static ImageSource GetImageFromResource(string sampleImageResource)
+        {
+            // A resource name that is missing from the assembly yields a null stream, and the
+            // method then returns null instead of throwing.
+            Stream st = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(sampleImageResource);
+            PngBitmapDecoder dec = null;
+
+            if (st != null)
+            {
+                // With the default cache option, the decoder may read from the stream after this
+                // method returns, which is why the stream is not disposed here.
+                dec = new PngBitmapDecoder(st, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+            }
+
+            BitmapFrame frame = null;
+
+            if (dec != null)
+            {
+                // Only the first frame of the PNG is used.
+                frame = dec.Frames[0];
+            }
+
+            return frame;
+        }
+
+        /// <summary>
+        /// Get the string for a request number
+        /// </summary>
+        /// 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static string GetRequestString(int req1)
+        {
+
+            // The initial value matches cases 0 and 1 and is overwritten on every path through the
+            // switch.
+            string path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
+            // Request numbers pair up, with 0/1, 2/3, 4/5 and 6/7 each mapping to the same string.
+            // Any other value, including a negative one, falls to the default string.
+            switch (req1)
+            {
+                case 0:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
+                    break;
+                case 1:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
+                    break;
+
+                case 2:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1102);
+                    break;
+                case 3:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1102);
+                    break;
+
+                case 4:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1114);
+                    break;
+                case 5:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1114);
+                    break;
+
+                case 6:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1124);
+                    break;
+                case 7:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1124);
+                    break;
+
+                default:
+                    path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1136);
+                    break;
+            }
+
+            return path;
+        }
+
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.ApplicationServices;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using TELBEZO.PAL.Shared;
+using Autodesk.Revit.DB;
+using System.Windows;
+using TELBEZO.Analytics.Shared.Codes;
+using TELBEZO.Analytics.Shared.Models;
+using FSxp2HKKF9lcOJGdgEcva.m9uNCVWzDhTYh9klYf;
+using Autodesk.Revit.DB.ExtensibleStorage;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using System.Net.Http;
+using Autodesk.Revit.Exceptions;
+using System.Management;
+using System.Xml.XPath;
+using System.Threading.Tasks;
+using System.ComponentModel;
+using TELBEZO.Accounts.Shared.Models;
+using TELBEZO.Analytics.Client;
+
+namespace TELBEZO.HIVE.PAL.Revit
+{
+    /// <summary>
+    /// Implements the Revit add-in interface IExternalApplication
+    /// </summary>
+    public partial class App : IExternalApplication, INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Static, so clicks recorded here are shared by every App instance for the life of the
+        /// host process.
+        /// </summary>
+        public static Dictionary<Guid, string> ButtonClicks = new Dictionary<Guid, string>();
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void StartAnalyticsSession()
+        {
+            // The product version comes from the installed product for this assembly's location
+            // and is shared by both the app and product records.
+            string ProductVersion = Util.DebugTools.ProductInformation.GetInstalledTELBEZOProductVersion(Assembly.GetExecutingAssembly().Location);
+
+            TelbezoAppInfo appInfo = new TelbezoAppInfo(AddIn.IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE, AddIn.DEMIFHFDAMHLLFPOHIIHOCGAAKJDGKBLEGJB, ProductVersion);
+            // The same AddIn call is made twice, once for Id and once for Name.
+            TelbezoProductInfo productInfo = new TelbezoProductInfo(AddIn.HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP().Id, AddIn.HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP().Name, ProductVersion);
+
+            AutodeskAppInfo autodeskAppInfo = new AutodeskAppInfo(Common.NDLIOOHDDJFBEPEAOCIPBOGMALAAPNDBOPNF(), Common.IOMIDEMODBKIFJAGJCEIHIDDCBFCJPPFIFFL(), Common.MLNCJNBOADBFGAAGDDOIDLFHPJKGBIENOPKM(), Common.FDKOOJPONIIJONMAKPNMCMPHCCBEKJGJEPKE());
+
+            TelbezoUserInfo userInfo = null;
+
+            // Any failure while reading the signed-in user, including a null user, leaves userInfo
+            // null instead of stopping startup.
+            try
+            {
+                TELBEZO.Authentication.Shared.Models.User user = new Authentication.AddIns.AddInAuthentication(AddIn.GGKLFDJHJGENFPDIBOOKAHEKNENFJOGIABFL, TELBEZO.Authentication.Shared.AuthenticationEnvironment.Production).GetSignedInUser();
+                TelbezoOrganizationInfo organizationInfo = new TelbezoOrganizationInfo(user.OrganizationId, user.OrganizationName);
+                userInfo = new TelbezoUserInfo(user.Id, user.Email, user.DisplayName, organizationInfo);
+
+                // This runs only after userInfo is fully built, so listeners are told of a sign-in
+                // only when the user lookup and both info objects succeeded.
+                NotifyUserSignedIn(user.OrganizationId, user.Id, user.DisplayName);
+
+            }
+            catch (Exception ex)
+            {
+                userInfo = null;
+            }
+
+            // Analytics must never stop the add-in from loading, so construction and StartSession
+            // share one catch that swallows every exception.
+            try
+            {
+                // The client is created with whatever userInfo ended up as, so a failed sign-in
+                // lookup still starts a session, just without user details.
+                OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID = new AppAnalyticsClient(AddIn.ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB, appInfo, productInfo, autodeskAppInfo, userInfo);
+                OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID.StartSession();
+            }
+            catch (Exception ex2)
+            {
+                // do nothing on purpose.  Don't want the app to crash.
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        async void NotifyUserSignedIn (Guid organizationId, Guid userId, string displayName)
+        {
+            OnUserSignedIn(organizationId, userId, displayName);
+        }
+        /// <summary>
+        /// These stay null until assigned elsewhere, so readers must check for null before use.
+        /// </summary>
+        static Dictionary<Guid, string> primaryNames = null;
+        static Dictionary<Guid, string> secondaryNames = null;
+        static Dictionary<Guid, string> tertiaryNames = null;
+        /// <summary>
+        /// Unlike the three tables above, this one starts empty rather than null.
+        /// </summary>
+        public static Dictionary<Guid, string> SharedNames = new Dictionary<Guid, string>();
+        public static bool SharedFlag = false;
+        /// <summary>
+        /// Class constructor
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public App ()
+        {
+            // Every tracking collection is created empty here so later handlers can add to them
+            // without null checks.
+            this.GDOOMELDOFJMPGKFEECGKPKHNOFKEGIGICJD = string.Empty;
+            // DateTime.MinValue marks a time that has not been set yet.
+            this.IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.MinValue;
+            this.PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO = true;
+            this.MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = string.Empty;
+            this.LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = string.Empty;
+            this.JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH = new Dictionary<string, DateTime>();
+            this.NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN = new List<string>();
+            this.PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI = new List<string>();
+            this.HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC = new List<string>();
+            this.MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG = new Dictionary<Guid, EventIdAndTime>();
+            this.PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ = new Dictionary<Guid, EventIdAndTime>();
+            this.EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD = new Dictionary<Guid, EventIdAndTime>();
+            this.BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI = new Dictionary<Guid, Dictionary<string, int>>();
+            this.MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM = new Dictionary<Guid, List<MyElementInfo>>();
+            this.EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA = new Dictionary<Guid, List<MyElementInfo>>();
+            this.BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI = new Dictionary<Guid, List<MyElementInfo>>();
+            this.DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK = new List<MyItem>();
+            this.MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD = new List<MyItem>();
+            this.DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC = new List<MyPair>();
+            this.NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF = new List<MyPair>();
+            this.PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN = new List<MyPair>();
+            this.PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN = new List<MyPair>();
+            this.NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN = new LogDocSessionExpandedObj();
+            this.BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID = new Dictionary<Guid, LogDocSessionExpandedObj>();
+            this.OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND = new Dictionary<string, Guid>();
+            this.JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH = new List<TELBEZO.PAL.Shared.LogViewTypeObj>();
+            this.PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB = new Dictionary<Guid, MyPair>();
+            this.NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK = new List<LogWarningObj>();
+            this.FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE = new List<WarningHashObj>();
+            this.KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH = new List<LogAddInObj>();
+            this.AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF = new System.Collections.ObjectModel.ObservableCollection<LogLinkObj>();
+            this.HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC = new List <MyVport>();
+            this.DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+            this.NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private async Task PostCommandAndWaitAsync()
+        {
+            // The command id is kept in a field, so a later call overwrites it.
+            this.DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ = RevitCommandId.LookupPostableCommandId((PostableCommand)33352);
+            Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.PostCommand(this.DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ);
+            // PostCommand only queues the command; Revit runs it after control returns to the
+            // host, so this fixed 3000 ms delay is the wait, with no check that the command
+            // actually finished.
+            await Task.Delay(3000);
+        }
+
+        /// <summary>
+        /// A struct, so reading it from a dictionary yields a copy and changing that copy leaves
+        /// the stored entry as it was.
+        /// </summary>
+        private struct EventIdAndTime
+        {
+            public int EventId;
+            public DateTime Time;
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public EventIdAndTime(int eventId, DateTime time)
+            {
+                EventId = eventId;
+                Time = time;
+            }
+        }
+    }
+}

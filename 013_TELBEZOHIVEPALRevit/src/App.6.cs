@@ -1,0 +1,333 @@
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using TELBEZO.PAL.Shared;
+using TELBEZO.Util.CommonDialogs;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using static TELBEZO.PAL.Shared.Enums;
+
+namespace TELBEZO.HIVE.PAL.Revit
+{
+	public partial class App : IExternalApplication, INotifyPropertyChanged
+	{
+		/// <summary>
+		/// Dispatches one usage event for a project file by action code: 0 open, 1 close, 2/3 start
+		/// and finish of one timed operation, 4/5 begin and end of another whose end also posts a
+		/// summary, 6 leaving a view, 7 entering a view. Family documents and files for which the
+		/// central-file lookup sets the flag false are ignored. Being async void, callers cannot
+		/// await it or see its exceptions, so everything after the checks is wrapped in one catch
+		/// that only logs.
+		/// </summary>
+		private async void EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(Autodesk.Revit.DB.Document doc, string viewName, int action, long viewId)
+		{
+			if (doc.IsFamilyDocument)
+			{
+				return;
+			}
+			// This first lookup only sets the flag; the returned name is discarded and fetched
+			// again below after doc may have been replaced.
+			DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+			if (!GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI)
+			{
+				return;
+			}
+			try
+			{
+				if (string.IsNullOrWhiteSpace(viewName))
+				{
+					// With no view name given, the active view's name is used. Names of 255
+					// characters or more keep their last 255 characters, e.g. a 300-character name
+					// keeps characters 45 to 299.
+					string activeViewName = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Name;
+					int nameLength = activeViewName.Length;
+					if (nameLength >= 255)
+					{
+						activeViewName = activeViewName.Substring(nameLength - 255, 255);
+					}
+					viewName = activeViewName;
+				}
+				int openViewCount = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetOpenViewCount(Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument);
+				// Dereferenced already at the family check above, so a null doc would throw there
+				// before reaching this fallback.
+				if (doc == null)
+				{
+					doc = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.Document;
+				}
+				string centralFileName = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+				// Runs only while no file session is tracked, i.e. before the first file of this
+				// application session is registered.
+				if (DocIds.Count == 0)
+				{
+					PostingUtils.DBGOEFGEHKACKCMMECFJIHEOJONJDJEFHOMJ(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetJournalFile(doc));
+				}
+				// An empty central name skips all logging; only files that yield a name get a
+				// session.
+				if (centralFileName != "")
+				{
+					Guid docSessionId = BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(centralFileName);
+					List<LogViewTypeObj> viewTypes = new List<LogViewTypeObj>();
+					DateTime actionDate = DateTime.Now;
+					switch (action)
+					{
+					case 0:
+						// A session still registered for this central file is closed first, so the
+						// Add calls below do not throw on a duplicate key when the same file is
+						// opened again.
+						if (docSessionId != Guid.Empty)
+						{
+							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
+						}
+						// The open timer starts here unless something earlier already set it; it
+						// is reset to MinValue at the end of this case so the next open measures
+						// afresh.
+						if (IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM == DateTime.MinValue)
+						{
+							IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.Now;
+						}
+						// The session record returned by the document log supplies the session id;
+						// on failure an empty record is returned, so the id may then be whatever a
+						// new record holds.
+						LogDocSessionExpandedObj sessionRecord = await FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(doc, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						docSessionId = sessionRecord.Id;
+						DocIds.Add(centralFileName, docSessionId);
+						DocSessionRecords.Add(docSessionId, sessionRecord);
+						string sessionKey = docSessionId.ToString() + viewName;
+						// Records when the initial view became active, keyed by session id plus
+						// view name, so that leaving the view (action 6) can compute how long it
+						// was shown.
+						if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0)
+						{
+							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(sessionKey))
+							{
+								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[sessionKey] = DateTime.Now;
+							}
+							else
+							{
+								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(sessionKey, DateTime.Now);
+							}
+						}
+						else
+						{
+							JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(sessionKey, DateTime.Now);
+						}
+						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM), actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(openEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(machineLog, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						// Pauses the Revit thread half a second between posting the machine log
+						// and writing the add-in log; the posts above are fire-and-forget and are
+						// not awaited.
+						Thread.Sleep(500);
+						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, docSessionId, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						viewTypes = new List<LogViewTypeObj>();
+						LogSummaryObj openSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, 0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, out viewTypes);
+						PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(openSummary, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, viewTypes);
+						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML);
+						// Warnings are cleared only when the session was registered, before the
+						// call below gathers them for this session.
+						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
+						{
+							Warnings.Clear();
+						}
+						EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, true);
+						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
+						{
+							ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						}
+						// Clearing the open timer means a later open that finds MinValue restarts
+						// timing from its own moment.
+						IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.MinValue;
+						break;
+					case 1:
+						{
+							// The report is written with the closing flag set before the session
+							// is unregistered below, while the record can still be found.
+							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
+							{
+								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							}
+							LogEventObj closeEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(closeEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
+							// Once the last tracked file is closed, the final posting step runs
+							// for the whole application session.
+							if (DocIds.Count == 0)
+							{
+								PostingUtils.OBLIGCEPHMFIIKLPNMKKAGNIPMHFJJEFCEGP(doc, centralFileName, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+							}
+							break;
+						}
+					case 2:
+						{
+							int startCount = 0;
+							// The counter for this session is updated before its count is read, so
+							// the start event carries the new count.
+							GMPECBAOGPFOLJNKFIBMNIPMADPNPLNOPKAH(docSessionId);
+							if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count > 0 && PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docSessionId))
+							{
+								startCount = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+							}
+							LogEventObj startEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(startEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							break;
+						}
+					case 3:
+						{
+							int finishCount = 0;
+							double finishDuration = 0.0;
+							// Duration is measured from the start time stored by action 2; with no
+							// entry both count and duration stay 0.
+							if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count > 0 && PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docSessionId))
+							{
+								finishDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								finishCount = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+							}
+							LogEventObj finishEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(finishEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							break;
+						}
+					case 4:
+						{
+							// Same pattern as action 2, for the second counter set; action 5 reads
+							// it back.
+							GOKNBNDNBFNBMCIGGFAMHKACPPPPFMMPHDGG(docSessionId);
+							int beginCount = 0;
+							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							{
+								beginCount = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+							}
+							LogEventObj beginEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(beginEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							break;
+						}
+					case 5:
+						{
+							double endDuration = 0.0;
+							int endCount = 0;
+							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							{
+								endCount = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								endDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+							}
+							LogEventObj endEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(endEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							viewTypes = new List<LogViewTypeObj>();
+							LogSummaryObj endSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, endCount, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, out viewTypes);
+							PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(endSummary, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, viewTypes);
+							// These two calls receive the measured duration for the session; the
+							// tracking entry is removed only afterward, below.
+							DLKBJGNOLIHBCFOKELPECKONNLFNEJOJBMEJ(docSessionId, actionDate, endDuration);
+							BKJPBJCALEAMBHIKLBNBHFCACGNCCANHGNOC(docSessionId, actionDate, endDuration);
+							EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, false);
+							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							{
+								ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(docSessionId);
+							}
+							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
+							{
+								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							}
+							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML);
+							break;
+						}
+					case 6:
+						{
+							// The counter is updated before reading; the count passed at 203
+							// indexes that dictionary directly, so it throws if no entry exists
+							// for this session.
+							GDGBILEIEEMNDAGKLCAELMFDLOGDHNDBCALH(docSessionId);
+							string viewKey = docSessionId.ToString() + viewName;
+							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(viewKey))
+							{
+								DateTime viewStart = JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[viewKey];
+								double viewDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(viewStart);
+								int viewCount = MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(docSessionId, viewName);
+								LogEventObj viewEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+								ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(viewEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							}
+							// Runs whether or not a start time was found for the view.
+							EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(docSessionId, viewName);
+							break;
+						}
+					case 7:
+						{
+							// Entering a view stamps or restamps its start time; re-entering the
+							// same view overwrites rather than adds.
+							string activeViewKey = docSessionId.ToString() + viewName;
+							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(activeViewKey))
+							{
+								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[activeViewKey] = DateTime.Now;
+							}
+							else
+							{
+								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(activeViewKey, DateTime.Now);
+							}
+							break;
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7866) + ex.Message, true, false);
+			}
+		}
+
+		/// <summary>
+		/// Writes the document session record and returns it. On any exception it logs and returns
+		/// a freshly constructed empty record rather than throwing, so the caller always gets an
+		/// object.
+		/// </summary>
+		private async Task<LogDocSessionExpandedObj> FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(Autodesk.Revit.DB.Document doc, string centralFileName, DateTime actionDate, bool isWorkshared)
+		{
+			LogDocSessionExpandedObj emptyRecord = new LogDocSessionExpandedObj();
+			try
+			{
+				return await DocumentLog.Write(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, doc, centralFileName, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM), actionDate, isWorkshared);
+			}
+			catch (Exception ex)
+			{
+				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7926) + ex.Message, true, false);
+				return emptyRecord;
+			}
+		}
+
+		/// <summary>
+		/// Fire-and-forget post of one event; failures are only logged and the result is discarded.
+		/// </summary>
+		private async void ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(LogEventObj log, bool isWorkshared)
+		{
+			try
+			{
+				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7980), log.DocSessionId, isWorkshared, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+			}
+			catch (Exception ex)
+			{
+				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8006) + ex.Message, true, false);
+			}
+		}
+
+		/// <summary>
+		/// Fire-and-forget post of the machine details for a session, with the same error handling
+		/// as the event post above.
+		/// </summary>
+		private async void EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(LogMachineObj log, bool isWorkshared)
+		{
+			try
+			{
+				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8046), log.DocSessionId, isWorkshared, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+			}
+			catch (Exception ex)
+			{
+				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8076) + ex.Message, true, false);
+			}
+		}
+	}
+}

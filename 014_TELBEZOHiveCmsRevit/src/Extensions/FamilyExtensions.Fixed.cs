@@ -1,0 +1,22 @@
+using System;
+using System.Linq;
+using Autodesk.Revit.DB;
+using System.Runtime.CompilerServices;
+
+namespace TELBEZO.Hive.Cms.Revit.Extensions
+{
+    internal static class FamilyExtensions
+    {
+        /// <summary>
+        /// Returns the first symbol of the family in id order, or null when the family has no
+        /// symbols.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static FamilySymbol BuildInFamilySymbol(this Family a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            return a.GetFamilySymbolIds().Select(id => a.Document.GetElement(id) as FamilySymbol).FirstOrDefault();
+        }
+    }
+}

@@ -1,0 +1,356 @@
+using Autodesk.Revit.DB;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+
+namespace TELBEZO.Hive.Cms.Revit.Extensions
+{
+    internal static class ViewExtensions
+    {
+        /// <summary>
+        /// A schedule cannot be previewed directly, so it is placed on a temporary sheet whose
+        /// preview is taken, and the sheet is then deleted. Templates give null.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Bitmap GetPreviewThumbnail(this ViewSchedule a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            if (a.IsTemplate)
+                return null;
+
+            ViewSheet newSheet = null;
+            using (Transaction trans = new Transaction(a.Document))
+            {
+                trans.Start("Create ViewSheet");
+
+                try
+                {
+                    // An invalid title block id creates the sheet without a title block.
+                    newSheet = ViewSheet.Create(a.Document, ElementId.InvalidElementId);
+                    ScheduleSheetInstance.Create(a.Document, newSheet.Id, a.Id, XYZ.Zero);
+
+                    trans.Commit();
+                }
+                catch
+                {
+                    if (trans.HasStarted())
+                        trans.RollBack();
+                    throw;
+                }
+            }
+
+            // The preview is read after the first transaction commits, so the sheet and schedule
+            // instance exist in the document.
+            var previewThumbnail = newSheet.GetPreviewThumbnail();
+
+            using (Transaction trans = new Transaction(a.Document))
+            {
+                trans.Start("Delete ViewSheet");
+
+                try
+                {
+                    // Deleting the sheet also removes the schedule instance placed on it, leaving
+                    // the model as before apart from the undo history.
+                    a.Document.Delete(newSheet.Id);
+
+                    trans.Commit();
+                }
+                catch
+                {
+                    if (trans.HasStarted())
+                        trans.RollBack();
+                    throw;
+                }
+            }
+
+            return previewThumbnail;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static Bitmap GetPreviewThumbnail(this View a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            if (a.IsTemplate)
+                return null;
+
+            Bitmap thnBitmap = null;
+
+            // A fresh random folder under the temp path keeps the export apart from other files,
+            // so the first PNG found there is this view's image.
+            var baseDirectory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                Directory.CreateDirectory(baseDirectory);
+
+                // The exporter adds its own suffix and extension to this base name, which is why
+                // the file is looked up by pattern afterwards.
+                var imageName = Path.Combine(baseDirectory, Path.GetFileNameWithoutExtension("preview"));
+
+                var imgOptions = new ImageExportOptions
+                {
+                    FilePath = imageName,
+                    ExportRange = ExportRange.SetOfViews,
+                    HLRandWFViewsFileType = ImageFileType.PNG,
+                    ShadowViewsFileType = ImageFileType.PNG,
+                    PixelSize = 512,
+                    FitDirection = FitDirectionType.Horizontal,
+                    ShouldCreateWebSite = false,
+                    ZoomType = ZoomFitType.FitToPage,
+                    ImageResolution = ImageResolution.DPI_72
+                };
+                imgOptions.SetViewsAndSheets(new List<ElementId>() { a.Id });
+                a.Document.ExportImage(imgOptions);
+
+                // No PNG found leaves the result null instead of throwing.
+                imageName = Directory.GetFiles(baseDirectory, "*.png").FirstOrDefault();
+
+                if (!string.IsNullOrWhiteSpace(imageName) && File.Exists(imageName))
+                {
+                    using (var tempBitmap = new Bitmap(imageName))
+                    {
+                        // The bitmap is copied so the file handle is released before the folder is
+                        // deleted.
+                        thnBitmap = new Bitmap(tempBitmap);
+                    }
+                }
+            }
+            finally
+            {
+                // Cleanup failures are swallowed so they never hide the export result or an
+                // earlier exception.
+                try
+                {
+                    if (Directory.Exists(baseDirectory))
+                    {
+                        Directory.Delete(baseDirectory, true);
+                    }
+                }
+                catch
+                {
+                    // ignored
+                }
+            }
+
+            return thnBitmap;
+        }
+
+        /// <summary>
+        /// The view is copied first, then its line work is copied view-to-view, because copying the
+        /// view alone does not bring its view-specific elements.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static ElementId CopyTo(this ViewDrafting a, Document d, CopyPasteOptions co)
+        {
+            // Single throws if the copy yields anything other than exactly one id.
+            var groupId = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a.Document, new List<ElementId> { a.Id }, d, Autodesk.Revit.DB.Transform.Identity, co).Single();
+
+            var c = d.GetElement(groupId) as ViewDrafting;
+            // If the copied element is not a drafting view, the line work is skipped and only the
+            // view id is returned.
+            if (c != null)
+            {
+                var ids = a.GetCurveIds();
+                Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a, ids, c, Autodesk.Revit.DB.Transform.Identity, co);
+            }
+
+            return groupId;
+        }
+
+        /// <summary>
+        /// Everything happens inside a transaction that is always rolled back, so the returned id
+        /// refers to an element that no longer exists afterwards.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static ElementId CopyTo(this ViewDrafting a, Document destinationDocument, Document buildInDocument, CopyPasteOptions cpo)
+        {
+            ElementId result = null;
+
+            using (Transaction t = new Transaction(destinationDocument))
+            {
+                t.Start("Copy Drafting View");
+
+                // The subtransaction is opened on buildInDocument, which only works when that is
+                // the same document as destinationDocument, since a subtransaction needs an open
+                // transaction on its own document.
+                using (SubTransaction s = new SubTransaction(buildInDocument))
+                {
+                    s.Start();
+                    result = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a.Document, new List<ElementId> { a.Id }, buildInDocument, Autodesk.Revit.DB.Transform.Identity, cpo).Single();
+
+                    var c = buildInDocument.GetElement(result) as ViewDrafting;
+                    if (c != null)
+                    {
+                        var ids = a.GetCurveIds();
+                        Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a, ids, c, Autodesk.Revit.DB.Transform.Identity, cpo);
+                    }
+                    s.Commit();
+                }
+                t.RollBack();
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Collects the elements of the drafting view that have a valid category other than Invisible Lines,
+        /// leaving out the DetailLines returned by GetHiddenLinesIds.
+        /// </summary>
+        /// <returns>The list of element Ids.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static List<ElementId> GetCurveIds(this ViewDrafting a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            var collector =
+                new FilteredElementCollector(a.Document, a.Id);
+
+            // Each filter is inverted: the first drops elements with no category, the second drops
+            // Invisible Lines.
+            var eCat = new ElementCategoryFilter(ElementId.InvalidElementId, true);
+            var bCat = new ElementCategoryFilter(BuiltInCategory.OST_InvisibleLines, true);
+            var filter = new LogicalAndFilter(eCat, bCat); //the categories need to be valid and not invisible lines
+            collector.WherePasses(filter);
+
+            var visibleElementIds = collector.ToElementIds().ToList();
+
+            var hiddenElementIds = GetHiddenLinesIds(a).ToList();
+
+            // Except also removes duplicate ids from the visible list.
+            if (hiddenElementIds.Any())
+            {
+                return visibleElementIds.Except(hiddenElementIds).ToList();
+            }
+
+            return visibleElementIds;
+        }
+
+        /// <summary>
+        /// Collects the DetailLines of the drafting view with Category Lines whose visibility is not Invisible
+        /// and returns their Ids in a List.
+        /// </summary>
+        /// <returns>The list of DetailLine Ids</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static List<ElementId> GetHiddenLinesIds(this ViewDrafting a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            var detailLines = new List<ElementId>();
+            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
+
+            foreach (var item in detailCurves)
+            {
+                // Only DetailLine instances are taken, so other curve elements in the Lines
+                // category never reach the result.
+                if (item is DetailLine detailLine && detailLine.GeometryCurve.Visibility != Visibility.Invisible)
+                    detailLines.Add(detailLine.Id);
+            }
+
+            return detailLines;
+        }
+
+        /// <summary>
+        /// Collects the DetailLines of the drafting view with Category Lines whose visibility is Invisible
+        /// and returns their Ids in a List.
+        /// </summary>
+        /// <returns>The list of DetailLine Ids</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static List<ElementId> GetHiddenLineIds(this ViewDrafting a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            var detailLines = new List<ElementId>();
+            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
+
+            foreach (var item in detailCurves)
+            {
+                if (item is DetailLine detailLine && detailLine.GeometryCurve.Visibility == Visibility.Invisible)
+                    detailLines.Add(detailLine.Id);
+            }
+
+            return detailLines;
+        }
+
+        /// <summary>
+        /// Collects the DetailCurves of the drafting view with Category Invisible Lines that are not marked
+        /// as not visible in view, and returns their Ids in a List.
+        /// </summary>
+        /// <returns>The list of DetailCurve Ids</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static List<ElementId> GetInvisibleLineIds(this ViewDrafting a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            var detailLines = new List<ElementId>();
+            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_InvisibleLines);
+
+            foreach (var item in detailCurves)
+            {
+                if (item is DetailCurve detailLine && detailLine.GeometryCurve.Visibility != Visibility.NotVisibleInView)
+                    detailLines.Add(detailLine.Id);
+            }
+
+            return detailLines;
+        }
+
+        /// <summary>
+        /// Verifies that every view placed on the sheet is a drafting view, a rendering or a legend.
+        /// </summary>
+        /// <returns>True if all placed views are drafting views, renderings or legends, false otherwise.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static bool CheckHasView(this ViewSheet a)
+        {
+            // A null sheet counts as not acceptable.
+            if (a == null)
+            {
+                return false;
+            }
+
+            var placedViewIds = a.GetAllPlacedViews();
+
+            foreach (var id in placedViewIds)
+            {
+                // The cast throws if a placed id does not resolve to a View.
+                var view = (View)a.Document.GetElement(id);
+                if (view.ViewType != ViewType.DraftingView && view.ViewType != ViewType.Rendering && view.ViewType != ViewType.Legend)
+                {
+                    return false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Verifies the view is a regular view (not a sheet or view template) or is a sheet whose placed views
+        /// are all drafting views, renderings or legends.
+        /// </summary>
+        /// <returns>True if a regular view or such a sheet, false otherwise.</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool CheckIsAcceptableToCreateThumbnail(this View a)
+        {
+            if (a == null)
+            {
+                return false;
+            }
+
+            if (a.IsTemplate)
+            {
+                return false;
+            }
+
+            // A sheet with no placed views passes, since the loop in CheckHasView then returns
+            // true.
+            if (a is ViewSheet viewSheet)
+            {
+                return viewSheet.CheckHasView();
+            }
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.ComponentModel;
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Enums
+{
+    /// <summary>
+    /// Description attributes give the display text; the member names themselves are not shown to
+    /// users.
+    /// </summary>
+    public enum StyleType
+    {
+        [Description("Style")]
+        Object,
+
+        [Description("Label Style")]
+        Label,
+
+        [Description("Table Style")]
+        Table,
+
+        [Description("Band Style")]
+        Band,
+    }
+}

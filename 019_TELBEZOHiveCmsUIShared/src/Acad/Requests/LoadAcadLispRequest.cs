@@ -1,0 +1,57 @@
+using System;
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
+{
+    /// <summary>
+    /// Script load request whose FunctionName is kept only when the script file defines that
+    /// function; otherwise it stays empty.
+    /// </summary>
+    public class LoadAcadLispRequest : LoadAcadCoreRequest
+    {
+        #region public properties
+
+        public string FunctionName { get; set; }
+
+        #endregion
+
+        #region constructors
+        public LoadAcadLispRequest(string filePath, string funtionName, string commandString)
+            : base(filePath, commandString)
+        {
+            // The base constructor has already set FilePath, which DoesFunctionExist reads.
+            FunctionName = string.Empty;
+
+            if (DoesFunctionExist(funtionName))
+            {
+                FunctionName = funtionName;
+            }
+        }
+
+        #endregion
+
+        #region private methods
+
+        /// <summary>
+        /// Looks for the text "(defun name (" in the file, ignoring case. Any read failure, such as
+        /// a missing file or null path, counts as not found.
+        /// </summary>
+        private bool DoesFunctionExist(string functionName)
+        {
+            int position = -1;
+
+            try
+            {
+                // Carriage returns are dropped before the search, so Windows and Unix line endings
+                // are treated alike.
+                var fileText = System.IO.File.ReadAllText(this.FilePath).Replace("\r", "");
+                var testString = "(defun " + functionName + " (";
+                position = fileText.IndexOf(testString, 0, StringComparison.InvariantCultureIgnoreCase);
+            }
+            catch
+            { }
+
+            return position != -1;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+using TELBEZO.Hive.Cms.UI.Shared.Helpers;
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Models
+{
+	/// <summary>
+	/// Details of one catalogued design file, including its raw bytes, preview image and key-value
+	/// properties.
+	/// </summary>
+	public class ContentData
+	{
+		private string _name;
+
+		private string _filePath;
+
+		private long _fileSizeInBytes;
+
+		private DateTime _fileCreatedAt;
+
+		private DateTime _fileModifiedAt;
+
+		private byte[] _fileBytes;
+
+		private byte[] _previewImageBytes;
+
+		/// <summary>
+		/// Readonly and set by every constructor, so Properties is never null. Callers add items to
+		/// this list rather than replacing it.
+		/// </summary>
+		private readonly List<ContentPropertyData> _properties;
+
+		public string Name
+		{
+			get { return _name; }
+			set { _name = value; }
+		}
+
+		public string FilePath
+		{
+			get { return _filePath; }
+			set { _filePath = value; }
+		}
+
+		public long FileSizeInBytes
+		{
+			get { return _fileSizeInBytes; }
+			set { _fileSizeInBytes = value; }
+		}
+
+		public DateTime FileCreatedAt
+		{
+			get { return _fileCreatedAt; }
+			set { _fileCreatedAt = value; }
+		}
+
+		public DateTime FileModifiedAt
+		{
+			get { return _fileModifiedAt; }
+			set { _fileModifiedAt = value; }
+		}
+
+		public byte[] FileBytes
+		{
+			get { return _fileBytes; }
+			set { _fileBytes = value; }
+		}
+
+		public byte[] PreviewImageBytes
+		{
+			get { return _previewImageBytes; }
+			set { _previewImageBytes = value; }
+		}
+
+		/// <summary>
+		/// Returns the live list, so changes made through it change this object.
+		/// </summary>
+		public List<ContentPropertyData> Properties
+		{
+			get { return _properties; }
+		}
+
+		public ContentData()
+		{
+			_properties = new List<ContentPropertyData>();
+		}
+
+		/// <summary>
+		/// The byte arrays are stored as passed, and either may be null. The file size is not
+		/// derived from fileBytes.
+		/// </summary>
+		public ContentData(string name, string filePath, long fileSizeInBytes, DateTime fileCreatedAt, DateTime fileModifiedAt, byte[] fileBytes, byte[] previewImageBytes)
+		{
+			_properties = new List<ContentPropertyData>();
+			Name = name;
+			FilePath = filePath;
+			FileSizeInBytes = fileSizeInBytes;
+			FileCreatedAt = fileCreatedAt;
+			FileModifiedAt = fileModifiedAt;
+			FileBytes = fileBytes;
+			PreviewImageBytes = previewImageBytes;
+		}
+	}
+}

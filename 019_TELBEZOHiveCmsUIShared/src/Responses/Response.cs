@@ -1,0 +1,11 @@
+namespace TELBEZO.Hive.Cms.UI.Shared.Responses
+{
+    /// <summary>
+    /// Result returned for a request: its outcome type plus an optional message.
+    /// </summary>
+    public class Response
+    {
+        public ResponseType Type { get; set; }
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
+{
+    /// <summary>
+    /// Request to load a family file into the model, optionally placing an instance afterwards.
+    /// </summary>
+    public class LoadRevitFamilyRequest
+    {
+        public string FamilyName { get; set; }
+        public string FamilyFilePath { get; set; }
+        public bool ReloadFamily { get; set; }
+        public bool PromptFamilyInstancePlacement { get; set; }
+        public List<string> FamilyTypesToLoad { get; set; }
+
+
+        public LoadRevitFamilyRequest()
+        {
+            FamilyTypesToLoad = new List<string>();
+        }
+
+
+        public LoadRevitFamilyRequest(string familyName, string familyFilePath, bool reloadFamily, 
+                                      bool promptFamilyInstancePlacement, List<string> familyTypesToLoad = null)
+        {
+            FamilyTypesToLoad = new List<string>();
+
+            FamilyName = familyName;
+            FamilyFilePath = familyFilePath;
+            ReloadFamily = reloadFamily;
+            PromptFamilyInstancePlacement = promptFamilyInstancePlacement;
+            // A null list is replaced with an empty one, so FamilyTypesToLoad is never null after
+            // construction; the assignment above is overwritten here.
+            FamilyTypesToLoad = familyTypesToLoad ?? new List<string>();
+        }
+    }
+}

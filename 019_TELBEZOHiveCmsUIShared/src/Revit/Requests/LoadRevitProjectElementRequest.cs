@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
+{
+    /// <summary>
+    /// Request to bring an element from another project file into the model, optionally placing it.
+    /// </summary>
+    public class LoadRevitProjectElementRequest
+    {
+        public int ElementId { get; set; }
+        public string ElementName { get; set; }
+        public string SourceProjectFilePath { get; set; }
+        public bool ReloadElement { get; set; }
+        public bool PromptInstancePlacement { get; set; }
+        public List<int> ElementIdsToExclude { get; set; }
+        public bool DeleteElementAfterPlacement { get; set; }
+
+
+        /// <summary>
+        /// Both constructors start ElementIdsToExclude as an empty list, so callers can add to it
+        /// without a null check.
+        /// </summary>
+        public LoadRevitProjectElementRequest()
+        {
+            ElementIdsToExclude = new List<int>();
+        }
+
+
+        /// <summary>
+        /// ElementIdsToExclude and DeleteElementAfterPlacement are not set here; set them through
+        /// the properties.
+        /// </summary>
+        public LoadRevitProjectElementRequest(int elementId, string elementName, string sourceProjectFilePath, 
+                                              bool reloadElement, bool promptInstancePlacement)
+        {
+            ElementIdsToExclude = new List<int>();
+
+            ElementId = elementId;
+            ElementName = elementName;
+            SourceProjectFilePath = sourceProjectFilePath;
+            ReloadElement = reloadElement;
+            PromptInstancePlacement = promptInstancePlacement;
+        }        
+    }
+}

@@ -1,0 +1,34 @@
+namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
+{
+    /// <summary>
+    /// Request to process a family file, with optional preview image generation.
+    /// </summary>
+    public class ProcessRevitFamilyRequest
+    {
+        public string FilePath { get; set; }
+        public bool GeneratePreviewImage { get; set; }
+        public string PreviewGeneratorSettings { get; set; }
+        /// <summary>
+        /// Message is not set by either constructor.
+        /// </summary>
+        public string Message { get; set; }
+
+
+        public ProcessRevitFamilyRequest()
+        {
+            
+        }
+
+
+        /// <summary>
+        /// The preview flag parameter is stored in GeneratePreviewImage under a shorter name.
+        /// </summary>
+        public ProcessRevitFamilyRequest(string filePath, bool generatePreviewImageWithTelbezoGenerator, 
+                                         string previewGeneratorSettings)
+        {
+            FilePath = filePath;
+            GeneratePreviewImage = generatePreviewImageWithTelbezoGenerator;
+            PreviewGeneratorSettings = previewGeneratorSettings;
+        }
+    }
+}
