@@ -62,6 +62,21 @@ namespace TELBEZO.Account.WebAPI.Client
             return this.BuildUri(null, inputParameters);
         }
 
+        internal string BuildUrl(ICollection<string> servicePath)
+        {
+            return this.BuildUri(servicePath);
+        }
+
+        internal string BuildRequestUri(ICollection<string> servicePath)
+        {
+            return this.BuildUri(servicePath);
+        }
+
+        internal string JoinAsQueryString(ICollection<string> servicePath, IDictionary<string, string> inputParameters = null)
+        {
+            return this.BuildUri(servicePath, inputParameters);
+        }
+
         /// <summary>
         /// Returns the Uri for this service plus the variable list of strings appended to it.
         /// </summary>

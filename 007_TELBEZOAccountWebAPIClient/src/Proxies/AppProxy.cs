@@ -12,6 +12,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
     // ReSharper disable once ClassNeverInstantiated.Global
     public class AppProxy : ProxyBase
     {
+        public AppProxy(string key, string baseUri, System.Guid userId)
+            : base(key, baseUri, userId)
+        {
+        }
+
         /// <summary>
         /// Returns the current version of the application.
         /// </summary>

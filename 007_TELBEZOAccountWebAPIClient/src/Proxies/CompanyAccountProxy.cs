@@ -17,6 +17,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
 	/// </summary>
 	public class CompanyAccountProxy : ProxyBase
 	{
+		public CompanyAccountProxy(string key, string baseUri, Guid userId)
+			: base(key, baseUri, userId)
+		{
+		}
+
 		public async Task<CompanyAccount> GetByIdAsync(Guid companyId)
 		{
 			var uriParts = new List<string> { companyId.ToString() };

@@ -36,7 +36,7 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
             // A 404 is reported without reading the response body.
             if (response.StatusCode == HttpStatusCode.NotFound) { throw new TelbezoAccountException("The requested resource does not exist."); }
 
-            if (response.Content.Headers.ContentType.MediaType == "text/html; charset=utf-8") { throw new Exception(response.Content.ReadAsStringAsync().Result); }
+            if (response.Content.Headers.ContentType.MediaType == "text/html") { throw new Exception(response.Content.ReadAsStringAsync().Result); }
 
             var errorMessage = response.Content.ReadAsAsync<TELBEZOAccountErrorMessage>().Result;
 

@@ -15,6 +15,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
     /// </summary>
     public class UserAccountProxy : ProxyBase
     {
+        public UserAccountProxy(string key, string baseUri, Guid userId)
+            : base(key, baseUri, userId)
+        {
+        }
+
         #region Get
 
         /// <summary>

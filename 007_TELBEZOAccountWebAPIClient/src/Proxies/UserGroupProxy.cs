@@ -14,6 +14,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
     /// </summary>
     public class UserGroupProxy : ProxyBase
     {
+        public UserGroupProxy(string key, string baseUri, Guid userId)
+            : base(key, baseUri, userId)
+        {
+        }
+
         public async Task<UserGroup> GetByIdAsync(Guid userGroupId)
         {
             var allPathSegments = new List<string>
