@@ -48,7 +48,7 @@ namespace TELBEZO.Hive.Cms.Acad
             // The port is derived from this process id, so the address sent to the client matches
             // the one the web service listens on.
             _ProcessId = Process.GetCurrentProcess().Id;
-            _PortId = ProcessToPortConverter.GetPort(_ProcessId);
+            _PortId = HiveCmsServiceHelper.ProcessToPortConverter(_ProcessId);
             try
             {
                 File.AppendAllText(logFile, $"{DateTime.Now} : Commands - WebApp.Starting  Process:{_ProcessId}\r\n");

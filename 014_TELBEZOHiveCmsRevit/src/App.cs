@@ -122,7 +122,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			int currentProcessId = Process.GetCurrentProcess().Id;
 			// The port is derived from the process id, so each running instance listens on its own
 			// port and callers can locate it by process.
-			hostPort = ProcessToPortConverter.GetPort(currentProcessId);
+			hostPort = TELBEZO.Hive.Cms.UI.Shared.HiveCmsServiceHelper.ProcessToPortConverter(currentProcessId);
 			try {
 
 				File.AppendAllText(Common.perfLog, $"{DateTime.Now} Starting WebApp. Process ID: {currentProcessId}{Environment.NewLine}");

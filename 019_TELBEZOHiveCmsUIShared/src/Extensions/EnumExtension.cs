@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-using TELBEZO.Hive.Cms.UI.Shared.Helpers;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Extensions
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-using TELBEZO.Hive.Cms.UI.Shared.Helpers;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Models
 {

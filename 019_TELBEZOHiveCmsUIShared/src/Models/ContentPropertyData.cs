@@ -1,4 +1,3 @@
-using TELBEZO.Hive.Cms.UI.Shared.Helpers;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Models
 {

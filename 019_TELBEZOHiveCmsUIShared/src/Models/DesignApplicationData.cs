@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using TELBEZO.Hive.Cms.UI.Shared.Helpers;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using TELBEZO.Hive.Cms.UI.Shared.Helpers;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Models
 {

@@ -1,0 +1,6 @@
+namespace TELBEZO.Hive.Cms.Shared.Acad.Models
+{
+    public class AssemblyInsertData
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace TELBEZO.Hive.Cms.Shared.Models
+{
+    /// <summary>
+    /// The kind of document open in a design application.
+    /// </summary>
+    public enum DocumentType
+    {
+        Undefined
+    }
+}

@@ -1,0 +1,6 @@
+namespace TELBEZO.Hive.Cms.Shared.Revit.Models
+{
+    public class RevitCategory
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace TELBEZO.Util.LoggingTools
+{
+    public enum SeverityLevel
+    {
+        Error,
+        Warning
+    }
+}
