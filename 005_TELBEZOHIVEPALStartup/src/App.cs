@@ -264,7 +264,7 @@ namespace TELBEZO.HIVE.PAL.Startup
                 LogToFile("PAL_Startup Log " + RevitVersion + " Started PAL_Startup", true);
 
                 string currentStartupFolder = Path.Combine(GetCommonAppDataFolder(), "Startup");
-                if (!File.Exists(currentStartupFolder))
+                if (!Directory.Exists(currentStartupFolder))
                 {
                     LogToFile(currentStartupFolder + " ACC sync folder is missing");
                     // Returns Succeeded even on early exit, so Revit keeps running without the

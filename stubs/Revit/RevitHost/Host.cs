@@ -1,0 +1,133 @@
+// Stand-in for the Revit host program, written for this project: it does the host's part for the add-ins and no more.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI;
+
+namespace RevitHost
+{
+    /// <summary>
+    /// One Revit session: the application, the add-ins loaded into it and the commands typed to it.
+    /// </summary>
+    public class Host
+    {
+        private readonly List<IExternalApplication> _addIns = new List<IExternalApplication>();
+
+        public Host(string versionNumber)
+        {
+            UIApplication = new UIApplication(new Application(versionNumber));
+            ControlledApplication = new UIControlledApplication(UIApplication);
+        }
+
+        public UIApplication UIApplication { get; }
+
+        public UIControlledApplication ControlledApplication { get; }
+
+        public TextWriter Log { get; set; } = TextWriter.Null;
+
+        /// <summary>
+        /// Loads the applications of a .addin manifest (its Assembly path is relative to the manifest), or every
+        /// IExternalApplication class of a dll, and calls OnStartup on each.
+        /// </summary>
+        public IList<(IExternalApplication Application, Result Result)> Load(string path)
+        {
+            var loaded = new List<(IExternalApplication, Result)>();
+            foreach (var entry in Entries(Path.GetFullPath(path)))
+            {
+                var assembly = Assembly.LoadFrom(entry.Key);
+                var types = entry.Value != null
+                    ? new[] { assembly.GetType(entry.Value, true) }
+                    : assembly.GetTypes().Where(t => typeof(IExternalApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface).ToArray();
+                foreach (var type in types)
+                {
+                    var application = (IExternalApplication)Activator.CreateInstance(type);
+                    var result = application.OnStartup(ControlledApplication);
+                    Log.WriteLine("OnStartup " + type.FullName + ": " + result);
+                    _addIns.Add(application);
+                    loaded.Add((application, result));
+                }
+            }
+            return loaded;
+        }
+
+        private static IEnumerable<KeyValuePair<string, string>> Entries(string path)
+        {
+            if (!path.EndsWith(".addin", StringComparison.OrdinalIgnoreCase))
+            {
+                return new[] { new KeyValuePair<string, string>(path, null) };
+            }
+            var folder = Path.GetDirectoryName(path);
+            return XElement.Load(path).Elements("AddIn")
+                .Where(a => (string)a.Attribute("Type") == "Application")
+                .Select(a => new KeyValuePair<string, string>(Path.Combine(folder, (string)a.Element("Assembly")), (string)a.Element("FullClassName")))
+                .ToList();
+        }
+
+        /// <summary>
+        /// An idle moment: raised external events run, then Idling is raised.
+        /// </summary>
+        public void Idle()
+        {
+            ExternalEvent.RunRaised(UIApplication);
+            UIApplication.RaiseIdling();
+        }
+
+        /// <summary>
+        /// Runs one typed command: open|new &lt;file&gt;, save, close, quit. Returns false on quit.
+        /// </summary>
+        public bool Execute(string line)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var argument = parts.Length > 1 ? parts[1].Trim() : null;
+            var active = UIApplication.ActiveUIDocument?.Document;
+            switch (parts[0].ToLowerInvariant())
+            {
+                case "":
+                    return true;
+                case "open":
+                    Log.WriteLine("opened " + UIApplication.OpenAndActivateDocument(argument).Document.PathName);
+                    return true;
+                case "new":
+                    Log.WriteLine("created " + UIApplication.Activate(UIApplication.Application.NewDocument(argument)).Document.PathName);
+                    return true;
+                case "save":
+                    active?.Save();
+                    Log.WriteLine(active == null ? "no document is open" : "saved " + active.PathName);
+                    return true;
+                case "close":
+                    active?.Close(false);
+                    UIApplication.Activate(UIApplication.Application.Documents.LastOrDefault());
+                    Log.WriteLine(active == null ? "no document is open" : "closed " + active.PathName);
+                    return true;
+                case "quit":
+                    Shutdown();
+                    return false;
+                default:
+                    Log.WriteLine("unknown command: " + line + " (open|new <file>, save, close, quit)");
+                    return true;
+            }
+        }
+
+        /// <summary>
+        /// Raises ApplicationClosing, closes the documents and calls OnShutdown on every add-in.
+        /// </summary>
+        public void Shutdown()
+        {
+            UIApplication.RaiseApplicationClosing();
+            foreach (var document in UIApplication.Application.Documents.ToList())
+            {
+                document.Close(false);
+            }
+            UIApplication.Activate(null);
+            foreach (var addIn in _addIns)
+            {
+                Log.WriteLine("OnShutdown " + addIn.GetType().FullName + ": " + addIn.OnShutdown(ControlledApplication));
+            }
+            _addIns.Clear();
+        }
+    }
+}

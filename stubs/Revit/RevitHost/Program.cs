@@ -1,0 +1,50 @@
+// Stand-in for the Revit host program, written for this project.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace RevitHost
+{
+    /// <summary>
+    /// RevitHost [--version 2026] &lt;add-in .addin or .dll&gt;... : loads the add-ins, then raises Idling about ten times a
+    /// second and runs the commands read from standard input (open|new &lt;file&gt;, save, close, quit; end of input quits).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int first = args.Length > 1 && args[0] == "--version" ? 2 : 0;
+            string version = first == 2 ? args[1] : "2026";
+            var host = new Host(version) { Log = Console.Out };
+            Console.WriteLine("Revit " + version + " stand-in");
+            for (int i = first; i < args.Length; i++)
+            {
+                host.Load(args[i]);
+            }
+
+            var commands = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) { commands.Add(line); }
+                commands.Add("quit");
+            }) { IsBackground = true }.Start();
+
+            while (true)
+            {
+                host.Idle();
+                if (commands.TryTake(out var command, 100))
+                {
+                    try
+                    {
+                        if (!host.Execute(command)) { return 0; }
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("error: " + e.Message);
+                    }
+                }
+            }
+        }
+    }
+}
