@@ -23,7 +23,48 @@ namespace Autodesk.Revit.ApplicationServices
 
         public string VersionNumber { get; }
 
+        public string VersionBuild => VersionNumber + "0000_0000";
+
+        public string SubVersionNumber => VersionNumber + ".0";
+
+        public Autodesk.Revit.ApplicationServices.LanguageType Language => LanguageType.English_USA;
+
+        public string AllUsersAddinsLocation => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Revit", "Addins", VersionNumber);
+
+        /// <summary>
+        /// The journal of this session: a file in the temp folder.
+        /// </summary>
+        public string RecordingJournalFilename { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "journal." + System.Diagnostics.Process.GetCurrentProcess().Id + ".txt");
+
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
+        public event EventHandler<DocumentOpeningEventArgs> DocumentOpening;
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged;
+        public event EventHandler<DocumentSavingEventArgs> DocumentSaving;
+        public event EventHandler<DocumentSavingAsEventArgs> DocumentSavingAs;
+        public event EventHandler<DocumentSavedAsEventArgs> DocumentSavedAs;
+        public event EventHandler<DocumentSynchronizingWithCentralEventArgs> DocumentSynchronizingWithCentral;
+        public event EventHandler<DocumentSynchronizedWithCentralEventArgs> DocumentSynchronizedWithCentral;
+        public event EventHandler<DocumentPrintingEventArgs> DocumentPrinting;
+        public event EventHandler<DocumentPrintedEventArgs> DocumentPrinted;
+
         public DocumentSet Documents => new DocumentSet(_documents);
+
+        public Creation.Application Create { get; } = new Creation.Application();
+
+        public string SharedParametersFilename { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The shared parameter file named by SharedParametersFilename; null when it is not set or does not exist.
+        /// </summary>
+        public DefinitionFile OpenSharedParameterFile() => File.Exists(SharedParametersFilename) ? new DefinitionFile(SharedParametersFilename) : null;
+
+        /// <summary>
+        /// The appearance assets of the open documents.
+        /// </summary>
+        public IList<DB.Visual.Asset> GetAssets(AssetType assetType) =>
+            assetType == AssetType.Appearance ? _documents.SelectMany(d => d.Elements.OfType<AppearanceAssetElement>()).Select(a => a.GetRenderingAsset()).ToList() : new List<DB.Visual.Asset>();
+
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing;
 
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
         public event EventHandler<DocumentCreatedEventArgs> DocumentCreated;
@@ -38,9 +79,17 @@ namespace Autodesk.Revit.ApplicationServices
             var open = _documents.FirstOrDefault(d => string.Equals(Path.GetFullPath(d.PathName), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase));
             if (open != null) { return open; }
             if (!File.Exists(fileName)) { throw new FileNotFoundException("The document does not exist.", fileName); }
+            DocumentOpening?.Invoke(this, new DocumentOpeningEventArgs(fileName, string.Equals(Path.GetExtension(fileName), ".rfa", StringComparison.OrdinalIgnoreCase) ? DocumentType.Family : DocumentType.Project));
             var document = DocumentFile.Read(this, fileName);
             _documents.Add(document);
             DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document));
+            return document;
+        }
+
+        public Document OpenDocumentFile(ModelPath modelPath, OpenOptions openOptions)
+        {
+            var document = OpenDocumentFile(ModelPathUtils.ConvertModelPathToUserVisiblePath(modelPath));
+            if (openOptions.DetachFromCentralOption != DetachFromCentralOption.DoNotDetach) { document.IsWorkshared = openOptions.DetachFromCentralOption == DetachFromCentralOption.DetachAndPreserveWorksets; }
             return document;
         }
 
@@ -61,9 +110,31 @@ namespace Autodesk.Revit.ApplicationServices
             _documents.Remove(document);
         }
 
-        internal void Saved(Document document)
+        internal void ProcessFailures(FailuresAccessor accessor)
         {
-            DocumentSaved?.Invoke(this, new DocumentSavedEventArgs(document));
+            FailuresProcessing?.Invoke(this, new FailuresProcessingEventArgs(accessor));
+        }
+
+        internal void Saving(Document document, bool saveAs)
+        {
+            if (saveAs) { DocumentSavingAs?.Invoke(this, new DocumentSavingAsEventArgs(document)); }
+            else { DocumentSaving?.Invoke(this, new DocumentSavingEventArgs(document)); }
+        }
+
+        internal void Saved(Document document, bool saveAs)
+        {
+            if (saveAs) { DocumentSavedAs?.Invoke(this, new DocumentSavedAsEventArgs(document)); }
+            else { DocumentSaved?.Invoke(this, new DocumentSavedEventArgs(document)); }
+        }
+
+        internal void Changed(Document document, ICollection<ElementId> added, ICollection<ElementId> deleted, ICollection<ElementId> modified)
+        {
+            DocumentChanged?.Invoke(this, new DocumentChangedEventArgs(document, added, deleted, modified));
+        }
+
+        internal void Initialized()
+        {
+            ApplicationInitialized?.Invoke(this, new ApplicationInitializedEventArgs());
         }
     }
 
@@ -81,10 +152,39 @@ namespace Autodesk.Revit.ApplicationServices
 
         public string VersionNumber => _application.VersionNumber;
 
+        public string VersionBuild => _application.VersionBuild;
+
+        public string SubVersionNumber => _application.SubVersionNumber;
+
+        public LanguageType Language => _application.Language;
+
+        public string AllUsersAddinsLocation => _application.AllUsersAddinsLocation;
+
+        public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized { add { _application.ApplicationInitialized += value; } remove { _application.ApplicationInitialized -= value; } }
+        public event EventHandler<DocumentOpeningEventArgs> DocumentOpening { add { _application.DocumentOpening += value; } remove { _application.DocumentOpening -= value; } }
+        public event EventHandler<DocumentChangedEventArgs> DocumentChanged { add { _application.DocumentChanged += value; } remove { _application.DocumentChanged -= value; } }
+        public event EventHandler<DocumentSavingEventArgs> DocumentSaving { add { _application.DocumentSaving += value; } remove { _application.DocumentSaving -= value; } }
+        public event EventHandler<DocumentSavingAsEventArgs> DocumentSavingAs { add { _application.DocumentSavingAs += value; } remove { _application.DocumentSavingAs -= value; } }
+        public event EventHandler<DocumentSavedAsEventArgs> DocumentSavedAs { add { _application.DocumentSavedAs += value; } remove { _application.DocumentSavedAs -= value; } }
+        public event EventHandler<DocumentSynchronizingWithCentralEventArgs> DocumentSynchronizingWithCentral { add { _application.DocumentSynchronizingWithCentral += value; } remove { _application.DocumentSynchronizingWithCentral -= value; } }
+        public event EventHandler<DocumentSynchronizedWithCentralEventArgs> DocumentSynchronizedWithCentral { add { _application.DocumentSynchronizedWithCentral += value; } remove { _application.DocumentSynchronizedWithCentral -= value; } }
+        public event EventHandler<DocumentPrintingEventArgs> DocumentPrinting { add { _application.DocumentPrinting += value; } remove { _application.DocumentPrinting -= value; } }
+        public event EventHandler<DocumentPrintedEventArgs> DocumentPrinted { add { _application.DocumentPrinted += value; } remove { _application.DocumentPrinted -= value; } }
+
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened { add { _application.DocumentOpened += value; } remove { _application.DocumentOpened -= value; } }
         public event EventHandler<DocumentCreatedEventArgs> DocumentCreated { add { _application.DocumentCreated += value; } remove { _application.DocumentCreated -= value; } }
         public event EventHandler<DocumentClosingEventArgs> DocumentClosing { add { _application.DocumentClosing += value; } remove { _application.DocumentClosing -= value; } }
         public event EventHandler<DocumentSavedEventArgs> DocumentSaved { add { _application.DocumentSaved += value; } remove { _application.DocumentSaved -= value; } }
+        public event EventHandler<FailuresProcessingEventArgs> FailuresProcessing { add { _application.FailuresProcessing += value; } remove { _application.FailuresProcessing -= value; } }
+    }
+}
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public enum LanguageType
+    {
+        Unknown = -1,
+        English_USA = 0
     }
 }
 

@@ -21,6 +21,25 @@ namespace Autodesk.Revit.Attributes
     }
 }
 
+namespace Autodesk.Revit.Attributes
+{
+    public enum RegenerationOption
+    {
+        Manual
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class RegenerationAttribute : Attribute
+    {
+        public RegenerationAttribute(RegenerationOption option)
+        {
+            Option = option;
+        }
+
+        public RegenerationOption Option { get; }
+    }
+}
+
 namespace Autodesk.Revit.Exceptions
 {
     /// <summary>
@@ -30,6 +49,17 @@ namespace Autodesk.Revit.Exceptions
     {
         public ModificationOutsideTransactionException()
             : base("Attempt to modify the model outside of transaction.")
+        {
+        }
+    }
+}
+
+namespace Autodesk.Revit.Exceptions
+{
+    public class ArgumentException : System.ArgumentException
+    {
+        public ArgumentException(string message)
+            : base(message)
         {
         }
     }

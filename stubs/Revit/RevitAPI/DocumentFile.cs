@@ -10,21 +10,34 @@ namespace Autodesk.Revit.DB
     /// <summary>
     /// The stand-in's own document file: XML holding the elements and their parameters, e.g.
     /// <code>
-    /// &lt;RevitDocument family="false"&gt;
-    ///   &lt;Element id="1" class="ElementType" name="Generic - 200mm"&gt;
-    ///     &lt;Parameter name="Width" storage="Double"&gt;0.656&lt;/Parameter&gt;
+    /// &lt;RevitDocument family="false" workshared="false" lengthUnit="Millimeters"&gt;
+    ///   &lt;Element id="7" class="Material" name="Concrete" category="OST_Materials"&gt;
+    ///     &lt;Parameter name="Transparency" storage="Integer"&gt;20&lt;/Parameter&gt;
     ///   &lt;/Element&gt;
+    ///   &lt;Element id="9" class="DetailLine" name="Line" type="3" view="5" /&gt;
     /// &lt;/RevitDocument&gt;
     /// </code>
-    /// "class" names a class of Autodesk.Revit.DB that derives from Element (Element when left out).
-    /// A parameter may be marked readonly="true"; an empty ElementId, Integer or Double parameter has no value.
+    /// "class" names a class of the stand-in (Autodesk.Revit.DB and its sub-namespaces) that derives from Element;
+    /// "category" a BuiltInCategory; "type", "view" and "group" the ids of the element's type, owner view and group.
+    /// A Ref child (&lt;Ref name="Family" id="3" /&gt;) links the element to another one (a symbol to its family, a
+    /// viewport to its view, a material to its assets).
+    /// A parameter may be marked readonly="true" or carry a shared parameter's guid; an empty ElementId, Integer or
+    /// Double parameter has no value. Colors are stored as "red,green,blue".
     /// </summary>
     internal static class DocumentFile
     {
         internal static Document Read(Application application, string path)
         {
             var root = XElement.Load(path);
-            var document = new Document(application, path, (bool?)root.Attribute("family") ?? false);
+            var document = new Document(application, path, (bool?)root.Attribute("family") ?? false)
+            {
+                IsWorkshared = (bool?)root.Attribute("workshared") ?? false,
+                LengthUnit = (string)root.Attribute("lengthUnit") ?? "Feet",
+                CentralPath = (string)root.Attribute("central"),
+                Worksets = root.Elements("Workset").Select(Workset.FromXml).ToList(),
+                Warnings = root.Elements("Warning").Select(FailureMessage.FromXml).ToList(),
+                Links = root.Elements("Link").ToList()
+            };
             Load(document, root);
             return document;
         }
@@ -38,14 +51,26 @@ namespace Autodesk.Revit.DB
         {
             return new XElement("RevitDocument",
                 new XAttribute("family", document.IsFamilyDocument),
+                new XAttribute("workshared", document.IsWorkshared),
+                new XAttribute("lengthUnit", document.LengthUnit),
+                document.CentralPath == null ? null : new XAttribute("central", document.CentralPath),
+                document.Worksets.Select(w => w.ToXml()),
+                document.Warnings.Select(w => w.ToXml()),
+                document.Links,
                 document.Elements.Select(e => new XElement("Element",
                     new XAttribute("id", e.Id.IntegerValue),
                     new XAttribute("class", e.GetType().Name),
                     new XAttribute("name", e.Name ?? string.Empty),
+                    e.CategoryValue == null ? null : new XAttribute("category", e.CategoryValue),
+                    e.TypeId == null ? null : new XAttribute("type", e.TypeId.IntegerValue),
+                    e.OwnerViewId == null ? null : new XAttribute("view", e.OwnerViewId.IntegerValue),
+                    e.GroupId == ElementId.InvalidElementId ? null : new XAttribute("group", e.GroupId.IntegerValue),
+                    e.Refs.Select(r => new XElement("Ref", new XAttribute("name", r.Key), new XAttribute("id", r.Value.IntegerValue))),
                     e.ParameterList.Select(p => new XElement("Parameter",
                         new XAttribute("name", p.Definition.Name),
                         new XAttribute("storage", p.StorageType),
                         p.IsReadOnly ? new XAttribute("readonly", true) : null,
+                        p.IsShared ? new XAttribute("guid", p.GUID) : null,
                         Format(p.RawValue))))));
         }
 
@@ -53,19 +78,35 @@ namespace Autodesk.Revit.DB
         {
             document.Elements = root.Elements("Element").Select(x =>
             {
-                var type = typeof(Element).Assembly.GetType("Autodesk.Revit.DB." + ((string)x.Attribute("class") ?? "Element"));
-                if (type == null || !typeof(Element).IsAssignableFrom(type)) { throw new FormatException("Unknown element class in " + x); }
+                string className = (string)x.Attribute("class") ?? "Element";
+                var type = typeof(Element).Assembly.GetTypes().FirstOrDefault(t => t.Name == className && typeof(Element).IsAssignableFrom(t));
+                if (type == null) { throw new FormatException("Unknown element class in " + x); }
                 var element = (Element)Activator.CreateInstance(type, true);
                 element.Id = new ElementId((int)x.Attribute("id"));
-                element.Name = (string)x.Attribute("name");
+                element.InitName((string)x.Attribute("name"));
+                element.CategoryValue = (string)x.Attribute("category");
+                element.TypeId = Id(x, "type");
+                element.OwnerViewId = Id(x, "view");
+                element.GroupId = Id(x, "group") ?? ElementId.InvalidElementId;
                 element.Document = document;
+                foreach (var reference in x.Elements("Ref")) { element.Refs[(string)reference.Attribute("name")] = new ElementId((int)reference.Attribute("id")); }
                 element.ParameterList.AddRange(x.Elements("Parameter").Select(p =>
                 {
                     var storage = (StorageType)Enum.Parse(typeof(StorageType), (string)p.Attribute("storage") ?? "String");
-                    return new Parameter(element, (string)p.Attribute("name"), storage, Parse(storage, p.Value), (bool?)p.Attribute("readonly") ?? false);
+                    return new Parameter(element, (string)p.Attribute("name"), storage, Parse(storage, p.Value), (bool?)p.Attribute("readonly") ?? false)
+                    {
+                        GUID = (Guid?)p.Attribute("guid") ?? Guid.Empty
+                    };
                 }));
                 return element;
             }).ToList();
+            document.LastId = Math.Max(document.LastId, document.Elements.Select(e => e.Id.IntegerValue).DefaultIfEmpty(0).Max());
+        }
+
+        private static ElementId Id(XElement element, string attribute)
+        {
+            var value = (int?)element.Attribute(attribute);
+            return value == null ? null : new ElementId(value.Value);
         }
 
         private static string Format(object value)
@@ -73,7 +114,7 @@ namespace Autodesk.Revit.DB
             return value is double d ? d.ToString("R", CultureInfo.InvariantCulture) : value?.ToString();
         }
 
-        private static object Parse(StorageType storage, string text)
+        internal static object Parse(StorageType storage, string text)
         {
             if (storage == StorageType.String) { return text; }
             if (string.IsNullOrEmpty(text) || storage == StorageType.None) { return null; }

@@ -104,9 +104,15 @@ namespace Autodesk.Revit.UI
 
     public class UIApplication
     {
+        internal readonly Dictionary<Document, List<ElementId>> OpenViews = new Dictionary<Document, List<ElementId>>();
+        internal readonly List<ElementType> PlacementRequests = new List<ElementType>();
+        internal readonly List<RevitCommandId> PostedCommands = new List<RevitCommandId>();
+        internal readonly List<IExternalApplication> LoadedApplications = new List<IExternalApplication>();
+
         internal UIApplication(Application application)
         {
             Application = application;
+            Application.DocumentClosing += (sender, e) => OpenViews.Remove(e.Document);
         }
 
         public Application Application { get; }
@@ -117,15 +123,58 @@ namespace Autodesk.Revit.UI
 
         public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing;
 
+        public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing;
+
+        public event EventHandler<ViewActivatingEventArgs> ViewActivating;
+
+        public event EventHandler<ViewActivatedEventArgs> ViewActivated;
+
+        /// <summary>
+        /// Asks Revit to run one of its commands after the add-in returns; the stand-in host reports the request.
+        /// </summary>
+        public void PostCommand(RevitCommandId commandId)
+        {
+            PostedCommands.Add(commandId);
+        }
+
+        internal void ChangeView(Document document, View from, View to, Action change)
+        {
+            ViewActivating?.Invoke(this, new ViewActivatingEventArgs(document, from, to));
+            change();
+            ViewActivated?.Invoke(this, new ViewActivatedEventArgs(document, from, to));
+        }
+
         public UIDocument OpenAndActivateDocument(string fileName)
         {
             return Activate(Application.OpenDocumentFile(fileName));
         }
 
+        public UIDocument OpenAndActivateDocument(ModelPath modelPath, OpenOptions openOptions, bool detachAndPrompt)
+        {
+            return Activate(Application.OpenDocumentFile(modelPath, openOptions));
+        }
+
+        /// <summary>
+        /// Makes the document the active one; its first view that is not a template opens when it has none open.
+        /// </summary>
         internal UIDocument Activate(Document document)
         {
+            if (document != null && !OpenViews.ContainsKey(document))
+            {
+                OpenViews[document] = new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>().Where(v => !v.IsTemplate).Take(1).Select(v => v.Id).ToList();
+            }
             ActiveUIDocument = document == null ? null : new UIDocument(document, this);
             return ActiveUIDocument;
+        }
+
+        /// <summary>
+        /// DialogBoxShowing is raised before a dialog shows; the result a handler sets is the dialog's answer.
+        /// </summary>
+        internal int? RaiseDialogBoxShowing()
+        {
+            var e = new DialogBoxShowingEventArgs();
+            DialogBoxShowing?.Invoke(this, e);
+            return e.Cancelled ? (int)TaskDialogResult.Cancel : e.Result;
         }
 
         internal void RaiseIdling()
@@ -144,19 +193,28 @@ namespace Autodesk.Revit.UI
     /// </summary>
     public class UIControlledApplication
     {
-        private readonly UIApplication _application;
+        // The name of this field is read by add-ins that reach the UIApplication through reflection.
+        private readonly UIApplication m_uiapp;
 
         internal UIControlledApplication(UIApplication application)
         {
-            _application = application;
+            m_uiapp = application;
             ControlledApplication = new ControlledApplication(application.Application);
         }
 
         public ControlledApplication ControlledApplication { get; }
 
-        public event EventHandler<IdlingEventArgs> Idling { add { _application.Idling += value; } remove { _application.Idling -= value; } }
+        public IList<IExternalApplication> LoadedApplications => m_uiapp.LoadedApplications.ToList();
 
-        public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing { add { _application.ApplicationClosing += value; } remove { _application.ApplicationClosing -= value; } }
+        public event EventHandler<ViewActivatingEventArgs> ViewActivating { add { m_uiapp.ViewActivating += value; } remove { m_uiapp.ViewActivating -= value; } }
+
+        public event EventHandler<ViewActivatedEventArgs> ViewActivated { add { m_uiapp.ViewActivated += value; } remove { m_uiapp.ViewActivated -= value; } }
+
+        public event EventHandler<IdlingEventArgs> Idling { add { m_uiapp.Idling += value; } remove { m_uiapp.Idling -= value; } }
+
+        public event EventHandler<ApplicationClosingEventArgs> ApplicationClosing { add { m_uiapp.ApplicationClosing += value; } remove { m_uiapp.ApplicationClosing -= value; } }
+
+        public event EventHandler<DialogBoxShowingEventArgs> DialogBoxShowing { add { m_uiapp.DialogBoxShowing += value; } remove { m_uiapp.DialogBoxShowing -= value; } }
     }
 
     public class UIDocument
@@ -170,6 +228,131 @@ namespace Autodesk.Revit.UI
         public Document Document { get; }
 
         public UIApplication Application { get; }
+
+        private List<ElementId> Views => Application.OpenViews[Document];
+
+        /// <summary>
+        /// The view opened last.
+        /// </summary>
+        public View ActiveView
+        {
+            get { return Views.Count == 0 ? null : Document.GetElement(Views[Views.Count - 1]) as View; }
+            set { RequestViewChange(value); }
+        }
+
+        public IList<UIView> GetOpenUIViews() => Views.Select(id => new UIView(this, id)).ToList();
+
+        public void RequestViewChange(View view)
+        {
+            Application.ChangeView(Document, ActiveView, view, () =>
+            {
+                Views.Remove(view.Id);
+                Views.Add(view.Id);
+                Document.ActiveViewId = view.Id;
+            });
+        }
+
+        public void RefreshActiveView()
+        {
+        }
+
+        /// <summary>
+        /// Asks the user to place an instance of the type; the stand-in host reports the request.
+        /// </summary>
+        public void PostRequestForElementTypePlacement(ElementType elementType)
+        {
+            Application.PlacementRequests.Add(elementType);
+        }
+    }
+
+    public class UIView
+    {
+        private readonly UIDocument _document;
+
+        internal UIView(UIDocument document, ElementId viewId)
+        {
+            _document = document;
+            ViewId = viewId;
+        }
+
+        public ElementId ViewId { get; }
+
+        public void Close()
+        {
+            _document.Application.OpenViews[_document.Document].Remove(ViewId);
+        }
+    }
+
+    public class ExternalCommandData
+    {
+        public UIApplication Application { get; set; }
+    }
+
+    public enum PostableCommand
+    {
+        Phases = 33000,
+        DesignOptions,
+        Worksets,
+        Materials
+    }
+
+    public class RevitCommandId
+    {
+        private RevitCommandId(int id)
+        {
+            Id = id;
+        }
+
+        public int Id { get; }
+
+        public static RevitCommandId LookupPostableCommandId(PostableCommand postableCommand) => new RevitCommandId((int)postableCommand);
+    }
+
+    public interface IExternalCommandAvailability
+    {
+        bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories);
+    }
+
+    [Flags]
+    public enum TaskDialogCommonButtons
+    {
+        None = 0,
+        Ok = 1,
+        Yes = 2,
+        No = 4,
+        Cancel = 8,
+        Retry = 16,
+        Close = 32
+    }
+
+    public enum TaskDialogResult
+    {
+        None = 0,
+        Ok = 1,
+        Cancel = 2,
+        Retry = 4,
+        Yes = 6,
+        No = 7,
+        Close = 8
+    }
+
+    /// <summary>
+    /// A message with buttons; the answer comes from a DialogBoxShowing handler that overrides it, else from the
+    /// host (RevitHost reads it from its input), else Cancel.
+    /// </summary>
+    public static class TaskDialog
+    {
+        internal static UIApplication Application;
+        internal static Func<string, TaskDialogResult> Answer;
+
+        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
+        {
+            var overridden = Application?.RaiseDialogBoxShowing();
+            if (overridden != null) { return (TaskDialogResult)overridden.Value; }
+            return Answer?.Invoke(title + ": " + mainInstruction + " [" + buttons + "]") ?? TaskDialogResult.Cancel;
+        }
+
+        public static TaskDialogResult Show(string title, string mainInstruction) => Show(title, mainInstruction, TaskDialogCommonButtons.Close);
     }
 }
 
@@ -181,5 +364,55 @@ namespace Autodesk.Revit.UI.Events
 
     public class ApplicationClosingEventArgs : EventArgs
     {
+    }
+
+    public class ViewActivatingEventArgs : EventArgs
+    {
+        internal ViewActivatingEventArgs(Document document, View currentActiveView, View newActiveView)
+        {
+            Document = document;
+            CurrentActiveView = currentActiveView;
+            NewActiveView = newActiveView;
+        }
+
+        public Document Document { get; }
+
+        public View CurrentActiveView { get; }
+
+        public View NewActiveView { get; }
+    }
+
+    public class ViewActivatedEventArgs : EventArgs
+    {
+        internal ViewActivatedEventArgs(Document document, View previousActiveView, View currentActiveView)
+        {
+            Document = document;
+            PreviousActiveView = previousActiveView;
+            CurrentActiveView = currentActiveView;
+        }
+
+        public Document Document { get; }
+
+        public View PreviousActiveView { get; }
+
+        public View CurrentActiveView { get; }
+    }
+
+    public class DialogBoxShowingEventArgs : EventArgs
+    {
+        internal int? Result { get; private set; }
+
+        internal bool Cancelled { get; private set; }
+
+        public bool OverrideResult(int resultCode)
+        {
+            Result = resultCode;
+            return true;
+        }
+
+        public void Cancel()
+        {
+            Cancelled = true;
+        }
     }
 }

@@ -21,7 +21,19 @@ namespace RevitHost
         {
             UIApplication = new UIApplication(new Application(versionNumber));
             ControlledApplication = new UIControlledApplication(UIApplication);
+            TaskDialog.Application = UIApplication;
+            TaskDialog.Answer = prompt =>
+            {
+                Log.WriteLine("dialog " + prompt);
+                var answer = ReadAnswer?.Invoke();
+                return Enum.TryParse(answer, true, out TaskDialogResult result) ? result : TaskDialogResult.Cancel;
+            };
         }
+
+        /// <summary>
+        /// Where a dialog's answer comes from (a TaskDialogResult name, e.g. "Yes"); without it dialogs answer Cancel.
+        /// </summary>
+        public Func<string> ReadAnswer { get; set; }
 
         public UIApplication UIApplication { get; }
 
@@ -48,6 +60,7 @@ namespace RevitHost
                     var result = application.OnStartup(ControlledApplication);
                     Log.WriteLine("OnStartup " + type.FullName + ": " + result);
                     _addIns.Add(application);
+                    UIApplication.LoadedApplications.Add(application);
                     loaded.Add((application, result));
                 }
             }
@@ -68,12 +81,25 @@ namespace RevitHost
         }
 
         /// <summary>
-        /// An idle moment: raised external events run, then Idling is raised.
+        /// Raised once the add-ins are loaded.
+        /// </summary>
+        public void Initialize()
+        {
+            UIApplication.Application.Initialized();
+        }
+
+        /// <summary>
+        /// An idle moment: raised external events run, then Idling is raised; the commands and placements that the
+        /// add-ins asked for are reported.
         /// </summary>
         public void Idle()
         {
             ExternalEvent.RunRaised(UIApplication);
             UIApplication.RaiseIdling();
+            foreach (var type in UIApplication.PlacementRequests) { Log.WriteLine("place an instance of " + type.Name); }
+            foreach (var command in UIApplication.PostedCommands) { Log.WriteLine("run command " + command.Id); }
+            UIApplication.PlacementRequests.Clear();
+            UIApplication.PostedCommands.Clear();
         }
 
         /// <summary>
@@ -128,6 +154,7 @@ namespace RevitHost
                 Log.WriteLine("OnShutdown " + addIn.GetType().FullName + ": " + addIn.OnShutdown(ControlledApplication));
             }
             _addIns.Clear();
+            UIApplication.LoadedApplications.Clear();
         }
     }
 }

@@ -8,6 +8,7 @@ namespace RevitHost
     /// <summary>
     /// RevitHost [--version 2026] &lt;add-in .addin or .dll&gt;... : loads the add-ins, then raises Idling about ten times a
     /// second and runs the commands read from standard input (open|new &lt;file&gt;, save, close, quit; end of input quits).
+    /// A dialog that an add-in shows takes the next line as its answer (Yes, No, Ok, Cancel...).
     /// </summary>
     public static class Program
     {
@@ -21,8 +22,10 @@ namespace RevitHost
             {
                 host.Load(args[i]);
             }
+            host.Initialize();
 
             var commands = new BlockingCollection<string>();
+            host.ReadAnswer = () => commands.Take();
             new Thread(() =>
             {
                 string line;

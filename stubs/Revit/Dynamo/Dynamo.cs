@@ -1,0 +1,62 @@
+// Stand-in for Dynamo for Revit, written for this project: not its code. Dynamo is an engine of its own; the
+// stand-in keeps the graph it is asked to open and counts the runs, and evaluates nothing.
+using System.Collections.Generic;
+using System.IO;
+using Autodesk.Revit.UI;
+
+namespace Dynamo.Models
+{
+    public class DynamoModel
+    {
+        public string CurrentFilePath { get; private set; }
+
+        public int RunCount { get; private set; }
+
+        public void OpenFileFromPath(string filePath, bool forceManualExecutionMode = false)
+        {
+            if (!File.Exists(filePath)) { throw new FileNotFoundException("The graph does not exist.", filePath); }
+            CurrentFilePath = filePath;
+        }
+
+        public void ForceRun()
+        {
+            RunCount++;
+        }
+    }
+}
+
+namespace Dynamo.Applications
+{
+    public class DynamoRevitCommandData
+    {
+        public UIApplication Application { get; set; }
+
+        public IDictionary<string, string> JournalData { get; set; }
+    }
+
+    public class RevitDynamoModel : Models.DynamoModel
+    {
+    }
+
+    public class DynamoRevit
+    {
+        public const string ShowUiKey = "ShowUiKey";
+        public const string AutomationModeKey = "AutomationModeKey";
+        public const string DynamoViewCommandFilePath = "DynamoViewCommandFilePath";
+        public const string ForceManualRunKey = "ForceManualRunKey";
+        public const string DynamoCommandDataBaseValueKey = "DynamoCommandDataBaseValueKey";
+        public const string UsingLibraryKey = "UsingLibraryKey";
+        public const string DynamoCommandDataBaseKey = "DynamoCommandDataBaseKey";
+
+        public static RevitDynamoModel RevitDynamoModel { get; private set; }
+
+        /// <summary>
+        /// Starts Dynamo in the Revit session (once), with the journal's settings.
+        /// </summary>
+        public Result ExecuteCommand(DynamoRevitCommandData commandData)
+        {
+            if (RevitDynamoModel == null) { RevitDynamoModel = new RevitDynamoModel(); }
+            return Result.Succeeded;
+        }
+    }
+}
