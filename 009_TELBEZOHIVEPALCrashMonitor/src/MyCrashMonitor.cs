@@ -1,4 +1,3 @@
-using TELBEZO.PAL.CCSettings;
 using TELBEZO.PAL.Shared;
 using Newtonsoft.Json;
 using System;
@@ -309,7 +308,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
             }
         }
 
-        private bool IsRevitProcessRunning()
+        internal bool IsRevitProcessRunning()
         {
             List<Process> processlist = new List<Process>(Process.GetProcesses());
 

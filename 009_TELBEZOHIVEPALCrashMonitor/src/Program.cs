@@ -167,8 +167,20 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
         {
         }
 
+        /// <summary>
+        /// Watches the CrashWatch folder while Revit runs; the posting program named by postSvc is not part of this build.
+        /// </summary>
         private static void RunApp(object jpath, object postSvc)
         {
+            using (var monitor = new MyCrashMonitor(Version, Common.PostMode == "MODE CLOUD"))
+            {
+                m_Monitor = monitor;
+                monitor.PropertyChanged += Monitor_PropertyChanged;
+                while (monitor.IsRevitProcessRunning())
+                {
+                    Thread.Sleep(1000);
+                }
+            }
         }
     }
 }

@@ -61,6 +61,7 @@ namespace TELBEZO.PAL.PosterConfig
         public FormMain(bool isCloud)
         {
             m_IsCloud = isCloud;
+            m_Settings = new ServiceSettings();
             m_Logger = new PALLogger();
 
             InitializeComponent();

@@ -17,16 +17,24 @@ namespace Program.Tests.Revit
         /// </summary>
         internal static string CopyPart(string partFolder, string assemblyName, string destination)
         {
-            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var root = testOutput;
-            while (!File.Exists(Path.Combine(root.FullName, "Program.sln"))) { root = root.Parent; }
-            var partOutput = Path.Combine(root.FullName, partFolder, "bin", testOutput.Parent.Name, testOutput.Name);
+            var partOutput = PartOutput(partFolder);
             Directory.CreateDirectory(destination);
             foreach (var extension in new[] { ".dll", ".addin" })
             {
                 File.Copy(Path.Combine(partOutput, assemblyName + extension), Path.Combine(destination, assemblyName + extension), true);
             }
             return Path.Combine(destination, assemblyName + ".addin");
+        }
+
+        /// <summary>
+        /// The build output folder of a part, in the configuration the tests are built in.
+        /// </summary>
+        internal static string PartOutput(string partFolder)
+        {
+            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var root = testOutput;
+            while (!File.Exists(Path.Combine(root.FullName, "Program.sln"))) { root = root.Parent; }
+            return Path.Combine(root.FullName, partFolder, "bin", testOutput.Parent.Name, testOutput.Name);
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests.Revit
 {
-    [Collection("Revit add-ins")]
+    [Collection("Process environment")]
     public class PalStartupTests
     {
         /// <summary>

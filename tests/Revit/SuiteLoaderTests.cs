@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Program.Tests.Revit
 {
-    [Collection("Revit add-ins")]
+    [Collection("Process environment")]
     public class SuiteLoaderTests
     {
         [Fact]
