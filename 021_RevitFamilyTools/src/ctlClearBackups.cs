@@ -9,7 +9,6 @@ using System.IO;
 using TELBEZO;
 using TELBEZO.Revit.SharedParametersFileTools;
 using TELBEZO.Revit.FileReader;
-using TELBEZO.Authentication.Shared;
 
 namespace RevitFamilyTools
 {

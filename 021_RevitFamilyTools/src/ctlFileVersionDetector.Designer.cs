@@ -36,6 +36,7 @@ namespace RevitFamilyTools
             this.buildDateDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.bsFileVersions = new System.Windows.Forms.BindingSource(this.components);
             this.m_oFileVersionsDS = new System.Data.DataSet();
+            this.m_oFileVersionsDS.Tables.Add("FileVersions").Columns.AddRange(new System.Data.DataColumn[] { new System.Data.DataColumn("ShortFileName"), new System.Data.DataColumn("FileName"), new System.Data.DataColumn("Version"), new System.Data.DataColumn("BuildDate") });
             this.btnDetectVersions = new System.Windows.Forms.Button();
             this.btnRefresh = new System.Windows.Forms.Button();
             ((System.ComponentModel.ISupportInitialize)(this.dgvRevitFiles)).BeginInit();
@@ -122,7 +123,6 @@ namespace RevitFamilyTools
             this.dgvRevitFiles.RowTemplate.Height = 24;
             this.dgvRevitFiles.Size = new System.Drawing.Size(908, 280);
             this.dgvRevitFiles.TabIndex = 1;
-            this.dgvRevitFiles.UseCompatibleTextRendering = true;
             // 
             // ShortFileName
             // 
@@ -160,7 +160,6 @@ namespace RevitFamilyTools
             // 
             this.bsFileVersions.DataMember = "FileVersions";
             this.bsFileVersions.DataSource = this.m_oFileVersionsDS;
-            this.bsFileVersions.Sort = "ShortFileName";
             // 
             // m_oFileVersionsDS
             // 
@@ -207,6 +206,8 @@ namespace RevitFamilyTools
             ((System.ComponentModel.ISupportInitialize)(this.dgvRevitFiles)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsFileVersions)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.m_oFileVersionsDS)).EndInit();
+            // Mono's BindingSource takes a sort only once it and its data set are initialized.
+            this.bsFileVersions.Sort = "ShortFileName";
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Data;
 using System.IO;
-using TELBEZO.RET.SharedParametersFileTools;
+using TELBEZO.Revit.SharedParametersFileTools;
 using TELBEZO.RET.Common;
 
 namespace RevitFamilyTools

@@ -13,7 +13,7 @@ namespace RevitFamilyTools
     using System.Globalization;
     using System.Windows.Forms;
 
-    internal class ctlGroupsGrid : UserControl
+    internal partial class ctlGroupsGrid : UserControl
     {
         private IContainer components = null;
         internal BindingSource m_bsGroups;
@@ -114,6 +114,8 @@ namespace RevitFamilyTools
             this.dgvGroups.ColumnHeadersDefaultCellStyle = style;
             this.dgvGroups.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
             this.dgvGroups.Columns.AddRange(new DataGridViewColumn[] { this.nameDataGridViewTextBoxColumn1, this.iDDataGridViewTextBoxColumn });
+            // A read-only grid has no new-row line; Mono shows one unless it is turned off.
+            this.dgvGroups.AllowUserToAddRows = false;
             this.dgvGroups.DataSource = this.m_bsGroups;
             DataGridViewCellStyle style3 = new DataGridViewCellStyle();
             style3.Alignment = DataGridViewContentAlignment.MiddleLeft;

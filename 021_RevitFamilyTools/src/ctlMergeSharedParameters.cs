@@ -15,7 +15,7 @@ namespace RevitFamilyTools
     /// Panel that loads a FROM and a TO shared parameters file, merges the selected FROM parameters
     /// into the TO set, shows the grouped result and any conflicts, and saves the merged set.
     /// </summary>
-    internal class ctlMergeSharedParameters : UserControl
+    internal partial class ctlMergeSharedParameters : UserControl
     {
 
         #region Member Variables
@@ -30,7 +30,7 @@ namespace RevitFamilyTools
         internal Button btnBrowseSaveTo;
         internal Label lblSaveTo;
         internal Button btnLoadFromParams;
-        internal DataGridView dgvParamsToMerge;
+        internal System.Windows.Forms.DataGridView dgvParamsToMerge;
         internal SplitContainer SplitContainer2;
         internal Button btnMergeAndPreview;
         internal Button btnInvertParamsToMerge;
@@ -70,7 +70,7 @@ namespace RevitFamilyTools
         private DataGridViewTextBoxColumn dataTypeDataGridViewTextBoxColumn;
         private CheckBox chkAppendMerged;
         private ToolTip toolTip1;
-        private ctlParameterConflicts ctlParameterConflicts1;
+        private ctlParameterConflictsGrids ctlParameterConflicts1;
         private ctlParametersGrid ctlParametersImported;
         private ctlGroupsGrid ctlGroupsGrid1;
         private CheckBox chkGenerateReport;

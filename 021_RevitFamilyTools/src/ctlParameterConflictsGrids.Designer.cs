@@ -75,6 +75,8 @@ namespace RevitFamilyTools
             this.mergeFromVisibleDataGridViewTextBoxColumn,
             this.MergeIntoUserModifiable,
             this.mergeIntoVisibleDataGridViewTextBoxColumn});
+            // No new-row line: under Mono a pending new row keeps rows merged later out of the grid.
+            this.dgvParameterConflicts.AllowUserToAddRows = false;
             this.dgvParameterConflicts.DataSource = this.m_bsParameterConflicts;
             this.dgvParameterConflicts.Location = new System.Drawing.Point(7, 32);
             this.dgvParameterConflicts.Name = "dgvParameterConflicts";

@@ -72,6 +72,8 @@ namespace RevitFamilyTools
             this.visibleDataGridViewTextBoxColumn,
             this.UserModifiable,
             this.gUIDDataGridViewTextBoxColumn});
+            // No new-row line: under Mono a pending new row keeps rows merged later out of the grid.
+            this.dgvParameters.AllowUserToAddRows = false;
             this.dgvParameters.DataSource = this.m_bsParameters;
             this.dgvParameters.Location = new System.Drawing.Point(7, 32);
             this.dgvParameters.Name = "dgvParameters";

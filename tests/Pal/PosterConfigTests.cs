@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using TELBEZO.PAL.CommonSettings;
@@ -16,31 +14,7 @@ namespace Program.Tests.Pal
     [Collection("Process environment")]
     public class PosterConfigTests
     {
-        /// <summary>
-        /// Answers each dialog the window opens and keeps the message boxes' texts.
-        /// </summary>
-        private sealed class Dialogs : IDisposable
-        {
-            private readonly System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer { Interval = 100 };
-            public readonly List<string> Shown = new List<string>();
-
-            public Dialogs(DialogResult answer)
-            {
-                _timer.Tick += (sender, e) =>
-                {
-                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
-                    {
-                        Shown.Add(dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) as string ?? dialog.GetType().Name);
-                        dialog.DialogResult = answer;
-                    }
-                };
-                _timer.Start();
-            }
-
-            public void Dispose() => _timer.Dispose();
-        }
-
-        private static T Control<T>(FormMain form, string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        private static T Control<T>(FormMain form, string name) => Dialogs.Field<T>(form, name);
 
         private static FormMain Open(bool isCloud)
         {
