@@ -35,17 +35,5 @@ namespace Program.Tests
         /// A field of a control or form, public or not.
         /// </summary>
         public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-
-        /// <summary>
-        /// Shows a control in a window, so that it has its handles as in the program.
-        /// </summary>
-        public static T Show<T>(T control) where T : Control
-        {
-            var form = new Form { Width = 1000, Height = 700 };
-            control.Dock = DockStyle.Fill;
-            form.Controls.Add(control);
-            form.Show();
-            return control;
-        }
     }
 }

@@ -10,26 +10,39 @@ using static Program.Tests.Dialogs;
 namespace Program.Tests.FamilyTools
 {
     /// <summary>
-    /// The tools of the Revit family tools window, under Xvfb: their buttons are clicked, and their dialogs answered,
-    /// as a user would.
+    /// The tools of the Revit family tools window, under Xvfb: the window is opened as the program opens it, the tools'
+    /// buttons are clicked, and their dialogs answered, as a user would.
     /// </summary>
     [Collection("Process environment")]
     public class FamilyToolsTests : IDisposable
     {
         private readonly string _oldConfig = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly string _folder = FamilyFiles.NewFolder();
+        private readonly frmMain _window;
 
         public FamilyToolsTests()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(_folder, "config"));
+            _window = new frmMain();
+            _window.Show();
         }
 
         public void Dispose()
         {
+            _window.Close();
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _oldConfig);
         }
 
         private static void Click(Control owner, string button) => Field<Button>(owner, button).PerformClick();
+
+        /// <summary>
+        /// Brings a tool's tab to the front.
+        /// </summary>
+        private static T Tab<T>(T tool) where T : Control
+        {
+            ((TabControl)tool.Parent.Parent).SelectedTab = (TabPage)tool.Parent;
+            return tool;
+        }
 
         [Fact]
         public void The_detector_reads_the_Revit_version_of_each_family_and_logs_it()
@@ -38,7 +51,7 @@ namespace Program.Tests.FamilyTools
             FamilyFiles.Family(Path.Combine(families, "Door.rfa"), "\0\u0004Worksharing: Not enabled\r\nFormat: 2021\r\nBuild: 20200826_1250(x64)\r\n");
             FamilyFiles.Family(Path.Combine(families, "sub", "Window.rfa"), "Format: 2019\r\nBuild: 20180328_1600(x64)\r\n");
             File.WriteAllText(Path.Combine(families, "Broken.rfa"), "not a compound file");
-            var detector = Show(new ctlFileVersionDetector());
+            var detector = _window.FileVersionDetector;
             var versions = Field<DataSet>(detector, "m_oFileVersionsDS").Tables[0];
 
             using (var dialogs = new Dialogs(DialogResult.OK))
@@ -86,8 +99,7 @@ namespace Program.Tests.FamilyTools
             {
                 File.WriteAllText(Path.Combine(project, name), "x");
             }
-            var backups = Show(new ctlClearBackups());
-            backups.Initialize();
+            var backups = Tab(_window.ClearBackups);
             backups.txtClearBackupsParentFolder.Text = project;
             Assert.Equal(new[] { "Door.001.rfa", "Model.012.rvt", "sub/Title.003.rte" }.Select(n => Path.Combine(project, n)), backups.clbRevitBackupFilesFound.Items.Cast<string>());
             Assert.Equal("Backup file(s) found:  3...", backups.lblRevitBackupFilesFound.Text);
@@ -119,8 +131,7 @@ namespace Program.Tests.FamilyTools
             string from = Path.Combine(_folder, "from.txt");
             string to = FamilyFiles.SharedParameters(Path.Combine(_folder, "to.txt"), "Identity", "Width:11111111-1111-1111-1111-111111111111:LENGTH", "Cost:22222222-2222-2222-2222-222222222222:NUMBER");
             FamilyFiles.SharedParameters(from, "Identity", "Fire Rating:33333333-3333-3333-3333-333333333333:TEXT", "Width:44444444-4444-4444-4444-444444444444:LENGTH");
-            var merge = Show(new ctlMergeSharedParameters());
-            merge.Initialize();
+            var merge = Tab(_window.MergeSharedParameters);
             merge.txtFromSharedParams.Text = from;
             merge.txtToSharedParams.Text = to;
 
