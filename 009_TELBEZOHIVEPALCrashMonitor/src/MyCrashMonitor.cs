@@ -298,11 +298,12 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                     m_Watcher.Error += new ErrorEventHandler(OnError);
                     m_Watcher.Created += new FileSystemEventHandler(OnCreated);
 
-                    // Begin watching.
-                    m_Watcher.EnableRaisingEvents = true;
                     m_Watcher.IncludeSubdirectories = false;
                     m_Watcher.NotifyFilter = NotifyFilters.LastAccess | NotifyFilters.LastWrite | NotifyFilters.FileName;
                     m_Watcher.Filter = "*.json";
+                    // Begin watching.
+                    // Last, after the filter: Mono applies a filter only when it is set before this.
+                    m_Watcher.EnableRaisingEvents = true;
                 }
 
             }
@@ -313,7 +314,8 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
             List<Process> processlist = new List<Process>(Process.GetProcesses());
 
             // Only exact process names match, so no extension and no case difference is allowed.
-            return processlist.Exists(p => p.ProcessName is "Revit" || p.ProcessName is "mstdn");
+            // Under Mono a process that ends while the list is read has no name left: it is not counted.
+            return processlist.Exists(p => { try { return p.ProcessName is "Revit" || p.ProcessName is "mstdn"; } catch (InvalidOperationException) { return false; } });
         }
 
         // Have To Restart Because DAMNED FILE WATCHER OF YOURS MIGHT LOOSE CONNECTION!

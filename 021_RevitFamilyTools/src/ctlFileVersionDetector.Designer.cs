@@ -57,7 +57,7 @@ namespace RevitFamilyTools
             // 
             // btnCopyGridToClipboard
             // 
-            this.btnCopyGridToClipboard.Location = new System.Drawing.Point(3, 320);
+            this.btnCopyGridToClipboard.Location = new System.Drawing.Point(249, 322);
             this.btnCopyGridToClipboard.Margin = new System.Windows.Forms.Padding(4);
             this.btnCopyGridToClipboard.Name = "btnCopyGridToClipboard";
             this.btnCopyGridToClipboard.Size = new System.Drawing.Size(176, 29);

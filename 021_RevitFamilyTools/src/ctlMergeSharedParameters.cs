@@ -142,6 +142,12 @@ namespace RevitFamilyTools
             // Create combined collection...
             m_oMergedSharedParams.LoadFromText(m_oToSharedParams.SerializeToText());
 
+            // Merge...
+            m_oParameterConflicts = new ParameterConflictCollection();
+            // Merge fills m_oParameterConflicts through ref. Its Count then decides whether the
+            // result can be saved.
+            m_oMergedSharedParams.Merge(m_oFromSharedParams, ref m_oParameterConflicts);
+
             if (chkAppendMerged.Checked)
             {
                 // Append mode sorts and displays a copy with duplicate entries disallowed.
@@ -167,12 +173,6 @@ namespace RevitFamilyTools
             }
 
             ctlGroupsGrid1.ExpandAllRows();
-
-            // Merge...
-            m_oParameterConflicts = new ParameterConflictCollection();
-            // Merge fills m_oParameterConflicts through ref. Its Count then decides whether the
-            // result can be saved.
-            m_oMergedSharedParams.Merge(m_oFromSharedParams, ref m_oParameterConflicts);
 
             if (m_oParameterConflicts.Count == 0)
             {
@@ -355,6 +355,9 @@ namespace RevitFamilyTools
                 else
                 {
                     this.ctlParametersImported.DataSource = m_oFromSharedParams.Parameters;
+                    // The parameters to merge: their Merge flags decide what the merge takes.
+                    m_bsParamsToMerge.DataSource = m_oFromSharedParams.Parameters;
+                    this.dgvParamsToMerge.DataSource = m_bsParamsToMerge;
                 }
             }
 

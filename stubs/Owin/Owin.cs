@@ -96,7 +96,9 @@ namespace Microsoft.Owin.Hosting
                 }
                 catch (Exception)
                 {
-                    context.Response.StatusCode = 500;
+                    // The listener may have answered and closed the response itself (Mono's 411 to a POST without a
+                    // length): then nothing is left to set, and the next request is served as usual.
+                    try { context.Response.StatusCode = 500; } catch (ObjectDisposedException) { }
                 }
                 finally
                 {

@@ -53,6 +53,8 @@ namespace Program.Tests.FamilyTools
             File.WriteAllText(Path.Combine(families, "Broken.rfa"), "not a compound file");
             var detector = _window.FileVersionDetector;
             var versions = Field<DataSet>(detector, "m_oFileVersionsDS").Tables[0];
+            var detect = Field<Button>(detector, "btnDetectVersions");
+            Assert.DoesNotContain(detector.Controls.Cast<Control>(), c => c != detect && c.Bounds.IntersectsWith(detect.Bounds));
 
             using (var dialogs = new Dialogs(DialogResult.OK))
             {
@@ -126,18 +128,25 @@ namespace Program.Tests.FamilyTools
         }
 
         [Fact]
-        public void Merging_shows_the_conflicts_then_saves_the_merged_file_and_its_report()
+        public void A_conflict_is_left_out_of_the_merge_then_the_merged_file_and_its_report_are_saved()
         {
-            string from = Path.Combine(_folder, "from.txt");
+            string from = FamilyFiles.SharedParameters(Path.Combine(_folder, "from.txt"), "Fire", "Fire Rating:33333333-3333-3333-3333-333333333333:TEXT",
+                "Cost:22222222-2222-2222-2222-222222222222:NUMBER", "Width:44444444-4444-4444-4444-444444444444:LENGTH");
             string to = FamilyFiles.SharedParameters(Path.Combine(_folder, "to.txt"), "Identity", "Width:11111111-1111-1111-1111-111111111111:LENGTH", "Cost:22222222-2222-2222-2222-222222222222:NUMBER");
-            FamilyFiles.SharedParameters(from, "Identity", "Fire Rating:33333333-3333-3333-3333-333333333333:TEXT", "Width:44444444-4444-4444-4444-444444444444:LENGTH");
             var merge = Tab(_window.MergeSharedParameters);
             merge.txtFromSharedParams.Text = from;
             merge.txtToSharedParams.Text = to;
+            // The buttons over the parameters to merge stand inside their panel.
+            foreach (var button in new[] { merge.btnSelectAllParamsToMerge, merge.btnDeselectAllParamsToMerge, merge.btnInvertParamsToMerge })
+            {
+                Assert.True(button.Parent.ClientRectangle.Contains(button.Bounds), button.Name);
+            }
 
             merge.btnLoadFromParams.PerformClick();
             var imported = Field<ctlParametersGrid>(merge, "ctlParametersImported");
-            Assert.Equal(2, imported.m_oParameters.Tables["Parameters"].Rows.Count);
+            Assert.Equal(3, imported.m_oParameters.Tables["Parameters"].Rows.Count);
+            var toMerge = merge.dgvParamsToMerge.Rows.Cast<DataGridViewRow>();
+            Assert.Equal(new object[] { "Fire Rating", "Cost", "Width" }, toMerge.Select(r => r.Cells[1].Value));
             Assert.Equal(from, merge.txtSaveTo.Text);
 
             merge.btnMergeAndPreview.PerformClick();
@@ -148,16 +157,18 @@ namespace Program.Tests.FamilyTools
             Field<Button>(conflicts, "btnCopyConflictsToClipboard").PerformClick();
             Assert.Contains("Width", Clipboard.GetText());
 
-            FamilyFiles.SharedParameters(from, "Fire", "Fire Rating:33333333-3333-3333-3333-333333333333:TEXT", "Cost:22222222-2222-2222-2222-222222222222:NUMBER");
-            merge.btnLoadFromParams.PerformClick();
+            // The FROM file's Width is left out of the merge.
+            merge.btnDeselectAllParamsToMerge.PerformClick();
+            merge.btnInvertParamsToMerge.PerformClick();
+            Assert.Equal("3", Field<Label>(merge, "lblFromParamsSelectedCount").Text);
+            toMerge.Last().Cells[0].Value = false;
             merge.btnMergeAndPreview.PerformClick();
             Assert.Equal("Resolve Conflicts", conflicts.Text);
             Assert.True(merge.btnSave.Enabled);
             var groups = Field<ctlGroupsGrid>(merge, "ctlGroupsGrid1");
-            // The groups grid is filled before the merge: it shows the groups of the file merged into.
-            Assert.Equal("Identity", groups.m_oGroupsDS.Group.Rows.Cast<DataRow>().Single()["Name"]);
+            Assert.Equal(new object[] { "Fire", "Identity" }, groups.m_oGroupsDS.Group.Rows.Cast<DataRow>().Select(r => r["Name"]).OrderBy(n => n));
             Field<TELBEZO.Util.CommonDialogs.ButtonFlatImageText>(groups, "btnCopyGroupsToClipboard").PerformClick();
-            Assert.Contains("Identity", Clipboard.GetText());
+            Assert.Contains("Fire", Clipboard.GetText());
             Field<Button>(imported, "btnCopyParamsToClipboard").PerformClick();
             Assert.Contains("Fire Rating", Clipboard.GetText());
 
@@ -166,7 +177,8 @@ namespace Program.Tests.FamilyTools
             merge.btnSave.PerformClick();
             var saved = new TELBEZO.Revit.SharedParametersFileTools.SharedParameters { FileName = merge.txtSaveTo.Text };
             Assert.True(saved.LoadFromFile());
-            Assert.Equal(new[] { "Cost", "Fire Rating", "Width" }, saved.Parameters.Select(p => p.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Fire:Fire Rating:33333333-3333-3333-3333-333333333333", "Identity:Cost:22222222-2222-2222-2222-222222222222", "Identity:Width:11111111-1111-1111-1111-111111111111" },
+                saved.Parameters.Select(p => p.Group + ":" + p.Name + ":" + p.GUID));
             string report = File.ReadAllText(ReportGenerator.ReportFile);
             Assert.Contains("Added: 1", report);
             Assert.Contains("Matched: 1", report);

@@ -72,11 +72,11 @@ namespace Program.Tests.FamilyTools
         }
 
         [Fact]
-        public void A_family_without_a_format_line_takes_its_version_from_the_build()
+        public void A_family_without_a_format_line_takes_its_version_from_the_build_line()
         {
-            RevitFileVersion.LongFileName = FamilyFiles.Family(Path.Combine(FamilyFiles.NewFolder(), "Old.rfa"), "Build: 20120221_2030(x64)\r\n");
-            Assert.Equal("20120221_2030", RevitFileVersion.BuildVersion);
-            Assert.Equal(new DateTime(2012, 2, 21, 20, 30, 0), RevitFileVersion.BuildDate);
+            RevitFileVersion.LongFileName = FamilyFiles.Family(Path.Combine(FamilyFiles.NewFolder(), "Old.rfa"), "Worksharing: Not enabled\r\nAutodesk Revit 2017 (Build: 20160606_1515(x64))\r\n");
+            Assert.Equal("2017", RevitFileVersion.BuildVersion);
+            Assert.Equal(new DateTime(2016, 6, 6, 15, 15, 0), RevitFileVersion.BuildDate);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Program.Tests.Pal
     public class CrashMonitorTests
     {
         [Fact]
-        public void While_Revit_runs_a_crash_file_is_logged_to_the_session_log_and_a_poster_file()
+        public void While_Revit_runs_each_crash_file_is_logged_to_the_session_log_and_a_poster_file()
         {
             string folder = Path.Combine(Path.GetTempPath(), "crash-" + Guid.NewGuid().ToString("N"));
             string programData = Path.Combine(folder, "pd");
@@ -28,26 +28,29 @@ namespace Program.Tests.Pal
             Run("ln", "-s", programData + "\\TELBEZO", telbezo);
             Run("ln", "-s", programData + "\\TELBEZO\\CrashWatch", crashWatch);
             // A session log over 64000 bytes keeps its last 500 lines.
-            File.WriteAllLines(Path.Combine(telbezo, "session.log"), Enumerable.Range(1, 800).Select(i => i + " | " + new string('x', 90)));
+            var old = Enumerable.Range(1, 800).Select(i => i + " | " + new string('x', 90)).ToArray();
+            File.WriteAllLines(Path.Combine(telbezo, "session.log"), old);
             string revit = Path.Combine(folder, "Revit");
             File.Copy("/bin/sleep", revit);
             Run("chmod", "+x", revit);
 
-            var fakeRevit = Process.Start(revit, "20");
+            // Processes end while the monitor looks for Revit. The monitor lists them by pid and stops at Revit, so they
+            // take pids below Revit's: a new process takes the first free pid after ns_last_pid, which root may set.
+            Run("sh", "-c", "echo 20000 > /proc/sys/kernel/ns_last_pid");
+            var fakeRevit = Process.Start(revit, "30");
             var monitor = Start(folder, programData, "journal.0001.txt", "CloudServerHost");
+            var churn = Process.Start("sh", "-c \"end=$(($(date +%s)+7)); for k in 1 2 3 4; do (while [ $(date +%s) -lt $end ]; do echo 300 > /proc/sys/kernel/ns_last_pid; sleep 0.005 & sleep 0.003; done; wait) & done; wait\"");
+            string nud = Path.Combine(crashWatch, "Dog_Crash_Monitor_Classic_CS.nud");
             try
             {
                 Thread.Sleep(3000);
-                File.WriteAllText(Path.Combine(crashWatch, "crash_0001.json"), "{\"BatchGuid\":\"batch-7\",\"BatchFileGuidNumber\":\"7\",\"CrashDate\":\"2026-12-13 10:00\"}");
-                string nud = Path.Combine(crashWatch, "Dog_Crash_Monitor_Classic_CS.nud");
-                for (int i = 0; i < 50 && !File.Exists(nud); i++) { Thread.Sleep(200); }
-                Thread.Sleep(500);
-
-                var session = File.ReadAllLines(Path.Combine(telbezo, "session.log"));
-                Assert.Contains("2026-12-13 10:00 | CRASH | Revit CloudServerHost | batch-7 | 7", session);
-                Assert.DoesNotContain(session, l => l.StartsWith("1 | "));
-                Assert.Contains(session, l => l.StartsWith("800 | "));
-                Assert.StartsWith("{\"BatchGuid\":\"00000000-0000-0000-0000-000000000000\",\"BatchNumber\":0,\"Crashed\":true}", File.ReadAllText(nud));
+                foreach (var n in new[] { 1, 2 })
+                {
+                    File.WriteAllText(Path.Combine(crashWatch, "crash_000" + n + ".json"), "{\"BatchGuid\":\"batch-" + n + "\",\"BatchFileGuidNumber\":\"" + n + "\",\"CrashDate\":\"2026-12-13 10:0" + n + "\"}");
+                    for (int i = 0; i < 50 && !File.Exists(nud); i++) { Thread.Sleep(200); }
+                    Thread.Sleep(1500);
+                }
+                churn.WaitForExit();
                 Assert.False(monitor.HasExited);
             }
             finally
@@ -56,6 +59,11 @@ namespace Program.Tests.Pal
             }
             // With Revit gone, the monitor ends.
             Assert.True(monitor.WaitForExit(10000));
+
+            var expected = old.Skip(301).Concat(new[] { "2026-12-13 10:01 | CRASH | Revit CloudServerHost | batch-1 | 1", "2026-12-13 10:02 | CRASH | Revit CloudServerHost | batch-2 | 2" });
+            Assert.Equal(expected, File.ReadAllLines(Path.Combine(telbezo, "session.log")));
+            // The older files of the folder are cleared before the poster file is written again.
+            Assert.Equal("{\"BatchGuid\":\"00000000-0000-0000-0000-000000000000\",\"BatchNumber\":0,\"Crashed\":true}", File.ReadAllText(nud));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace RevitHost
 
         /// <summary>
         /// Loads the applications of a .addin manifest (its Assembly path is relative to the manifest), or every
-        /// IExternalApplication class of a dll, and calls OnStartup on each.
+        /// IExternalApplication class of a dll, and calls OnStartup on each (one that throws has the result Failed).
         /// </summary>
         public IList<(IExternalApplication Application, Result Result)> Load(string path)
         {
@@ -57,7 +57,18 @@ namespace RevitHost
                 foreach (var type in types)
                 {
                     var application = (IExternalApplication)Activator.CreateInstance(type);
-                    var result = application.OnStartup(ControlledApplication);
+                    Result result;
+                    try
+                    {
+                        result = application.OnStartup(ControlledApplication);
+                    }
+                    catch (Exception e)
+                    {
+                        // As Revit does, the add-in that fails to start is reported and left out; the others go on.
+                        Log.WriteLine("OnStartup " + type.FullName + " failed: " + e.Message);
+                        loaded.Add((application, Result.Failed));
+                        continue;
+                    }
                     Log.WriteLine("OnStartup " + type.FullName + ": " + result);
                     _addIns.Add(application);
                     UIApplication.LoadedApplications.Add(application);
@@ -151,7 +162,14 @@ namespace RevitHost
             UIApplication.Activate(null);
             foreach (var addIn in _addIns)
             {
-                Log.WriteLine("OnShutdown " + addIn.GetType().FullName + ": " + addIn.OnShutdown(ControlledApplication));
+                try
+                {
+                    Log.WriteLine("OnShutdown " + addIn.GetType().FullName + ": " + addIn.OnShutdown(ControlledApplication));
+                }
+                catch (Exception e)
+                {
+                    Log.WriteLine("OnShutdown " + addIn.GetType().FullName + " failed: " + e.Message);
+                }
             }
             _addIns.Clear();
             UIApplication.LoadedApplications.Clear();
