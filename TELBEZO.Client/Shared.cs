@@ -36,9 +36,29 @@ namespace TELBEZO.Licensing.Client
 namespace TELBEZO.Products.Data
 {
     /// <summary>
-    /// What is deployed of a product.
+    /// What is deployed of a product: its id and name, read from the add-in manifest (.addin) in its folder that
+    /// names an assembly of that folder.
     /// </summary>
     public class ProductDeploymentData
     {
+        public Guid Id { get; private set; }
+
+        public string Name { get; private set; }
+
+        public static ProductDeploymentData LoadFromProductFolder(string productFolderName, string rootFolderPath)
+        {
+            var data = new ProductDeploymentData { Name = productFolderName };
+            foreach (var manifest in System.IO.Directory.GetFiles(rootFolderPath, "*.addin"))
+            {
+                var addIn = System.Xml.Linq.XElement.Load(manifest).Element("AddIn");
+                if (addIn != null && System.IO.File.Exists(System.IO.Path.Combine(rootFolderPath, (string)addIn.Element("Assembly") ?? string.Empty)))
+                {
+                    data.Id = Guid.Parse((string)addIn.Element("AddInId"));
+                    data.Name = (string)addIn.Element("Name");
+                    break;
+                }
+            }
+            return data;
+        }
     }
 }

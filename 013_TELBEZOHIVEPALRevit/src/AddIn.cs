@@ -15,7 +15,7 @@ namespace TELBEZO.HIVE.PAL.Revit
     /// Holds the settings for the plug-in's install folder together with the project and product
     /// identifiers that the rest of the plug-in reads.
     /// </summary>
-    internal static class AddIn
+    internal static partial class AddIn
     {
         private static ProductDeploymentData _deploymentData;
         internal static Guid ProjectId;

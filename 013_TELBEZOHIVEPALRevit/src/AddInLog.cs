@@ -4,12 +4,11 @@ using System.Collections.Generic;
 using System.Management;
 using System.Threading.Tasks;
 using TELBEZO.PAL.Shared;
-using Common = TELBEZO.PAL.CommonSettings.Common;
 
 
 namespace TELBEZO.HIVE.PAL.Revit
 {
-    internal static class AddInLog
+    internal static partial class AddInLog
     {
         /// <summary>
         /// Because this is async void, callers cannot await it and exceptions never reach them, so
@@ -24,7 +23,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             try
             {
                 var addins = new List<LogAddInObj>();
-                addins = svc.GetAddIns(Common.DBID_TELBEZO_HIVE, "TELBEZO.HIVE.PAL.Revit.App", Common.Client, logDate);
+                addins = svc.GetAddIns(Common.UIControlledApplication, "TELBEZO.HIVE.PAL.Revit.App", Common.Client, logDate);
                 foreach (var addin in addins)
                 {
                     addin.DocSessionId = docGuid;

@@ -18,7 +18,6 @@ using TELBEZO.Authentication.AddIns;
 using TELBEZO.Authentication.Shared.Models;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using TELBEZO.Products.Data.ProductModels;
 
 namespace TELBEZO.HIVE.PAL.Revit
 {

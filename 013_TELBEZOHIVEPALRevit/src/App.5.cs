@@ -7,9 +7,7 @@ using System.Runtime.CompilerServices;
 using TELBEZO.PAL.Shared;
 using Autodesk.Revit.DB;
 using System.Windows;
-using TELBEZO.Analytics.Shared.Codes;
 using TELBEZO.Analytics.Shared.Models;
-using FSxp2HKKF9lcOJGdgEcva.m9uNCVWzDhTYh9klYf;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -19,7 +17,6 @@ using System.Management;
 using System.Xml.XPath;
 using System.Threading.Tasks;
 using System.ComponentModel;
-using TELBEZO.Accounts.Shared.Models;
 using TELBEZO.Analytics.Client;
 
 namespace TELBEZO.HIVE.PAL.Revit
@@ -162,7 +159,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// A struct, so reading it from a dictionary yields a copy and changing that copy leaves
         /// the stored entry as it was.
         /// </summary>
-        private struct EventIdAndTime
+        private partial struct EventIdAndTime
         {
             public int EventId;
             public DateTime Time;

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
-using static TELBEZO.PAL.Shared.Enums;
 
 namespace TELBEZO.HIVE.PAL.Revit
 {

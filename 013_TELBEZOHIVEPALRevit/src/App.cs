@@ -2,13 +2,11 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
-using TELBEZO.Accounts.Shared.WCF;
 using TELBEZO.Analytics.Client;
 using TELBEZO.Analytics.Shared;
 using TELBEZO.PAL.CommonSettings;
 using TELBEZO.PAL.Shared;
 using TELBEZO.Products.Data;
-using TELBEZO.Products.Data.Trackers;
 using TELBEZO.Util.CommonDialogs;
 using TELBEZO.Util.DebugTools;
 using Newtonsoft.Json;
@@ -48,7 +46,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		private Dictionary<string, DateTime> dictTimingEvents;
 		private static Dictionary<Guid, string> docGuidCentralPath;
 		private int sheetPrintCount;
-		private readonly List<string> lastPrintedSheetNumberList;
+		private List<string> lastPrintedSheetNumberList;
 		private List<string> documentsOpenList;
 		private List<string> documentsCloseList;
 		private DateTime printingSheetListStart;
@@ -69,7 +67,6 @@ namespace TELBEZO.HIVE.PAL.Revit
 		private string assemblyPath;
 
 		private RevitCommandId resetNotificationsPostCmdId;
-		public event PropertyChangedEventHandler PropertyChanged;
 		private List<MyItem> exportableViewItems;
 		private List<MyItem> applyItems;
 		private List<MyPair> annotationEmptyViewTypes;
@@ -258,6 +255,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			// Events are subscribed last, after Common and the data service are set up, because
 			// the handlers read them.
 			SubscribeToAllEvents(application);
+			StartAnalyticsSession();
 
 			MyLogger.GetInstance().AddToLog(Resources.TELBEZORevitAddInRevitTwentyStarted, false, false);
 			return Result.Succeeded;

@@ -29,3 +29,5 @@ using System.Runtime.InteropServices;
 //
 [assembly: AssemblyVersion("20.0.0.0")]
 [assembly: AssemblyFileVersion("20.0.0.0")]
+
+[assembly: InternalsVisibleTo("Program.Tests")]

@@ -22,7 +22,7 @@ using System.Text.RegularExpressions;
 
 namespace TELBEZO.HIVE.PAL.Revit
 {
-    static class Common
+    static partial class Common
     {
         internal static string g_strLogFileName = String.Empty;
         internal static string g_strFormValuesFileName = String.Empty;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace TELBEZO.HIVE.PAL.Revit
     {
-    internal class JournalReader
+    internal partial class JournalReader
         {
         public static string CheckJournalForInvalidCommand(string file, string addInIdentifier)
             {

@@ -14,7 +14,7 @@ using System.Windows;
 
 namespace TELBEZO.HIVE.PAL.Revit
     {
-    internal static class LinkLog
+    internal static partial class LinkLog
         {
         /// <summary>
         /// async void, so callers cannot await completion and exceptions after the first await are

@@ -1,6 +1,6 @@
 namespace TELBEZO.HIVE.PAL.Revit
     {
-    static class MyLogger
+    static partial class MyLogger
         {
         static TELBEZO.PAL.CommonSettings.PALLogger _myPALLogger;
         static bool _IsDebugOn = false;
@@ -18,7 +18,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     {
                     string pal = Common.GetPALNameFromGUID;
 
-                    int x = Common.RevitVersion;
+                    int x = System.Convert.ToInt32(Common.RevitVersion);
                     _myPALLogger = new TELBEZO.PAL.CommonSettings.PALLogger(Common.Destination, pal, x, _IsDebugOn);
                     }
                 return _myPALLogger;

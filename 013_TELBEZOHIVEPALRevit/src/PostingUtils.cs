@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 
 namespace TELBEZO.HIVE.PAL.Revit
 {
-    public static class PostingUtils
+    public static partial class PostingUtils
     {
         internal static string GetLastRvtName(Document doc)
         {

@@ -14,13 +14,8 @@ using TELBEZO.Analytics.Client;
 using System.Diagnostics.Contracts;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using TELBEZO.HIVE.PAL.Revit.Resources;
 using TELBEZO.Products.Data;
 using TELBEZO.PAL.Shared;
-using TELBEZO.PAL.CommonSettings.Creators;
-using TELBEZO.PAL.CommonSettings.Settings;
-using TELBEZO.PAL.CommonSettings.Settings.Enums;
-using TELBEZO.PAL.CommonSettings.Settings.Models;
 using System.Diagnostics.Eventing.Reader;
 using TELBEZO.Analytics.Shared;
 using TELBEZO.Authentication.Shared;
@@ -55,7 +50,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         public int ViewWorksetEditCt { get { return _viewWorksetEditCt; } set { _viewWorksetEditCt = value; } }
     }
     
-        internal static class MachineInfo
+        internal static partial class MachineInfo
         {
           
             

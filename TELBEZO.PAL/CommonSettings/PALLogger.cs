@@ -11,11 +11,13 @@ namespace TELBEZO.PAL.CommonSettings
     }
 
     /// <summary>
-    /// Writes PAL events to a daily log file (PAL_yyyyMMdd.log) in a folder: by default the settings' log folder.
+    /// Writes PAL events to a daily log file (PAL_yyyyMMdd.log) in a folder: by default the settings' log folder. A
+    /// program's logger names its file after the program (&lt;name&gt;_&lt;version&gt;_yyyyMMdd.log).
     /// </summary>
     public class PALLogger
     {
         private readonly string _folder;
+        private readonly string _prefix = "PAL";
 
         public PALLogger()
             : this(new ServiceSettings().LogDirectory)
@@ -25,6 +27,12 @@ namespace TELBEZO.PAL.CommonSettings
         public PALLogger(string folder)
         {
             _folder = folder;
+        }
+
+        public PALLogger(string folder, string name, int version, bool isDebugOn)
+            : this(folder)
+        {
+            _prefix = name + "_" + version;
         }
 
         /// <summary>
@@ -54,13 +62,21 @@ namespace TELBEZO.PAL.CommonSettings
             try
             {
                 Directory.CreateDirectory(_folder);
-                File.AppendAllText(Path.Combine(_folder, "PAL_" + DateTime.Now.ToString("yyyyMMdd") + ".log"),
+                File.AppendAllText(Path.Combine(_folder, _prefix + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log"),
                     DateTime.Now.ToString("s") + " " + type + " " + message + (exception == null ? string.Empty : " " + exception.Message) + Environment.NewLine);
             }
             catch (Exception)
             {
                 // Logging never stops the caller.
             }
+        }
+
+        /// <summary>
+        /// Logs a message of a program: an error, or information (a session's own events are marked so).
+        /// </summary>
+        public void AddToLog(string message, bool isError = false, bool sessionRelated = false)
+        {
+            Log(isError ? PALLogEventType.ERROR : PALLogEventType.INFORMATION, (sessionRelated ? "[session] " : string.Empty) + message);
         }
     }
 }

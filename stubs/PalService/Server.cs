@@ -3,7 +3,9 @@
 // GET .../GetOrgSettingsByOrgIdAsync?orgGuid=<id> and .../GetOrgProjectsByOrgIdAsync?orgGuid=<id> (with the
 // organisation's function key in the x-functions-key header) answer the organisation's settings and project paths;
 // GET .../TestEndpoint/<id>/<key> answers 200 for a known organisation and its function key (or the all-zero key of
-// a local test), 403 for another key and 404 for an unknown organisation. Any path may come before these routes.
+// a local test), 403 for another key and 404 for an unknown organisation. GET .../Licensing/CheckSubscriptionAsync
+// stands in for the licensing service: it answers false for every organisation (no subscription is ever valid here).
+// Any path may come before these routes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,6 +68,11 @@ namespace PalService
                     status = 403;
                     body = "The key is not this organisation's.";
                 }
+            }
+            else if (segments.Last() == "CheckSubscriptionAsync")
+            {
+                status = 200;
+                body = "false";
             }
             else if (segments.Last() == "GetOrgSettingsByOrgIdAsync" || segments.Last() == "GetOrgProjectsByOrgIdAsync")
             {

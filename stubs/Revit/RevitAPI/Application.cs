@@ -32,9 +32,9 @@ namespace Autodesk.Revit.ApplicationServices
         public string AllUsersAddinsLocation => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Revit", "Addins", VersionNumber);
 
         /// <summary>
-        /// The journal of this session: a file in the temp folder.
+        /// The journal of this session: a file in the temp folder, or the one the host was given.
         /// </summary>
-        public string RecordingJournalFilename { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "journal." + System.Diagnostics.Process.GetCurrentProcess().Id + ".txt");
+        public string RecordingJournalFilename { get; internal set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "journal." + System.Diagnostics.Process.GetCurrentProcess().Id + ".txt");
 
         public event EventHandler<ApplicationInitializedEventArgs> ApplicationInitialized;
         public event EventHandler<DocumentOpeningEventArgs> DocumentOpening;
@@ -108,7 +108,13 @@ namespace Autodesk.Revit.ApplicationServices
         {
             DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));
             _documents.Remove(document);
+            Closed?.Invoke(this, new DocumentClosingEventArgs(document));
         }
+
+        /// <summary>
+        /// A document has closed (the host's own notice: the UI forgets its views only then).
+        /// </summary>
+        internal event EventHandler<DocumentClosingEventArgs> Closed;
 
         internal void ProcessFailures(FailuresAccessor accessor)
         {
@@ -130,6 +136,26 @@ namespace Autodesk.Revit.ApplicationServices
         internal void Changed(Document document, ICollection<ElementId> added, ICollection<ElementId> deleted, ICollection<ElementId> modified)
         {
             DocumentChanged?.Invoke(this, new DocumentChangedEventArgs(document, added, deleted, modified));
+        }
+
+        /// <summary>
+        /// A synchronisation with the central model: the stand-in keeps no central model, so only its events happen.
+        /// </summary>
+        internal void Synchronize(Document document)
+        {
+            DocumentSynchronizingWithCentral?.Invoke(this, new DocumentSynchronizingWithCentralEventArgs(document));
+            DocumentSynchronizedWithCentral?.Invoke(this, new DocumentSynchronizedWithCentralEventArgs(document));
+        }
+
+        /// <summary>
+        /// Prints views of the document: nothing is rendered; view templates fail. Returns the failed ones.
+        /// </summary>
+        internal IList<ElementId> Print(Document document, IList<ElementId> ids)
+        {
+            DocumentPrinting?.Invoke(this, new DocumentPrintingEventArgs(document, ids));
+            IList<ElementId> failed = ids.Where(id => (document.GetElement(id) as View)?.IsTemplate != false).ToList();
+            DocumentPrinted?.Invoke(this, new DocumentPrintedEventArgs(document, failed));
+            return failed;
         }
 
         internal void Initialized()

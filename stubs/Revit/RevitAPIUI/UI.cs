@@ -109,10 +109,14 @@ namespace Autodesk.Revit.UI
         internal readonly List<RevitCommandId> PostedCommands = new List<RevitCommandId>();
         internal readonly List<IExternalApplication> LoadedApplications = new List<IExternalApplication>();
 
+        private string _opening;
+
         internal UIApplication(Application application)
         {
             Application = application;
-            Application.DocumentClosing += (sender, e) => OpenViews.Remove(e.Document);
+            Application.Closed += (sender, e) => OpenViews.Remove(e.Document);
+            // A document that Revit opens for the user is the active one by the time DocumentOpened is raised.
+            Application.DocumentOpened += (sender, e) => { if (e.Document.PathName == _opening) { Activate(e.Document); } };
         }
 
         public Application Application { get; }
@@ -146,7 +150,15 @@ namespace Autodesk.Revit.UI
 
         public UIDocument OpenAndActivateDocument(string fileName)
         {
-            return Activate(Application.OpenDocumentFile(fileName));
+            _opening = fileName;
+            try
+            {
+                return Activate(Application.OpenDocumentFile(fileName));
+            }
+            finally
+            {
+                _opening = null;
+            }
         }
 
         public UIDocument OpenAndActivateDocument(ModelPath modelPath, OpenOptions openOptions, bool detachAndPrompt)

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 namespace RevitHost
@@ -17,9 +18,10 @@ namespace RevitHost
     {
         private readonly List<IExternalApplication> _addIns = new List<IExternalApplication>();
 
-        public Host(string versionNumber)
+        public Host(string versionNumber, string journalFile = null)
         {
             UIApplication = new UIApplication(new Application(versionNumber));
+            if (journalFile != null) { UIApplication.Application.RecordingJournalFilename = Path.GetFullPath(journalFile); }
             ControlledApplication = new UIControlledApplication(UIApplication);
             TaskDialog.Application = UIApplication;
             TaskDialog.Answer = prompt =>
@@ -114,7 +116,8 @@ namespace RevitHost
         }
 
         /// <summary>
-        /// Runs one typed command: open|new &lt;file&gt;, save, close, quit. Returns false on quit.
+        /// Runs one typed command: open|new &lt;file&gt;, save, close, sync, view &lt;view id&gt;, print &lt;ids&gt; (a semicolon
+        /// list), quit. Returns false on quit.
         /// </summary>
         public bool Execute(string line)
         {
@@ -140,11 +143,23 @@ namespace RevitHost
                     UIApplication.Activate(UIApplication.Application.Documents.LastOrDefault());
                     Log.WriteLine(active == null ? "no document is open" : "closed " + active.PathName);
                     return true;
+                case "sync":
+                    if (active != null) { UIApplication.Application.Synchronize(active); }
+                    Log.WriteLine(active == null ? "no document is open" : "synchronized " + active.PathName);
+                    return true;
+                case "view":
+                    UIApplication.ActiveUIDocument.RequestViewChange((View)active.GetElement(new ElementId(int.Parse(argument))));
+                    Log.WriteLine("active view " + argument);
+                    return true;
+                case "print":
+                    var failed = UIApplication.Application.Print(active, argument.Split(';').Select(id => new ElementId(int.Parse(id))).ToList());
+                    Log.WriteLine("printed " + argument + (failed.Count == 0 ? string.Empty : ", failed " + string.Join(";", failed.Select(id => id.IntegerValue))));
+                    return true;
                 case "quit":
                     Shutdown();
                     return false;
                 default:
-                    Log.WriteLine("unknown command: " + line + " (open|new <file>, save, close, quit)");
+                    Log.WriteLine("unknown command: " + line + " (open|new <file>, save, close, sync, view <id>, print <ids>, quit)");
                     return true;
             }
         }

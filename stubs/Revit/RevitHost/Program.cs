@@ -6,17 +6,23 @@ using System.Threading;
 namespace RevitHost
 {
     /// <summary>
-    /// RevitHost [--version 2026] &lt;add-in .addin or .dll&gt;... : loads the add-ins, then raises Idling about ten times a
-    /// second and runs the commands read from standard input (open|new &lt;file&gt;, save, close, quit; end of input quits).
+    /// RevitHost [--version 2026] [--journal &lt;file&gt;] &lt;add-in .addin or .dll&gt;... : loads the add-ins, then raises Idling
+    /// about ten times a second and runs the commands read from standard input (see Host.Execute; end of input quits).
+    /// The journal file is the session's journal (RecordingJournalFilename) that add-ins read.
     /// A dialog that an add-in shows takes the next line as its answer (Yes, No, Ok, Cancel...).
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
-            int first = args.Length > 1 && args[0] == "--version" ? 2 : 0;
-            string version = first == 2 ? args[1] : "2026";
-            var host = new Host(version) { Log = Console.Out };
+            string version = "2026", journal = null;
+            int first = 0;
+            for (; first + 1 < args.Length && args[first].StartsWith("--"); first += 2)
+            {
+                if (args[first] == "--version") { version = args[first + 1]; }
+                if (args[first] == "--journal") { journal = args[first + 1]; }
+            }
+            var host = new Host(version, journal) { Log = Console.Out };
             Console.WriteLine("Revit " + version + " stand-in");
             for (int i = first; i < args.Length; i++)
             {

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Events;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.UI.Events;
+using TELBEZO.Analytics.Client;
+using TELBEZO.PAL.Shared;
+
+namespace TELBEZO.HIVE.PAL.Revit
+{
+    /// <summary>
+    /// App's pieces come from two copies of the class: one names its members plainly (App.cs, App.7.cs and parts of
+    /// App.2-4), the other under obfuscated names (App.5.cs, App.6.cs and the rest of App.2-4). The obfuscated names
+    /// that the pieces use and no piece declares are declared here: its own state, and where the plain copy holds
+    /// the member that the call needs (the same parameters and the same work), a hand-on to it.
+    /// </summary>
+    public partial class App
+    {
+        // State that the plain copy's handlers keep and the other copy reads.
+        private bool PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO { get => isDocCurrentlyOpening; set => isDocCurrentlyOpening = value; }
+        private bool ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG { get => isDocCurrentlyClosing; set => isDocCurrentlyClosing = value; }
+        private DateTime IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM { get => docOpeningTime; set => docOpeningTime = value; }
+        private List<string> NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN { get => lastPrintedSheetNumberList; set => lastPrintedSheetNumberList = value; }
+        private int PECFGKIGFONEIICPPJPCFJNCFMOBHMGDHPPE => sheetPrintCount;
+        private DateTime HGNPLKIKBOAMNFCHCKLKOMBLIIFFAMHLHPFH => printingSheetListStart;
+        private IRevitDataService DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML => dataService;
+        private IAppAnalyticsClient OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID { get => analyticsClient; set => analyticsClient = value; }
+
+        // The other copy's own state.
+        private bool GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI;
+        private PropertyChangedEventHandler FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+        private RevitCommandId DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ;
+        private string GDOOMELDOFJMPGKFEECGKPKHNOFKEGIGICJD;
+        private string MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI;
+        private string LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN;
+        private string JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA;
+        private string NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC;
+        private string JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG;
+        private string MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA;
+        private string FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD;
+        private string AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA;
+        private string DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL;
+        private string NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN;
+        private int KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH;
+        private Dictionary<string, DateTime> JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH;
+        private List<string> PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI;
+        private List<string> HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC;
+        private Dictionary<Guid, EventIdAndTime> MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG;
+        private Dictionary<Guid, EventIdAndTime> PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ;
+        private Dictionary<Guid, EventIdAndTime> EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD;
+        private Dictionary<Guid, Dictionary<string, int>> BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI;
+        private Dictionary<Guid, List<MyElementInfo>> MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM;
+        private Dictionary<Guid, List<MyElementInfo>> EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA;
+        private Dictionary<Guid, List<MyElementInfo>> BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI;
+        private List<MyItem> DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK;
+        private List<MyItem> MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD;
+        private List<MyPair> DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC;
+        private List<MyPair> NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF;
+        private List<MyPair> PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN;
+        private List<MyPair> PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN;
+        private LogDocSessionExpandedObj ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN;
+        private Dictionary<Guid, LogDocSessionExpandedObj> BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID;
+        private Dictionary<string, Guid> OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND;
+        private List<LogViewTypeObj> JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH;
+        private Dictionary<Guid, MyPair> PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB;
+        private List<LogWarningObj> NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK;
+        private List<WarningHashObj> FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE;
+        private List<LogAddInObj> KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH;
+        private ObservableCollection<LogLinkObj> OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF;
+        private List<MyVport> HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC;
+
+        /// <summary>
+        /// The running add-in, under each of the names its pieces use.
+        /// </summary>
+        internal static App Instance => myapp;
+        internal static App ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC => Instance;
+        internal static App CalibrationState => Instance;
+        internal static App FrameworkCommandData => Instance;
+
+        // The event handlers that SubscribeEvents attaches: the plain copy's handlers of the same events.
+        private void AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF(object sender, ApplicationClosingEventArgs e) => Application_ApplicationClosing(sender, e);
+        private void DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH(object sender, ApplicationInitializedEventArgs e) => TELBEZOAppd_ApplicationInitialized(sender, e);
+        private void ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH(object sender, DocumentChangedEventArgs e) => m_Application_DocumentChanged(sender, e);
+        private void OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL(object sender, DocumentOpeningEventArgs e) => m_Application_DocumentOpening(sender, e);
+        private void KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ(object sender, DocumentOpenedEventArgs e) => m_Application_DocumentOpened(sender, e);
+        private void IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD(object sender, DocumentClosingEventArgs e) => m_Application_DocumentClosing(sender, e);
+        private void KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN(object sender, DocumentSynchronizingWithCentralEventArgs e) => m_Application_DocumentSynchronizingWithCentral(sender, e);
+        private void DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC(object sender, DocumentSynchronizedWithCentralEventArgs e) => m_Application_DocumentSynchronizedWithCentral(sender, e);
+        private void FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM(object sender, DocumentPrintingEventArgs e) => m_Application_DocumentPrinting(sender, e);
+
+        // The event dispatcher and what it calls.
+        private void KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(int action, Document doc, string viewName, long viewId) => EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(doc, viewName, action, viewId);
+        private Guid BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(string centralFileName) => GetDocSessionGuid(centralFileName);
+        private void KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(string centralFileName) => RemoveDocId(centralFileName);
+        private double AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(DateTime start) => GetSecondsSince(start);
+        private LogEventObj AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(Document doc, string centralFileName, Guid docSessionId, int eventId, int eventType, string viewName, long? viewId, int openViewCt, int actionCt, double duration, DateTime logDate, bool isWorkshared) =>
+            BuildEventLog(doc, centralFileName, docSessionId, eventId, eventType, viewName, viewId, openViewCt, actionCt, duration, logDate, isWorkshared);
+        private LogMachineObj GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(Guid docGuid, string centralFileName, bool isWorkshared) => BuildMachineLog(docGuid, centralFileName, isWorkshared);
+        private LogSummaryObj BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(Document doc, string centralFileName, Guid docGuid, int docCount, DateTime actionDate, bool isWorkshared, out List<LogViewTypeObj> views) =>
+            BuildSummaryLog(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out views);
+        private void PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(LogSummaryObj log, bool isWorkshared, List<LogViewTypeObj> views) => PostSessionSummary(log, isWorkshared, views);
+        private void EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(Document doc, Guid docId, string centralFileName, bool isWorkshared, bool isInitial) => PostWarnings(doc, docId, centralFileName, isInitial, isWorkshared);
+        private void GMPECBAOGPFOLJNKFIBMNIPMADPNPLNOPKAH(Guid docId) => UpdateEventCounter(docId);
+        private void GOKNBNDNBFNBMCIGGFAMHKACPPPPFMMPHDGG(Guid docId) => IncrementEventCounter(docId);
+        private void GDGBILEIEEMNDAGKLCAELMFDLOGDHNDBCALH(Guid docId) => UpdateSecondaryEventCounter(docId);
+        private void DLKBJGNOLIHBCFOKELPECKONNLFNEJOJBMEJ(Guid docId, DateTime stcTime, double stcDuration) => UpdateSessionStc(docId, stcTime, stcDuration);
+        private void BKJPBJCALEAMBHIKLBNBHFCACGNCCANHGNOC(Guid docId, DateTime stcTime, double stcDuration) => UpdateLastStc(docId, stcTime, stcDuration);
+        private int MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(Guid docId, string viewName) => GetActionCount(docId, viewName);
+        private void EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(Guid docId, string viewName) => ResetActionCount(docId, viewName);
+        private void IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(Document doc, string centralFileName, Guid docGuid, int jobId, string printed, string failed, int printCt, int failCt, DateTime jobStart, DateTime jobEnd, bool isWorkshared) =>
+            LogPrintJob(doc, centralFileName, docGuid, jobId, printed, failed, printCt, failCt, jobStart, jobEnd, isWorkshared);
+
+        /// <summary>
+        /// The synchronisation that ended is no longer tracked.
+        /// </summary>
+        private void ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(Guid docId) => MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Remove(docId);
+
+        /// <summary>
+        /// The number of the activity, as the event's type.
+        /// </summary>
+        private static int KAMDNBMOMFAENGAEKJAHKFFCPEHKHEMFPLJE(int eventType) => eventType;
+
+        private Dictionary<Guid, string> OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN() => GetInitialWarningsHashes();
+
+        private static Dictionary<Guid, string> LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM() => Instance.ViewTypesPAL;
+
+        /// <summary>
+        /// Posts a print job of the print set's kind.
+        /// </summary>
+        private async void GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(LogPrintSet printLog) => await PostingUtils.PostAsync(printLog, EncryptedStrings.Get(8172), printLog.DocSessionId, true, Common.ApiUrl);
+
+        /// <summary>
+        /// Posts a summary of the summary log's kind.
+        /// </summary>
+        private Task PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(LogSummaryObj log) => PostingUtils.PostAsync(log, EncryptedStrings.Get(8198), log.DocSessionId, true, Common.ApiUrl);
+
+        /// <summary>
+        /// A document's first summary: nothing more is posted than the open event already posts.
+        /// </summary>
+        private void DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA()
+        {
+        }
+
+        private partial struct EventIdAndTime
+        {
+            public int LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO { get => EventId; set => EventId = value; }
+
+            public DateTime BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP { get => Time; set => Time = value; }
+        }
+    }
+
+    internal static partial class LinkLog
+    {
+        internal static void DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(Document doc, string centralFileName, Guid docGuid, bool isWorkshared, IRevitDataService svc) => SendLinks(doc, centralFileName, docGuid, isWorkshared, svc);
+    }
+
+    internal static partial class AddInLog
+    {
+        internal static void DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(Document doc, IRevitDataService svc, Guid docGuid, string userTimeZoneId, DateTime logDate, bool isWorkshared) => GetAddinLog(doc, svc, docGuid, userTimeZoneId, logDate, isWorkshared);
+    }
+
+    internal static partial class AddIn
+    {
+        internal static Guid IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE => Deployment.Id;
+
+        internal static string DEMIFHFDAMHLLFPOHIIHOCGAAKJDGKBLEGJB => Deployment.Name;
+
+        internal static string GGKLFDJHJGENFPDIBOOKAHEKNENFJOGIABFL => Deployment.Name;
+
+        internal static string ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB => Deployment.Name;
+
+        internal static TELBEZO.Products.Data.ProductDeploymentData HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP() => Deployment;
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace TELBEZO.Util.CommonDialogs
+{
+    public static class ExceptionDialog
+    {
+        /// <summary>
+        /// Shows an error to the user: its message, and the program and host it happened in.
+        /// </summary>
+        public static void ShowDialog(Exception exception, string caption, Assembly assembly, string operatingSystem, string application, string applicationVersion, IWin32Window owner)
+        {
+            string text = exception.Message + Environment.NewLine + Environment.NewLine + assembly.GetName().Name + " " + assembly.GetName().Version +
+                Environment.NewLine + application + " " + applicationVersion + ", " + operatingSystem;
+            MessageBox.Show(owner, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+    }
+}
