@@ -23,6 +23,43 @@ namespace TELBEZO.Client.Shared
     }
 }
 
+namespace TELBEZO.Client.Shared.Models
+{
+    /// <summary>
+    /// The error that a local web API answers for a failed request: what failed and why.
+    /// </summary>
+    public class TelbezoApiError
+    {
+        public TelbezoApiError()
+        {
+        }
+
+        public TelbezoApiError(Exception exception)
+        {
+            Message = exception.Message;
+            ExceptionType = exception.GetType().FullName;
+        }
+
+        public string Message { get; set; }
+
+        public string ExceptionType { get; set; }
+    }
+}
+
+namespace TELBEZO.Client.Shared
+{
+    public static class HttpClientExtensions
+    {
+        /// <summary>
+        /// GETs a resource and reads its JSON body.
+        /// </summary>
+        public static async System.Threading.Tasks.Task<T> GetJsonAsync<T>(this System.Net.Http.HttpClient client, string requestUri)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(await client.GetStringAsync(requestUri));
+        }
+    }
+}
+
 namespace TELBEZO.Licensing.Client
 {
     /// <summary>

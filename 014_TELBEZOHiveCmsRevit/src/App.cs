@@ -4,33 +4,15 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using TELBEZO.Client.Shared;
 using TELBEZO.Hive.Cms.Revit.Classes;
-using TELBEZO.Hive.Cms.Revit.FamilyPreviewGenerator;
-using TELBEZO.Hive.Cms.Revit.FamilyUtils;
-using TELBEZO.Hive.Cms.Revit.Forms;
-using TELBEZO.Hive.Cms.Revit.Helpers;
-using TELBEZO.Hive.Cms.Revit.TypeCatalog;
-using TELBEZO.Hive.Cms.Revit.UI.AddIn_UI.PowerUserTool;
 using TELBEZO.Hive.Cms.Shared;
-using TELBEZO.Hive.Cms.Shared.Configuration;
-using TELBEZO.Hive.Cms.Shared.Extensions;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 using TELBEZO.Revit.Configuration;
-using TELBEZO.Revit.Configuration.Models;
-using TELBEZO.Revit.DashboardData;
-using TELBEZO.Revit.DashboardDataFactory;
 using TELBEZO.Revit.FamilyPreviewGeneratorData;
 using TELBEZO.Revit.FamilyUtilsData;
-using TELBEZO.Revit.Shared;
-using TELBEZO.Revit.Shared.Revit;
-using TELBEZO.Revit.Shared.Revit.Revit2021;
 using TELBEZO.Revit.Shared.Tasks;
 using TELBEZO.Revit.TypeCatalogData;
-using TELBEZO.Revit.UI;
-using TELBEZO.Revit.UI.AddIn_DashboardClasses;
-using TELBEZO.Revit.UI.Settings;
 using TELBEZO.Util.CommonDialogs;
-using TELBEZO.Util.WPF.Messaging;
 using Microsoft.Owin.Hosting;
 using System;
 using System.Collections.Generic;
@@ -51,7 +33,7 @@ namespace TELBEZO.Hive.Cms.Revit
 	/// </summary>
 	[Autodesk.Revit.Attributes.Regeneration(Autodesk.Revit.Attributes.RegenerationOption.Manual),
 	 Autodesk.Revit.Attributes.Transaction(Autodesk.Revit.Attributes.TransactionMode.Manual)]
-	public class App : Autodesk.Revit.UI.IExternalApplication
+	public partial class App : Autodesk.Revit.UI.IExternalApplication
 	{
 		#region Declaration
 

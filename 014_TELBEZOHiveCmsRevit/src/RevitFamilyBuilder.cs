@@ -95,7 +95,7 @@ namespace TELBEZO.Hive.Cms.Revit
                         // Preview generation swallows its own failures and yields null, so a
                         // missing image never aborts the build.
                         byte[] previewImageBytes = GenerateOrGetPreviewImage(document, request.GeneratePreviewImage, request.PreviewGeneratorSettings);
-                        int hostingID = DocumentUtils.GetModelTemplate(familyFilePath, this.fileReader);
+                        int hostingID = DocumentUtils.GetRevitFileVersion(familyFilePath, this.fileReader);
                         TypeCatalogFunctions typeCatalogFunctions = new TypeCatalogFunctions("TELBEZO.CMSCommunication.AddIn.RevitFamilyBuilder.GetDataFromFamilyFile.TypeCatalog", document);
 
                         revitFamilyData = new RevitFamilyData(
@@ -108,7 +108,7 @@ namespace TELBEZO.Hive.Cms.Revit
                             previewImageBytes,
                             GetRevitCatrgoyIDInDocument(document),
                             GetFamilyHostType(document),
-                            document.IsFamilyWithFaceBasedHiding(),
+                            document.GetDisplayUnits(),
                             hostingID,
                             GetTypeCatalogBytes(document, typeCatalogFunctions));
 

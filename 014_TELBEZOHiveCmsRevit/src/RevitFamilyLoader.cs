@@ -56,7 +56,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			var documentFamily = _uiApplication
 				.ActiveUIDocument
 				.Document
-				.FindFamilyByName(familyName);
+				.GetFamilyByName(familyName);
 
 			if(documentFamily is null)
 			{
@@ -81,8 +81,8 @@ namespace TELBEZO.Hive.Cms.Revit
 			// Design application data is read before any branch, so every return path reports the
 			// state from before this request changed anything.
 			var designApplication = _uiApplication
-				.GetDesignApplicationData(
-					fileReader: _revitFileReader
+				.GetActiveRevitDocumentData(
+					_revitFileReader
 					);
 
 			// 1. when the active UI document is null, we simply open the file
@@ -160,7 +160,7 @@ namespace TELBEZO.Hive.Cms.Revit
 				loadedFamily = _uiApplication
 					.ActiveUIDocument
 					.Document
-					.FindFamilyByName(familyName);
+					.GetFamilyByName(familyName);
 
 				// 2. if the family is already loaded and we are not reloading it,
 				// then we maintain the previous behavior and exit immediately
@@ -273,7 +273,7 @@ namespace TELBEZO.Hive.Cms.Revit
 				var upsertFamily = _uiApplication
 					.ActiveUIDocument
 					.Document
-					.FindFamilyByName(familyName);
+					.GetFamilyByName(familyName);
 
 				if (upsertFamily is not null)
 				{
@@ -417,7 +417,7 @@ namespace TELBEZO.Hive.Cms.Revit
 				return;
 			}
 
-			FamilySymbol? familySymbol = loadedFamily.GetCoordinationClubElementType();
+			FamilySymbol? familySymbol = loadedFamily.BuildInFamilySymbol();
 
 			if (familySymbol is null)
 			{

@@ -56,7 +56,7 @@ namespace TELBEZO.Hive.Cms.Revit
 
             // Each element yields at most one entry. The later type checks below overwrite the
             // name and category set by earlier ones.
-            foreach (var revitElement in _revitDocument.GetElements())
+            foreach (var revitElement in _revitDocument.GetSupportedSharedElements())
             {
                 var elementName = revitElement.Name;
 
@@ -69,27 +69,27 @@ namespace TELBEZO.Hive.Cms.Revit
 
                 // Starts from the element's own category. The blocks below replace it with a
                 // supplemental id and name for element kinds handled separately.
-                var category = new RevitCategory(revitElement.GetCategoryId(), revitElement.GetCategoryName());
+                var category = new RevitCategory(revitElement.GetBuiltInCategoryId(), revitElement.GetCategoryName());
 
                 if (revitElement is DimensionType)
                 {
                     category.Id = -6000;
                     var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.DimensionTypes)
-                                        .Replace("Types", "Type");
+                                        .Replace("Types", "Type ");
                     category.Name = name.Substring(0, name.Length - 1);
                 }
                 if (revitElement is FilledRegionType)
                 {
                     category.Id = -6006;
                     var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.FilledRegionTypes)
-                                        .Replace("Types", "Type");
+                                        .Replace("Types", "Type ");
                     category.Name = name.Substring(0, name.Length - 1);
                 }
                 if (revitElement is TextNoteType)
                 {
                     category.Id = -6001;
                     var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.TextNoteTypes)
-                                        .Replace("Types", "Type");
+                                        .Replace("Types", "Type ");
                     category.Name = name.Substring(0, name.Length - 1);
                 }
                 // Only templates are recategorised here. Ordinary views keep their own category.
@@ -97,7 +97,7 @@ namespace TELBEZO.Hive.Cms.Revit
                 {
                     category.Id = -6003;
                     var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.ViewTemplates)
-                                        .Replace("Types", "Type");
+                                        .Replace("Types", "Type ");
                     category.Name = name.Substring(0, name.Length - 1);
                 }
                 // Fill patterns with a target other than Drafting or Model keep the element's own
@@ -133,12 +133,12 @@ namespace TELBEZO.Hive.Cms.Revit
                     else if (wallType.Kind == WallKind.Curtain)
                     {
                         category.Id = -20034100;
-                        category.Name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.WallStackedTypes)
+                        category.Name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.WallCurtainTypes)
                             .Replace("Types", " - ");
                     }
                     else if (wallType.Kind == WallKind.Stacked)
                     {
-                        category.Name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.WallCurtainTypes)
+                        category.Name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.WallStackedTypes)
                             .Replace("Types", " - ");
                     }
                 }
@@ -149,7 +149,7 @@ namespace TELBEZO.Hive.Cms.Revit
                 {
                     // Views are stored without an icon, and the icon lookup runs only for other
                     // elements.
-                    var icon = revitElement is View ? null : revitElement.GetRevitElementIconAsBytes(false);
+                    var icon = revitElement is View ? null : revitElement.GetPreviewImageBytes(false);
                     var revitCmsElementType = new RevitElementData(revitElement.Id.ConvertedValueAsInt(), elementName, category, icon);
                     data.Add(revitCmsElementType);
                 }

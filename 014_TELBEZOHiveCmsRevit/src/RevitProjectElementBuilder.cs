@@ -6,8 +6,6 @@ using TELBEZO.Hive.Cms.Shared.Utils;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Models;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Requests;
 using TELBEZO.Revit.FileReader;
-using TELBEZO.Revit.Shared;
-using TELBEZO.Revit.Shared.FamilyXmlExport;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,7 +52,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			}
 
 			Autodesk.Revit.DB.Document doc =
-				m_uiApp.GetDocument(processRevitProjectElementRequest.ProjectFilePath);
+				m_uiApp.GetOpenDocument(processRevitProjectElementRequest.ProjectFilePath);
 			if (doc == null)
 			{
 				throw new HiveCmsException(
@@ -92,7 +90,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			}
 
 			//Export the Element
-			string originalDocPath = currentElement.Document.GetDocumentPath();
+			string originalDocPath = currentElement.Document.GetPath();
 			if (string.IsNullOrWhiteSpace(originalDocPath))
 			{
 				throw new HiveCmsException("Original Document Path is null.");
@@ -108,7 +106,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			RevitProjectElementData toReturn;
 			// Create a container document and copy the element into it
 			Autodesk.Revit.DB.Document containerDoc = m_containerProjectFactory.GetContainerDocument();
-			string exportedRvtFilePath = containerDoc.GetDocumentPath();
+			string exportedRvtFilePath = containerDoc.GetPath();
 			Autodesk.Revit.DB.Transaction copyTransaction = null;
 			try
 			{
@@ -217,12 +215,12 @@ namespace TELBEZO.Hive.Cms.Revit
 			}
 
 			//Copy the Element Over
-			ElementId copiedElementId = sourceElement.Document.CopyElementToDocument(
-				sourceElement.Id, containerDoc, DocumentUtils.GetCopyPasteOptions(), null);
+			ElementId copiedElementId = sourceElement.Document.CopyElementFromExternalDocument(
+				sourceElement.Id, containerDoc, DocumentUtils.CreateCopyPasteOptions(), null);
 
 			//Parse Basic properties from the element
-			int revitCategoryId = sourceElement.GetRevitCategoryId();
-			byte[] thumbnail = sourceElement.GetThumbnailPng(true);
+			int revitCategoryId = sourceElement.GetBuiltInCategoryId();
+			byte[] thumbnail = sourceElement.GetPreviewImageBytes(true);
 			int familyCsId = Common.GetDefaultCrossSectionId();
 
 			//Parse Name
@@ -260,7 +258,7 @@ namespace TELBEZO.Hive.Cms.Revit
 				null,
 				thumbnail,
 				revitCategoryId,
-				sourceElement.Document.GetDocumentGuid(), // get the instant element doc GUID
+				sourceElement.Document.GetDisplayUnits(), // get the instant element doc GUID
 				familyCsId,
 				sourceElement.Id.ConvertedValue(),
 				copiedElementId.ConvertedValue());
@@ -293,7 +291,7 @@ namespace TELBEZO.Hive.Cms.Revit
 				if (assetElement != null)
 				{
 					// Copy it into the container
-					mat.Document.CopyElementToDocument(assetElement.Id, containerDoc, DocumentUtils.GetCopyPasteOptions(), null);
+					mat.Document.CopyElementFromExternalDocument(assetElement.Id, containerDoc, DocumentUtils.CreateCopyPasteOptions(), null);
 				}
 			}
 
@@ -308,7 +306,7 @@ namespace TELBEZO.Hive.Cms.Revit
 					if (structElement != null)
 					{
 						// Copy it into the container
-						mat.Document.CopyElementToDocument(psElement.Id, containerDoc, DocumentUtils.GetCopyPasteOptions(), null);
+						mat.Document.CopyElementFromExternalDocument(psElement.Id, containerDoc, DocumentUtils.CreateCopyPasteOptions(), null);
 					}
 				}
 			}
@@ -324,7 +322,7 @@ namespace TELBEZO.Hive.Cms.Revit
 					if (thermStruct != null)
 					{
 						// Copy it into the container
-						mat.Document.CopyElementToDocument(psElement.Id, containerDoc, DocumentUtils.GetCopyPasteOptions(), null);
+						mat.Document.CopyElementFromExternalDocument(psElement.Id, containerDoc, DocumentUtils.CreateCopyPasteOptions(), null);
 					}
 				}
 			}

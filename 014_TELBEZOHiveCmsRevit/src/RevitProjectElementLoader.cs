@@ -41,7 +41,7 @@ namespace TELBEZO.Hive.Cms.Revit
                 throw new ArgumentNullException(nameof(request));
 
             //Get Active Doc data for potentially relinking placed views, etc.
-            ActiveRevitDocumentData activeDocData = Revit2021.Application.GetActiveDocumentData(_revitFileReadingFunctions);
+            ActiveRevitDocumentData activeDocData = Revit2021.Application.GetActiveRevitDocumentData(_revitFileReadingFunctions);
 
             // The result carries the active document's state as it was before anything is copied
             // into it.
@@ -68,20 +68,20 @@ namespace TELBEZO.Hive.Cms.Revit
             Autodesk.Revit.ApplicationServices.Application app = Revit2021.Application.Application;
             // Only a source file that was not already open is closed again in the finally block,
             // leaving a document the user had open untouched.
-            bool closeDocumentAfterModelCompare = !app.ContainsDocument(request.SourceProjectFilePath);
-            Document newDoc = app.ReturnDocumentObject(request.SourceProjectFilePath, _revitFileReadingFunctions);
+            bool closeDocumentAfterModelCompare = !app.IsDocumentOpened(request.SourceProjectFilePath);
+            Document newDoc = app.OpenDocumentAndRespectWorksharingMode(request.SourceProjectFilePath, _revitFileReadingFunctions);
 
             try
             {
                 // A null id here means the element is not yet in the open project, which forces
                 // placement below even when no reload is requested.
-                ElementId elementIdToPlace = newDoc.CopyElementInActiveProject(elementIDFromProjectFile, Revit2021.Document);
+                ElementId elementIdToPlace = newDoc.FindCopy(elementIDFromProjectFile, Revit2021.Document);
                 Element modelElem = newDoc.GetElement(elementIDFromProjectFile);
                 List<ViewportFix> viewportDetails = new List<ViewportFix>();
                 // Viewport details are read from the source sheet before placement so they can be
                 // reapplied to the copied sheet afterwards.
                 if (modelElem is ViewSheet viewSheet)
-                    viewportDetails = ViewSheetFix.CollectDetails(newDoc, modelElem);
+                    viewportDetails = ViewSheetFix.SaveInProjectViewportTypes(newDoc, modelElem);
 
                 if (request.ReloadElement || elementIdToPlace == null)
                 {
@@ -111,7 +111,7 @@ namespace TELBEZO.Hive.Cms.Revit
                     // The view is refreshed before the sheet details are reapplied to the placed
                     // element.
                     Revit2021.RefreshActiveView();
-                    ViewSheetFix.ApplyDetails(viewportDetails, Revit2021.Document, elementIdToPlace);
+                    ViewSheetFix.RestoreInProjectViewportTypes(viewportDetails, Revit2021.Document, elementIdToPlace);
                 }
             }
             finally
@@ -139,8 +139,8 @@ namespace TELBEZO.Hive.Cms.Revit
             ElementId elementIDFromProjectFile = new ElementId(request.ElementId);
 
             Autodesk.Revit.ApplicationServices.Application app = Revit2021.Application.Application;
-            bool closeDocumentAfterModelCompare = !app.ContainsDocument(request.SourceProjectFilePath);
-            Document newDoc = app.ReturnDocumentObject(request.SourceProjectFilePath, _revitFileReadingFunctions);
+            bool closeDocumentAfterModelCompare = !app.IsDocumentOpened(request.SourceProjectFilePath);
+            Document newDoc = app.OpenDocumentAndRespectWorksharingMode(request.SourceProjectFilePath, _revitFileReadingFunctions);
             try
             {
                 if (newDoc.GetElement(elementIDFromProjectFile) is ViewSheet viewSheet)
@@ -191,7 +191,7 @@ namespace TELBEZO.Hive.Cms.Revit
                 try
                 {
                     transaction.Start(elementName + " placement");
-                    placedElementId = DocumentExtensions.PlaceElement(sourceDocument, elementId, Revit2021.Document,
+                    placedElementId = DocumentExtensions.CopyElementFromExternalDocument(sourceDocument, elementId, Revit2021.Document,
                                                                        copyPasteOptions, elementIdsToExclude);
                     if (deleteElementAfterPlacement)
                         Revit2021.Document.Delete(placedElementId);
@@ -213,21 +213,21 @@ namespace TELBEZO.Hive.Cms.Revit
 
             // A temporary element left by the placement helper is removed in its own transaction,
             // after the placement has been committed.
-            if (DocumentExtensions.ElementIdToDelete != null)
+            if (DocumentExtensions.FamilyTypeParameterFilterElementIdRule != null)
             {
                 using (Transaction transaction = new Transaction(Revit2021.Document))
                 {
                     try
                     {
                         transaction.Start("Delete temporary element");
-                        Revit2021.Document.Delete(DocumentExtensions.ElementIdToDelete);
+                        Revit2021.Document.Delete(DocumentExtensions.FamilyTypeParameterFilterElementIdRule);
                         FailureHandlingOptions failureOptions = transaction.GetFailureHandlingOptions();
                         failureOptions.SetFailuresPreprocessor(new CopyElementFailuresPreprocessor());
                         transaction.SetFailureHandlingOptions(failureOptions);
                         transaction.Commit();
                         // The shared id is cleared only after a successful commit; on failure it
                         // stays set and a later placement will try to delete it again.
-                        DocumentExtensions.ElementIdToDelete = null;
+                        DocumentExtensions.FamilyTypeParameterFilterElementIdRule = null;
                     }
                     catch
                     {

@@ -5,7 +5,6 @@ using TELBEZO.Hive.Cms.UI.Shared.Revit.Requests;
 using TELBEZO.Revit.Configuration;
 using System;
 using System.IO;
-using Common = TELBEZO.Revit.Shared.Version2021.Revit2021.Common;
 
 namespace TELBEZO.Hive.Cms.Revit
 {

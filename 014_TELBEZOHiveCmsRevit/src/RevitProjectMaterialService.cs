@@ -166,12 +166,12 @@ namespace TELBEZO.Hive.Cms.Revit
       if(pathsInfo.Count==0)
         return null;
       ResourceFileData resourceFile1=pathsInfo.Where(i=>
-       i.FileType==ResourceFileType.Texture&&!i.FilePath.ToLower().Contains("")&&
+       i.FileType==ResourceFileType.UnifiedBitmap&&!i.FilePath.ToLower().Contains("")&&
        !i.FilePath.ToLower().Contains("")).FirstOrDefault();
       if(resourceFile1!=null&&resourceFile1.FilePath!=string.Empty)
         return resourceFile1;
       ResourceFileData resourceFile2=pathsInfo.Where(i=>
-       i.FileType==ResourceFileType.Image&&!i.FilePath.ToLower().Contains("")&&
+       i.FileType==ResourceFileType.Thumbnail&&!i.FilePath.ToLower().Contains("")&&
        !i.FilePath.ToLower().Contains("")).FirstOrDefault();
       if(resourceFile2!=null&&resourceFile2.FilePath!=string.Empty)
         return resourceFile2;
@@ -226,8 +226,8 @@ namespace TELBEZO.Hive.Cms.Revit
             var rf=new ResourceFileData()
             {
               LibraryName=libName,
-              FileType=(pName=="")? ResourceFileType.Image:
-                 ResourceFileType.Texture,
+              FileType=(pName=="")? ResourceFileType.Thumbnail:
+                 ResourceFileType.UnifiedBitmap,
               FilePath=sp.Value.Split('|')[0]
             };
 
@@ -268,8 +268,8 @@ namespace TELBEZO.Hive.Cms.Revit
           resourceFile=new ResourceFileData()
           {
             LibraryName=libName,
-            FileType=(pName=="")? ResourceFileType.Image:
-          (pName=="")? ResourceFileType.Texture:ResourceFileType.Unknown
+            FileType=(pName=="")? ResourceFileType.Thumbnail:
+          (pName=="")? ResourceFileType.UnifiedBitmap:ResourceFileType.Other
           };
           string fName=sp.Value.Split('|')[0];
           resourceFile.FilePath=fName;

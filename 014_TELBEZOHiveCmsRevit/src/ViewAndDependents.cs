@@ -9,10 +9,10 @@ namespace TELBEZO.Hive.Cms.Revit
     /// </summary>
     class ViewAndDependents
     {
-        internal View view;
-        internal HashSet<ElementId> dependents;
+        internal View SourceView;
+        internal HashSet<ElementId> SourceDependentIds;
 
-        internal View duplicateView;
-        internal List<Viewport> duplicateViewportList;
+        internal View NewView;
+        internal List<Viewport> Viewports;
     }
 }

@@ -7,12 +7,13 @@ using Autodesk.Revit.UI;
 using TELBEZO.Hive.Cms.Revit.Extensions;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Models;
+using TELBEZO.Hive.Cms.UI.Shared.Revit.Requests;
 using TELBEZO.Revit.FileReader;
 using StringResources;
 
 namespace TELBEZO.Hive.Cms.Revit
 {
-    internal static class DocumentUtils
+    internal static partial class DocumentUtils
     {
         /// <summary>
         /// One handler and one external event for the whole type; ExternalEvent.Create must be
@@ -59,11 +60,11 @@ namespace TELBEZO.Hive.Cms.Revit
             Document doc = null;
             // The flag is true when the document was NOT open before, so only a document opened
             // here gets closed.
-            bool isAlreadyOpen = !app.IsDocumentOpen(filePath);
+            bool isAlreadyOpen = !app.IsDocumentOpened(filePath);
             try
             {
-                doc = app.OpenDocumentBypass(filePath, fileFunctions);
-                return doc.GetRevitDefaultDisplayUnits();
+                doc = app.OpenDocumentAndRespectWorksharingMode(filePath, fileFunctions);
+                return doc.GetDisplayUnits();
             }
             finally
             {
@@ -97,7 +98,7 @@ namespace TELBEZO.Hive.Cms.Revit
 
             // The path is handed over through shared state; the handler reads it and then sets it
             // back to null.
-            Common.OpenFileProject = filePath;
+            Common.OpenFileProject = new OpenRevitProjectFileRequest { ModelFilePath = filePath, OpenFileAsIs = true };
             // Raise only queues the request, and Revit runs it later. The data read on the next
             // line can therefore come from the document that was active before the open.
             App.ExternalProjectEvent.Raise();

@@ -25,7 +25,7 @@ namespace TELBEZO.Hive.Cms.Revit
             RevitProjectFileOpener proj = new RevitProjectFileOpener(Common.GetUiApplication(), config);
             // The project open goes through the configured opener instead of the plain
             // UIApplication open.
-            proj.OpenExistingProject(Common.OpenFileProject);
+            proj.OpenRevitProjectFile(Common.OpenFileProject);
 
             // Cleared after the open so a later raise does not reopen the same project. If the
             // open throws, the path stays set.

@@ -5,5 +5,7 @@ namespace TELBEZO.Hive.Cms.Shared.Models
     /// </summary>
     public enum DisplayUnit
     {
+        Metric,
+        Imperial
     }
 }

@@ -5,6 +5,8 @@ namespace TELBEZO.Hive.Cms.Shared.Models
     /// </summary>
     public enum DocumentType
     {
+        Family,
+        Project,
         Undefined
     }
 }

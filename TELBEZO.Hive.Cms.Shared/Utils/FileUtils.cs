@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.Shared.Utils
 {
@@ -10,6 +12,37 @@ namespace TELBEZO.Hive.Cms.Shared.Utils
         public static string GetNameOnlyWithoutExtension(string filePath)
         {
             return Path.GetFileNameWithoutExtension(filePath);
+        }
+
+        /// <summary>
+        /// The file name of a path without its folder, e.g. "Lane.xml" for "C:\pkt\Lane.xml".
+        /// </summary>
+        public static string GetNameOnly(string filePath)
+        {
+            return Path.GetFileName(filePath);
+        }
+
+        public static long GetFileSizeInBytes(string filePath)
+        {
+            return new FileInfo(filePath).Length;
+        }
+
+        public static DateTime GetCreatedDateUtc(string filePath)
+        {
+            return File.GetCreationTimeUtc(filePath);
+        }
+
+        public static DateTime GetLastModifiedDateUtc(string filePath)
+        {
+            return File.GetLastWriteTimeUtc(filePath);
+        }
+
+        /// <summary>
+        /// The kind of content a file holds, by its extension (.rvt, .rfa); Unknown for any other.
+        /// </summary>
+        public static ContentType GetContentType(string filePath)
+        {
+            return Enum.TryParse(Path.GetExtension(filePath).TrimStart('.'), true, out ContentType type) && Enum.IsDefined(typeof(ContentType), type) ? type : ContentType.Unknown;
         }
     }
 }

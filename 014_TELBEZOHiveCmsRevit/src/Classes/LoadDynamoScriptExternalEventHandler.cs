@@ -1,12 +1,8 @@
 using Autodesk.Revit.UI;
 using TELBEZO.Revit.Configuration;
 using Autodesk.Revit.DB;
-using TELBEZO.Revit.Shared;
 using System.Collections.Generic;
 using TELBEZO.Revit.FamilyUtils;
-using TELBEZO.Revit.Shared.Extensions;
-using TELBEZO.Revit.TypeCatalogDAL.Extensions;
-using TELBEZO.Revit.TypeCatalogData.Extensions;
 using System.Drawing.Imaging;
 using Dynamo.Applications;
 

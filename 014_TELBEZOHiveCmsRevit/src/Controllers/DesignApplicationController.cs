@@ -1,10 +1,7 @@
 using Autodesk.Revit.UI;
 
 using TELBEZO.Hive.Cms.UI.Shared.Models;
-using TELBEZO.Hive.Cms.UI.Shared.Controllers;
 using TELBEZO.Revit.Configuration;
-using TELBEZO.Revit.DashboardDataFactory;
-using TELBEZO.Revit.Shared;
 using TELBEZO.Revit.Shared.Tasks;
 
 using System;

@@ -1,10 +1,8 @@
 using Autodesk.Revit.DB;
 using TELBEZO.Hive.Cms.Shared.Models;
-using TELBEZO.Hive.Cms.UI.Shared.Controllers;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Models;
 using TELBEZO.Revit.FileReader;
-using TELBEZO.Revit.Shared;
 using TELBEZO.Revit.Shared.Tasks;
 
 using System;
@@ -15,7 +13,6 @@ using System.Web.Http;
 using System.Windows;
 using TELBEZO.Hive.Cms.Revit.Extensions;
 using static TELBEZO.Hive.Cms.Revit.DocumentUtils;
-using TELBEZO.Hive.Cms.Revit.Interop;
 
 namespace TELBEZO.Hive.Cms.Revit.Controllers
 {
@@ -50,7 +47,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public IHttpActionResult ActiveDocumentExists()
 		{
-			var result = Common.GetUIApplication().GetActiveDocumentData(fileReadingFunctions);
+			var result = Common.GetUIApplication().GetActiveRevitDocumentData(fileReadingFunctions);
 			return Ok(result);
 		}
 
@@ -65,7 +62,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
 		public async Task<IHttpActionResult> GetUnitsAsync([FromUri] string filePath)
 		{
 			// Units are read from the file at filePath, which need not be the active document.
-			var displayUnit = await RevitTask.Run(() => DocumentUtils.GetDisplayUnits(Common.GetUIApplication().Application, filePath, fileReadingFunctions));
+			var displayUnit = await RevitTask.Run(() => DocumentUtils.ReadDisplayUnit(Common.GetUIApplication().Application, filePath, fileReadingFunctions));
 			return Ok(displayUnit);
 		}
 
@@ -81,7 +78,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
 		{
 			// The await completes only after the queued open has run, so Ok is sent once the open
 			// call has returned.
-			await RevitTask.Run(() => DocumentUtils.OpenFile(Common.GetUIApplication(), filePath));
+			await RevitTask.Run(() => DocumentUtils.OpenDocumentSafely(Common.GetUIApplication(), filePath));
 			return Ok();
 		}
 
@@ -97,7 +94,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
 		{
 			// Passes the Application rather than the UIApplication, unlike the direct open; the
 			// file is opened through the host's external event instead of in this call.
-			await RevitTask.Run(() => DocumentUtils.OpenFileWithExternalEvent(Common.GetUIApplication().Application, filePath));
+			await RevitTask.Run(() => DocumentUtils.QueueDocumentOpen(Common.GetUIApplication().Application, filePath));
 			return Ok();
 		}
 

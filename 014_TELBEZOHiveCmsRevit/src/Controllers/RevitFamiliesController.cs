@@ -37,10 +37,10 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
             if (request == null)
                 throw new ArgumentNullException(nameof(request));
 
-            var revitFamilyBuilder = new RevitFamilyBuilder(Common.RevitVersionName, _revitReadingFunctions);
+            var revitFamilyBuilder = new RevitFamilyBuilder(Common.GetUIApplication(), _revitReadingFunctions);
             // The builder runs inside RevitTask because reading the family goes through the host
             // application, and the request waits for that work to finish.
-            var revitFamilyData = await RevitTask<RevitFamilyData>.Run(() => revitFamilyBuilder.Build(request));
+            var revitFamilyData = await RevitTask<RevitFamilyData>.Run(() => revitFamilyBuilder.GetDataFromFamilyFile(request));
 
             return Ok(revitFamilyData);            
         }
@@ -49,9 +49,9 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
         [Route("loaded")]
         public async Task<IHttpActionResult> LoadAsync([FromUri] string familyName)
         {
-            var familyLoader = new RevitFamilyLoader(Common.RevitVersionName, _revitReadingFunctions);
+            var familyLoader = new RevitFamilyLoader(Common.GetUIApplication(), _revitReadingFunctions);
 
-            var result = await RevitTask.Run(() => familyLoader.IsFamilyLoaded(familyName));
+            var result = await RevitTask.Run(() => familyLoader.FindDocumentFamily(familyName));
             return Ok(result);
         }
 
@@ -59,9 +59,9 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
         [Route("load")]
         public async Task<IHttpActionResult> LoadAsync([FromBody] LoadRevitFamilyRequest request)
         {
-            var familyLoader = new RevitFamilyLoader(Common.RevitVersionName, _revitReadingFunctions);
+            var familyLoader = new RevitFamilyLoader(Common.GetUIApplication(), _revitReadingFunctions);
 
-            var result = await RevitTask.Run(() => familyLoader.Load(request));
+            var result = await RevitTask.Run(() => familyLoader.LoadDocumentFamilySymbol(request));
             return Ok(result);
         }
     }

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Models;
 using TELBEZO.Revit.FileReader;
 using TELBEZO.Revit.Shared.Tasks;
-using TELBEZO.Hive.Cms.Revit.Applications;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Requests;
 
 namespace TELBEZO.Hive.Cms.Revit.Controllers
@@ -32,7 +31,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
             var revitProjectDocumentService = new RevitProjectDocumentService(document, revitFileReader);
             // Element reads are wrapped in RevitTask so they run on the design tool's main thread
             // and not on the web request thread.
-            var result = await RevitTask<IEnumerable<RevitElementData>>.Run(() => revitProjectDocumentService.GetElements());
+            var result = await RevitTask<IEnumerable<RevitElementData>>.Run(() => revitProjectDocumentService.GetData());
             return Ok(result);
         }
 
@@ -42,7 +41,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
         {
             var document = Common.GetUidocument();
             var projectElementLoader = new RevitProjectElementLoader(document);
-            var result = await RevitTask.Run(() => projectElementLoader.ProcessViewPorts(request));
+            var result = await RevitTask.Run(() => projectElementLoader.LoadViewElements(request));
             return Ok(result);
         }
 
@@ -52,7 +51,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
         {
             var document = Common.GetUidocument();
             var projectElementLoader = new RevitProjectElementLoader(document);
-            var result = await RevitTask.Run(() => projectElementLoader.ProcessLoadElementsRequest(request));
+            var result = await RevitTask.Run(() => projectElementLoader.LoadElement(request));
             return Ok(result);
         }
 
@@ -72,7 +71,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
             // close runs against whichever document is active when the task executes.
             var projectDocumentService = new RevitProjectDocumentService(Common.GetUiApplication().ActiveUIDocument.Document, revitFileReader);
             await RevitTask.Run(() => 
-                projectDocumentService.CloseWildcardElements(Common.GetUiApplication().ActiveUIDocument, openViewIds));
+                projectDocumentService.CloseUiView(Common.GetUiApplication().ActiveUIDocument, openViewIds));
             
             return Ok();
         }
@@ -103,7 +102,7 @@ namespace TELBEZO.Hive.Cms.Revit.Controllers
                 containerProjectFactory);
 
             var result = await RevitTask<RevitProjectElementData>.Run(() =>
-                revitProjectElementBuilder.BuildProjectElement(request));
+                revitProjectElementBuilder.GetProjectElementData(request));
             return Ok(result);
         }
     }

@@ -100,7 +100,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                             // The existing material keeps its asset when the two appear the same.
                             // Otherwise a fresh copy is made, linked and renamed, and the old
                             // asset stays in otherDoc.
-                            if (!IsAppearanceAssetElementTheSameAs( existingAppearanceElement, appearanceElem ))
+                            if (!AppearanceAssetsMatch( existingAppearanceElement, appearanceElem ))
                             {
                                 ElementId newAppearanceAssetId = ElementTransformUtils.CopyElements( currentDocument, new List<ElementId>() { appearanceAssetId }, otherDoc, Transform.Identity, options ).Single();
                                 existing.AppearanceAssetId = newAppearanceAssetId;
@@ -377,7 +377,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         {
             FilteredElementCollector collector = new FilteredElementCollector( document );
             IList<FillPatternElement> fillPatterns = collector.OfClass( typeof( FillPatternElement ) ).Cast<FillPatternElement>().ToList();
-            return fillPatterns ?? new List<Element>();
+            return fillPatterns ?? new List<FillPatternElement>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -515,7 +515,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
             foreach ( View x in viewElements )
             {
-                if (x.SupportedInCMS())
+                if (x.CheckIsAcceptableToCreateThumbnail())
                 {
                     providedViews.Add( x );
                 }

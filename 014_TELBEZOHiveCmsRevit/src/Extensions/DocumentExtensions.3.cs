@@ -16,7 +16,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			this Document document
 		)
 		{
-			EnsureDocument(
+			ThrowIfNullOrDisposed(
 				document
 			);
 			// Detail component types include both family symbols and filled region types. The true
@@ -48,7 +48,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			this Document document
 		)
 		{
-			EnsureDocument(
+			ThrowIfNullOrDisposed(
 				document
 			);
 			ElementMulticategoryFilter elementMulticategoryFilter =
@@ -153,7 +153,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			}
 			InsulationType insulationType = null;
 			WireConduitType wireConduitType =
-				GetWireConduitType(
+				GetWireConduitTypeForWire(
 					targetDoc,
 					inputWire
 				);
@@ -211,12 +211,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 				targetDoc,
 				name
 			);
-			UpdateInsulationTypes(
+			RemoveInsulationTypes(
 				targetDoc,
 				name,
 				dictionary
 			);
-			CopyWireSizes(
+			ManageWireMaterial(
 				sourceDoc,
 				targetDoc,
 				inputWire,
@@ -224,13 +224,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			);
 			// The insulation and size are looked up under the target rating found above. A null
 			// result here makes the following log lines throw before any wire type is created.
-			insulationType = FindInsulationType(
+			insulationType = GetInsulationType(
 				targetDoc,
 				name,
 				tr.Name,
 				inputWire.Insulation.Name
 			);
-			wireSize = FindWireSize(
+			wireSize = GetProjectWireSize(
 				targetDoc,
 				name,
 				tr,
@@ -254,7 +254,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			WireType wire = AddWireType(
 				targetDoc,
 				inputWire,
-				FindWireMaterialType(
+				GetWireMaterialType(
 					targetDoc,
 					name
 				),
@@ -277,19 +277,19 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			);
 			// Ground conductor sizes are copied only after the wire type is created. The target
 			// material's sizes were cleared at the start, so the source sizes replace them.
-			CopyGroundConductorSizes(
+			ManageGroundConductorSize(
 				sourceDoc,
 				targetDoc,
 				name
 			);
 			// AddWireSizes runs twice with the same map. A second run should change nothing when
 			// the first one succeeded.
-			AddWireSizes(
+			RemoveWireSizes(
 				targetDoc,
 				name,
 				dictionary2
 			);
-			AddWireSizes(
+			RemoveWireSizes(
 				targetDoc,
 				name,
 				dictionary2
@@ -314,7 +314,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			Dictionary<string, string> dictionary =
 				new Dictionary<string, string>();
 			WireMaterialType wireMaterialType =
-				FindWireMaterialType(
+				GetWireMaterialType(
 					document,
 					wireMaterialTypeName
 				);
@@ -354,7 +354,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			Dictionary<string, string> dictionary =
 				new Dictionary<string, string>();
 			WireMaterialType wireMaterialType =
-				FindWireMaterialType(
+				GetWireMaterialType(
 					document,
 					wireMaterialTypeName
 				);
@@ -393,7 +393,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 		{
 			TemperatureRatingType temperatureRatingType = null;
 			WireMaterialType wireMaterialType =
-				FindWireMaterialType(
+				GetWireMaterialType(
 					document,
 					wireMaterialTypeName
 				);
@@ -426,7 +426,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 		)
 		{
 			WireMaterialType wireMaterialType =
-				FindWireMaterialType(
+				GetWireMaterialType(
 					sourceDoc,
 					wireMaterialTypeName
 				);
@@ -437,7 +437,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 					TemperatureRatingType tr in wireMaterialType.TemperatureRatings
 				)
 				{
-					CopyTemperatureRating(
+					SafeAddTempType(
 						sourceDoc,
 						targetDoc,
 						wire,
@@ -451,7 +451,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 		[System.Runtime.CompilerServices.MethodImpl(
 			System.Runtime.CompilerServices.MethodImplOptions.NoInlining
 		)]
-		static WireMaterialType FindWireMaterialType(Document document, string name)
+		static WireMaterialType GetWireMaterialType(Document document, string name)
 		{
 			// No break here, so when two materials share a name the last one wins. Returns null
 			// when there is no match.
@@ -572,7 +572,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 		static void RemoveGroundConductorSizes(Document document, string name)
 		{
 			Log(Resources.DKGLIHKCCBMHLODMDGABKHLBJHNIIJCKHLKL);
-			WireMaterialType wireMaterialType = FindWireMaterialType(
+			WireMaterialType wireMaterialType = GetWireMaterialType(
 				document,
 				name
 			);
@@ -640,7 +640,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 				try
 				{
 					subTransaction.Start();
-					WireMaterialType wireMaterialType = FindWireMaterialType(
+					WireMaterialType wireMaterialType = GetWireMaterialType(
 						document,
 						name
 					);
@@ -725,6 +725,108 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			}
 			Log(Resources.NBKJAMEOAOLOLBNPHNOJNDANFEFOOEAIKFOK);
 			Log(Resources.LMJCFKIGLLDOIDKBCJGDEHNFHCBIEKKDFEDL);
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(
+			System.Runtime.CompilerServices.MethodImplOptions.NoInlining
+		)]
+		static void CopyInsulationTypes(
+			Document sourceDoc,
+			Document targetDoc,
+			string wireMaterialTypeName
+		)
+		{
+			// Insulation types are matched by name: each source rating gives the target rating of
+			// the same name the insulation types it does not list yet. Ratings the target lacks
+			// are skipped, and nothing is removed.
+			WireMaterialType wireMaterialType =
+				GetWireMaterialType(
+					sourceDoc,
+					wireMaterialTypeName
+				);
+			WireMaterialType wireMaterialTypeDst =
+				GetWireMaterialType(
+					targetDoc,
+					wireMaterialTypeName
+				);
+			if (wireMaterialType == null || wireMaterialTypeDst == null)
+			{
+				return;
+			}
+			using (SubTransaction subTransaction = new SubTransaction(targetDoc))
+			{
+				try
+				{
+					subTransaction.Start();
+					foreach (
+						TemperatureRatingType temperatureRatingType in wireMaterialType.TemperatureRatings
+					)
+					{
+						TemperatureRatingType temperatureRatingTypeDst =
+							wireMaterialTypeDst.TemperatureExists(temperatureRatingType);
+						if (temperatureRatingTypeDst == null)
+						{
+							continue;
+						}
+						foreach (
+							InsulationType insulationType in temperatureRatingType.InsulationTypes
+						)
+						{
+							// One insulation type that cannot be added is logged and skipped.
+							try
+							{
+								if (!temperatureRatingTypeDst.IsInsulationInValidTypes(insulationType.Name))
+								{
+									temperatureRatingTypeDst.AddInsulationType(insulationType.Name);
+								}
+							}
+							catch (Exception ex)
+							{
+								Log(ex.Message);
+							}
+						}
+					}
+					subTransaction.Commit();
+				}
+				catch (Exception ex)
+				{
+					Log(ex.Message);
+					subTransaction.RollBack();
+				}
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(
+			System.Runtime.CompilerServices.MethodImplOptions.NoInlining
+		)]
+		static void LogWireMaterial(
+			Document document,
+			string wireMaterialTypeName
+		)
+		{
+			// Writes the material's current ratings, with their insulation types and wire sizes,
+			// to the log. It only reads, so it needs no transaction.
+			WireMaterialType wireMaterialType =
+				GetWireMaterialType(
+					document,
+					wireMaterialTypeName
+				);
+			if (wireMaterialType == null)
+			{
+				Log(wireMaterialTypeName + ": -");
+				return;
+			}
+			foreach (
+				TemperatureRatingType temperatureRatingType in wireMaterialType.TemperatureRatings
+			)
+			{
+				Log(
+					wireMaterialTypeName + " [" + temperatureRatingType.Name + "] "
+					+ string.Join(", ", temperatureRatingType.InsulationTypes.Cast<InsulationType>().Select(i => i.Name))
+					+ " | "
+					+ string.Join(", ", temperatureRatingType.WireSizes.Cast<WireSize>().Select(s => s.Size))
+				);
+			}
 		}
 	}
 }

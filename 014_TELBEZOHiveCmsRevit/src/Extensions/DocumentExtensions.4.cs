@@ -384,7 +384,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <param name="doc">the family document</param>
         /// <param name="wireType">the wire type name</param>
-        private static void RemoveWireTypes(Document doc, string wireType, Dictionary<string, string> dicWireOptions)
+        private static void AddInsulationTypes(Document doc, string wireType, Dictionary<string, string> dicWireOptions)
         {
             Debug.WriteLine("  --(start)[RemoveWireTypes]--");
             WireMaterialType wireMaterialType = GetWireMaterialType(doc, wireType);

@@ -21,7 +21,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// <param name="strWireMaterialType"></param>
         private static void ManageWireMaterial(Document standardsDoc, Document projectDoc, WireType standardsWire, String strWireMaterialType)
         {
-            LogStatus("Wire Material");
+            Log("Wire Material");
             // A SubTransaction has to run inside a transaction that is already open on projectDoc,
             // so Start() on the next lines fails if the caller has not opened one.
             using (SubTransaction st = new SubTransaction(projectDoc))
@@ -61,7 +61,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                                             // See whether ampacity exists
                                             if (!DoesWiresizeExist(projectWireMaterialType, standardsTemperature.Name, ampacity.Size))
                                             {
-                                                LogStatus(string.Format("Adding ampacity: {0}", ampacity.Ampacity));
+                                                Log(string.Format("Adding ampacity: {0}", ampacity.Ampacity));
                                                 // The size, ampacity and diameter are copied
                                                 // unchanged from the standards entry. A standards
                                                 // rating "60" with size "12" becomes size "12" under
@@ -71,7 +71,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                                         }
                                         catch
                                         {
-                                            LogStatus(string.Format("Not adding wire size: {0}", ampacity.Ampacity));
+                                            Log(string.Format("Not adding wire size: {0}", ampacity.Ampacity));
                                         }
                                     }
                                 }
@@ -89,15 +89,15 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 }
                 catch (Exception exception)
                 {
-                    LogStatus("Error committing transaction in ManageWireMaterial()");
-                    LogStatus(exception.Message);
+                    Log("Error committing transaction in ManageWireMaterial()");
+                    Log(exception.Message);
                     // Rollback undoes only this sub-transaction. The outer transaction and earlier
                     // steps stay intact, so one failed step does not cancel the whole copy.
                     st.RollBack();
                 }
             }
-            LogStatus("Wire Material Finished");
-            LogStatus(string.Empty);
+            Log("Wire Material Finished");
+            Log(string.Empty);
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// <returns></returns>
         private static WireSize GetProjectWireSize(Document projectDoc, string strWireMaterialType, TemperatureRatingType standardsTemperature, WireSize standardsWireSize)
         {
-            LogStatus("Getting project wire size");
+            Log("Getting project wire size");
             WireSize retVal = null;
             // Get temperature ratings
             WireMaterialType projectWireMaterial = GetWireMaterialType(projectDoc, strWireMaterialType);
@@ -144,8 +144,8 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                     }
                 }
             }
-            LogStatus("Project wire size found");
-            LogStatus(string.Empty);
+            Log("Project wire size found");
+            Log(string.Empty);
 
             return retVal;
         }
@@ -161,7 +161,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         {
             // The parameter is used as the wire material type name for both lookups, the same way
             // strWireMaterialType is used in ManageWireMaterial.
-            LogStatus("Ground Conductor Size");
+            Log("Ground Conductor Size");
             WireMaterialType standardsWireMaterial = GetWireMaterialType(standardsDoc, groundConductorSize);
             WireMaterialType projectWireMaterialType = GetWireMaterialType(projectDoc, groundConductorSize);
 
@@ -184,7 +184,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                         while (gc.MoveNext())
                         {
                             GroundConductorSize conductor = (GroundConductorSize)gc.Current;
-                            LogStatus(string.Format("Adding GC Size: {0}\t\t{1}", conductor.Ampacity, conductor.ConductorSize));
+                            Log(string.Format("Adding GC Size: {0}\t\t{1}", conductor.Ampacity, conductor.ConductorSize));
                             // If any add throws, control jumps to the catch below. The rollback
                             // there removes every ground size added earlier in this same loop.
                             projectWireMaterialType.AddGroundConductorSize(conductor.Ampacity, conductor.ConductorSize);
@@ -194,16 +194,16 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                     }
                     catch (Exception exception)
                     {
-                        LogStatus("Error committing transaction in ManageGroundConductorSize()");
-                        LogStatus(exception.Message);
+                        Log("Error committing transaction in ManageGroundConductorSize()");
+                        Log(exception.Message);
                         // Rollback discards all ground sizes from this call, so this step either
                         // adds the full set or adds none.
                         st.RollBack();
                     }
                 }
             }
-            LogStatus("Ground Conductor Size Finished");
-            LogStatus(string.Empty);
+            Log("Ground Conductor Size Finished");
+            Log(string.Empty);
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// A log method that currently discards the message
         /// </summary>
         /// <param name="message">The message to be logged</param>
-        public static void LogStatus(string message)
+        public static void Log(string message)
         {
         }
 

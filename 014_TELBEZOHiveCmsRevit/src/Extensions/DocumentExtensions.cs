@@ -8,12 +8,9 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Mechanical;
-using TELBEZO.Hive.Cms.Revit.FamilyUtils;
 using TELBEZO.Hive.Cms.Shared.Exceptions;
 using TELBEZO.Hive.Cms.Shared.Models;
-using TELBEZO.Revit.Configuration.Models;
 using TELBEZO.Revit.FileReader;
-using TELBEZO.Revit.Shared.Transactions;
 
 namespace TELBEZO.Hive.Cms.Revit.Extensions
 {
@@ -178,12 +175,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             // once, so they skip type replacement.
             if (srcElement is GroupType groupType)
             {
-                return groupType.Copy(targetDoc, copyPasteOptions);
+                return groupType.ConvertGroupTypeToModelType(targetDoc, copyPasteOptions);
             }
 
             if (srcElement is ViewDrafting viewDrafting)
             {
-                return viewDrafting.Copy(targetDoc, copyPasteOptions);
+                return viewDrafting.CopyTo(targetDoc, copyPasteOptions);
             }
 
             if (srcElement is ViewSheet viewSheet)
@@ -191,7 +188,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 // A sheet is copied by its own extension, which takes the missing shared parameter
                 // uids instead of the copy-paste options; the result is an element, so its id is
                 // returned.
-                return viewSheet.Copy(targetDoc, missingSharedParameterUids).Id;
+                return SheetExportHelper.ExportSheetAndAllEmbeddedContent(viewSheet, targetDoc, missingSharedParameterUids).Id;
             }
 
             if (srcElement is ViewSchedule viewSchedule)
@@ -225,7 +222,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             {
                 // Materials are copied by a separate routine, so type replacement is skipped for
                 // them.
-                return CopyMaterialFromExternalDocument(srcDoc, targetDoc, material, copyPasteOptions);
+                return Copy(srcDoc, targetDoc, material, copyPasteOptions);
             }
 
             // Exactly one id is expected back. Single throws if the copy yields none or more than
@@ -557,7 +554,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 var prmParameterId1 = "PARAM";
                 var prmGUID = sharedParameterElement.GuidValue.ToString() + "\t";
                 var prmParamName = sharedParameterElement.Name + "\t";
-                var prmDataType = GetStringExtValue(sharedParameterElement.GetDefinition().ParameterType.ToString()) + "\t";
+                var prmDataType = EncryptHeader(sharedParameterElement.GetDefinition().ParameterType.ToString()) + "\t";
                 var prmDataCategory = "" + "\t";
                 var prmGroup = "2" + "\t";
                 // The visibility flag has no trailing tab of its own; the separator comes from the

@@ -6,8 +6,6 @@ using Autodesk.Revit.DB;
 using TELBEZO.Hive.Cms.Shared.Revit.Enums;
 using TELBEZO.Hive.Cms.Shared.Utils;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
-using TELBEZO.Revit.Shared2025.DataAccess.Objects;
-using TELBEZO.Revit.Shared2025.RevitProject;
 using System.Drawing;
 using System.Windows.Media.Imaging;
 
@@ -293,12 +291,12 @@ internal static class ElementExtensions
         // ViewSchedule is tested before View because a schedule is also a View.
         if (a is ViewSchedule viewSchedule)
         {
-            return viewSchedule.GetScheduleImage();
+            return viewSchedule.GetPreviewThumbnail();
         }
 
         if (a is View view)
         {
-            return view.GetViewImage();
+            return view.GetPreviewThumbnail();
         }
 
         // special handling for FillPatternElement

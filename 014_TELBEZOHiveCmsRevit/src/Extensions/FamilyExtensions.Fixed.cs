@@ -18,5 +18,16 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
             return a.GetFamilySymbolIds().Select(id => a.Document.GetElement(id) as FamilySymbol).FirstOrDefault();
         }
+
+        /// <summary>
+        /// An in-place family, or one without types, has nothing that can be placed in another project.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static bool CanBePlaced(this Family a)
+        {
+            if (a == null) throw new ArgumentNullException(nameof(a));
+
+            return !a.IsInPlace && a.GetFamilySymbolIds().Any();
+        }
     }
 }

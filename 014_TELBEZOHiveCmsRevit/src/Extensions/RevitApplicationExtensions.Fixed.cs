@@ -28,7 +28,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             if (activeDocument == null)
                 return data;
 
-            var filePath = activeDocument.GetActiveRevitDocumentPath();
+            var filePath = activeDocument.GetPath();
             data.FilePath = filePath;
             // A document counts as saved only when it has a path and that file exists on disk.
             data.IsSaved = !string.IsNullOrWhiteSpace(filePath) && File.Exists(filePath);
@@ -58,11 +58,11 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         {
             if (a == null) throw new ArgumentNullException(nameof(a));
 
-            DocumentUtils.ValidateFilePath(filePath);
+            DocumentUtils.ValidateFileExists(filePath);
 
             foreach (Document doc in a.Documents)
             {
-                var path = doc.GetActiveRevitDocumentPath();
+                var path = doc.GetPath();
                 if (!string.IsNullOrWhiteSpace(path) && path.Equals(filePath, StringComparison.InvariantCultureIgnoreCase))
                     return true;
             }
@@ -83,7 +83,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         {
             if (a == null) throw new ArgumentNullException(nameof(a));
 
-            DocumentUtils.ValidateFilePath(filePath);
+            DocumentUtils.ValidateFileExists(filePath);
 
             // This check runs before opening, so a workshared file is never opened by this method.
             if (DocumentUtils.IsFileWorkshared(filePath, rff))
@@ -106,7 +106,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
             foreach (Document doc in a.Documents)
             {
-                var path = doc.GetActiveRevitDocumentPath();
+                var path = doc.GetPath();
                 if (!string.IsNullOrWhiteSpace(path) && path.Equals(filePath, StringComparison.InvariantCultureIgnoreCase))
                     return doc;
             }

@@ -326,6 +326,22 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         }
 
         /// <summary>
+        /// The view's name, or Constants.MSG_ERROR_RetrievingName when it cannot be read.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static string GetName(this View a)
+        {
+            try
+            {
+                return a.Name;
+            }
+            catch
+            {
+                return Constants.MSG_ERROR_RetrievingName;
+            }
+        }
+
+        /// <summary>
         /// Verifies the view is a regular view (not a sheet or view template) or is a sheet whose placed views
         /// are all drafting views, renderings or legends.
         /// </summary>

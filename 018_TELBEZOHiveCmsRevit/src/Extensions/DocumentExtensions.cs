@@ -1,3 +1,5 @@
+using StringResources;
+
 namespace TELBEZO.Hive.Cms.Revit.Extensions
 {
     internal static partial class DocumentExtensions

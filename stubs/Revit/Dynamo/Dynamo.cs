@@ -51,11 +51,19 @@ namespace Dynamo.Applications
         public static RevitDynamoModel RevitDynamoModel { get; private set; }
 
         /// <summary>
-        /// Starts Dynamo in the Revit session (once), with the journal's settings.
+        /// Starts Dynamo in the Revit session (once), with the journal's settings: the graph it names is opened, and
+        /// run unless a manual run is forced.
         /// </summary>
         public Result ExecuteCommand(DynamoRevitCommandData commandData)
         {
             if (RevitDynamoModel == null) { RevitDynamoModel = new RevitDynamoModel(); }
+            var journal = commandData.JournalData ?? new Dictionary<string, string>();
+            if (journal.TryGetValue(DynamoViewCommandFilePath, out string graph) && !string.IsNullOrEmpty(graph))
+            {
+                bool manual = journal.TryGetValue(ForceManualRunKey, out string value) && bool.TryParse(value, out bool forced) && forced;
+                RevitDynamoModel.OpenFileFromPath(graph, manual);
+                if (!manual) { RevitDynamoModel.ForceRun(); }
+            }
             return Result.Succeeded;
         }
     }

@@ -104,6 +104,28 @@ namespace Autodesk.Revit.ApplicationServices
             return document;
         }
 
+        /// <summary>
+        /// A new project as the default template makes it: in the given units, with a drafting view type, a text type and a
+        /// filled region type.
+        /// </summary>
+        public Document NewProjectDocument(UnitSystem unitSystem)
+        {
+            var document = NewDocument(Path.Combine(Path.GetTempPath(), "Project" + (_documents.Count + 1) + ".rvt"));
+            document.LengthUnit = unitSystem == UnitSystem.Metric ? "Millimeters" : "Feet";
+            var textType = new TextNoteType();
+            textType.Set(nameof(BuiltInParameter.TEXT_SIZE), 2.5 / 304.8);
+            var regionType = new FilledRegionType();
+            regionType.Set(nameof(BuiltInParameter.FILL_PATTERN_ID_PARAM), ElementId.InvalidElementId);
+            foreach (var type in new ElementType[] { new ViewFamilyType { ViewFamily = ViewFamily.Drafting }, textType, regionType })
+            {
+                type.Document = document;
+                type.Id = new ElementId(++document.LastId);
+                type.InitName(type is ViewFamilyType ? "Drafting View" : type is TextNoteType ? "2.5mm Arial" : "Solid Black");
+                document.Elements.Add(type);
+            }
+            return document;
+        }
+
         internal void Close(Document document)
         {
             DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document));

@@ -37,6 +37,8 @@ namespace Autodesk.Revit.DB
 
         public bool IsFamilyDocument { get; }
 
+        public bool IsValidObject => Application.Documents.Contains(this);
+
         public bool IsWorkshared { get; internal set; }
 
         public bool IsModified { get; internal set; }
@@ -77,6 +79,8 @@ namespace Autodesk.Revit.DB
         internal string LengthUnit { get; set; } = "Feet";
 
         public Units GetUnits() => new Units(LengthUnit);
+
+        public UnitSystem DisplayUnitSystem => LengthUnit == "Feet" || LengthUnit == "FeetFractionalInches" || LengthUnit == "Inches" ? UnitSystem.Imperial : UnitSystem.Metric;
 
         public ICollection<ElementId> Delete(ElementId elementId) => Delete(new List<ElementId> { elementId });
 

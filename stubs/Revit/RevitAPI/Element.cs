@@ -250,7 +250,10 @@ namespace Autodesk.Revit.DB
 
         public string AsValueString() => RawValue is double d ? d.ToString(CultureInfo.InvariantCulture) : RawValue?.ToString();
 
-        public ForgeTypeId GetUnitTypeId() => StorageType == StorageType.Double ? UnitTypeId.Feet : throw new InvalidOperationException("The parameter has no unit.");
+        /// <summary>
+        /// A number's unit is the length unit that its document displays.
+        /// </summary>
+        public ForgeTypeId GetUnitTypeId() => StorageType == StorageType.Double ? new ForgeTypeId(Element.Document?.LengthUnit ?? nameof(UnitTypeId.Feet)) : throw new InvalidOperationException("The parameter has no unit.");
 
         public bool Set(string value) => SetValue(StorageType.String, value);
 

@@ -62,10 +62,66 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    public class GraphicsStyle : Element
+    {
+        internal GraphicsStyle()
+        {
+        }
+    }
+
+    public class LinePatternElement : Element
+    {
+        internal LinePatternElement()
+        {
+        }
+    }
+
+    public class ParameterFilterElement : Element
+    {
+        internal ParameterFilterElement()
+        {
+        }
+    }
+
+    public enum UnitSystem
+    {
+        Imperial,
+        Metric
+    }
+
+    public enum ViewFamily
+    {
+        Invalid,
+        Drafting,
+        FloorPlan,
+        ThreeDimensional,
+        Sheet
+    }
+
+    public class ViewFamilyType : ElementType
+    {
+        internal ViewFamilyType()
+        {
+        }
+
+        public ViewFamily ViewFamily
+        {
+            get { return Get<ViewFamily>(nameof(ViewFamily)); }
+            internal set { Set(nameof(ViewFamily), value); }
+        }
+    }
+
     public class ViewDrafting : View
     {
         internal ViewDrafting()
         {
+        }
+
+        public static ViewDrafting Create(Document document, ElementId viewFamilyTypeId)
+        {
+            var view = (ViewDrafting)document.Add(new ViewDrafting());
+            view.InitName("Drafting 1");
+            return view;
         }
     }
 
@@ -216,10 +272,14 @@ namespace Autodesk.Revit.DB
 
         public Outline GetBoxOutline() => new Outline(GetBoxCenter() - HalfSize, GetBoxCenter() + HalfSize);
 
+        /// <summary>
+        /// The title under the box: as long as the view's name in 3/32" text (at most the box's width), 1/4" high.
+        /// </summary>
         public Outline GetLabelOutline()
         {
             var box = GetBoxOutline();
-            return new Outline(new XYZ(box.MinimumPoint.X, box.MinimumPoint.Y - 0.05, 0), new XYZ(box.MaximumPoint.X, box.MinimumPoint.Y, 0));
+            double length = Math.Min(box.MaximumPoint.X - box.MinimumPoint.X, ((Document.GetElement(ViewId)?.Name ?? string.Empty).Length + 2) * 0.0065);
+            return new Outline(new XYZ(box.MinimumPoint.X, box.MinimumPoint.Y - 0.0208, 0), new XYZ(box.MinimumPoint.X + length, box.MinimumPoint.Y, 0));
         }
     }
 
@@ -395,6 +455,20 @@ namespace Autodesk.Revit.DB
         {
             get { return Document.GetElement(GetTypeId()) as TextNoteType; }
             set { ChangeTypeId(value.Id); }
+        }
+
+        public string Text
+        {
+            get { return Get<string>(nameof(Text)); }
+            set { Set(nameof(Text), value); }
+        }
+
+        public static TextNote Create(Document document, ElementId viewId, XYZ position, string text, ElementId typeId)
+        {
+            var note = (TextNote)document.Add(new TextNote { OwnerViewId = viewId, TypeId = typeId });
+            note.InitName("Text Note");
+            note.Text = text;
+            return note;
         }
     }
 

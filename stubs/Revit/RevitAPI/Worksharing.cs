@@ -193,7 +193,7 @@ namespace Autodesk.Revit.DB
         }
 
         public static TransmissionData ReadTransmissionData(ModelPath path) =>
-            new TransmissionData(XElement.Load(ModelPathUtils.ConvertModelPathToUserVisiblePath(path)).Elements("Link").ToDictionary(
+            new TransmissionData(DocumentFile.LoadXml(ModelPathUtils.ConvertModelPathToUserVisiblePath(path)).Elements("Link").ToDictionary(
                 l => new ElementId((int)l.Attribute("id")),
                 l => new ExternalFileReference((ExternalFileReferenceType)Enum.Parse(typeof(ExternalFileReferenceType), (string)l.Attribute("type")), (string)l.Attribute("path"),
                     (LinkedFileStatus)Enum.Parse(typeof(LinkedFileStatus), (string)l.Attribute("status") ?? nameof(LinkedFileStatus.Loaded)))));

@@ -205,12 +205,14 @@ namespace Autodesk.Revit.UI
     /// </summary>
     public class UIControlledApplication
     {
-        // The name of this field is read by add-ins that reach the UIApplication through reflection.
+        // The names of these fields are read by add-ins that reach the UIApplication through reflection.
         private readonly UIApplication m_uiapp;
+        private readonly UIApplication m_uiapplication;
 
         internal UIControlledApplication(UIApplication application)
         {
             m_uiapp = application;
+            m_uiapplication = application;
             ControlledApplication = new ControlledApplication(application.Application);
         }
 
