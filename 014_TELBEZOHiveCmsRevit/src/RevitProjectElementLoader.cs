@@ -111,7 +111,7 @@ namespace TELBEZO.Hive.Cms.Revit
                     // The view is refreshed before the sheet details are reapplied to the placed
                     // element.
                     Revit2021.RefreshActiveView();
-                    ViewSheetFix.RestoreInProjectViewportTypes(viewportDetails, Revit2021.Document, elementIdToPlace);
+                    ViewSheetFix.RestoreInProjectViewportTypes_WithinATransactionGroup(viewportDetails, Revit2021.Document, elementIdToPlace);
                 }
             }
             finally

@@ -76,6 +76,16 @@ namespace Program.Tests.CmsRevit
             while (Host.UIApplication.ActiveUIDocument != null) { Run("close"); }
         }
 
+        /// <summary>
+        /// A document of the stand-in's XML, saved by the host as Revit saves its files.
+        /// </summary>
+        public string Saved(string name, string content)
+        {
+            string path = File(name, content);
+            Run("open " + path, "save", "close");
+            return path;
+        }
+
         public void Run(params string[] commands)
         {
             foreach (var command in commands)

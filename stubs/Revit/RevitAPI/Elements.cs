@@ -258,7 +258,9 @@ namespace Autodesk.Revit.DB
 
         public static Viewport Create(Document document, ElementId viewSheetId, ElementId viewId, XYZ point)
         {
-            var viewport = (Viewport)document.Add(new Viewport { OwnerViewId = viewSheetId });
+            // A new viewport has the document's first viewport type, as a default type.
+            var type = document.Elements.OfType<ElementType>().FirstOrDefault(t => t.CategoryValue == nameof(BuiltInCategory.OST_Viewports));
+            var viewport = (Viewport)document.Add(new Viewport { OwnerViewId = viewSheetId, TypeId = type?.Id });
             viewport.SetRef(nameof(ViewId), viewId);
             viewport.SetBoxCenter(point);
             return viewport;

@@ -20,6 +20,13 @@ namespace RevitHost
 
         public Host(string versionNumber, string journalFile = null)
         {
+            // The assemblies of Revit's own add-ins (Dynamo) are found in their folders under the program's AddIns.
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+            {
+                string addIns = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddIns");
+                string file = Directory.Exists(addIns) ? Directory.EnumerateFiles(addIns, new AssemblyName(args.Name).Name + ".dll", SearchOption.AllDirectories).FirstOrDefault() : null;
+                return file == null ? null : Assembly.LoadFrom(file);
+            };
             UIApplication = new UIApplication(new Application(versionNumber));
             if (journalFile != null) { UIApplication.Application.RecordingJournalFilename = Path.GetFullPath(journalFile); }
             ControlledApplication = new UIControlledApplication(UIApplication);
