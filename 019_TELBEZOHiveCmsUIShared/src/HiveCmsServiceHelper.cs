@@ -14,7 +14,8 @@ namespace TELBEZO.Hive.Cms.UI.Shared
         /// </summary>
         public static int FindUserProcessId(string processName)
         {
-            Process[] processCollection = Array.FindAll( Process.GetProcesses( ), x => x.ProcessName == processName);
+            // Under Mono a process that ends while the list is read has no name left: it is not counted.
+            Process[] processCollection = Array.FindAll( Process.GetProcesses( ), x => { try { return x.ProcessName == processName; } catch (InvalidOperationException) { return false; } });
             if(processCollection.Length !=0)
             {
                 foreach ( var item in processCollection )
@@ -43,7 +44,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared
         public static int CurrentUserProcessCount(string processName)
         {
             int processCount = 0;
-            Process[] processCollection = Array.FindAll( Process.GetProcesses( ), x => x.ProcessName == processName);
+            Process[] processCollection = Array.FindAll( Process.GetProcesses( ), x => { try { return x.ProcessName == processName; } catch (InvalidOperationException) { return false; } });
             if ( processCollection.Length != 0 )
             {
                 foreach ( var item in processCollection )

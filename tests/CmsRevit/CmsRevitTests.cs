@@ -209,7 +209,8 @@ namespace Program.Tests.CmsRevit
         }
 
         /// <summary>
-        /// The target holds a viewport type of the same name as the source's: the copy goes on silently with it.
+        /// The target holds a viewport type of the same name as the source's: the copy goes on silently with it, leaving
+        /// no warning behind.
         /// </summary>
         [Fact]
         public void A_sheet_is_copied_from_another_project_with_its_drafting_view()
@@ -224,6 +225,7 @@ namespace Program.Tests.CmsRevit
             Assert.Equal("Detail A", target.GetElement(viewport.ViewId).Name);
             Assert.Single(new Autodesk.Revit.DB.FilteredElementCollector(target, viewport.ViewId).OfClass(typeof(Autodesk.Revit.DB.DetailLine)));
             Assert.Equal(3, viewport.GetTypeId().IntegerValue);
+            Assert.Empty(target.GetWarnings());
             Assert.Contains((int)sheet.Id.IntegerValue, result["OpenViewIds"].Select(i => (int)i));
             Assert.Single(_cms.Host.UIApplication.Application.Documents);
         }

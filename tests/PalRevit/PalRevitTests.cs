@@ -25,6 +25,8 @@ namespace Program.Tests.PalRevit
         private static Document Open(PalAddIn pal, string model)
         {
             pal.Run("open " + model);
+            // The add-in registers the model's session once its session record has come back (it awaits it).
+            for (int i = 0; i < 100 && pal.App.DocIds.Count == 0; i++) { System.Threading.Thread.Sleep(100); }
             return pal.Host.UIApplication.ActiveUIDocument.Document;
         }
 

@@ -363,14 +363,29 @@ namespace Autodesk.Revit.DB
         }
 
         /// <summary>
-        /// Ends the transaction; its failures (the stand-in posts none) go to the failures preprocessor and to
-        /// the FailuresProcessing event first.
+        /// The failures posted while the transaction was open (a sub-transaction hands them on to its transaction).
+        /// </summary>
+        internal readonly List<FailureMessageAccessor> Posted = new List<FailureMessageAccessor>();
+
+        /// <summary>
+        /// Ends the transaction; its failures go to the failures preprocessor and to the FailuresProcessing event
+        /// first.
         /// </summary>
         public TransactionStatus Commit()
         {
-            var accessor = new FailuresAccessor(new List<FailureMessageAccessor>());
-            _failureHandlingOptions.Preprocessor?.PreprocessFailures(accessor);
-            _document.Application.ProcessFailures(accessor);
+            if (IsSub)
+            {
+                _outer.Posted.AddRange(Posted);
+            }
+            else
+            {
+                var accessor = new FailuresAccessor(Posted);
+                _failureHandlingOptions.Preprocessor?.PreprocessFailures(accessor);
+                _document.Application.ProcessFailures(accessor);
+                // The warnings that no one deleted stay in the document, as Revit keeps them.
+                _document.Warnings.AddRange(accessor.GetFailureMessages().Where(f => f.GetSeverity() == FailureSeverity.Warning)
+                    .Select(f => new FailureMessage(f.GetDescriptionText(), f.GetSeverity(), new List<ElementId>(), new List<ElementId>())));
+            }
             End();
             if (!IsSub && _outer == null) { RaiseChanged(); }
             return _status = TransactionStatus.Committed;
