@@ -221,7 +221,7 @@ namespace TELBEZO.Hive.Cms.Revit
 			//Parse Basic properties from the element
 			int revitCategoryId = sourceElement.GetBuiltInCategoryId();
 			byte[] thumbnail = sourceElement.GetPreviewImageBytes(true);
-			int familyCsId = Common.GetDefaultCrossSectionId();
+			int familyCsId = Common.GetCurrentRevitVersion();
 
 			//Parse Name
 			string elementName = sourceElement.Name;

@@ -246,6 +246,7 @@ namespace Program.Tests.CmsRevit
             var data = _cms.Post("api/revit/projects/elements/process", new { ElementId = 30, ProjectFilePath = source });
             Assert.Equal("Concrete (Material)", (string)data["Name"]);
             Assert.Equal(0, (int)data["DisplayUnit"]);
+            Assert.Equal(2026, (int)data["RevitVersion"]);
             Assert.Equal(30, (int)data["SourceProjectElementId"]);
             Assert.NotNull((string)data["FileBytes"]);
         }

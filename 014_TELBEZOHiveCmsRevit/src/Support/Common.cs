@@ -89,11 +89,6 @@ namespace TELBEZO.Hive.Cms.Revit
         internal static string GetLibraryFolder() => "Materials";
 
         /// <summary>
-        /// The cross-section of a family that has none.
-        /// </summary>
-        internal static int GetDefaultCrossSectionId() => ElementId.InvalidElementId.IntegerValue;
-
-        /// <summary>
         /// Dynamo for Revit, from its folder under Revit's add-ins, once: Revit loads it only when Dynamo is started.
         /// </summary>
         internal static void EnsureDynamoIsLoaded()
