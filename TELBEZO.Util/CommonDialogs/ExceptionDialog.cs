@@ -7,6 +7,13 @@ namespace TELBEZO.Util.CommonDialogs
     public static class ExceptionDialog
     {
         /// <summary>
+        /// Shows an error to the user, with the program that called.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void ShowDialog(Exception exception) =>
+            ShowDialog(exception, "Error", Assembly.GetCallingAssembly(), Environment.OSVersion.ToString(), null, null, null);
+
+        /// <summary>
         /// Shows an error to the user: its message, and the program and host it happened in.
         /// </summary>
         public static void ShowDialog(Exception exception, string caption, Assembly assembly, string operatingSystem, string application, string applicationVersion, IWin32Window owner)

@@ -5,5 +5,6 @@ namespace TELBEZO.Util.CommonDialogs
     /// </summary>
     public enum TELBEZOSupportType
     {
+        Hivelab
     }
 }

@@ -1,0 +1,271 @@
+// Stand-in for AutoCAD's application and documents (AcCoreMgd.dll), written for this project: one session, run by
+// the host program (AcadHost), which raises Idle and answers the editor's prompts.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.EditorInput;
+
+namespace Autodesk.AutoCAD.ApplicationServices.Core
+{
+    /// <summary>
+    /// The running AutoCAD: its documents, its system variables and its idle moments.
+    /// </summary>
+    public sealed class Application
+    {
+        private static readonly Dictionary<string, object> SystemVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["ACADVER"] = "24.0s (LMS Tech)",
+            ["DWGNAME"] = "Drawing1.dwg",
+            ["TILEMODE"] = (short)1,
+            ["THICKNESS"] = 0.0,
+            ["SECURELOAD"] = (short)1,
+            ["TRUSTEDPATHS"] = string.Empty,
+            ["LOCALE"] = "ENU",
+        };
+
+        private Application()
+        {
+        }
+
+        public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+
+        public static Version Version { get; } = new Version(24, 0);
+
+        /// <summary>
+        /// Raised by the host when AutoCAD has nothing else to do.
+        /// </summary>
+        public static event EventHandler Idle;
+
+        public static event BeginQuitEventHandler BeginQuit;
+
+        public static object GetSystemVariable(string name) => SystemVariables.TryGetValue(name, out var value)
+            ? value
+            : throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name);
+
+        public static void SetSystemVariable(string name, object value)
+        {
+            if (!SystemVariables.ContainsKey(name)) { throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "Unknown system variable " + name); }
+            SystemVariables[name] = value;
+        }
+
+        internal static void RaiseIdle() => Idle?.Invoke(null, EventArgs.Empty);
+
+        internal static void RaiseBeginQuit() => BeginQuit?.Invoke(null, new BeginQuitEventArgs());
+
+        /// <summary>
+        /// Where the host writes what AutoCAD shows: the command line and messages.
+        /// </summary>
+        internal static TextWriter Log { get; set; } = TextWriter.Null;
+
+        /// <summary>
+        /// Where the host reads the answers to prompts from (null when it has none: prompts are cancelled).
+        /// </summary>
+        internal static Func<string> ReadAnswer { get; set; }
+
+        /// <summary>
+        /// The commands that documents asked to run (SendStringToExecute), which the host runs in turn.
+        /// </summary>
+        internal static readonly Queue<string> PendingCommands = new Queue<string>();
+    }
+}
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public delegate void BeginQuitEventHandler(object sender, BeginQuitEventArgs e);
+
+    public class BeginQuitEventArgs : EventArgs
+    {
+        internal BeginQuitEventArgs()
+        {
+        }
+    }
+
+    public delegate void DocumentCollectionEventHandler(object sender, DocumentCollectionEventArgs e);
+
+    public class DocumentCollectionEventArgs : EventArgs
+    {
+        internal DocumentCollectionEventArgs(Document document)
+        {
+            Document = document;
+        }
+
+        public Document Document { get; }
+    }
+
+    public delegate void DocumentDestroyedEventHandler(object sender, DocumentDestroyedEventArgs e);
+
+    public class DocumentDestroyedEventArgs : EventArgs
+    {
+        internal DocumentDestroyedEventArgs(string fileName)
+        {
+            FileName = fileName;
+        }
+
+        public string FileName { get; }
+    }
+
+    /// <summary>
+    /// The open documents; the active one is the one the user works in.
+    /// </summary>
+    public class DocumentCollection : IEnumerable
+    {
+        private readonly List<Document> _documents = new List<Document>();
+        private Document _active;
+
+        internal DocumentCollection()
+        {
+        }
+
+        public int Count => _documents.Count;
+
+        public Document MdiActiveDocument
+        {
+            get { return _active; }
+            set { Activate(value); }
+        }
+
+        public Document CurrentDocument => _active;
+
+        public bool DocumentActivationEnabled { get; set; } = true;
+
+        public event DocumentCollectionEventHandler DocumentActivated;
+
+        public event DocumentCollectionEventHandler DocumentCreated;
+
+        public event DocumentDestroyedEventHandler DocumentDestroyed;
+
+        public IEnumerator GetEnumerator() => _documents.ToList().GetEnumerator();
+
+        /// <summary>
+        /// Opens a drawing file as a document and makes it active (a drawing already open is made active).
+        /// </summary>
+        public Document Open(string fileName) => Open(fileName, false);
+
+        public Document Open(string fileName, bool forReadOnly) => Open(fileName, forReadOnly, null);
+
+        public Document Open(string fileName, bool forReadOnly, string password)
+        {
+            var open = _documents.FirstOrDefault(d => d.IsNamedDrawing && string.Equals(Path.GetFullPath(d.Name), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase));
+            if (open != null) { Activate(open); return open; }
+            var database = new Database(false, true);
+            database.ReadDwgFile(fileName, FileOpenMode.OpenForReadAndAllShare, true, null);
+            return Added(new Document(database, fileName, true));
+        }
+
+        /// <summary>
+        /// A new document from a template drawing (or an empty drawing when there is none), named DrawingN.dwg.
+        /// </summary>
+        internal Document AddNew(string templateFileName)
+        {
+            var database = new Database(string.IsNullOrEmpty(templateFileName) || !File.Exists(templateFileName), true);
+            if (!string.IsNullOrEmpty(templateFileName) && File.Exists(templateFileName)) { database.ReadDwgFile(templateFileName, FileOpenMode.OpenForReadAndAllShare, true, null); }
+            string name = "Drawing" + (_documents.Count(d => !d.IsNamedDrawing) + 1) + ".dwg";
+            return Added(new Document(database, name, false));
+        }
+
+        private Document Added(Document document)
+        {
+            _documents.Add(document);
+            DocumentCreated?.Invoke(this, new DocumentCollectionEventArgs(document));
+            Activate(document);
+            return document;
+        }
+
+        internal void Activate(Document document)
+        {
+            _active = document;
+            if (document != null) { DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(document)); }
+        }
+
+        internal void Close(Document document)
+        {
+            _documents.Remove(document);
+            DocumentDestroyed?.Invoke(this, new DocumentDestroyedEventArgs(document.Name));
+            if (_active == document) { Activate(_documents.LastOrDefault()); }
+        }
+    }
+
+    /// <summary>
+    /// An open drawing: its database and its editor.
+    /// </summary>
+    public class Document : IDisposable
+    {
+        internal Document(Database database, string name, bool isNamed)
+        {
+            Database = database;
+            Name = name;
+            IsNamedDrawing = isNamed;
+            Editor = new Editor(this);
+        }
+
+        public Database Database { get; }
+
+        public Editor Editor { get; }
+
+        public string Name { get; internal set; }
+
+        public bool IsNamedDrawing { get; internal set; }
+
+        public bool IsReadOnly => false;
+
+        public DatabaseServices.TransactionManager TransactionManager => Database.TransactionManager;
+
+        public DocumentLock LockDocument() => new DocumentLock();
+
+        /// <summary>
+        /// Queues a command line for the host to run once the current command has ended.
+        /// </summary>
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand)
+        {
+            Core.Application.PendingCommands.Enqueue(command);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class DocumentLock : IDisposable
+    {
+        internal DocumentLock()
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
+
+namespace Autodesk.AutoCAD.EditorInput
+{
+    /// <summary>
+    /// A document's command line: messages go to the host's output, prompts are answered from its input.
+    /// </summary>
+    public class Editor
+    {
+        internal Editor(ApplicationServices.Document document)
+        {
+            Document = document;
+        }
+
+        public ApplicationServices.Document Document { get; }
+
+        public void WriteMessage(string message, params object[] parameter)
+        {
+            ApplicationServices.Core.Application.Log.Write(parameter.Length == 0 ? message : string.Format(message, parameter));
+        }
+
+        /// <summary>
+        /// The host's answer to a prompt, or null when it has none.
+        /// </summary>
+        internal string Answer(string prompt)
+        {
+            ApplicationServices.Core.Application.Log.WriteLine(prompt);
+            return ApplicationServices.Core.Application.ReadAnswer?.Invoke();
+        }
+    }
+}

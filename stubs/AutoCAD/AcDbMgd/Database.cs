@@ -1,0 +1,253 @@
+// Stand-in for AutoCAD's drawing database (AcDbMgd.dll), written for this project: a drawing is a set of objects
+// kept in memory, each of a stand-in class with named values (its properties) and the ids it refers to; it is read
+// from and saved to the stand-in's own file format (DatabaseFile.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public enum OpenMode
+    {
+        ForRead = 0,
+        ForWrite = 1,
+        ForNotify = 2
+    }
+
+    public struct Handle : IEquatable<Handle>
+    {
+        public Handle(long value)
+        {
+            Value = value;
+        }
+
+        public long Value { get; }
+
+        public bool Equals(Handle other) => Value == other.Value;
+
+        public override bool Equals(object obj) => obj is Handle other && Equals(other);
+
+        public override int GetHashCode() => Value.GetHashCode();
+
+        public override string ToString() => Value.ToString("X");
+    }
+
+    /// <summary>
+    /// An object of a database: its handle within that database.
+    /// </summary>
+    public struct ObjectId : IEquatable<ObjectId>
+    {
+        internal ObjectId(Database database, long handle)
+        {
+            Database = database;
+            HandleValue = handle;
+        }
+
+        internal long HandleValue { get; }
+
+        public static ObjectId Null => default(ObjectId);
+
+        public Database Database { get; }
+
+        public bool IsNull => Database == null;
+
+        public Handle Handle => new Handle(HandleValue);
+
+        public bool IsValid => !IsNull && Database.Objects.ContainsKey(HandleValue);
+
+        public bool IsErased => IsNull || !Database.Objects.TryGetValue(HandleValue, out var o) || o.IsErased;
+
+        public bool IsEffectivelyErased => IsErased;
+
+        public DBObject GetObject(OpenMode mode) => Database.GetObjectOf(this);
+
+        public bool Equals(ObjectId other) => Database == other.Database && HandleValue == other.HandleValue;
+
+        public override bool Equals(object obj) => obj is ObjectId other && Equals(other);
+
+        public override int GetHashCode() => HandleValue.GetHashCode();
+
+        public static bool operator ==(ObjectId a, ObjectId b) => a.Equals(b);
+
+        public static bool operator !=(ObjectId a, ObjectId b) => !a.Equals(b);
+
+        public override string ToString() => "(" + HandleValue + ")";
+    }
+
+    /// <summary>
+    /// A database object: its values by name and the ids it refers to by name.
+    /// </summary>
+    public class DBObject : IDisposable
+    {
+        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+        internal readonly Dictionary<string, long> Refs = new Dictionary<string, long>();
+
+        public ObjectId ObjectId { get; internal set; }
+
+        public Database Database => ObjectId.Database;
+
+        public Handle Handle => ObjectId.Handle;
+
+        public ObjectId OwnerId
+        {
+            get { return GetRef(nameof(OwnerId)); }
+            internal set { SetRef(nameof(OwnerId), value); }
+        }
+
+        public bool IsErased { get; internal set; }
+
+        public bool IsNewObject => ObjectId.IsNull;
+
+        public bool IsWriteEnabled { get; internal set; } = true;
+
+        public bool IsReadEnabled => true;
+
+        public void UpgradeOpen() => IsWriteEnabled = true;
+
+        public void DowngradeOpen() => IsWriteEnabled = false;
+
+        public void Erase() => Erase(true);
+
+        public virtual void Erase(bool erasing) => IsErased = erasing;
+
+        public void Dispose()
+        {
+        }
+
+        internal T Get<T>(string name, T otherwise = default(T)) => Values.TryGetValue(name, out var value) && value is T typed ? typed : otherwise;
+
+        internal void Set(string name, object value) => Values[name] = value;
+
+        internal ObjectId GetRef(string name) => Refs.TryGetValue(name, out var handle) && Database != null ? new ObjectId(Database, handle) : ObjectId.Null;
+
+        internal void SetRef(string name, ObjectId id)
+        {
+            if (id.IsNull) { Refs.Remove(name); } else { Refs[name] = id.HandleValue; }
+        }
+    }
+
+    public class Entity : DBObject
+    {
+    }
+
+    /// <summary>
+    /// A drawing: its objects by handle, read from a drawing file or made new.
+    /// </summary>
+    public partial class Database : IDisposable
+    {
+        internal readonly SortedDictionary<long, DBObject> Objects = new SortedDictionary<long, DBObject>();
+        internal long LastHandle = 0x10;
+
+        public Database(bool buildDefaultDrawing, bool noDocument)
+        {
+            TransactionManager = new TransactionManager(this);
+            if (buildDefaultDrawing) { BuildDefaultDrawing(); }
+        }
+
+        public string Filename { get; internal set; } = string.Empty;
+
+        public TransactionManager TransactionManager { get; }
+
+        /// <summary>
+        /// Adds an object to the drawing (its id is its new handle).
+        /// </summary>
+        internal ObjectId Add(DBObject dbObject)
+        {
+            var id = new ObjectId(this, ++LastHandle);
+            dbObject.ObjectId = id;
+            Objects[id.HandleValue] = dbObject;
+            return id;
+        }
+
+        internal DBObject GetObjectOf(ObjectId id)
+        {
+            if (id.Database != this || !Objects.TryGetValue(id.HandleValue, out var dbObject))
+            {
+                throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "The object is not in the drawing.");
+            }
+            if (dbObject.IsErased) { throw new Runtime.Exception(Runtime.ErrorStatus.WasErased); }
+            return dbObject;
+        }
+
+        public ObjectId GetObjectId(bool createIfNotFound, Handle objHandle, int reserved) =>
+            Objects.ContainsKey(objHandle.Value) ? new ObjectId(this, objHandle.Value) : ObjectId.Null;
+
+        partial void BuildDefaultDrawing();
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class TransactionManager
+    {
+        private readonly Database _database;
+
+        internal TransactionManager(Database database)
+        {
+            _database = database;
+        }
+
+        internal Transaction Top { get; set; }
+
+        public Transaction StartTransaction() => Top = new Transaction(_database, Top);
+
+        public Transaction TopTransaction => Top;
+    }
+
+    /// <summary>
+    /// Objects are got and changed inside a transaction; Abort (or Dispose without Commit) restores the drawing as it
+    /// was when the transaction started.
+    /// </summary>
+    public class Transaction : IDisposable
+    {
+        private readonly Database _database;
+        private readonly Transaction _outer;
+        private readonly System.Xml.Linq.XElement _snapshot;
+        private bool _ended;
+
+        internal Transaction(Database database, Transaction outer)
+        {
+            _database = database;
+            _outer = outer;
+            _snapshot = DatabaseFile.ToXml(database);
+        }
+
+        public DBObject GetObject(ObjectId id, OpenMode mode) => GetObject(id, mode, false);
+
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
+        {
+            if (id.IsNull) { throw new Runtime.Exception(Runtime.ErrorStatus.NullObjectId); }
+            var dbObject = id.Database.GetObjectOf(id);
+            dbObject.IsWriteEnabled = mode == OpenMode.ForWrite;
+            return dbObject;
+        }
+
+        public void AddNewlyCreatedDBObject(DBObject obj, bool add)
+        {
+        }
+
+        public void Commit()
+        {
+            End();
+        }
+
+        public void Abort()
+        {
+            End();
+            DatabaseFile.Load(_database, _snapshot);
+        }
+
+        private void End()
+        {
+            if (_ended) { return; }
+            _ended = true;
+            _database.TransactionManager.Top = _outer;
+        }
+
+        public void Dispose()
+        {
+            if (!_ended) { Abort(); }
+        }
+    }
+}
