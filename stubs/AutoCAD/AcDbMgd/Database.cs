@@ -108,7 +108,14 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void Erase() => Erase(true);
 
-        public virtual void Erase(bool erasing) => IsErased = erasing;
+        /// <summary>
+        /// Erases (or unerases) the object; what it owns is erased with it.
+        /// </summary>
+        public virtual void Erase(bool erasing)
+        {
+            if (erasing) { foreach (var owned in Owned()) { owned.Erase(true); } }
+            IsErased = erasing;
+        }
 
         public void Dispose()
         {
@@ -118,16 +125,36 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal void Set(string name, object value) => Values[name] = value;
 
-        internal ObjectId GetRef(string name) => Refs.TryGetValue(name, out var handle) && Database != null ? new ObjectId(Database, handle) : ObjectId.Null;
+        internal ObjectId GetRef(string name) => Refs.TryGetValue(name, out var handle) && HomeDatabase != null ? new ObjectId(HomeDatabase, handle) : ObjectId.Null;
 
         internal void SetRef(string name, ObjectId id)
         {
-            if (id.IsNull) { Refs.Remove(name); } else { Refs[name] = id.HandleValue; }
+            if (id.IsNull) { Refs.Remove(name); return; }
+            if (HomeDatabase == null) { RefDatabase = id.Database; }
+            else if (HomeDatabase != id.Database) { throw new Runtime.Exception(Runtime.ErrorStatus.WrongDatabase, "The object and the id are not of the same drawing."); }
+            Refs[name] = id.HandleValue;
         }
-    }
 
-    public class Entity : DBObject
-    {
+        /// <summary>
+        /// The drawing an object not yet added refers into (set by its first ref), so its refs can be read before it is added.
+        /// </summary>
+        internal Database RefDatabase { get; set; }
+
+        /// <summary>
+        /// The drawing the object is in, or the one it refers into while it is not added yet.
+        /// </summary>
+        internal Database HomeDatabase => ObjectId.Database ?? RefDatabase;
+
+        /// <summary>
+        /// The objects this one owns (whose OwnerId is this object), not erased, in handle order.
+        /// </summary>
+        internal IEnumerable<DBObject> Owned()
+        {
+            var database = Database;
+            if (database == null) { return Enumerable.Empty<DBObject>(); }
+            long handle = ObjectId.HandleValue;
+            return database.Objects.Values.Where(o => !o.IsErased && o.Refs.TryGetValue(nameof(OwnerId), out var owner) && owner == handle).ToList();
+        }
     }
 
     /// <summary>
@@ -153,19 +180,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// </summary>
         internal ObjectId Add(DBObject dbObject)
         {
+            if (dbObject.RefDatabase != null && dbObject.RefDatabase != this)
+            {
+                throw new Runtime.Exception(Runtime.ErrorStatus.WrongDatabase, "The object refers to another drawing.");
+            }
             var id = new ObjectId(this, ++LastHandle);
             dbObject.ObjectId = id;
+            dbObject.RefDatabase = null;
             Objects[id.HandleValue] = dbObject;
+            ObjectAppended?.Invoke(this, new ObjectEventArgs(dbObject));
             return id;
         }
 
-        internal DBObject GetObjectOf(ObjectId id)
+        internal DBObject GetObjectOf(ObjectId id) => GetObjectOf(id, false);
+
+        internal DBObject GetObjectOf(ObjectId id, bool openErased)
         {
             if (id.Database != this || !Objects.TryGetValue(id.HandleValue, out var dbObject))
             {
                 throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "The object is not in the drawing.");
             }
-            if (dbObject.IsErased) { throw new Runtime.Exception(Runtime.ErrorStatus.WasErased); }
+            if (dbObject.IsErased && !openErased) { throw new Runtime.Exception(Runtime.ErrorStatus.WasErased); }
             return dbObject;
         }
 
@@ -218,7 +253,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
         {
             if (id.IsNull) { throw new Runtime.Exception(Runtime.ErrorStatus.NullObjectId); }
-            var dbObject = id.Database.GetObjectOf(id);
+            var dbObject = id.Database.GetObjectOf(id, openErased);
             dbObject.IsWriteEnabled = mode == OpenMode.ForWrite;
             return dbObject;
         }

@@ -1,15 +1,24 @@
 // Stand-in for AutoCAD's drawing file (AcDbMgd.dll), written for this project: the stand-in's own XML, not DWG.
 //
 //   <AcadDrawing version="AC1032" lastHandle="42">
-//     <Object handle="20" class="LayerTableRecord">
+//     <Object handle="1" class="Autodesk.AutoCAD.DatabaseServices.DatabaseHeader">
+//       <Ref name="LayerTable" handle="1B" />
+//     </Object>
+//     <Object handle="20" class="Autodesk.AutoCAD.DatabaseServices.LayerTableRecord">
 //       <Value name="Name" type="String">Walls</Value>
-//       <Ref name="OwnerId" handle="2" />
+//       <Value name="Color" type="Autodesk.AutoCAD.Colors.Color">255,128,0</Value>
+//       <Ref name="OwnerId" handle="1B" />
 //     </Object>
 //   </AcadDrawing>
 //
-// The class is a stand-in class deriving from DBObject (of any loaded stand-in assembly); a value's type is a
-// primitive type's name or a stand-in value type that has a Parse(string) and a ToString() of the same form.
+// The header (handle 1) holds the drawing's settings and the refs to its tables; what an object owns refers to it
+// by OwnerId; a dictionary refers to its entries as "Entry:<key>".
+//
+// The class is a stand-in class deriving from DBObject (of any loaded stand-in assembly), by its full name (a bare
+// class name is also read); a value's type is a primitive type's name or the full name of a stand-in enum or value
+// type that has a Parse(string) and a ToString() of the same form.
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -19,16 +28,36 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     internal static class DatabaseFile
     {
-        internal static XElement ToXml(Database database) =>
+        private static readonly ConcurrentDictionary<string, Type> Types = new ConcurrentDictionary<string, Type>();
+
+        internal static XElement ToXml(Database database) => ToXml(database, database.FileVersion);
+
+        internal static XElement ToXml(Database database, string version) =>
             new XElement("AcadDrawing",
-                new XAttribute("version", database.FileVersion),
+                new XAttribute("version", version),
                 new XAttribute("lastHandle", database.LastHandle),
                 database.Objects.Values.Select(o => new XElement("Object",
                     new XAttribute("handle", o.ObjectId.HandleValue.ToString("X")),
-                    new XAttribute("class", o.GetType().Name),
+                    new XAttribute("class", o.GetType().FullName),
                     o.IsErased ? new XAttribute("erased", true) : null,
-                    o.Values.Where(v => v.Value != null).Select(v => new XElement("Value", new XAttribute("name", v.Key), new XAttribute("type", v.Value.GetType().Name), Format(v.Value))),
+                    o.Values.Where(v => v.Value != null).Select(v => new XElement("Value", new XAttribute("name", v.Key), new XAttribute("type", TypeName(v.Value.GetType())), Format(v.Value))),
                     o.Refs.Select(r => new XElement("Ref", new XAttribute("name", r.Key), new XAttribute("handle", r.Value.ToString("X")))))));
+
+        private static string TypeName(Type type) => type.Namespace == nameof(System) ? type.Name : type.FullName;
+
+        /// <summary>
+        /// A stand-in type by its full name (or, for files of the first format, its bare name).
+        /// </summary>
+        private static Type FindType(string name, Func<Type, bool> fits)
+        {
+            if (Types.TryGetValue(name, out var known)) { return known; }
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name.StartsWith("Ac") || a.GetName().Name.StartsWith("Aecc")).ToList();
+            var type = assemblies.Select(a => a.GetType(name, false)).FirstOrDefault(t => t != null && fits(t))
+                ?? assemblies.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                    .FirstOrDefault(t => t.Name == name && fits(t));
+            if (type != null) { Types[name] = type; }
+            return type;
+        }
 
         internal static void Load(Database database, XElement root)
         {
@@ -38,8 +67,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (var x in root.Elements("Object"))
             {
                 string className = (string)x.Attribute("class");
-                var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name.StartsWith("Ac") || a.GetName().Name.StartsWith("Aecc"))
-                    .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == className && typeof(DBObject).IsAssignableFrom(t))
+                var type = FindType(className, t => typeof(DBObject).IsAssignableFrom(t) && !t.IsAbstract)
                     ?? throw new FormatException("Unknown object class in " + x);
                 var dbObject = (DBObject)Activator.CreateInstance(type, true);
                 long handle = long.Parse((string)x.Attribute("handle"), NumberStyles.HexNumber);
@@ -59,13 +87,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
             database.Filename = path;
         }
 
-        internal static void Write(Database database, string path)
+        internal static void Write(Database database, string path) => Write(database, path, database.FileVersion);
+
+        internal static void Write(Database database, string path, string version)
         {
-            ToXml(database).Save(path);
+            ToXml(database, version).Save(path);
             database.Filename = path;
         }
 
-        private static string Format(object value) => value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
+        private static string Format(object value)
+        {
+            if (value is double number) { return number.ToString("R", CultureInfo.InvariantCulture); }
+            return value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
+        }
 
         private static object Parse(string type, string text)
         {
@@ -78,8 +112,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 case nameof(Double): return double.Parse(text, CultureInfo.InvariantCulture);
                 case nameof(Boolean): return bool.Parse(text);
                 case nameof(Byte): return byte.Parse(text, CultureInfo.InvariantCulture);
+                case nameof(SByte): return sbyte.Parse(text, CultureInfo.InvariantCulture);
             }
-            var valueType = typeof(DatabaseFile).Assembly.GetTypes().FirstOrDefault(t => t.Name == type)
+            var valueType = FindType(type, t => t.IsValueType || t.GetMethod("Parse", new[] { typeof(string) }) != null)
                 ?? throw new FormatException("Unknown value type " + type);
             if (valueType.IsEnum) { return Enum.Parse(valueType, text); }
             return valueType.GetMethod("Parse", new[] { typeof(string) }).Invoke(null, new object[] { text });
@@ -95,11 +130,22 @@ namespace Autodesk.AutoCAD.DatabaseServices
         OpenTryForReadShare = 4
     }
 
+    /// <summary>
+    /// Drawing file format versions (the name is the format's version string); Current stands for the newest one,
+    /// MC0To0 for none.
+    /// </summary>
     public enum DwgVersion
     {
-        Current = 37,
+        Current = -1,
         MC0To0 = 0,
-        AC1032 = 37
+        AC1012 = 1012,
+        AC1014 = 1014,
+        AC1015 = 1015,
+        AC1018 = 1018,
+        AC1021 = 1021,
+        AC1024 = 1024,
+        AC1027 = 1027,
+        AC1032 = 1032
     }
 
     public partial class Database
@@ -108,13 +154,30 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void ReadDwgFile(string fileName, System.IO.FileShare fileSharing, bool allowCPConversion, string password) => DatabaseFile.Read(this, fileName);
 
-        public void SaveAs(string fileName, DwgVersion version) => DatabaseFile.Write(this, fileName);
+        public void SaveAs(string fileName, DwgVersion version) => Save(fileName, version);
 
-        public void SaveAs(string fileName, bool bBakAndRename, DwgVersion version, object security) => DatabaseFile.Write(this, fileName);
+        public void SaveAs(string fileName, bool bBakAndRename, DwgVersion version, object security) => Save(fileName, version);
+
+        private void Save(string fileName, DwgVersion version)
+        {
+            var saved = version == DwgVersion.Current || version == DwgVersion.MC0To0 ? DwgVersion.AC1032 : version;
+            DatabaseFile.Write(this, fileName, saved.ToString());
+            LastSavedAsVersion = saved;
+        }
 
         /// <summary>
         /// The file format version the drawing was read in (AC1032 is the current one).
         /// </summary>
         internal string FileVersion { get; set; } = "AC1032";
+
+        /// <summary>
+        /// The format version of the file the drawing was read from (the current one for a new drawing).
+        /// </summary>
+        public DwgVersion OriginalFileVersion => Enum.TryParse(FileVersion, out DwgVersion version) && version > DwgVersion.MC0To0 ? version : DwgVersion.MC0To0;
+
+        /// <summary>
+        /// The version the drawing was last saved as in this session (MC0To0 while it has not been saved).
+        /// </summary>
+        public DwgVersion LastSavedAsVersion { get; private set; } = DwgVersion.MC0To0;
     }
 }

@@ -162,6 +162,32 @@ namespace Autodesk.AutoCAD.Geometry
         /// </summary>
         public static Matrix3d PlaneToWorld(Vector3d normal) => Identity;
 
+        /// <summary>
+        /// Scaling about the origin by other factors in x, y and z (as block references scale their blocks).
+        /// </summary>
+        internal static Matrix3d Scaling(double x, double y, double z) => new Matrix3d(new double[] { x, 0, 0, 0, 0, y, 0, 0, 0, 0, z, 0 });
+
+        /// <summary>
+        /// A direction under the transform (its linear part only).
+        /// </summary>
+        internal Vector3d ApplyLinear(Vector3d v)
+        {
+            var m = M;
+            return new Vector3d(m[0] * v.X + m[1] * v.Y + m[2] * v.Z, m[4] * v.X + m[5] * v.Y + m[6] * v.Z, m[8] * v.X + m[9] * v.Y + m[10] * v.Z);
+        }
+
+        /// <summary>
+        /// The angle the transform turns the x axis by, in the xy plane.
+        /// </summary>
+        internal double RotationAngle
+        {
+            get
+            {
+                var x = ApplyLinear(Vector3d.XAxis);
+                return Math.Atan2(x.Y, x.X);
+            }
+        }
+
         internal Point3d Apply(Point3d p)
         {
             var m = M;

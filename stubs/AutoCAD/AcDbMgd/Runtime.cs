@@ -1,5 +1,8 @@
 // Stand-in for AutoCAD's runtime types (AcDbMgd.dll), written for this project.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace Autodesk.AutoCAD.Runtime
 {
@@ -74,7 +77,13 @@ namespace Autodesk.AutoCAD.Runtime
         NotOpenForWrite = 5003,
         NoDatabase = 3003,
         InvalidDwgVersion = 5031,
-        UserBreak = -5001
+        UserBreak = -5001,
+        WrongObjectType = 5004,
+        WrongDatabase = 5005,
+        AlreadyInDb = 5006,
+        NotInDatabase = 5007,
+        InvalidExtents = 5008,
+        SelfReference = 5009
     }
 
     /// <summary>
@@ -94,5 +103,72 @@ namespace Autodesk.AutoCAD.Runtime
         }
 
         public ErrorStatus ErrorStatus { get; }
+    }
+}
+
+namespace Autodesk.AutoCAD.Runtime
+{
+    public static class SystemObjects
+    {
+        public static DynamicLinker DynamicLinker { get; } = new DynamicLinker();
+    }
+
+    /// <summary>
+    /// AutoCAD's module loader: here only the product's language.
+    /// </summary>
+    public sealed class DynamicLinker
+    {
+        internal DynamicLinker()
+        {
+        }
+
+        /// <summary>
+        /// The language of the product as a Windows locale id (1033, English - United States, unless the host sets another).
+        /// </summary>
+        public int ProductLcid { get; internal set; } = 1033;
+    }
+
+    /// <summary>
+    /// Loads .NET add-in modules as NETLOAD does.
+    /// </summary>
+    public static class ExtensionLoader
+    {
+        private static readonly HashSet<string> Initialized = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// How the host loads a module (registering its commands, initializing it); without one the module is loaded
+        /// and its IExtensionApplication classes are initialized.
+        /// </summary>
+        internal static Func<string, Assembly> Loader { get; set; }
+
+        /// <summary>
+        /// Loads the module (a full path, or a file found as AutoCAD finds support files); null when there is no such file.
+        /// </summary>
+        public static Assembly Load(string fileName)
+        {
+            var path = DatabaseServices.HostApplicationServices.Current.Find(fileName, null);
+            if (path == null) { return null; }
+            if (Loader != null) { return Loader(path); }
+            var assembly = Assembly.LoadFrom(path);
+            lock (Initialized)
+            {
+                if (!Initialized.Add(assembly.Location)) { return assembly; }
+            }
+            Type[] types;
+            try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            foreach (var type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
+            {
+                ((IExtensionApplication)Activator.CreateInstance(type)).Initialize();
+            }
+            return assembly;
+        }
+    }
+
+    /// <summary>
+    /// The registry as AutoCAD's API offers it.
+    /// </summary>
+    public static class Registry
+    {
+        public static Microsoft.Win32.RegistryKey LocalMachine => Microsoft.Win32.Registry.LocalMachine;
     }
 }
