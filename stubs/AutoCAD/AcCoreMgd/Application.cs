@@ -32,7 +32,17 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
 
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
 
-        public static Version Version { get; } = new Version(24, 0);
+        public static Version Version { get; } = new Version(24, 0, 0, 0);
+
+        /// <summary>
+        /// The AutoCAD window (a stand-in: it keeps its state and shows nothing).
+        /// </summary>
+        public static Autodesk.AutoCAD.Windows.Window MainWindow { get; } = new Autodesk.AutoCAD.Windows.Window();
+
+        /// <summary>
+        /// The user's profile settings, kept in memory for the session.
+        /// </summary>
+        public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
 
         /// <summary>
         /// Raised by the host when AutoCAD has nothing else to do.
@@ -156,21 +166,35 @@ namespace Autodesk.AutoCAD.ApplicationServices
         }
 
         /// <summary>
-        /// A new document from a template drawing (or an empty drawing when there is none), named DrawingN.dwg.
+        /// A new document from a template drawing (.dwt or a drawing; an empty drawing when none is given), named
+        /// DrawingN.dwg.
         /// </summary>
         internal Document AddNew(string templateFileName)
         {
-            var database = new Database(string.IsNullOrEmpty(templateFileName) || !File.Exists(templateFileName), true);
-            if (!string.IsNullOrEmpty(templateFileName) && File.Exists(templateFileName)) { database.ReadDwgFile(templateFileName, FileOpenMode.OpenForReadAndAllShare, true, null); }
+            bool fromTemplate = !string.IsNullOrEmpty(templateFileName);
+            if (fromTemplate && !File.Exists(templateFileName))
+            {
+                throw new Runtime.Exception(Runtime.ErrorStatus.FileNotFound, "The template does not exist: " + templateFileName);
+            }
+            var database = new Database(!fromTemplate, true);
+            if (fromTemplate)
+            {
+                database.ReadDwgFile(templateFileName, FileOpenMode.OpenForReadAndAllShare, true, null);
+                database.Filename = string.Empty;
+            }
             string name = "Drawing" + (_documents.Count(d => !d.IsNamedDrawing) + 1) + ".dwg";
             return Added(new Document(database, name, false));
         }
 
+        /// <summary>
+        /// A new or opened document joins the collection; it becomes the active one when document activation is
+        /// enabled (or when no document is active).
+        /// </summary>
         private Document Added(Document document)
         {
             _documents.Add(document);
             DocumentCreated?.Invoke(this, new DocumentCollectionEventArgs(document));
-            Activate(document);
+            if (DocumentActivationEnabled || _active == null) { Activate(document); }
             return document;
         }
 
@@ -182,7 +206,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         internal void Close(Document document)
         {
-            _documents.Remove(document);
+            if (document == null) { throw new ArgumentNullException(nameof(document)); }
+            if (!_documents.Remove(document)) { throw new Runtime.Exception(Runtime.ErrorStatus.InvalidInput, "The document is not open: " + document.Name); }
             DocumentDestroyed?.Invoke(this, new DocumentDestroyedEventArgs(document.Name));
             if (_active == document) { Activate(_documents.LastOrDefault()); }
         }
@@ -193,6 +218,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
     /// </summary>
     public class Document : IDisposable
     {
+        private GraphicsSystem.Manager _graphicsManager;
+
         internal Document(Database database, string name, bool isNamed)
         {
             Database = database;
@@ -212,6 +239,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public bool IsReadOnly => false;
 
         public DatabaseServices.TransactionManager TransactionManager => Database.TransactionManager;
+
+        /// <summary>
+        /// The document's graphics system (a stand-in: its devices draw nothing).
+        /// </summary>
+        public GraphicsSystem.Manager GraphicsManager => _graphicsManager ?? (_graphicsManager = new GraphicsSystem.Manager());
 
         public DocumentLock LockDocument() => new DocumentLock();
 
@@ -236,36 +268,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public void Dispose()
         {
-        }
-    }
-}
-
-namespace Autodesk.AutoCAD.EditorInput
-{
-    /// <summary>
-    /// A document's command line: messages go to the host's output, prompts are answered from its input.
-    /// </summary>
-    public class Editor
-    {
-        internal Editor(ApplicationServices.Document document)
-        {
-            Document = document;
-        }
-
-        public ApplicationServices.Document Document { get; }
-
-        public void WriteMessage(string message, params object[] parameter)
-        {
-            ApplicationServices.Core.Application.Log.Write(parameter.Length == 0 ? message : string.Format(message, parameter));
-        }
-
-        /// <summary>
-        /// The host's answer to a prompt, or null when it has none.
-        /// </summary>
-        internal string Answer(string prompt)
-        {
-            ApplicationServices.Core.Application.Log.WriteLine(prompt);
-            return ApplicationServices.Core.Application.ReadAnswer?.Invoke();
         }
     }
 }

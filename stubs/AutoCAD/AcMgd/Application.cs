@@ -12,6 +12,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public static DocumentCollection DocumentManager => Core.Application.DocumentManager;
 
+        /// <summary>
+        /// The session's automation object (AutoCAD's COM application); the stand-in's has no members of its own.
+        /// </summary>
+        public static object AcadApplication { get; } = new object();
+
         public static object GetSystemVariable(string name) => Core.Application.GetSystemVariable(name);
 
         public static void SetSystemVariable(string name, object value) => Core.Application.SetSystemVariable(name, value);

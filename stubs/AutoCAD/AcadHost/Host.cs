@@ -70,14 +70,15 @@ namespace AcadHost
         }
 
         /// <summary>
-        /// An idle moment: Idle is raised, then the command lines that documents queued are run.
+        /// An idle moment: Idle is raised, then the command lines that documents queued are run (Esc and Ctrl+C
+        /// characters in them cancel the running command: between commands they do nothing).
         /// </summary>
         public void Idle()
         {
             AcadApplication.RaiseIdle();
             while (AcadApplication.PendingCommands.Count > 0)
             {
-                foreach (var line in AcadApplication.PendingCommands.Dequeue().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+                foreach (var line in AcadApplication.PendingCommands.Dequeue().Split(new[] { '\n', '\r', '\x1B', '\x03' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Execute(line);
                 }
@@ -86,11 +87,11 @@ namespace AcadHost
 
         /// <summary>
         /// Runs one typed line: new [template], open &lt;file&gt;, save, saveas &lt;file&gt;, close, quit, or a command of
-        /// a loaded add-in. Returns false on quit.
+        /// a loaded add-in (a command name may have AutoCAD's '_' and '.' prefixes). Returns false on quit.
         /// </summary>
         public bool Execute(string line)
         {
-            var parts = line.Trim().Split(new[] { ' ' }, 2);
+            var parts = line.Trim().TrimStart('_', '.').Split(new[] { ' ' }, 2);
             var argument = parts.Length > 1 ? parts[1].Trim() : null;
             var documents = AcadApplication.DocumentManager;
             var active = documents.MdiActiveDocument;
