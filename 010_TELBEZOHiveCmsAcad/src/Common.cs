@@ -7,6 +7,8 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Acap = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
+using Exception = System.Exception;
+
 namespace TELBEZO.Hive.Cms.Acad
 {
 	internal static class Common
@@ -295,7 +297,7 @@ namespace TELBEZO.Hive.Cms.Acad
 				{
 					return path;
 				}
-				return TELBEZO.Hive.Cms.Acad.Extensions.AcadApplicationExtensions.DDCKEKHBFLFELCLALPCJDIHGPOMHKLJEIGJD(array[1]) + array[2];
+				return TELBEZO.Hive.Cms.Acad.Extensions.AcadApplicationExtensions.GetClientStandardsPathToAutoCAD(array[1]) + array[2];
 			}
 			return path;
 		}

@@ -6,6 +6,11 @@ namespace TELBEZO.Hive.Cms.Shared.Models
     public enum DisplayUnit
     {
         Metric,
-        Imperial
+        Imperial,
+
+        /// <summary>
+        /// The same as Imperial (US customary units), by the name the AutoCAD side gives it.
+        /// </summary>
+        English = Imperial
     }
 }

@@ -7,6 +7,7 @@ namespace TELBEZO.Hive.Cms.Shared.Models
     {
         Family,
         Project,
-        Undefined
+        Undefined,
+        DWG
     }
 }

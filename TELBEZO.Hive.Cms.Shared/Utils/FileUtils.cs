@@ -7,6 +7,11 @@ namespace TELBEZO.Hive.Cms.Shared.Utils
     public static class FileUtils
     {
         /// <summary>
+        /// The extension of a drawing file, with its dot.
+        /// </summary>
+        public const string DotDWG = ".dwg";
+
+        /// <summary>
         /// The file name of a path without its folder and its extension, e.g. "Lane" for "C:\pkt\Lane.xml".
         /// </summary>
         public static string GetNameOnlyWithoutExtension(string filePath)
@@ -22,17 +27,26 @@ namespace TELBEZO.Hive.Cms.Shared.Utils
             return Path.GetFileName(filePath);
         }
 
-        public static long GetFileSizeInBytes(string filePath)
+        /// <summary>
+        /// The size of a file in bytes.
+        /// </summary>
+        public static long GetFileSizeInBytes(this string filePath)
         {
             return new FileInfo(filePath).Length;
         }
 
-        public static DateTime GetCreatedDateUtc(string filePath)
+        /// <summary>
+        /// When a file was created, in UTC.
+        /// </summary>
+        public static DateTime GetCreatedDateUtc(this string filePath)
         {
             return File.GetCreationTimeUtc(filePath);
         }
 
-        public static DateTime GetLastModifiedDateUtc(string filePath)
+        /// <summary>
+        /// When a file was last written, in UTC.
+        /// </summary>
+        public static DateTime GetLastModifiedDateUtc(this string filePath)
         {
             return File.GetLastWriteTimeUtc(filePath);
         }

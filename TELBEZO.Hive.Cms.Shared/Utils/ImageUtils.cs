@@ -11,7 +11,7 @@ namespace TELBEZO.Hive.Cms.Shared.Utils
         /// <summary>
         /// The bytes of an image file.
         /// </summary>
-        public static byte[] ConvertToBytes(string imageFilePath)
+        public static byte[] ConvertToBytes(this string imageFilePath)
         {
             return File.ReadAllBytes(imageFilePath);
         }

@@ -4,8 +4,6 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using TELBEZO.Hive.Cms.Acad.Classes;
 using TELBEZO.Hive.Cms.Acad.Extensions;
-using TELBEZO.Hive.Cms.Logging;
-using TELBEZO.Hive.Cms.UI.Shared.Acad.Classes;
 using TELBEZO.Hive.Cms.UI.Shared.Acad.Models;
 using TELBEZO.Hive.Cms.UI.Shared.Acad.Requests;
 using TELBEZO.Hive.Cms.UI.Shared.Extensions;

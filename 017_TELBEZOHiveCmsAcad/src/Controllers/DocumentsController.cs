@@ -4,9 +4,6 @@ using Autodesk.AutoCAD.Geometry;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using TELBEZO.AutoCAD.Storage2021;
-using TELBEZO.AutoCAD.Storage.Api;
-using TELBEZO.AutoCAD.Storage.Api.Classes;
 using System.Web.Http;
 using TELBEZO.Hive.Cms.UI.Shared.Responses;
 using TELBEZO.Hive.Cms.UI.Shared.Acad.Requests;
@@ -17,7 +14,6 @@ using TELBEZO.Hive.Cms.Acad;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
 using TELBEZO.Hive.Cms.Acad.AcadCommonUtils;
 using TELBEZO.Hive.Cms.SharedProps.Acad;
-using TELBEZO.Client.Shared.ACAD;
 
 
 namespace TELBEZO.Hive.Cms.Acad.Controllers
