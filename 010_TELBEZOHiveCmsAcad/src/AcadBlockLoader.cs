@@ -47,7 +47,7 @@ namespace TELBEZO.Hive.Cms.Acad
             string blockName, string blockFilePath, bool creatingPreview, bool reloadBlock = false, bool copyBlock = false)
         {
             bool success = false;
-            ActiveAcadDocumentData result = AcadApplicationExtensions.BaseAcadDoc();
+            ActiveAcadDocumentData result = AcadApplicationExtensions.GetActiveDocumentData();
             Database db = doc.Database;
             Editor ed = doc.Editor;
             string layerName = String.Empty;
@@ -546,7 +546,7 @@ namespace TELBEZO.Hive.Cms.Acad
             string blockName, string blockFilePath)
         {
             bool success = false;
-            ActiveAcadDocumentData result = AcadApplicationExtensions.BaseAcadDoc();
+            ActiveAcadDocumentData result = AcadApplicationExtensions.GetActiveDocumentData();
             Database db = doc.Database;
             Editor ed = doc.Editor;
             string layerName = String.Empty;
@@ -889,7 +889,7 @@ namespace TELBEZO.Hive.Cms.Acad
         /// </summary>
         public ActiveAcadDocumentData CopyBlock(LoadAcadBlockRequest request)
         {
-            ActiveAcadDocumentData result = AcadApplicationExtensions.BaseAcadDoc();
+            ActiveAcadDocumentData result = AcadApplicationExtensions.GetActiveDocumentData();
 
             try
             {

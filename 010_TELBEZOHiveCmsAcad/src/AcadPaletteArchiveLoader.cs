@@ -16,7 +16,7 @@ namespace TELBEZO.Hive.Cms.Acad
   {
     public ActiveAcadDocumentData LoadPaletteArchive(LoadAcadPaletteRequest request)
     {
-      var context = AcadApplicationExtensions.GetCurrentDocumentContext();
+      var context = AcadApplicationExtensions.GetActiveDocumentData();
       var document = Application.DocumentManager.MdiActiveDocument;
       var database = document.Database;
       var editor = document.Editor;

@@ -43,7 +43,7 @@ namespace TELBEZO.Hive.Cms.Acad
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
             Application.BeginQuit += Application_BeginQuit;
             Common.LoadDependentAssemblies();
-            AcadTask.SetAcadContext(AcadCommonUtils.AuthKeys.ProgId);
+            AcadTask.SetAcadContext(AcadCommonUtils.AuthKeys.AuthKey_SetAcadContext());
 
             // The port is derived from this process id, so the address sent to the client matches
             // the one the web service listens on.
@@ -130,7 +130,7 @@ namespace TELBEZO.Hive.Cms.Acad
         {
             // At most one registration is active; DesignApplication being non-null marks it.
             if (DesignApplication != null) return;
-            DesignApplication = new DesignApplicationData(DesignApplicationType.AutoCAD, Common.GetAssemblyTitle(), _ProcessId, $"http://localhost:{_PortId}");
+            DesignApplication = new DesignApplicationData(DesignApplicationType.AutoCAD, Common.ReleaseYear, _ProcessId, $"http://localhost:{_PortId}");
             if (DesignApplication != null)
             {
                 CmsService = new HiveCmsService(DesignApplication);

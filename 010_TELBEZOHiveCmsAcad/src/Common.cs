@@ -11,7 +11,7 @@ using Exception = System.Exception;
 
 namespace TELBEZO.Hive.Cms.Acad
 {
-	internal static class Common
+	internal static partial class Common
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		static Common()

@@ -63,7 +63,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                         {
                             // If placement is cancelled, the imported assembly is erased, and the
                             // transaction still commits so that the erase takes effect.
-                            if (!editor.ApplyAssemblyPlacementID())
+                            if (!editor.Run())
                             {
                                 edit.Erase();
                                 edit.Dispose();
@@ -116,7 +116,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
             bool flag = false;
             // Outside application context, document switching has to be enabled so the new
             // document can become active. The flag restores the setting at the end.
-            if (!AcadApplicationExtensions.IsApplicationContext())
+            if (!AcadApplicationExtensions.IsAllowingAutoCADDocumentActivation())
             {
                 docMgr.DocumentActivationEnabled = true;
                 flag = true;

@@ -19,7 +19,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
         {
             try
             {
-                MyRibbon.CommandMacroInsertData = request.CommandMacroInsertData;
+                MyRibbon.CommandMacroData = request.CommandMacroInsertData;
                 MyRibbon.AddMyRibbon();
             }
             catch (Exception ex)

@@ -10,6 +10,7 @@ using Autodesk.Civil.DatabaseServices.Styles;
 using Autodesk.Civil.Settings;
 using TELBEZO.Hive.Cms.Acad.Classes;
 using TELBEZO.Hive.Cms.Acad.Extensions;
+using TELBEZO.Hive.Cms.Acad.Helpers;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Utils;
@@ -75,7 +76,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                 // With no open document, one is opened in the background and flagged, so the
                 // finally block knows to quit the application it started.
                 var acDoc = AcadApp.DocumentManager.MdiActiveDocument;
-                if (acDoc == null && AcadApplicationExtensions.OpenDocumentInBackground(null))
+                if (acDoc == null && AcadApplicationExtensions.OpenDocument(null))
                 {
                     isNewLoadAcAp = true;
                     acDoc = AcadApp.DocumentManager.MdiActiveDocument;
@@ -137,7 +138,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                                     // saved as a file for the content library. If neither holds,
                                     // the result carries only the name, type, category, preview
                                     // and properties, with no file data.
-                                    if (isNewLoadAcAp || AcadApplicationExtensions.OpenDocumentInBackground(null))
+                                    if (isNewLoadAcAp || AcadApplicationExtensions.OpenDocument(null))
                                     {
                                         isNewLoadAcAp = true;
                                         // The source drawing's units decide the display unit.
@@ -173,7 +174,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                                         // other's saves.
                                         var fileName = Guid.NewGuid().ToString();
                                         tempFilePath = Path.Combine(Path.GetTempPath(),
-                                            fileName + AcadApplicationExtensions.TightFileExtension);
+                                            fileName + FileUtils.DotDWG);
                                         activeDoc.Database.SaveAs(tempFilePath, DwgVersion.Current);
                                         // The file is saved once, then saved again to the same
                                         // path only if the active document's units differ from the
@@ -221,7 +222,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                 // Quit runs only when this call opened the background document, so a document the
                 // user already had open is left running. The temporary file is removed in every
                 // outcome, including when the style is not found or an exception is thrown.
-                if (isNewLoadAcAp) AcadApplicationExtensions.Quit();
+                if (isNewLoadAcAp) AcadApplicationExtensions.CloseActiveDrawing();
                 if (!string.IsNullOrWhiteSpace(tempFilePath) && File.Exists(tempFilePath))
                     File.Delete(tempFilePath);
             }
@@ -298,7 +299,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
 
                                     // The result describes the active document's state after the
                                     // export. Its saved flag is read after the styles were added.
-                                    var acadActiveDocInfo = AcadApplicationExtensions.GetActiveDocInfo();
+                                    var acadActiveDocInfo = AcadApplicationExtensions.GetActiveDocumentData();
                                     var result = new LoadC3DStyleResult(acadActiveDocInfo.Type, acadActiveDocInfo.FilePath,
                                         acadActiveDocInfo.IsSaved, acadActiveDocInfo.Version,
                                         acadActiveDocInfo.CentralModelFilePath);

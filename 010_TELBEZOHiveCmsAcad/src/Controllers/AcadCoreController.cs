@@ -16,9 +16,9 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
     [HttpPost]
     public async Task<IHttpActionResult> LoadAcadCore([FromBody] LoadAcadCoreRequest request)
     {
-      if (!AcadApplicationExtensions.CanLoadCore())
+      if (!AcadApplicationExtensions.IsDocumentActive())
         return (IHttpActionResult) this.BadRequest(Common.LoadCoreNotAllowedMessage);
-      await AcadTask.Run((Action) (() => request.LoadDwg()));
+      await AcadTask.Run((Action) (() => AcadApplicationExtensions.LoadAcadCore(request)));
       return (IHttpActionResult) this.Ok();
     }
 
@@ -26,7 +26,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
     [HttpPost]
     public async Task<IHttpActionResult> LoadAcadLispRoutine([FromBody] LoadAcadLispRequest request)
     {
-      await AcadTask.Run((Action) (() => request.LoadLispRoutine()));
+      await AcadTask.Run((Action) (() => AcadApplicationExtensions.LoadAcadLisp(request)));
       return (IHttpActionResult) this.Ok();
     }
 
@@ -56,7 +56,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
     [HttpPost]
     public async Task<IHttpActionResult> LoadDrawingTemplate([FromBody] LoadAcadCoreRequest request)
     {
-      await AcadTask.Run<bool>((Func<bool>) (() => AcadApplicationExtensions.LoadDrawingTemplate(request.FilePath)));
+      await AcadTask.Run<bool>((Func<bool>) (() => AcadApplicationExtensions.OpenDocument(request.FilePath)));
       return (IHttpActionResult) this.Ok();
     }
 
@@ -65,7 +65,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
     public async Task<IHttpActionResult> GetSheetSetProperties([FromBody] string filePath)
     {
       string filePath1 = filePath;
-      ContentProperty property = await AcadTask.Run<ContentProperty>((Func<ContentProperty>) (() => AcadApplicationExtensions.GetSheetSetProperty(filePath1)));
+      ContentProperty property = await AcadTask.Run<ContentProperty>((Func<ContentProperty>) (() => AcadApplicationExtensions.GetDwgContentProperty(filePath1)));
       return (IHttpActionResult) this.Ok<ContentProperty>(property);
     }
   }

@@ -26,7 +26,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         {
             var response = await AcadCommonUtils.AcadTask.Run(() =>
             {
-                return Civil3DStyleBuilder.ProcessC3DStylesAndInsertIntoProject(request);
+                return Civil3DStyleBuilder.InsertC3DStyle(request);
             });
 
             return Ok(response);
@@ -37,7 +37,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         public async Task<IHttpActionResult> LoadC3DStyleAsync([FromBody] LoadC3DStyleRequest request)
         {
             // A missing drawing returns 400 with a message before any AutoCAD work is queued.
-            if (!AcadApplicationExtensions.IsDocumentOpen())
+            if (!AcadApplicationExtensions.IsDocumentActive())
             {
                 return BadRequest(Common.AutoCAD_is_not_running);
             }
@@ -45,7 +45,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
             // Runs only after the open-document check, so MdiActiveDocument is expected to be
             // non-null here; moving this check first would read the database before confirming a
             // drawing exists.
-            if (!AcadApplicationExtensions.IsCivil3DLoaded(Application.DocumentManager.MdiActiveDocument.Database))
+            if (!Application.DocumentManager.MdiActiveDocument.Database.IsValidCivilDocument())
             {
                 return BadRequest(Common.AutoCAD_Civil_3D_is_not_running);
             }
@@ -54,7 +54,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
             // as the process endpoint does too.
             var response = await AcadCommonUtils.AcadTask.Run(() =>
             {
-                return Civil3DStyleBuilder.InsertStyle(request);
+                return Civil3DStyleBuilder.LoadC3DStyle(request);
             });
 
             return Ok(response);

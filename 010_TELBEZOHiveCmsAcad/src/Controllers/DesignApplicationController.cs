@@ -21,7 +21,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [Route("")]
         public IHttpActionResult GetInfo()
         {
-            return Ok(Commands.ThisApp.GetDesignAppData());
+            return Ok(Commands.ThisApp.DesignApplication);
         }
         
         [HttpGet]
@@ -30,7 +30,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         {
             // AcadTask.Run marshals the call so the work on the drawing is not done on the web
             // request thread.
-            var res = await AcadTask.Run(() => AcadApplicationExtensions.CreateDrawing(null));
+            var res = await AcadTask.Run(() => AcadApplicationExtensions.OpenDocument(null));
             
             return Ok(res);
         }
@@ -39,7 +39,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [Route("close")]
         public async Task<IHttpActionResult> CloseDrawingAsync()
         {
-            var res = await AcadTask.Run(() => AcadApplicationExtensions.CloseDrawing());
+            var res = await AcadTask.Run(() => AcadApplicationExtensions.CloseActiveDrawing());
             
             return Ok(res);
         }
@@ -48,7 +48,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [Route("available")]
         public async Task<IHttpActionResult> AvailableAsync()
         {
-            var res = await AcadTask.Run(() => AcadApplicationExtensions.ActiveDrawing());
+            var res = await AcadTask.Run(() => AcadApplicationExtensions.IsDocumentActive());
             
             return Ok(res);
         }
@@ -68,7 +68,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
                 // GetVersion.
                 string fileName = await AcadTask.Run(() => Application.DocumentManager.MdiActiveDocument.Name);
 
-                var ver = await AcadTask.Run(() => AcadApplicationExtensions.GetVersion(fileName));
+                var ver = await AcadTask.Run(() => AcadApplicationExtensions.ReadDrawingFileVersion(fileName));
                 
                 return Ok(ver);
             }
@@ -86,7 +86,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         {
             try
             {
-                var res = await AcadTask.Run(() => AcadApplicationExtensions.GetCulture());
+                var res = await AcadTask.Run(() => AcadApplicationExtensions.GetCurrentCultureInAutoCAD());
                 return Ok(res);
             }
             catch (Exception e) {

@@ -45,7 +45,7 @@ using TELBEZO.Hive.Cms.UI.Shared.Responses;
 
 namespace TELBEZO.Hive.Cms.Acad.Extensions
 {
-	internal static class AcadApplicationExtensions
+	internal static partial class AcadApplicationExtensions
 	{
 		/// <summary>
 		/// If an AutoCAD document is open.
@@ -115,7 +115,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 				data.IsSaved = activeDocument.IsNamedDrawing;
 				// If the version string cannot be parsed, the exception is swallowed, leaving
 				// FilePath and IsSaved set but Version and Type unset.
-				data.Version = int.Parse(Common.GetDocumentVersion());
+				data.Version = Common.GetActiveDrawingReleaseYear();
 				data.Type = DocumentType.DWG;
 			}
 			catch { }
@@ -321,7 +321,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 
 						if (_fileVersion > 0)
 						{
-							_dwgMajorVersion = Common.GetFileMajorVersionTo(_fileVersion);
+							_dwgMajorVersion = Common.DwgVersionToYear(_fileVersion);
 						}
 					}
 				}
@@ -344,7 +344,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 
 						if (_fileVersion > 0)
 						{
-							_dwgMajorVersion = Common.GetFileMajorVersionTo(_fileVersion);
+							_dwgMajorVersion = Common.DwgVersionToYear(_fileVersion);
 						}
 					}
 				}

@@ -138,7 +138,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [Route("measurement")]
         public async Task<IHttpActionResult> GetMeasurement([FromUri] string filename)
         {
-            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetMeasurement(filename));
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.ReadDrawingMeasurementSystem(filename));
             return Ok(data);
         }
 
@@ -149,7 +149,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> GetInsUnit([FromUri] string filename)
         {
-            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetInsUnit(filename));
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetBlockInsertUnits(filename));
             return Ok(data);
         }
 
@@ -160,7 +160,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> GetColorFromString([FromUri] string colorname)
         {
-            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetColorFromString(colorname));
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.ConvertColorToString(colorname));
             return Ok(data);
         }
 
@@ -185,7 +185,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> GetPreviewImage([FromUri] string filename, [FromUri] int imageStyle, int imageSize)
         {
-            var data = await AcadTask.Run(() => filename.GetPreviewImageFromDwgFile(imageStyle, imageSize, false, true));
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetBlockPreviewImage(filename, imageStyle, imageSize, false, true));
             return Ok(data);
         }
 
@@ -196,7 +196,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [Route("assembly/properties")]
         public async Task<IHttpActionResult> GetAssemblyPreviewImage([FromBody] LoadAcadAssemblyRequest request)
         {
-            var assemblyData = await AcadTask.Run(() => new AcadAssemblyLoader().LoadAssemblySimple(request, 1, 100, request.AssemblyInsertInstructions));
+            var assemblyData = await AcadTask.Run(() => new AcadAssemblyLoader().GetAssemblyInsertData(request, 1, 100, request.AssemblyInsertInstructions));
 
             return Ok(assemblyData);
 
@@ -211,7 +211,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPatch]
         public async Task<IHttpActionResult> CreatePreviewImage([FromBody] LoadAcadBlockRequest request)
         {
-            var data = await AcadTask.Run(() => request.CreatePreviewImageForAcadBlockDefinition());
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetBlockPreviewImage(request));
             return Ok(data);
 
         }
@@ -255,7 +255,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPost]
         public async Task<IHttpActionResult> LoadBlock([FromBody] LoadAcadBlockRequest request)
         {
-             if (!AcadApplicationExtensions.IsProgramRunning())
+             if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
              AcadBlockLoader blockLoader = new AcadBlockLoader();
@@ -268,7 +268,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPost]
         public async Task<IHttpActionResult> CopyBlock([FromBody] LoadAcadBlockRequest request)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
             AcadBlockLoader blockLoader = new AcadBlockLoader();
@@ -290,7 +290,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> GetPalettePaths()
         {
-            var data = TELBEZO.Hive.Cms.Acad.Extensions.AcadApplicationExtensions.GetPalettePaths();
+            var data = TELBEZO.Hive.Cms.Acad.Extensions.AcadApplicationExtensions.GetCurrentAutoCADProfilesSupportPaths();
             return Ok(data);
         }
 
@@ -301,7 +301,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> AcadElementsFromToolPalette([FromUri] string filename)
         {
-            AcadElementsFromToolPalettes data = await AcadTask.Run(() => filename.GetAcadElementsFromToolPalettes());
+            AcadElementsFromToolPalettes data = await AcadTask.Run(() => AcadApplicationExtensions.GetToolInformation(filename));
             return Ok(data);
         }
 
@@ -318,7 +318,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> AccGetThumbnail([FromUri] string filename)
         {
-            var data = filename.GetAccThumbnail();
+            var data = AcadApplicationExtensions.GetBlockPreviewImage(filename);
             return Ok(data);
         }
 
@@ -369,7 +369,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         {
             try
             {
-                var data = await AcadTask.Run(() => AcadApplicationExtensions.MinimizeWindow());
+                var data = await AcadTask.Run(() => AcadApplicationExtensions.ToggleMainWindowState());
                 return Ok(data);
             }
             catch (Exception)
@@ -386,7 +386,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         {
             try
             {
-                var data = await AcadTask.Run(() => AcadApplicationExtensions.GetWindowState());
+                var data = await AcadTask.Run(() => AcadApplicationExtensions.GetMainWindowState());
                 return Ok(data);
             }
             catch (Exception)
@@ -404,7 +404,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
             try
             {
 
-                var data = await AcadTask.Run(() => AcadApplicationExtensions.SetWindowState(state));
+                var data = await AcadTask.Run(() => AcadApplicationExtensions.SetMainWindowState(state));
                 return Ok(data);
             }
             catch (Exception)
@@ -420,13 +420,13 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> LoadCIMTemplate([FromUri]string appName, string filePath)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
             
-            if (!AcadApplicationExtensions.HasActiveDbDocuments(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
+            if (!AcadApplicationExtensions.IsTELBEZODocumentActive(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
                 return BadRequest(Common.NO_DOCUMENT_FOUND);
 
-            var response = await AcadTask.Run(() => AcadApplicationExtensions.CreateFromCIMTemplate(appName, filePath));
+            var response = await AcadTask.Run(() => AcadApplicationExtensions.LoadDocumentProperty(appName, filePath));
             
             return Ok(response);
         }
@@ -435,10 +435,10 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPost]
         public async Task<IHttpActionResult>  LoadAssembly([FromBody] LoadAcadAssemblyRequest request)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
-            if (!AcadApplicationExtensions.HasActiveDbDocuments(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
+            if (!AcadApplicationExtensions.IsTELBEZODocumentActive(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
                 return BadRequest(Common.NO_DOCUMENT_FOUND);
 
             var data = await AcadTask.Run(() => new AcadAssemblyLoader().LoadAssembly(request));
@@ -449,7 +449,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPost]
         public async Task<IHttpActionResult> LoadCommandMacro([FromBody] LoadAcadCommandMacroRequest request)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
             var data = await AcadTask.Run(() => new AcadCommandMacroLoader().LoadAcadCommandMacro(request));
@@ -460,10 +460,10 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpPost]
         public async Task<IHttpActionResult>  LoadSubassembly([FromBody] LoadAcadSubassemblyRequest request)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
-            if (!AcadApplicationExtensions.HasActiveDbDocuments(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
+            if (!AcadApplicationExtensions.IsTELBEZODocumentActive(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
                 return BadRequest(Common.NO_DOCUMENT_FOUND);
 
             var data = await AcadTask.Run(() => new AcadSubassemblyLoader().LoadSubassembly(request));
@@ -478,13 +478,13 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> LoadAcadDynamoScript([FromUri] string filename)
         {
-            if (!AcadApplicationExtensions.IsProgramRunning())
+            if (!AcadApplicationExtensions.IsDocumentActive())
                 return BadRequest(Common.PALETTE_NOT_RUNNING);
 
-            if (!AcadApplicationExtensions.HasActiveDbDocuments(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
+            if (!AcadApplicationExtensions.IsTELBEZODocumentActive(Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Database))
                 return BadRequest(Common.NO_DOCUMENT_FOUND);
 
-            var data = await AcadTask.Run(() => filename.LoadDynamoScripts());
+            var data = await AcadTask.Run(() => AcadApplicationExtensions.GetDynamoDataForActiveDocument(filename));
             
             return Ok(data);
         }

@@ -19,5 +19,11 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Enums
 
         [Description("Band Style")]
         Band,
+
+        // The names the Civil 3D style builder gives the same kinds.
+        BaseStyle = Object,
+        LabelStyle = Label,
+        TableStyle = Table,
+        ProfileViewBandStyle = Band,
     }
 }
