@@ -14,12 +14,12 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
     /// Only the name and the source drawing path are passed on; the path has its environment
     /// settings expanded here.
     /// </summary>
-    internal static AssemblyInsertData ParseAssemblyRequestData( Data aData, string name)
+    internal static AssemblyInsertData GetAeccDbAssemblyData( Data aData, string name)
     {
       return new AssemblyInsertData()
       { 
         Name = name,
-        SourceFile = Common.m_LocalExpandEnvSettingsPath( aData.AeccDbAssembly.ExternalDrawing)
+        SourceFile = Common.ResolvePath( aData.AeccDbAssembly.ExternalDrawing)
       };
     }
   }

@@ -17,7 +17,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
         /// Starts from the insert defaults (colour by block, layer by layer, linetype by block,
         /// lineweight by layer) and replaces each one the palette data actually sets.
         /// </summary>
-        static internal AcadGeneralProperties ParseGeneralPropertyRequestData(PaletteToolDataGeneralProperties generalProp)
+        static internal AcadGeneralProperties GetGeneralProperties(PaletteToolDataGeneralProperties generalProp)
         {
             var genProp = new AcadGeneralProperties();
 
@@ -85,14 +85,14 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
         }
     
 
-    static internal BlockInsertData ParseBlockRequestData( PaletteToolDataBlock aData, string blockName)
+    static internal BlockInsertData GetBlockProperties( PaletteToolDataBlock aData, string blockName)
     {
       var requestData = new BlockInsertData();
 
       requestData.BlockName = blockName;
-      requestData.SourceFile = Common.m_LocalExpandEnvSettingsPath(aData.SourceFile);
+      requestData.SourceFile = Common.ResolvePath(aData.SourceFile);
 
-      requestData.Rotation = aData.Rotation;
+      requestData.Rotation = (double)aData.Rotation;
 
       // Values below about 2π are taken to be radians and turned into degrees rounded to three
       // places; larger values are left as they are, for example 1.5708 becomes 90.0 and 90 stays
@@ -139,7 +139,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
     /// Returns null when there is no object info, and an empty list when no object holds the keyed
     /// dictionary entry.
     /// </summary>
-    static internal List<AcadPropertyBag> ParseBlockPropertyBags (PaletteToolDataBlock aData)
+    static internal List<AcadPropertyBag> GetConstantProperties (PaletteToolDataBlock aData)
     {
       var paramBags = new List<AcadPropertyBag>();
 
@@ -258,7 +258,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
     /// Cuts a substring out of the text, starting after one of two start markers and ending four
     /// characters past a stop marker; if either marker is missing, the result is empty.
     /// </summary>
-    static internal string m_ParseBlockTransE(string val)
+    static internal string GetFilePathFromCommand(string val)
     {
       string res = string.Empty;
 
