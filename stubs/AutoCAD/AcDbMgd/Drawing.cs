@@ -1,7 +1,12 @@
 // Stand-in for AutoCAD's drawing database settings and default drawing (AcDbMgd.dll), written for this project: the
-// drawing's header values and the ids of its tables live on a header object (handle 1), so they are saved in the
-// drawing file and restored when a transaction is aborted.
+// drawing's header values (its summary info among them) and the ids of its tables live on a header object (handle 1),
+// so they are saved in the drawing file and restored when a transaction is aborted.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
 using Bitmap = System.Drawing.Bitmap;
 using Autodesk.AutoCAD.Colors;
 
@@ -140,6 +145,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set { Header.Set(nameof(AnnotativeDwg), value); }
         }
 
+        /// <summary>
+        /// The drawing's properties (DWGPROPS); a changed one is set back whole.
+        /// </summary>
+        public DatabaseSummaryInfo SummaryInfo
+        {
+            get { return HeaderValue(nameof(SummaryInfo), default(DatabaseSummaryInfo)); }
+            set { Header.Set(nameof(SummaryInfo), value); }
+        }
+
         public ObjectContextManager ObjectContextManager => _objectContextManager ?? (_objectContextManager = new ObjectContextManager(this));
 
         /// <summary>
@@ -225,5 +239,69 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Header.SetRef(name, Add(root));
             return root;
         }
+    }
+
+    /// <summary>
+    /// The drawing's properties: the stand-in keeps its custom properties, by name (compared without regard to case),
+    /// in the order they were added. Its text form (the stand-in file's) is one "name=value" item a property, the
+    /// items joined by ";", where "%", "=", ";" and control characters are written %XX.
+    /// </summary>
+    public struct DatabaseSummaryInfo : IFormattable
+    {
+        private readonly KeyValuePair<string, string>[] _customProperties;
+
+        internal DatabaseSummaryInfo(IEnumerable<KeyValuePair<string, string>> customProperties)
+        {
+            _customProperties = customProperties.ToArray();
+        }
+
+        /// <summary>
+        /// The custom properties: names and values, both strings.
+        /// </summary>
+        public IDictionaryEnumerator CustomProperties => Table().GetEnumerator();
+
+        internal OrderedDictionary Table()
+        {
+            var table = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
+            foreach (var property in _customProperties ?? new KeyValuePair<string, string>[0]) { table[property.Key] = property.Value; }
+            return table;
+        }
+
+        public static DatabaseSummaryInfo Parse(string text) =>
+            new DatabaseSummaryInfo(string.IsNullOrEmpty(text)
+                ? Enumerable.Empty<KeyValuePair<string, string>>()
+                : text.Split(';').Select(item => item.Split('=')).Select(parts => parts.Length == 2
+                    ? new KeyValuePair<string, string>(TextForm.Unescape(parts[0]), TextForm.Unescape(parts[1]))
+                    : throw new FormatException("Not a custom property: " + string.Join("=", parts))));
+
+        public string ToString(string format, IFormatProvider formatProvider) =>
+            string.Join(";", (_customProperties ?? new KeyValuePair<string, string>[0]).Select(p => TextForm.Escape(p.Key, "=;") + "=" + TextForm.Escape(p.Value, "=;")));
+
+        public override string ToString() => ToString(null, null);
+    }
+
+    /// <summary>
+    /// Makes a drawing's properties: from a drawing's (or none), changed, then made into new ones to set on the drawing.
+    /// </summary>
+    public sealed class DatabaseSummaryInfoBuilder
+    {
+        public DatabaseSummaryInfoBuilder()
+            : this(default(DatabaseSummaryInfo))
+        {
+        }
+
+        public DatabaseSummaryInfoBuilder(DatabaseSummaryInfo info)
+        {
+            CustomPropertyTable = info.Table();
+        }
+
+        /// <summary>
+        /// The custom properties by name (names compared without regard to case); a value is kept as its text.
+        /// </summary>
+        public IDictionary CustomPropertyTable { get; }
+
+        public DatabaseSummaryInfo ToDatabaseSummaryInfo() =>
+            new DatabaseSummaryInfo(CustomPropertyTable.Cast<DictionaryEntry>()
+                .Select(e => new KeyValuePair<string, string>(e.Key.ToString(), Convert.ToString(e.Value, CultureInfo.InvariantCulture) ?? string.Empty)));
     }
 }
