@@ -43,6 +43,7 @@ namespace TELBEZO.Hive.Cms.Acad
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
             Application.BeginQuit += Application_BeginQuit;
             Common.LoadDependentAssemblies();
+            Common.InitializeVersionInfo();
             AcadTask.SetAcadContext(AcadCommonUtils.AuthKeys.AuthKey_SetAcadContext());
 
             // The port is derived from this process id, so the address sent to the client matches
