@@ -54,7 +54,7 @@ public interface ICommonUtils
 
 	void LoadLinetypeFile(string filename);
 
-	Point3d ToPoint3d(string pt);
+	Point3d ToPoint3d(string pt = null);
 
 	List<byte> ToRgbList(string rgbString);
 

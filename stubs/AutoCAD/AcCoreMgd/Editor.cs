@@ -259,7 +259,7 @@ namespace Autodesk.AutoCAD.EditorInput
     /// <summary>
     /// A document's command line: messages go to the host's output, prompts are answered from its input.
     /// </summary>
-    public class Editor
+    public partial class Editor
     {
         private readonly ViewTableRecord _view = new ViewTableRecord();
 

@@ -151,7 +151,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>
     /// A block definition (or model or paper space): its entities, in the order they were appended.
     /// </summary>
-    public class BlockTableRecord : SymbolTableRecord, IEnumerable
+    public partial class BlockTableRecord : SymbolTableRecord, IEnumerable
     {
         public static string ModelSpace => "*Model_Space";
 

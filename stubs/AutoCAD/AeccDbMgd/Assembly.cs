@@ -271,7 +271,7 @@ namespace Autodesk.Civil.DatabaseServices
     /// <summary>
     /// The assemblies of a drawing, by name.
     /// </summary>
-    public sealed class AssemblyCollection
+    public sealed partial class AssemblyCollection
     {
         private readonly Database _database;
 

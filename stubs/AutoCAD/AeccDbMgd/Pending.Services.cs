@@ -1,0 +1,23 @@
+// Stand-in for Civil 3D's assemblies (AeccDbMgd.dll), written for this project: what the HIVE CMS AutoCAD add-in's
+// drawing service calls besides the rest (listing the assemblies of a drawing).
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.Civil.DatabaseServices
+{
+    /// <summary>
+    /// Enumerating it gives the ids of the drawing's assemblies (not erased), in the order they were added.
+    /// </summary>
+    public sealed partial class AssemblyCollection : IEnumerable<ObjectId>
+    {
+        public int Count => Ids().Count;
+
+        public IEnumerator<ObjectId> GetEnumerator() => Ids().GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private List<ObjectId> Ids() => _database.Objects.Values.OfType<Assembly>().Where(a => !a.IsErased).Select(a => a.ObjectId).ToList();
+    }
+}
