@@ -247,7 +247,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
         [HttpGet]
         public async Task<IHttpActionResult> CheckIfSelfReferencedDwg([FromUri] string filename)
         {
-            var data = await AcadTask.Run(() => filename.LoadHasSelfReferencedBlock());
+            var data = await AcadTask.Run(() => new AcadDrawingService().CheckIfSelfReferencedDwg(filename));
             return Ok(data);
         }
 

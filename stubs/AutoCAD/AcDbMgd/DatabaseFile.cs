@@ -51,6 +51,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private static Type FindType(string name, Func<Type, bool> fits)
         {
             if (Types.TryGetValue(name, out var known)) { return known; }
+            // Civil 3D's objects are of its own assembly, which a drawing holding them brings in, as AutoCAD does.
+            if (name.StartsWith("Autodesk.Civil.") && !AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "AeccDbMgd"))
+            {
+                try { System.Reflection.Assembly.Load("AeccDbMgd"); } catch (System.IO.FileNotFoundException) { }
+            }
             var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name.StartsWith("Ac") || a.GetName().Name.StartsWith("Aecc")).ToList();
             var type = assemblies.Select(a => a.GetType(name, false)).FirstOrDefault(t => t != null && fits(t))
                 ?? assemblies.SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })

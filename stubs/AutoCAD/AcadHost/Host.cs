@@ -50,7 +50,10 @@ namespace AcadHost
             try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
             foreach (var method in types.SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)))
             {
-                foreach (var command in method.GetCustomAttributes<CommandMethodAttribute>()) { _commands[command.GlobalName] = method; }
+                // A method whose signature names a type this machine does not have (WPF under Mono) is not a command here.
+                IEnumerable<CommandMethodAttribute> commands;
+                try { commands = method.GetCustomAttributes<CommandMethodAttribute>().ToList(); } catch (FileNotFoundException) { continue; }
+                foreach (var command in commands) { _commands[command.GlobalName] = method; }
             }
             foreach (var type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
             {
