@@ -20,10 +20,17 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Enums
         [Description("Band Style")]
         Band,
 
-        // The names the Civil 3D style builder gives the same kinds.
+        // The names the Civil 3D style builder gives the same kinds (described alike, as either name may be read).
+        [Description("Style")]
         BaseStyle = Object,
+
+        [Description("Label Style")]
         LabelStyle = Label,
+
+        [Description("Table Style")]
         TableStyle = Table,
+
+        [Description("Band Style")]
         ProfileViewBandStyle = Band,
     }
 }
