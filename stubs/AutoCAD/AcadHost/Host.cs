@@ -95,7 +95,8 @@ namespace AcadHost
         public bool Execute(string line)
         {
             var parts = line.Trim().TrimStart('_', '.').Split(new[] { ' ' }, 2);
-            var argument = parts.Length > 1 ? parts[1].Trim() : null;
+            // A file name may be quoted, as AutoCAD takes it at its prompts.
+            var argument = parts.Length > 1 ? parts[1].Trim().Trim('"') : null;
             var documents = AcadApplication.DocumentManager;
             var active = documents.MdiActiveDocument;
             switch (parts[0].ToLowerInvariant())
