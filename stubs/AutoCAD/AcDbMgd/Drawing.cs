@@ -36,7 +36,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private const string PlotStyleNameDictionaryKey = "ACAD_PLOTSTYLENAME";
         private ObjectContextManager _objectContextManager;
-        private Bitmap _thumbnail;
 
         /// <summary>
         /// Raised when an object is added to the drawing (appended, added to a table or dictionary, cloned in).
@@ -162,12 +161,34 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public int UpdateThumbnail { get; set; }
 
         /// <summary>
-        /// The drawing's preview image: the one set, or a blank one (the stand-in draws nothing).
+        /// The drawing's preview image: the one set, or a blank one (the stand-in draws nothing). It is saved with the
+        /// drawing (kept in the header as a PNG).
         /// </summary>
         public Bitmap ThumbnailBitmap
         {
-            get { return _thumbnail != null ? new Bitmap(_thumbnail) : new Bitmap(ThumbnailSize, ThumbnailSize); }
-            set { _thumbnail = value == null ? null : new Bitmap(value); }
+            get
+            {
+                string png = HeaderValue<string>(nameof(ThumbnailBitmap), null);
+                if (string.IsNullOrEmpty(png)) { return new Bitmap(ThumbnailSize, ThumbnailSize); }
+                using (var stream = new System.IO.MemoryStream(Convert.FromBase64String(png)))
+                using (var image = System.Drawing.Image.FromStream(stream))
+                {
+                    return new Bitmap(image);
+                }
+            }
+            set
+            {
+                if (value == null)
+                {
+                    Header.Values.Remove(nameof(ThumbnailBitmap));
+                    return;
+                }
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    value.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                    Header.Set(nameof(ThumbnailBitmap), Convert.ToBase64String(stream.ToArray()));
+                }
+            }
         }
 
         internal const int ThumbnailSize = 256;
