@@ -138,7 +138,7 @@ namespace TELBEZO.Hive.Cms.Acad
                     br = new BlockReference(util.ToPoint3d(), blktb[newTargetDwgPath]);
                     btr = (BlockTableRecord)tr.GetObject(blktb[newTargetDwgPath], OpenMode.ForRead);
 
-                    if (btr.Annotative == AnnotativeStates.False)
+                    if (btr.Annotative == AnnotativeStates.True)
                     {
                         isAnnotative = true;
                     }
@@ -611,7 +611,7 @@ namespace TELBEZO.Hive.Cms.Acad
                     br = new BlockReference(util.ToPoint3d(), blktb[blockName]);
                     btr = (BlockTableRecord)tr.GetObject(blktb[blockName], OpenMode.ForRead);
 
-                    if (btr.Annotative == AnnotativeStates.False)
+                    if (btr.Annotative == AnnotativeStates.True)
                     {
                         isAnnotative = true;
                     }
@@ -1021,7 +1021,7 @@ namespace TELBEZO.Hive.Cms.Acad
                                             idCol.Add(btrId);
                                             //annotative will cause Invalid Matrix Exceptions https://forums.autodesk.com/t5/net-forum/autocad-2012-fails-to-allow-wblockcloneobjects-field-of-annotation/td-p/9921533
                                             //if we find that the blocktable record is annotative, just set the flag to true
-                                            if (btr.Annotative == AnnotativeStates.False)
+                                            if (btr.Annotative == AnnotativeStates.True)
                                             {
                                                 isAnnotative = true;
                                             }

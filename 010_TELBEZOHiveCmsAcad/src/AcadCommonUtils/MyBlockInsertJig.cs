@@ -168,6 +168,20 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
             }
             return SamplerStatus.OK;
         }
+
+        /// <summary>
+        /// Applies the sampled input to the BlockReference: the point, and the scale and angle of the steps that
+        /// ask for them.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override bool Update()
+        {
+            Entity.Position = _mousePosition.TransformBy(UCS);
+            if (_scaleStep) { Entity.ScaleFactors = new Scale3d(_scale); }
+            if (_rotateStep) { Entity.Rotation = _angleRotation; }
+            return true;
+        }
+
         protected Editor CurEditor
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

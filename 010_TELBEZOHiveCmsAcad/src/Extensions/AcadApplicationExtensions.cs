@@ -846,13 +846,13 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 
 				if (!string.IsNullOrWhiteSpace(tool.Name))
 				{
-					// A block named exactly like its source file gets a "d" appended unless the
-					// name already ends in "d" (case-insensitive). For example, "valve" from
-					// valve.dwg becomes "valved".
+					// A block named exactly like its source file gets ".dwg" appended unless the
+					// name already ends in ".dwg" (case-insensitive), so that the whole drawing is
+					// inserted. For example, "valve" from valve.dwg becomes "valve.dwg".
 					if (string.Equals(FileUtils.GetNameOnlyWithoutExtension(block.SourceFile), block.BlockName, StringComparison.InvariantCultureIgnoreCase) &&
-						!block.BlockName.ToLower().EndsWith("d"))
+						!block.BlockName.ToLower().EndsWith(CoreConstants.DWG_FILE_EXTENSION))
 					{
-						block.BlockName += "d";
+						block.BlockName += CoreConstants.DWG_FILE_EXTENSION;
 					}
 
 					AcadDrawingService acadDrawingService = new AcadDrawingService();

@@ -1,7 +1,12 @@
 // Stand-in for AutoCAD's user profile settings (AcCoreMgd.dll), written for this project: the current profile is a
 // tree of sections with named values, kept in memory for the session (nothing is read from or written to a registry).
+// It starts with the support file search path (FileNames, ACAD): the folders FindFile searches besides the drawing's
+// and the current one.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.ApplicationServices
 {
@@ -32,6 +37,12 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         internal UserConfigurationManager()
         {
+            var supportPaths = HostApplicationServices.Current.SupportPaths
+                .Concat(new[] { AppDomain.CurrentDomain.BaseDirectory, Path.GetDirectoryName(typeof(HostApplicationServices).Assembly.Location) })
+                .Where(path => !string.IsNullOrEmpty(path))
+                .Select(path => path.TrimEnd(Path.DirectorySeparatorChar))
+                .Distinct();
+            _currentProfile.OpenSubsection("FileNames").WriteProperty("ACAD", string.Join(";", supportPaths));
         }
 
         public IConfigurationSection OpenCurrentProfile() => _currentProfile;
