@@ -143,5 +143,13 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
                 return SamplerStatus.OK;
             }
         }
+        /// <summary>
+        /// Puts the assembly at the point the user gave.
+        /// </summary>
+        protected override bool Update()
+        {
+            MyAssembly.Location = _oldDraggedPnt;
+            return true;
+        }
     }
 }

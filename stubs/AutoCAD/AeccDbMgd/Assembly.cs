@@ -87,7 +87,22 @@ namespace Autodesk.Civil.DatabaseServices
 
         public AssemblyType Type => Enum.TryParse(Get<string>(nameof(Type)), out AssemblyType type) ? type : AssemblyType.Other;
 
-        public Point3d Location => Get(nameof(Location), Point3d.Origin);
+        /// <summary>
+        /// Where the assembly is; setting it moves the assembly with its subassemblies.
+        /// </summary>
+        public Point3d Location
+        {
+            get { return Get(nameof(Location), Point3d.Origin); }
+            set
+            {
+                var shift = value - Location;
+                foreach (var subassembly in Subassemblies().ToList())
+                {
+                    subassembly.Set(nameof(Subassembly.Origin), subassembly.Origin + shift);
+                }
+                Set(nameof(Location), value);
+            }
+        }
 
         public ObjectId CodeSetStyleId
         {
