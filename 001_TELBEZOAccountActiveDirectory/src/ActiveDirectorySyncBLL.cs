@@ -2322,6 +2322,9 @@ namespace TELBEZO.Account.ActiveDirectory
         /// <returns>
         /// The <see cref="ADGroupsAndUsersDS.TELBEZOUserRow"/>.
         /// </returns>
+        internal ADGroupsAndUsersDS.TELBEZOUserRow AddOrUpdateUser(ADGroupsAndUsersDS adGroupsAndUsersDS, UserPrincipal adUser, Domain adUserKnownDomain, EventLoggingDSFunctions userLogger, ref bool anyChangesMade, out bool userRowAlreadyExisted, EventLoggingDSFunctions debugLogger = null) =>
+            this.SyncUserRow(adGroupsAndUsersDS, adUser, adUserKnownDomain, userLogger, ref anyChangesMade, out userRowAlreadyExisted, debugLogger);
+
         internal ADGroupsAndUsersDS.TELBEZOUserRow SyncUserRow(ADGroupsAndUsersDS adGroupsAndUsersDS, UserPrincipal adUser, Domain adUserKnownDomain, EventLoggingDSFunctions userLogger, ref bool anyChangesMade, out bool userRowAlreadyExisted, EventLoggingDSFunctions debugLogger = null)
         {
             // Log lines from this method use the name "AddOrUpdateADUser" and not the method's own

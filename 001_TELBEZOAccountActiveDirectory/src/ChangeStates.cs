@@ -22,6 +22,7 @@ namespace TELBEZO.Account.ActiveDirectory
         Modified = 0x04,              // Has at least one changed field value (added, updated, or deleted value in a multi-valued field)
         DeletedFromAD = 0x08,  
         DisabledInAD = 0x10,
+        DetectedAsDisabledInAD = DisabledInAD,
         DeletedManually = 0x20,
         DemoDeletedUser = 0x40
     };

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using TELBEZO.Util.LoggingTools;
 using TELBEZO.Util.EmailTools;
+using TELBEZO.Util.ActiveDirectoryTools;
 
 namespace TELBEZO.Account.ActiveDirectory
 {
@@ -184,6 +185,106 @@ namespace TELBEZO.Account.ActiveDirectory
             }
             catch
             { }
+        }
+
+        internal static EventLoggingDSFunctions m_Logger = null;
+        internal static ActiveDirectoryFunctions m_ActiveDirectoryFunctions = null;
+        internal static string m_DomainName = null;
+
+        // The authorization key that the control and the sync engine take is the sync settings' name.
+        internal static string GetSyncConnectionString() => GetSyncSettingsName();
+
+        internal static void ValidateAuthorizationKey(string authorizationKey) => ValidateSyncSettingsName(authorizationKey);
+
+        internal static string GetEventLoggingConnectionString() => GetEventLogSourceName();
+
+        internal static void WriteToLog(SeverityLevel severity, string description, string details, EventLoggingDSFunctions eventLog) => LogEvent(severity, description, details, eventLog);
+
+        internal static void HandleException(System.Exception ex, string message, System.Windows.Forms.IWin32Window parentDialog) => ShowException(ex, message, parentDialog);
+
+        internal static void LogException(System.Exception ex, string message, System.Windows.Forms.IWin32Window parentDialog) => ShowException(ex, message, parentDialog);
+
+        internal static void ShowErrorMessage(System.Exception ex, string message, System.Windows.Forms.IWin32Window parentDialog) => ShowException(ex, message, parentDialog);
+
+        internal static EventLoggingDSFunctions CreateRealTimeDebugLogger(string fileNameRoot) => CreateEventLog(fileNameRoot);
+
+        internal static EventLoggingDSFunctions CreateRealTimeLogObject(string fileNameRoot) => CreateEventLog(fileNameRoot);
+
+        internal static EmailFunctions CommonFunctions() => GetEmailFunctions();
+
+        /// <summary>
+        /// The shared event logger of the dialogs, created on first use.
+        /// </summary>
+        internal static EventLoggingDSFunctions GetLogger()
+        {
+            if (m_Logger == null)
+            {
+                m_Logger = new EventLoggingDSFunctions(Common.GetEventLogSourceName(), true, false, false);
+            }
+
+            return m_Logger;
+        }
+
+        internal static EventLoggingDSFunctions GetLoggingFunctions() => GetLogger();
+
+        /// <summary>
+        /// The domain the dialogs work in: the one last set, else the configured one (empty: the current
+        /// user's domain).
+        /// </summary>
+        internal static string GetCurrentDomain() => m_DomainName ?? Properties.Settings.Default.TELBEZOConnectionString;
+
+        internal static void SetDomainName(string domainName)
+        {
+            m_DomainName = domainName;
+        }
+
+        internal static string GetActiveDirectoryFunctionsSettings() => GetCurrentDomain();
+
+        /// <summary>
+        /// The shared directory functions of the dialogs, created on first use for the current domain.
+        /// </summary>
+        internal static ActiveDirectoryFunctions GetActiveDirectoryFunctions()
+        {
+            if (m_ActiveDirectoryFunctions == null)
+            {
+                m_ActiveDirectoryFunctions = new ActiveDirectoryFunctions(Common.GetCurrentDomain());
+            }
+
+            return m_ActiveDirectoryFunctions;
+        }
+
+        /// <summary>
+        /// E-mails an event log to the TELBEZO user of the settings (the unattended login user): the subject
+        /// names the operation, the body lists the events. Nothing is sent when no such user is set. A failure
+        /// to send is added to the log as an error, so it is shown with the rest.
+        /// </summary>
+        internal static void SendEventLogNotification(ActiveDirectorySyncSettings syncSettings, EventLoggingDS eventLog, string operation)
+        {
+            if (syncSettings == null || eventLog == null || String.IsNullOrWhiteSpace(syncSettings.UnattendedLoginUserEmailAddress))
+            {
+                return;
+            }
+
+            var body = new System.Text.StringBuilder();
+            body.AppendLine(String.Format("{0}: {1}", GetConnectorTitle(), operation));
+            body.AppendLine(String.Format("{0} events: {1} errors, {2} warnings.", eventLog.Event.Rows.Count, eventLog.GetEventCount(SeverityLevel.Error), eventLog.GetEventCount(SeverityLevel.Warning)));
+            body.AppendLine();
+            foreach (System.Data.DataRow row in eventLog.Event.Rows)
+            {
+                if (row.RowState != System.Data.DataRowState.Deleted)
+                {
+                    body.AppendLine(String.Join("\t", row["DateTime"], row["Severity"], row["Description"], row["Details"]));
+                }
+            }
+
+            try
+            {
+                GetEmailFunctions().SendEmail(syncSettings.UnattendedLoginUserEmailAddress, String.Format("{0} - {1}", GetDialogTitle(), operation), body.ToString());
+            }
+            catch (Exception ex)
+            {
+                eventLog.Event.Rows.Add(DateTime.Now, SeverityLevel.Error.ToString(), "The notification e-mail could not be sent: " + ex.Message, syncSettings.UnattendedLoginUserEmailAddress);
+            }
         }
     }
 }

@@ -64,5 +64,25 @@ namespace TELBEZO.Account.ActiveDirectory
         /// With None, every pair compares equal, so the list keeps no defined order.
         /// </summary>
         public SortOrder OrderOfSort { get; set; }
+
+        public int SortColumn
+        {
+            get { return ColumnToSort; }
+            set { ColumnToSort = value; }
+        }
+
+        public SortOrder Order
+        {
+            get { return OrderOfSort; }
+            set { OrderOfSort = value; }
+        }
+
+        public int GetSortColumn() => ColumnToSort;
+
+        public void SetSortColumn(int column) => ColumnToSort = column;
+
+        public SortOrder GetOrder() => OrderOfSort;
+
+        public void SetOrder(SortOrder order) => OrderOfSort = order;
     }
 }

@@ -12,6 +12,7 @@ namespace TELBEZO.Account.ActiveDirectory
         /// detailed logging.
         /// </summary>
         Low,
+        Normal = Low,
         High
     };
 }

@@ -26,6 +26,12 @@ namespace TELBEZO.Account.ActiveDirectory
       /// event.
       /// </summary>
       internal bool myCancelFlag;
+
+      // The status lines and bars of the two levels of progress.
+      internal Label UpperStatusStripStatusText => lblUpperMessage;
+      internal Label LowerStatusStripStatusText => lblLowerMessage;
+      internal ProgressBar UpperStatusStripProgressBar => ProgressBarUpper;
+      internal ProgressBar LowerStatusStripProgressBar => ProgressBarLower;
       #endregion
 
       #region Constructors

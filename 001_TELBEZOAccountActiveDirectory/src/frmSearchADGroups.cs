@@ -110,6 +110,8 @@ namespace TELBEZO.Account.ActiveDirectory {
             return _groups;
         }
 
+        public List<GroupPrincipal> GetSelectedGroups(out Domain domain) => GetSelectedItems(out domain);
+
         /// <summary>
         /// Escapes the characters that have a special meaning in an LDAP search filter value.
         /// </summary>

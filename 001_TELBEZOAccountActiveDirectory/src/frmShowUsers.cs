@@ -67,6 +67,14 @@ namespace TELBEZO.Account.ActiveDirectory
             }
          }
       }
+
+      /// <summary>
+      /// The members of a group, in the domain the dialogs work in; they are read from the group itself.
+      /// </summary>
+      public frmShowUsers(TELBEZO.Util.ActiveDirectoryTools.ActiveDirectoryFunctions ADFunctions, GroupPrincipal searchGrp, bool Recurs, bool AgencyUsersOnly)
+         : this(Common.GetCurrentDomain(), searchGrp, Recurs, AgencyUsersOnly)
+      {
+      }
       #endregion
 
       #region EVENT HANDLERS (from Visual Studio .NET)

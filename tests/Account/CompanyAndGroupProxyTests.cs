@@ -65,8 +65,7 @@ namespace Program.Tests.Account
                 Assert.Equal("Sales", sync.UserGroups[0].Name);
 
                 var snapshot = new ADGroupsAndUsersDS();
-                snapshot.Tables.Add("CTCADGroup").Columns.Add("DisplayName");
-                snapshot.Tables[0].Rows.Add("Sales");
+                snapshot.CTCADGroup.AddCTCADGroupRow(Guid.NewGuid(), (int)ChangeStates.Added, "S-1-5-21-1-2-3-1001", "S-1-5-21-1-2-3", "Sales", "Sales", "");
                 var eventLogXml = "<EventLoggingDS><Event><Severity>Error</Severity><Description>No such group</Description></Event></EventLoggingDS>";
                 server.Reply(JsonConvert.SerializeObject(eventLogXml));
 
