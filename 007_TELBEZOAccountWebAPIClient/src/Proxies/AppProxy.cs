@@ -17,6 +17,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
         {
         }
 
+        public AppProxy(string baseUri, System.Guid userId)
+            : this(Global.DesktopAuthenticationType, baseUri, userId)
+        {
+        }
+
         /// <summary>
         /// Returns the current version of the application.
         /// </summary>

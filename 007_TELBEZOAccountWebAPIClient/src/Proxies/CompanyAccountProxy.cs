@@ -22,6 +22,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
 		{
 		}
 
+		public CompanyAccountProxy(string baseUri, Guid userId)
+			: this(Global.DesktopAuthenticationType, baseUri, userId)
+		{
+		}
+
 		public async Task<CompanyAccount> GetByIdAsync(Guid companyId)
 		{
 			var uriParts = new List<string> { companyId.ToString() };

@@ -20,6 +20,11 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
         {
         }
 
+        public UserAccountProxy(string baseUri, Guid userId)
+            : this(Global.DesktopAuthenticationType, baseUri, userId)
+        {
+        }
+
         #region Get
 
         /// <summary>
