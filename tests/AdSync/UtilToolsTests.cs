@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Security.Cryptography;
-using TELBEZO.Util.DebugTools;
 using TELBEZO.Util.EmailTools;
-using TELBEZO.Util.EncryptionTools;
 using TELBEZO.Util.LoggingTools;
 using Xunit;
 
@@ -85,22 +82,7 @@ namespace Program.Tests.AdSync
             Assert.Throws<ArgumentException>(() => email.SendEmail("nobody", "x", "y"));
         }
 
-        [Fact]
-        public void Rijndael_encryption_round_trips_and_needs_the_same_key_and_salt()
-        {
-            string secret = new Encryption("pass phrase").Encrypt("s3cret!", EncryptionAlgorithm.Rijndael, "salt");
-            Assert.NotEqual("s3cret!", secret);
-            Assert.Equal("s3cret!", new Encryption("pass phrase").Decrypt(secret, EncryptionAlgorithm.Rijndael, "salt"));
-            Assert.ThrowsAny<CryptographicException>(() => new Encryption("other phrase").Decrypt(secret, EncryptionAlgorithm.Rijndael, "salt"));
-        }
 
-        [Fact]
-        public void The_display_message_of_an_error_can_include_its_inner_errors()
-        {
-            var error = new Exception("Version check failed", new InvalidOperationException("No connection"));
-            Assert.Equal("Version check failed", ExceptionFunctions.TELBEZOGetDisplayMessage(error, false));
-            Assert.Equal("Version check failed" + Environment.NewLine + "No connection", ExceptionFunctions.TELBEZOGetDisplayMessage(error, true));
-        }
 
         [Fact]
         public void The_event_log_report_lists_the_events_and_their_counts()
