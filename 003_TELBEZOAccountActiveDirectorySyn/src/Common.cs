@@ -22,6 +22,50 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 	/// </summary>
 	internal class Common
 	{
+		// The texts and switches of the program's start (Program.Main). The switches are compared with the lowercased
+		// argument. Given the "show UI" switch (with a settings file), Main runs the unattended sync; without it, the
+		// window opens.
+		internal const string CommandLineArgsKeyShowUIIndicatorString = "/unattended";
+		internal const string CommandLineArgsKeyIncludeSettingsFileString = "/settings:";
+		internal const string CommandLineArgInitialSetupShowUIIndicatorString = "/initialsetup";
+		internal const string ACTIVE_DIRECTORY_SYNCHRONIZER = "ActiveDirectorySynchronizer";
+		internal const string InMemoryCommandLogFileName = "CommandLog.xlsx";
+		internal const string UnattendedLogFileNamePrefix = "UnattendedSync";
+		internal const string UnattendedMethodNameSuffix = " (unattended)";
+		internal const string CommandLineArgsKey = "Command line arguments:";
+		internal const string CommandLineArgsKeyNoArgumentsString = "No command line arguments: the window opens.";
+		internal const string CommandLineArgsKeyValueString = "Command line argument: {0}";
+		internal const string CommandLineArgsKeyShowUIOnString = "Unattended run asked for.";
+		internal const string CommandLineArgsFileNameFollowsVerifyString = "Settings file given: {0}";
+		internal const string CommandLineArgInitialSetupShowUIOnString = "Initial setup asked for.";
+		internal const string UIPickedSettingsFileIfNoAlternateString = "No settings file given; the default settings file is used: {0}";
+		internal const string CannotFindSettingsFileUIMessage = "No settings file given, and the default settings file {0} cannot be found.";
+		internal const string SettingsFileCannotBeFoundString = "The settings file {0} cannot be found.";
+		internal const string LoadingSettingsFromArgumentString = "Loading the settings file {0}";
+		internal const string LoadingSettingsSuccessString = "Loaded the settings file {0}";
+		internal const string CANNOT_LOAD_SETTINGS_FILE_INTERACTIVE = "The settings file cannot be loaded: {0}";
+		internal const string CANNOT_LOAD_SETTINGS_DEFAULT = "No settings file loaded: the default settings are used.";
+		internal const string CANNOT_LOAD_SETTINGS_INTERACTIVE = "No settings are loaded: the unattended run stops.";
+		internal const string LogFilesFolderFormatString = "Log files folder: {0}";
+		internal const string CannotCreateLogFileFormatString = "The log file cannot be created: {0}";
+		internal const string SATTINGS_FILE_NON_INTER_MUST_PERMIT = "The settings file {0} does not allow unattended resynchronization.";
+		internal const string CannotFindADServerMessage = "No Active Directory domain controller can be reached.";
+		internal const string CannotFindADServerExMessageFormatString = "No Active Directory domain controller can be reached: {0}";
+		internal const string CheckLogFileMessage = "See the log file for details.";
+		internal const string ErrorGettingVersionExMessageFormatString = "The version that TELBEZO Accounts requires cannot be read: {0}";
+		internal const string UpdateRequiredMessage = "TELBEZO Accounts requires a newer version of this program: update it.";
+		internal const string SuccessPreCheckString = "The checks before the sync passed.";
+		internal const string LogFilenameAppendFormatString = " Log file: {0}";
+		internal const string InteractiveAuthenicatedString = "Signed in to TELBEZO Accounts.";
+		internal const string SomethingWrongLoadingActiveDirectoryMessage = "Errors were logged loading the Active Directory snapshot.";
+		internal const string ErrorOccuredLoadingActiveDirertoryExMessageFormatStrin = "The Active Directory snapshot cannot be loaded: {0}";
+		internal const string BatchRunnerRunActivityDisclaimer = "Unattended run: update from Active Directory, then publish to TELBEZO Accounts.";
+		internal const string UpdateFromActiveDirectoryCompleteMessage = "Update from Active Directory complete.";
+		internal const string AttemptingToPushDataToServerMessage = "Publishing to TELBEZO Accounts.";
+		internal const string CheckLogFileHereMessageFormatString = "{0}: the unattended run is over; its events are in this log file.";
+		internal const string ESomethingBroke2Format = "The unattended run failed: {0}";
+		internal const string E2ErrorOccuredLoadingADAndActiveDirertoryExMessageFormatString = "The run failed: {0}";
+
 		internal static EmailFunctions EmailFunctionsInstance;
 
 		[DllImport("shell32.dll", EntryPoint = "SHGetKnownFolderPath", CharSet = CharSet.Unicode)]

@@ -342,10 +342,10 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer {
                      tmp_log_dsFunctions = Common.CreateEventLogger();
                 }
 
-                // fromReadOnlyAccount and pickBestPrimaryEmailUnattended are set because no user
-                // can pick among several emails. The new_accounts and account_data_modified flags
+                // Errors are thrown to the catch below, which logs them; no user can pick among
+                // several emails (the prompt is off above). The new_accounts and account_data_modified flags
                 // are filled in but never read after this call.
-                adBll.UpdateFromActiveDirectory(ADData, CommandLogs, ref new_accounts, ref account_data_modified, fromReadOnlyAccount: true, pickBestPrimaryEmailUnattended: true, owner: null, forest: null, tmp_log_dsFunctions);
+                adBll.UpdateFromActiveDirectory(ADData, CommandLogs, out new_accounts, out account_data_modified, throwExceptions: true, acceptChangesFirst: true, winFormsProgressDialogParentWindow: null, forest: null, tmp_log_dsFunctions);
 
                 LogFileDescription = Common.UpdateFromActiveDirectoryCompleteMessage;
                 Common.LogEvent(SeverityLevel.Success, LogFileDescription, MethodName, CommandLogs);

@@ -268,7 +268,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
                 var domain = adFunctions.GetDomainBySID(telbezoUser.ADDomainSystemID);
                 string path = string.Empty;
                 DirectoryEntry searcher = null;
-                var adUser = adFunctions.FindUserInDomain(domain, telbezoUser.ADSamAccountName, telbezoUser.ADSystemID, out path, out searcher);
+                var adUser = adFunctions.FindUserInDomain(domain, telbezoUser.ADSamAccountName, telbezoUser.ADSystemID, ref path, ref searcher);
                 if (adUser != null)
                 {
                     isEnabled = !(adFunctions.IsUserDisabled(adUser));

@@ -113,10 +113,21 @@ namespace SpreadsheetGear
                 throw new ArgumentNullException(nameof(stream));
             }
 
-            var copy = new MemoryStream();
+            var copy = new OpenStream();
             stream.CopyTo(copy);
             copy.Position = 0;
             return new Workbook(new XLWorkbook(copy));
+        }
+    }
+
+    /// <summary>
+    /// Mono's packaging closes the streams that ClosedXML reads a workbook from and saves it to, and ClosedXML goes on
+    /// using them (to save the workbook again, to rewind): these stay open.
+    /// </summary>
+    internal class OpenStream : MemoryStream
+    {
+        protected override void Dispose(bool disposing)
+        {
         }
     }
 
@@ -155,12 +166,12 @@ namespace SpreadsheetGear
 
         public void SaveAs(string fileName, FileFormat fileFormat)
         {
-            _workbook.SaveAs(fileName);
+            File.WriteAllBytes(fileName, SaveToMemory(fileFormat));
         }
 
         public byte[] SaveToMemory(FileFormat fileFormat)
         {
-            using (var stream = new MemoryStream())
+            using (var stream = new OpenStream())
             {
                 _workbook.SaveAs(stream);
                 return stream.ToArray();

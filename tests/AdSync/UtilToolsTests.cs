@@ -82,8 +82,6 @@ namespace Program.Tests.AdSync
             Assert.Throws<ArgumentException>(() => email.SendEmail("nobody", "x", "y"));
         }
 
-
-
         [Fact]
         public void The_event_log_report_lists_the_events_and_their_counts()
         {
