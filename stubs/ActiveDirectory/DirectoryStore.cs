@@ -41,8 +41,8 @@ namespace System.DirectoryServices.StandIn
     /// "objectGUID" its GUID (else one made from its SID or DN), "disabled" its userAccountControl (512, or 514 when
     /// disabled), "security" (default true) and "scope" (Global, DomainLocal, Universal) a group's groupType. Any
     /// other XML attribute is an LDAP attribute of that name with that value, and any other child element a value
-    /// of the multi-valued LDAP attribute of its name. sAMAccountName defaults to the name; memberOf is made from
-    /// the groups' members.
+    /// of the multi-valued LDAP attribute of its name. sAMAccountName defaults to the name; objectCategory is the
+    /// class's short category name (person for a user); memberOf is made from the groups' members.
     /// </summary>
     internal sealed class DirectoryStore
     {
@@ -368,6 +368,8 @@ namespace System.DirectoryServices.StandIn
             Rdn = rdnType + "=" + DnText.EscapeValue(name);
             Dn = className == "domainDNS" ? domain.Dn : Rdn + "," + parent.Dn;
             Set("objectClass", ObjectClasses[className]);
+            // By the short name that search filters give it ("person" for a user), not its schema entry's DN.
+            Set("objectCategory", className == "user" ? "person" : className);
             Set("name", name);
             Set(rdnType.ToLowerInvariant(), name);
             Set("distinguishedName", Dn);
