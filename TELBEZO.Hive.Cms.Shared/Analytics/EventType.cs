@@ -1,0 +1,14 @@
+namespace TELBEZO.Hive.Cms.Shared.Analytics
+{
+    /// <summary>What an analytics event reports.</summary>
+    public enum EventType
+    {
+        ApplicationStarted,
+        SignedIn,
+        SignedOut,
+        ContentUploaded,
+        ContentDownloaded,
+        ContentLoaded,
+        ContentSearched
+    }
+}

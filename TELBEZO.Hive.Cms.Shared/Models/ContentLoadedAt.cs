@@ -1,0 +1,7 @@
+namespace TELBEZO.Hive.Cms.Shared.Models
+{
+    /// <summary>Where and when a piece of content was loaded into a model.</summary>
+    public class ContentLoadedAt
+    {
+    }
+}

@@ -1,0 +1,21 @@
+namespace TELBEZO.Hive.Cms.Shared.Models
+{
+    /// <summary>An entity reference by its integer id and display name.</summary>
+    public class IntIdName
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+
+        public IntIdName()
+        {
+        }
+
+        public IntIdName(int id, string name)
+        {
+            Id = id;
+            Name = name;
+        }
+
+        public override string ToString() => Name;
+    }
+}

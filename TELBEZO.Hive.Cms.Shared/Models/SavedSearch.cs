@@ -1,0 +1,7 @@
+namespace TELBEZO.Hive.Cms.Shared.Models
+{
+    /// <summary>A search saved under a name.</summary>
+    public class SavedSearch
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace TELBEZO.Hive.Cms.Shared.Requests
+{
+    /// <summary>Creates a library.</summary>
+    public class CreateLibraryRequest
+    {
+    }
+}

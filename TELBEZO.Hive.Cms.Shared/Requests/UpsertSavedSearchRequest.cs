@@ -1,0 +1,7 @@
+namespace TELBEZO.Hive.Cms.Shared.Requests
+{
+    /// <summary>Saves a search.</summary>
+    public class UpsertSavedSearchRequest
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace TELBEZO.Hive.Cms.Shared.Responses
+{
+    /// <summary>What the server returns when a session starts.</summary>
+    public class StartSessionResponse
+    {
+    }
+}
