@@ -3,6 +3,7 @@ using TELBEZO.Hive.Cms.Shared.Acad.Models;
 using TELBEZO.Revit.DashboardData;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace TELBEZO.Hive.Cms.Cache
@@ -15,6 +16,30 @@ namespace TELBEZO.Hive.Cms.Cache
 
 		#endregion Private Fields
 
+		#region Constructor
+
+		public AcadCategoryCache(IAcadCategoryClient acadCategoryClient, IExceptionHandler exceptionHandler)
+			: base(exceptionHandler)
+		{
+			this._acadCategoryClient = acadCategoryClient;
+		}
+
+		#endregion Constructor
+
+		#region Properties
+
+		/// <summary>
+		/// The cached categories, for lookups by name or id.
+		/// </summary>
+		public IEnumerable<AcadCategory> Categories => this;
+
+		/// <summary>
+		/// True once a reload from the service has succeeded.
+		/// </summary>
+		public bool HasRefreshed { get; private set; }
+
+		#endregion Properties
+
 		#region Public Methods
 
 		public override async Task RefreshAsync()
@@ -22,6 +47,9 @@ namespace TELBEZO.Hive.Cms.Cache
 			// The fetch happens before Clear, so a failing call leaves the previous contents in
 			// place.
 			var acadCategories = await this._acadCategoryClient.GetAsync();
+			// A null reply (the JSON literal null) keeps the previous contents too, as a failure does.
+			if (acadCategories == null)
+				return;
 			this.Clear();
 			this.AddRange(acadCategories);
 			// Set only after a successful reload, so it marks data that came from the service.
@@ -34,6 +62,18 @@ namespace TELBEZO.Hive.Cms.Cache
 		/// </summary>
 		public void AddIfNotExist(int categoryId, DashboardDS dashboardDS)
 		{
+			if (this.Any(c => c.Id == categoryId))
+			{
+				return;
+			}
+
+			// As in the Revit category cache, the name comes from the dashboard data and is null
+			// when it has no such category.
+			this.Add(new AcadCategory
+			{
+				Id = categoryId,
+				Name = dashboardDS.Categories.GetCategory(categoryId)?.CategoryName
+			});
 		}
 
 

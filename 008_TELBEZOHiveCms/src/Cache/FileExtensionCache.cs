@@ -1,5 +1,6 @@
 using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.Shared.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -12,6 +13,13 @@ namespace TELBEZO.Hive.Cms.Cache
     public class FileExtensionCache : CacheBase<IntIdName>, IFileExtensionCache
     {
         private readonly IFileExtensionClient _fileExtensionClient;
+
+        public FileExtensionCache(IFileExtensionClient fileExtensionClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _fileExtensionClient = fileExtensionClient;
+        }
+
         /// <summary>
         /// Refresh keeps the current items when the client returns null; only a non-null list
         /// clears and replaces them.

@@ -8,6 +8,12 @@ namespace TELBEZO.Hive.Cms.Cache
     {
         private readonly IHomeTileClient _homeTileClient;
 
+        public HomeTileCache(IHomeTileClient homeTileClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _homeTileClient = homeTileClient;
+        }
+
         /// <summary>
         /// Null from the client leaves the existing tiles untouched; otherwise the list is cleared
         /// and refilled in the order received.

@@ -1,4 +1,5 @@
 using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.Shared.Models;
 using System.Collections.Generic;
 
 namespace TELBEZO.Hive.Cms.Cache

@@ -22,6 +22,11 @@ namespace TELBEZO.Hive.Cms.Cache
 
         private readonly ILibraryClient _libraryClient;
 
+        public LibraryCache(ILibraryClient libraryClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _libraryClient = libraryClient;
+        }
 
         /// <summary>
         /// Refreshes the list of libraries, including 'public' and 'private'

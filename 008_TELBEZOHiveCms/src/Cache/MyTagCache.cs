@@ -16,6 +16,11 @@ namespace TELBEZO.Hive.Cms.Cache
 
         private readonly ITagClient _tagClient;
 
+        public MyTagCache(ITagClient tagClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _tagClient = tagClient;
+        }
 
         /// <summary>
         /// Refreshes the list of tags.

@@ -10,6 +10,13 @@ namespace TELBEZO.Hive.Cms.Cache
     public class OrganizationTagCache : CacheBase<MyTag>, ITagCache
     {
         private readonly ITagClient _tagClient;
+
+        public OrganizationTagCache(ITagClient tagClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _tagClient = tagClient;
+        }
+
         public Guid? OrganizationId { get; set; }
         /// <summary>
         /// With no OrganizationId, the sort string filters to organization type zero; otherwise to

@@ -5,6 +5,7 @@ using TELBEZO.Hive.Cms.Shared.Revit.Models;
 using TELBEZO.Revit.DashboardData;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace TELBEZO.Hive.Cms.Cache
@@ -18,6 +19,14 @@ namespace TELBEZO.Hive.Cms.Cache
         #region Fields
         private readonly IRevitCategoryClient _revitCategoryClient;
         #endregion Fields
+
+        #region Constructor
+        public RevitCategoryCache(IRevitCategoryClient revitCategoryClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _revitCategoryClient = revitCategoryClient;
+        }
+        #endregion Constructor
 
         #region IRevitCategoryCache Methods
         /// <summary>
@@ -44,7 +53,7 @@ namespace TELBEZO.Hive.Cms.Cache
         /// </summary>
         public void AddIfNotExist(int categoryId, DashboardDS dashboardDS)
         {
-            if (Items.Exists(rc => rc.RevitCategoryId == categoryId))
+            if (this.Any(rc => rc.RevitCategoryId == categoryId))
             {
                 return;
             }

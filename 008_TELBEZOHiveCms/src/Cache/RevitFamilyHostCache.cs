@@ -8,6 +8,12 @@ namespace TELBEZO.Hive.Cms.Cache
     {
         private readonly IRevitFamilyHostClient _revitFamilyHostClient;
 
+        public RevitFamilyHostCache(IRevitFamilyHostClient revitFamilyHostClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _revitFamilyHostClient = revitFamilyHostClient;
+        }
+
         /// <summary>
         /// A null result leaves the cached hosts in place; any other result replaces them all.
         /// </summary>

@@ -16,6 +16,14 @@ namespace TELBEZO.Hive.Cms.Cache
         private readonly ISavedSearchClient _savedSearchClient;
         #endregion Fields
 
+        #region Constructor
+        public SavedSearchCache(ISavedSearchClient savedSearchClient, IExceptionHandler exceptionHandler)
+            : base(exceptionHandler)
+        {
+            _savedSearchClient = savedSearchClient;
+        }
+        #endregion Constructor
+
         #region ISavedSearchCache Methods
         /// <summary>
         /// A failed fetch is logged and swallowed, so the existing items stay in place and callers
