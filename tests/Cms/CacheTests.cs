@@ -96,6 +96,42 @@ namespace Program.Tests.Cms
         }
 
         /// <summary>
+        /// The library cache merges a reload by id (GET api/Library/my): libraries gone from the
+        /// server are removed, known ones are replaced where they stand, new ones are appended.
+        /// </summary>
+        [Fact]
+        public async Task LibraryCacheMergesARefreshById()
+        {
+            using (var server = new TestServer())
+            {
+                var handler = new Recorder<IExceptionHandler>();
+                var cache = new LibraryCache(BuildClient<LibraryClient>(server, handler), handler.Instance);
+                Guid a = Guid.NewGuid(), b = Guid.NewGuid(), c = Guid.NewGuid(), d = Guid.NewGuid();
+
+                server.Reply(Libraries(a, "A", b, "B", c, "C"));
+                await cache.RefreshAsync();
+                Assert.Equal("GET /api/Library/my", server.Last.Method + " " + server.Last.PathAndQuery);
+                Assert.Equal(new[] { "A", "B", "C" }, cache.Select(l => l.Name).ToArray());
+
+                server.Reply(Libraries(d, "D", c, "C2", a, "A2"));
+                await cache.RefreshAsync();
+                Assert.Equal(new[] { "A2", "C2", "D" }, cache.Select(l => l.Name).ToArray());
+
+                // The cache can be reordered through its interface.
+                ((ILibraryCache)cache).Move(0, 2);
+                Assert.Equal(new[] { "C2", "D", "A2" }, cache.Select(l => l.Name).ToArray());
+            }
+        }
+
+        private static string Libraries(params object[] idsAndNames)
+        {
+            var items = new List<string>();
+            for (int i = 0; i < idsAndNames.Length; i += 2)
+                items.Add("{\"Id\":\"" + idsAndNames[i] + "\",\"Name\":\"" + idsAndNames[i + 1] + "\"}");
+            return "[" + string.Join(",", items) + "]";
+        }
+
+        /// <summary>
         /// The content cache stores a file under its name, version and unit, tells whether the cached
         /// copy is as new as the server's, and purges files older than the given number of days.
         /// </summary>

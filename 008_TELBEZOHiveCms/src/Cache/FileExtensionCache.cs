@@ -36,14 +36,15 @@ namespace TELBEZO.Hive.Cms.Cache
         }
 
         /// <summary>
-        /// Each extension becomes an IntIdName carrying only its Name, so Id stays at its default
-        /// until Move swaps it. Throws on a null list.
+        /// Each extension becomes an IntIdName whose Id is its position from 1, e.g. [".rfa",
+        /// ".dwg"] gives 1 and 2, so Move can keep Id in step with position. Throws on a null list.
         /// </summary>
         public IReadOnlyCollection<IntIdName> FormatFileExtensionsAsIntIdName(List<string> exts)
         {
             var list = new List<IntIdName>(exts.Count);
+            var id = 1;
             foreach (var ext in exts)
-                list.Add(new IntIdName() { Name = ext});
+                list.Add(new IntIdName() { Id = id++, Name = ext});
             return list;
         }
 
