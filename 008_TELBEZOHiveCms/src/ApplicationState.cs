@@ -161,6 +161,59 @@ namespace TELBEZO.Hive.Cms
         }
 
         /// <summary>
+        ///  Property:   CurrentUser (the signed-in user)
+        /// </summary>
+        public ActiveUser CurrentUser => ActiveUser;
+
+        public string ToolRootPath { get; set; }
+
+        public string CloudToolRootPath { get; set; }
+
+        public string CurrentModel { get; set; }
+
+        public System.Collections.Generic.IEnumerable<string> ModelDataCollection { get; set; }
+
+        /// <summary>
+        ///  Property:   UserSettings (those of the signed-in user)
+        /// </summary>
+        public UserSettings UserSettings => ActiveUser?.Settings;
+
+        public SelectedRevitDocumentData SelectedRevitDocumentData { get; } = new SelectedRevitDocumentData();
+
+        public HttpClients HttpClients { get; set; } = new HttpClients();
+
+        public DownloadsProgressWindow DownloadsProgressWindow { get; } = new DownloadsProgressWindow();
+
+        public IRepositoryApi RepositoryApi { get; set; }
+
+        public IMessageService MessageService { get; set; }
+
+        /// <summary>
+        ///  Property:   ProcessedDirectoryTargets (temporary folders to remove)
+        /// </summary>
+        public System.Collections.Generic.List<string> ProcessedDirectoryTargets { get; } = new System.Collections.Generic.List<string>();
+
+        public void LogError(string message, Exception exception = null)
+        {
+            if (exception != null)
+            {
+                _logger?.LogException(exception, message);
+            }
+            else
+            {
+                _logger?.LogError(message);
+            }
+        }
+
+        public void AddProcessedDirectoryTarget(string directoryPath)
+        {
+            if (!string.IsNullOrEmpty(directoryPath) && !ProcessedDirectoryTargets.Contains(directoryPath))
+            {
+                ProcessedDirectoryTargets.Add(directoryPath);
+            }
+        }
+
+        /// <summary>
         ///  Event:      OnSignIn
         /// </summary>
         public event EventHandler OnSignIn
@@ -208,6 +261,12 @@ namespace TELBEZO.Hive.Cms
                 _dialogPresenter.StatusBox.Opacity = 0.375;
 
                 _exceptionHandler = exceptionHandler;
+
+                RepositoryApi = new RepositoryApi(hiveCmsClient);
+                MessageService = new MessageService(dialogPresenter);
+                HttpClients.DesignToData.Contents = new ContentDetailsApi(hiveCmsClient);
+                ToolRootPath = AppDomain.CurrentDomain.BaseDirectory;
+                CloudToolRootPath = Properties.Settings.Default.HIVE_CMS_SERVER_ADDRESS;
 
                 // Version and environment come from shared configuration, not from the server, so
                 // the title reflects the installed build rather than the connected service.

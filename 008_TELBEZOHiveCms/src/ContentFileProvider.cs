@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http.Headers;
 using System.Security;
 using System.Threading.Tasks;
@@ -48,6 +49,65 @@ namespace TELBEZO.Hive.Cms
             // The flag reports which path produced the result: true means the metadata file of a
             // family download, false a plain content file.
             return new Tuple<string, bool>(path, contentFile.Rfa);
+        }
+
+        public async Task<string> GetContentAbsolutePathAsync(Content content, string destinationFilePath = null)
+        {
+            var contentFile = GetContentFile(content, 0);
+            if (contentFile == null)
+            {
+                return null;
+            }
+
+            var path = await GetContentFilePathAsync(contentFile);
+            if (string.IsNullOrEmpty(path) || string.IsNullOrEmpty(destinationFilePath))
+            {
+                return path;
+            }
+
+            var folder = Path.GetDirectoryName(destinationFilePath);
+            if (!string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+            }
+
+            File.Copy(path, destinationFilePath, true);
+            return destinationFilePath;
+        }
+
+        public string GetContentInternalPath(Content content, int version)
+        {
+            var contentFile = GetContentFile(content, version);
+
+            return contentFile == null ? null : Path.Combine(Path.GetTempPath(), Path.GetFileName(contentFile.FileName));
+        }
+
+        public string GetLocalContentAbsolutePath(Content content, int version)
+        {
+            var contentFile = GetContentFile(content, version);
+            if (contentFile == null)
+            {
+                return null;
+            }
+
+            return !string.IsNullOrEmpty(contentFile.AbsolutePath) && File.Exists(contentFile.AbsolutePath)
+                ? contentFile.AbsolutePath
+                : GetContentInternalPath(content, version);
+        }
+
+        /// <summary>
+        /// The content's file of the given version; version 0, or a version it does not hold, gives
+        /// its first file.
+        /// </summary>
+        private static ContentFile GetContentFile(Content content, int version)
+        {
+            var files = content?.ContentFiles?.Where(f => f != null).ToList();
+            if (files == null || files.Count == 0)
+            {
+                return null;
+            }
+
+            return files.FirstOrDefault(f => version != 0 && f.FileVersion == version) ?? files[0];
         }
 
         private async Task<string> GetDownloadedContentFilePathAsync(ContentFile contentFile)

@@ -36,6 +36,29 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         public IApplicationState App { get; set; }
 
+        public DialogSurface QuickTips { get; } = new DialogSurface();
+
+        public DialogSurface StatusBox { get; } = new DialogSurface();
+
+        public bool ShowDialog(Window ownerWindow, string message, string title)
+        {
+            var result = ownerWindow != null
+                ? MessageBox.Show(ownerWindow, message, title, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK)
+                : MessageBox.Show(message, title, MessageBoxButton.OK, MessageBoxImage.Information, MessageBoxResult.OK);
+            DialogShown?.Invoke(this, EventArgs.Empty);
+            return result == MessageBoxResult.OK;
+        }
+
+        /// <summary>
+        /// Shows the splash window; the caller closes it when start-up is done.
+        /// </summary>
+        public IWindow ShowSplashScreen()
+        {
+            var splash = new SplashWindow();
+            splash.Self.Show();
+            return splash;
+        }
+
         /// <summary>
         /// Shows the dialog.
         /// </summary>

@@ -62,5 +62,43 @@ namespace TELBEZO.Hive.Cms
         void StartSession(Shared.Models.AppSettings settings, ActiveUser activeUser, Shared.Models.HiveCmsUris uris);
 
         int AccountType { get; set; }
+
+        /// <summary>
+        /// The signed-in user, as the updater and the clients take it.
+        /// </summary>
+        ActiveUser CurrentUser { get; }
+
+        /// <summary>
+        /// Local and cloud folders of the program's tools, where the version files are read.
+        /// </summary>
+        string ToolRootPath { get; }
+
+        string CloudToolRootPath { get; }
+
+        /// <summary>
+        /// The Revit dashboard's current model and all its models.
+        /// </summary>
+        string CurrentModel { get; }
+
+        System.Collections.Generic.IEnumerable<string> ModelDataCollection { get; }
+
+        Shared.Models.UserSettings UserSettings { get; }
+
+        SelectedRevitDocumentData SelectedRevitDocumentData { get; }
+
+        HttpClients HttpClients { get; }
+
+        DownloadsProgressWindow DownloadsProgressWindow { get; }
+
+        IRepositoryApi RepositoryApi { get; }
+
+        IMessageService MessageService { get; }
+
+        void LogError(string message, Exception exception = null);
+
+        /// <summary>
+        /// Remembers a temporary folder to remove once its content has been processed.
+        /// </summary>
+        void AddProcessedDirectoryTarget(string directoryPath);
     }
 }

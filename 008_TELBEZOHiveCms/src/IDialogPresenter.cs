@@ -11,6 +11,20 @@ namespace TELBEZO.Hive.Cms
     /// All user-facing dialogs go through this interface so that view models do not depend on WPF
     /// windows directly.
     /// </summary>
+    /// <summary>
+    /// A panel of the main window whose opacity follows the state.
+    /// </summary>
+    public class DialogSurface : NotifyPropertyChanged
+    {
+        private double _opacity = 1;
+
+        public double Opacity
+        {
+            get => _opacity;
+            set => Set(ref _opacity, value);
+        }
+    }
+
     public interface IDialogPresenter
     {
         #region -Events-
@@ -22,6 +36,14 @@ namespace TELBEZO.Hive.Cms
 
         #region -Properties-
         IApplicationState App { get; set; }
+
+        /// <summary>
+        /// The quick-tips panel and the status box that the main window shows; their opacity is set
+        /// by the application state.
+        /// </summary>
+        DialogSurface QuickTips { get; }
+
+        DialogSurface StatusBox { get; }
         #endregion
 
         #region -API Methods-
@@ -32,6 +54,11 @@ namespace TELBEZO.Hive.Cms
         bool ShowDialog(IViewModelBase viewModel, IWindow ownerWindow);
 
         bool ShowYesNoDialog(string message, string title);
+
+        /// <summary>
+        /// A message owned by the given window.
+        /// </summary>
+        bool ShowDialog(System.Windows.Window ownerWindow, string message, string title);
 
         void ShowExceptionDialog(Exception ex, string action = null, string title = "HIVE CMS");
 

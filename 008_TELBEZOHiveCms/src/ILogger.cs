@@ -36,5 +36,16 @@ namespace TELBEZO.Hive.Cms
         string GetLatestFilePath();
 
         EventLoggingDSFunctions CreateEventLogger();
+
+        /// <summary>
+        /// Debug texts; writeToTrace also sends the line to the trace listeners.
+        /// </summary>
+        void LogDebug(string text, bool writeToTrace = true);
+
+        void LogMessage(string text);
+
+        void LogException(Exception ex, bool writeToTrace);
+
+        void Write(LogEventType type, string message = null, Exception exception = null);
     }
 }

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
 
 namespace TELBEZO.Hive.Cms
 {
@@ -28,6 +31,18 @@ namespace TELBEZO.Hive.Cms
         /// <param name="range">The range.</param>
         public void AddRange(IEnumerable<T> range)
         {
+            CheckReentrancy();
+            var added = false;
+            foreach (var item in range)
+            {
+                Items.Add(item);
+                added = true;
+            }
+
+            if (added)
+            {
+                RaiseReset();
+            }
         }
         /// <summary>
         /// Removes the range.
@@ -35,10 +50,22 @@ namespace TELBEZO.Hive.Cms
         /// <param name="range">The range.</param>
         public void RemoveRange(IEnumerable<T> range)
         {
+            CheckReentrancy();
+            var removed = false;
+            foreach (var item in range.ToList())
+            {
+                removed |= Items.Remove(item);
+            }
+
+            if (removed)
+            {
+                RaiseReset();
+            }
         }
 
         public void Refresh()
         {
+            RaiseReset();
         }
 
         /// <summary>
@@ -47,10 +74,24 @@ namespace TELBEZO.Hive.Cms
         /// <param name="range">The range.</param>
         public void Reset(IEnumerable<T> range)
         {
+            CheckReentrancy();
+            var items = range?.ToList() ?? new List<T>();
+            Items.Clear();
+            foreach (var item in items)
+            {
+                Items.Add(item);
+            }
+
+            RaiseReset();
         }
 
 		public void Replace(T itemToReplace, T itemToReplaceWith)
         {
+            var index = IndexOf(itemToReplace);
+            if (index >= 0)
+            {
+                SetItem(index, itemToReplaceWith);
+            }
         }
 
         /// <summary>
@@ -60,6 +101,17 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         void IObservableRangeCollection<T>.Move(int oldIndex, int newIndex)
         {
+            MoveItem(oldIndex, newIndex);
+        }
+
+        /// <summary>
+        /// One notification for a whole range: Count, the indexer and a Reset of the collection.
+        /// </summary>
+        private void RaiseReset()
+        {
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
         #endregion
     }

@@ -11,6 +11,7 @@ namespace TELBEZO.Hive.Cms
         #region Ctor
 
         internal RelayCommand(Action execute)
+            : this(execute, null)
         {
         }
 
@@ -20,25 +21,44 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         internal RelayCommand(Action execute, Func<bool> canExecute)
         {
+            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            _canExecute = canExecute;
         }
 
 
         public RelayCommand(Action<string> addAcadDrawing)
         {
-		}
+            this.addAcadDrawing = addAcadDrawing ?? throw new ArgumentNullException(nameof(addAcadDrawing));
+            _execute = addAcadDrawing;
+        }
         #endregion
 
         #region Public members
         private object _requerySuggestedLocal;
         private Action<string> addAcadDrawing;
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add => CommandManager.RequerySuggested += value;
+            remove => CommandManager.RequerySuggested -= value;
+        }
 
         /// <summary>
         /// This returns true for any parameter, so bindings never disable this command.
         /// </summary>
-        public bool CanExecute(object parameter) => true;
-        public virtual void Execute(object parameter) { }
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute();
+        public virtual void Execute(object parameter)
+        {
+            // The plain action ignores the parameter; the drawing action gets it as its text.
+            if (_execute is Action action)
+            {
+                action();
+            }
+            else
+            {
+                addAcadDrawing?.Invoke(parameter as string ?? parameter?.ToString());
+            }
+        }
 
         #endregion
     }

@@ -18,6 +18,91 @@ namespace TELBEZO.Hive.Cms
     /// <seealso cref="TELBEZO.Hive.Cms.IUpsertContentBuilder" />
     public class UpsertContentBuilder : IUpsertContentBuilder
     {
+        private readonly TELBEZO.Hive.Cms.Clients.IHiveCmsClient _client;
+        private TELBEZO.Hive.Cms.UI.Shared.Models.ContentData _content;
+        private bool _generateActivity;
+        private bool _uploadRevitType;
+        private bool _uploadContent = true;
+        private bool _uploadPreview;
+        private bool _incrementRevision;
+
+        public UpsertContentBuilder()
+        {
+        }
+
+        /// <summary>
+        /// A builder that also uploads, through the CMS server's content client.
+        /// </summary>
+        public UpsertContentBuilder(TELBEZO.Hive.Cms.Clients.IHiveCmsClient client)
+        {
+            _client = client;
+        }
+
+        public IUpsertContentBuilder WithContent(TELBEZO.Hive.Cms.UI.Shared.Models.ContentData content)
+        {
+            // Each upload starts from a builder of its own, so one content's options never carry
+            // over to the next.
+            return new UpsertContentBuilder(_client) { _content = content };
+        }
+
+        public IUpsertContentBuilder WithGenerateActivity(bool generateActivity) { _generateActivity = generateActivity; return this; }
+
+        public IUpsertContentBuilder WithUploadRevitType(bool uploadRevitType) { _uploadRevitType = uploadRevitType; return this; }
+
+        public IUpsertContentBuilder WithUploadContent(bool uploadContent) { _uploadContent = uploadContent; return this; }
+
+        public IUpsertContentBuilder WithUploadPreview(bool uploadPreview) { _uploadPreview = uploadPreview; return this; }
+
+        public IUpsertContentBuilder WithIncrementRevision(bool incrementRevision) { _incrementRevision = incrementRevision; return this; }
+
+        /// <summary>
+        /// Builds the content's properties (and bytes) from its file and sends them to the CMS
+        /// server. A server that returns nothing gives NoResponse; a failure, UnexpectedFailure.
+        /// </summary>
+        public async System.Threading.Tasks.Task<UpsertContentBuilderResult> WithUpsertAsync(
+            Guid organizationId,
+            IReadOnlyCollection<Guid> libraryIds,
+            IReadOnlyCollection<Guid> tagIds,
+            string revisionNote,
+            DesignApplication.DesignApplication designApplication,
+            string previewGeneratorSettings,
+            bool updateExistingContent)
+        {
+            var response = new TELBEZO.Hive.Cms.Shared.Responses.UpsertContentResponse();
+            try
+            {
+                var upsertContent = this.Build(_content.FilePath, _uploadContent);
+                var request = new UpsertContentRequest
+                {
+                    OrganizationId = organizationId,
+                    LibraryIds = libraryIds?.ToList() ?? new List<Guid>(),
+                    TagIds = tagIds?.ToList() ?? new List<Guid>(),
+                    RevisionNote = revisionNote,
+                    Name = _content.Name,
+                    Properties = upsertContent.Properties,
+                    Content = upsertContent.Content,
+                    PreviewImageBytes = _uploadPreview ? _content.PreviewImageBytes : null,
+                    IncrementRevision = _incrementRevision,
+                    GenerateActivity = _generateActivity,
+                    UploadRevitType = _uploadRevitType,
+                    PreviewGeneratorSettings = previewGeneratorSettings,
+                    UpdateExistingContent = updateExistingContent
+                };
+
+                var content = await _client.Contents.UpsertAsync(request, false);
+                response.ResponseType = content == null
+                    ? TELBEZO.Hive.Cms.Shared.Responses.ResponseType.NoResponse
+                    : updateExistingContent ? TELBEZO.Hive.Cms.Shared.Responses.ResponseType.UpdatedContent : TELBEZO.Hive.Cms.Shared.Responses.ResponseType.NewContent;
+            }
+            catch (Exception exception)
+            {
+                System.Diagnostics.Trace.WriteLine($"Upload of '{_content?.FilePath}' failed: {exception}");
+                response.ResponseType = TELBEZO.Hive.Cms.Shared.Responses.ResponseType.UnexpectedFailure;
+            }
+
+            return new UpsertContentBuilderResult { UpsertContentResponse = response };
+        }
+
         /// <summary>
         /// Builds the specified file path.
         /// </summary>

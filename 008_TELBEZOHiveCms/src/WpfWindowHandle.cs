@@ -12,8 +12,11 @@ namespace TELBEZO.Hive.Cms
     public class WpfWindowHandle : System.Windows.Forms.IWin32Window
     {
 		private readonly IntPtr _handle;
-		public IntPtr Handle => IntPtr.Zero;
+		public IntPtr Handle => _handle;
 
-		public WpfWindowHandle(System.Windows.Window wpfWindow) { }
+		public WpfWindowHandle(System.Windows.Window wpfWindow)
+		{
+			_handle = wpfWindow == null ? IntPtr.Zero : new WindowInteropHelper(wpfWindow).Handle;
+		}
 	}
 }

@@ -96,6 +96,11 @@ namespace TELBEZO.Hive.Cms.Models
     }
 
     /// <summary>
+    /// The user's folder for temporary files such as downloaded installers.
+    /// </summary>
+    public string TempFolder { get; set; } = System.IO.Path.GetTempPath();
+
+    /// <summary>
     /// Carries only Id and Email into UserInfo. Throws on a null user.
     /// </summary>
     public static implicit operator UserInfo( ActiveUser activeUser )

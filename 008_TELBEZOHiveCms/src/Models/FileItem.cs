@@ -26,6 +26,16 @@ namespace TELBEZO.Hive.Cms.Models
 
         public Guid Id { get; set; } = Guid.NewGuid();
 
+        /// <summary>
+        /// The file's content data as the design application read it (Revit family, AutoCAD file...).
+        /// </summary>
+        public TELBEZO.Hive.Cms.UI.Shared.Models.ContentData Content { get; set; }
+
+        /// <summary>
+        /// The content's file path, else the item's own path.
+        /// </summary>
+        public string FilePath => Content?.FilePath ?? Path;
+
         public bool IsSelected { get; set; } = true;
 
         /// <summary>
