@@ -57,6 +57,40 @@ namespace TELBEZO.Hive.Cms {
             return ( cloudVersion > Constants.VERSION );
         }
 
+        public Version InstalledVersionNumber => Constants.VERSION;
+
+        public Version UpdateVersionNumber { get; private set; }
+
+        public bool CheckNetworkUpdates() {
+            try {
+                UpdateVersionNumber = Task.Run(() => _appClient.GetLatestVersion(
+                    _app.CurrentUser,
+                    _app.CloudToolRootPath,
+                    ToolVersions.IMPORTERVERSIONFILENAME
+                )).GetAwaiter().GetResult();
+                return true;
+            }
+            catch ( Exception ex ) {
+                Logger.Debug(new { CheckNetworkUpdates = ex.Message });
+                return false;
+            }
+        }
+
+        public UpdateType VersionCheck() {
+            if ( !Task.Run(IsSupportedVersionAsync).GetAwaiter().GetResult() ) {
+                return UpdateType.Mandatory;
+            }
+
+            return Task.Run(IsUpdateAvailableAsync).GetAwaiter().GetResult() ? UpdateType.Optional : UpdateType.None;
+        }
+
+        public void PrepareForUpdate(bool mandatory) {
+            CreateInstallerFolder();
+            DeleteInstallerIfExists(mandatory);
+        }
+
+        public Task InstallLatestVersion() => UpdateAsync();
+
         public async Task UpdateAsync() {
             CreateInstallerFolder();
             DeleteInstallerIfExists(false);
@@ -83,7 +117,7 @@ namespace TELBEZO.Hive.Cms {
             );
 
             //Hide Progress
-            _progressViewModel.Dispose();
+            _progressViewModel?.Dispose();
         }
 
         private void CreateInstallerFolder() {
@@ -118,11 +152,16 @@ namespace TELBEZO.Hive.Cms {
 
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e) {
             // Show Progress
-            _progressViewModel.Message = "Installing...";
+            if ( _progressViewModel != null ) {
+                _progressViewModel.Message = "Installing...";
+            }
             Install();
         }
 
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e) {
+            if ( _progressViewModel == null ) {
+                return;
+            }
             _progressViewModel.SecondsRemaining = ( e.TotalBytesToReceive - e.BytesReceived ) / 128000.0;
             _progressViewModel.ProgressMaximum = (int)( e.TotalBytesToReceive / 1024 );
             _progressViewModel.Progress = (int)( e.BytesReceived / 1024 );

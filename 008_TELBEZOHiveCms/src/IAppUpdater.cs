@@ -13,5 +13,33 @@ namespace TELBEZO.Hive.Cms
         Task<bool> IsSupportedVersionAsync();
         Task<bool> IsUpdateAvailableAsync();
         Task UpdateAsync();
+
+        System.Version InstalledVersionNumber { get; }
+
+        /// <summary>
+        /// The update source's latest version, once CheckNetworkUpdates has reached it.
+        /// </summary>
+        System.Version UpdateVersionNumber { get; }
+
+        /// <summary>
+        /// True when the update source answers; reads its latest version.
+        /// </summary>
+        bool CheckNetworkUpdates();
+
+        UpdateType VersionCheck();
+
+        void PrepareForUpdate(bool mandatory);
+
+        Task InstallLatestVersion();
+    }
+
+    /// <summary>
+    /// What the update source offers: nothing newer, a newer version, or one this version must take.
+    /// </summary>
+    public enum UpdateType
+    {
+        None,
+        Optional,
+        Mandatory
     }
 }

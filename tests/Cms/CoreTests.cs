@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using TELBEZO.Hive.Cms;
+using TELBEZO.Hive.Cms.Shared.Models;
+using TELBEZO.Hive.Cms.Shared.Revit.Requests;
+using TELBEZO.Hive.Cms.Shared.Revit.Responses;
+using TELBEZO.Client.Shared;
+using TELBEZO.Hive.Cms.Shared.Requests;
+using Xunit;
+
+namespace Program.Tests.Cms
+{
+    public class CoreTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "CmsCoreTests_" + Guid.NewGuid().ToString("N"));
+
+        public CoreTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_folder, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// A repository whose files are the bytes it was given, by file id.
+        /// </summary>
+        private class FilesRepository : IRepositoryApi
+        {
+            public readonly Dictionary<Guid, byte[]> Files = new Dictionary<Guid, byte[]>();
+
+            public Task<byte[]> GetContentByShaAsync(GetContentByHashRequest request)
+                => Task.FromResult(Files.TryGetValue(request.Data, out var bytes) ? bytes : null);
+
+            public Task<DownloadRevitFamilyResponse> DownloadRevitFamilyAsync(DownloadRevitFamilyRequest request)
+                => Task.FromResult<DownloadRevitFamilyResponse>(null);
+        }
+
+        private static ApplicationState NewState()
+            => new ApplicationState(new Logger(), null, null, new DialogPresenter(), null, new EventHub());
+
+        [Fact]
+        public void RangeCollection_AddRange_RemoveRange_Reset_RaiseOneNotificationEach()
+        {
+            var collection = new ObservableRangeCollection<int>(new[] { 1, 2 });
+            var actions = new List<NotifyCollectionChangedAction>();
+            collection.CollectionChanged += (s, e) => actions.Add(e.Action);
+
+            collection.AddRange(new[] { 3, 4, 5 });
+            collection.RemoveRange(new[] { 1, 4 });
+            ((IObservableRangeCollection<int>)collection).Move(0, 2);
+            collection.Reset(new[] { 9 });
+
+            Assert.Equal(new[] { 9 }, collection.ToArray());
+            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Reset }, actions);
+        }
+
+        [Fact]
+        public void RelayCommands_CallTheirDelegates()
+        {
+            string got = null;
+            var typed = new RelayCommand<string>(s => got = s, s => s != "no");
+            Assert.False(typed.CanExecute("no"));
+            typed.Execute("yes");
+            Assert.Equal("yes", got);
+
+            var count = 0;
+            var plain = new RelayCommand(() => count++);
+            plain.Execute(null);
+            Assert.Equal(1, count);
+        }
+
+        // Job #13/#12: the upload's metadata is read from the file (name, folder, size, dates).
+        [Fact]
+        public void UpsertContentBuilder_ReadsTheFilesProperties()
+        {
+            var path = Path.Combine(_folder, "Desk.rfa");
+            File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
+
+            var upsert = new UpsertContentBuilder().Build(path, true);
+            var properties = upsert.Properties.ToDictionary(p => p.Key, p => p.Value);
+
+            Assert.Equal("Desk.rfa", properties["Filename"]);
+            Assert.Equal(".rfa", properties["FileExtension"]);
+            Assert.Equal("5", properties["FileSize"]);
+            Assert.Equal(File.GetLastWriteTime(path).ToString("u"), properties["Dwg.DateModified"]);
+            Assert.Equal(string.Empty, properties["Revit.ModelName"]);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, upsert.Content);
+        }
+
+        // Job #22: a plain content file is fetched by its id and written to %TEMP%.
+        [Fact]
+        public async Task ContentFileProvider_WritesTheFetchedFileToTemp()
+        {
+            var repository = new FilesRepository();
+            var fileId = Guid.NewGuid();
+            repository.Files[fileId] = new byte[] { 7, 8, 9 };
+            var state = NewState();
+            state.RepositoryApi = repository;
+
+            var provider = new ContentFileProvider(state);
+            var name = "CoreTests_" + Guid.NewGuid().ToString("N") + ".dwg";
+            var result = await provider.GetContentFilePathAndSourceAsync(new ContentFile { FileId = fileId, FileName = @"folder\" + name, Rfa = false });
+
+            try
+            {
+                Assert.False(result.Item2);
+                Assert.Equal(Path.Combine(Path.GetTempPath(), Path.GetFileName(@"folder\" + name)), result.Item1);
+                Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(result.Item1));
+            }
+            finally
+            {
+                File.Delete(result.Item1);
+            }
+        }
+
+        // Job #25: feedback carries the given attachments as base64, skipping missing and oversize files.
+        [Fact]
+        public void FeedbackBuilder_AttachesFilesAsBase64()
+        {
+            var small = Path.Combine(_folder, "small.txt");
+            var large = Path.Combine(_folder, "large.txt");
+            File.WriteAllText(small, "abc");
+            File.WriteAllText(large, new string('x', 100));
+
+            var request = FeedbackBuilder.Build("It broke", FeedbackType.Issue, new Logger(), includeLogFile: false,
+                attachmentFilePaths: new[] { small, large, Path.Combine(_folder, "missing.txt") }, maxAttachmentFileSize: 10);
+
+            Assert.Equal("It broke", request.Description);
+            var attachment = Assert.Single(request.Attachments);
+            Assert.Equal("small.txt", attachment.Name);
+            Assert.Equal(Convert.ToBase64String(new byte[] { 97, 98, 99 }), attachment.Base64EncodedContent);
+            Assert.Equal(FeedbackType.Issue, request.Settings.FeedbackType);
+        }
+
+        // Job #25: the log file written by the logger goes along with a bug report.
+        [Fact]
+        public void FeedbackBuilder_BugReportCarriesTheLogFile()
+        {
+            var logger = new Logger();
+            logger.LogInformation("core test line");
+
+            var request = FeedbackBuilder.BuildBugFeedback("Crash", logger);
+
+            var log = request.Attachments.Single(a => a.Name == Path.GetFileName(Logger.CurrentLogFilePath));
+            Assert.Contains("core test line", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(log.Base64EncodedContent)));
+        }
+    }
+}
