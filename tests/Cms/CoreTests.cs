@@ -80,13 +80,18 @@ namespace Program.Tests.Cms
         [Fact]
         public void UpsertContentBuilder_ReadsTheFilesProperties()
         {
-            var path = Path.Combine(_folder, "Desk.rfa");
+            // The builder takes the drive as the text before the first backslash; here (no drive
+            // letters) a folder whose name holds one stands for it.
+            var folder = Path.Combine(_folder, @"drive\library");
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, "Desk.rfa");
             File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
 
             var upsert = new UpsertContentBuilder().Build(path, true);
             var properties = upsert.Properties.ToDictionary(p => p.Key, p => p.Value);
 
             Assert.Equal("Desk.rfa", properties["Filename"]);
+            Assert.Equal(Path.Combine(_folder, "drive"), properties["Drive"]);
             Assert.Equal(".rfa", properties["FileExtension"]);
             Assert.Equal("5", properties["FileSize"]);
             Assert.Equal(File.GetLastWriteTime(path).ToString("u"), properties["Dwg.DateModified"]);
