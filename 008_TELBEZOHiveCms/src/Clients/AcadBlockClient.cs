@@ -7,6 +7,7 @@ using TELBEZO.Hive.Cms.Shared.Acad.Responses;
 using TELBEZO.Hive.Cms.Shared.Dto;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Util.LoggingTools;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -14,6 +15,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// <seealso cref="TELBEZO.Hive.Cms.Clients.IAcadBlockClient" />
     public class AcadBlockClient : ClientBase, IAcadBlockClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/acadblock".
+        /// </summary>
+        public AcadBlockClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/acadblock")
+        {
+        }
+
         /// <param name="request">The request.</param>
         /// <param name="useStream">if set to <c>true</c> [use stream].</param>
         /// <returns>

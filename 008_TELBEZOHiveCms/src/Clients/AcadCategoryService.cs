@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -11,6 +12,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// <seealso cref="TELBEZO.Hive.Cms.Clients.IAcadCategoryClient" />
     public class AcadCategoryService : ClientBase, IAcadCategoryClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/acadcategory".
+        /// </summary>
+        public AcadCategoryService(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/acadcategory")
+        {
+        }
+
         /// <summary>
         /// Gets this instance.
         /// </summary>

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Shared.Acad.Requests;
 using TELBEZO.Hive.Cms.Shared.Models;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -11,6 +13,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// <seealso cref="TELBEZO.Hive.Cms.Clients.IAcadContentClient" />
     public class AcadContentClient : ClientBase, IAcadContentClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/acadcontent".
+        /// </summary>
+        public AcadContentClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/acadcontent")
+        {
+        }
+
         /// <param name="request">The request.</param>
         /// <param name="useStream">if set to <c>true</c> [use stream].</param>
         /// <returns>
@@ -41,6 +51,15 @@ namespace TELBEZO.Hive.Cms.Clients
 
                 return this._serializer.Deserialize<Content>(responseBody);
             }
+        }
+
+        /// <summary>
+        /// POSTs the component properties (file types) of an AutoCAD category as JSON to
+        /// /api/acadcategory/{categoryId}/properties.
+        /// </summary>
+        public async Task WriteComponentPropertiesAsync<TFileType>(int categoryId, IEnumerable<TFileType> fileTypes)
+        {
+            await this.PostAsync($"/api/acadcategory/{categoryId}/properties", fileTypes);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -9,6 +10,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// </summary>
     public class AppClient : ClientBase, IAppClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "product/app".
+        /// </summary>
+        public AppClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "product/app")
+        {
+        }
+
         /// <summary>
         /// Returns the newest application version known to the server.
         /// </summary>
@@ -31,5 +40,11 @@ namespace TELBEZO.Hive.Cms.Clients
             // The download link is returned as a raw string and not parsed into a Uri.
             return await GetClient().GetAsync("product/app/downloaduri");
         }
+
+        public Task<Version> GetMinimumSupportedVersion(object user, string toolRootPath, string versionFileName) => GetMinimumSupportedVersionAsync();
+
+        public Task<Version> GetLatestVersion(object user, string toolRootPath, string versionFileName) => GetLatestVersionAsync();
+
+        public Task<string> GetInstallerFile(object user, string toolRootPath, string installerFileName) => GetDownloadUriAsync();
     }
 }

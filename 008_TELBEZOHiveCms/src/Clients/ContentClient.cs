@@ -10,6 +10,7 @@ using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Hive.Cms.Shared.Responses;
 using JsonSerializer = TELBEZO.Hive.Cms.Shared.Serialization.JsonSerializer;
+using TELBEZO.Authentication;
 
 #pragma warning disable 1591
 
@@ -22,6 +23,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// </summary>
     public class ContentClient : ClientBase, IContentClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/v3/content".
+        /// </summary>
+        public ContentClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/v3/content")
+        {
+        }
+
         public async Task<bool> ExistsAsync(Guid organizationId, string filePath = null, string fileName = null, int? revitCategoryId = null, DisplayUnit? displayUnit = null)
         {
             // The file name is escaped only when it has visible text. Null, empty or

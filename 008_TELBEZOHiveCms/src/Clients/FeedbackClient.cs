@@ -1,6 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Shared.Requests;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -9,6 +10,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// </summary>
     public class FeedbackClient : ClientBase, IFeedbackClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "Feedback".
+        /// </summary>
+        public FeedbackClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "Feedback")
+        {
+        }
+
         /// <summary>
         /// Asynchronously submits user feedback about the product
         /// </summary>

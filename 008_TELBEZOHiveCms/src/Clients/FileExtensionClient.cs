@@ -1,6 +1,7 @@
 using TELBEZO.Hive.Cms.Shared.Dto;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -8,6 +9,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// <seealso cref="TELBEZO.Hive.Cms.Clients.IFileExtensionClient" />
     public class FileExtensionClient : ClientBase, IFileExtensionClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/fileextension".
+        /// </summary>
+        public FileExtensionClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/fileextension")
+        {
+        }
+
         /// <summary>
         /// Gets this instance.
         /// </summary>
@@ -18,5 +27,7 @@ namespace TELBEZO.Hive.Cms.Clients
             // filtered or changed here.
             return await this.GetAsync<List<string>>("/api/fileextension/");
         }
+
+        public Task<List<string>> ReadFileExtensionsAsync() => GetAsync();
     }
 }

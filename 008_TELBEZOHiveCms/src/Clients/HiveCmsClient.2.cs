@@ -37,6 +37,22 @@ namespace TELBEZO.Hive.Cms.Clients
 
         ISupportClient SupportClients { get; }
 
+        /// <summary>
+        /// The settings of the organization (Organizations.GetSettingsAsync).
+        /// </summary>
+        System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.OrganizationSettings> GetOrganizationSettingsAsync(Guid organizationId);
+
+        /// <summary>
+        /// The content processor settings of the organization whose settings were last read through
+        /// GetOrganizationSettingsAsync; null when none was read yet.
+        /// </summary>
+        System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.ContentProcessorSettings> GetContentProcessorSettingsAsync();
+
+        /// <summary>
+        /// Stores the component properties (file types) of an AutoCAD category on the server
+        /// (AcadContents.WriteComponentPropertiesAsync).
+        /// </summary>
+        System.Threading.Tasks.Task WriteAcadComponentPropertiesToCTCDBAsync<TFileType>(int categoryId, System.Collections.Generic.IEnumerable<TFileType> fileTypes);
     }
 
     /// <summary>
@@ -45,6 +61,7 @@ namespace TELBEZO.Hive.Cms.Clients
     public interface IAcadContentClient
     {
         System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.Content> UpsertAsync(TELBEZO.Hive.Cms.Shared.Acad.Requests.UpsertAcadContentRequest request, bool useStream);
+        System.Threading.Tasks.Task WriteComponentPropertiesAsync<TFileType>(int categoryId, System.Collections.Generic.IEnumerable<TFileType> fileTypes);
     }
 
     public interface IAppClient
@@ -52,6 +69,14 @@ namespace TELBEZO.Hive.Cms.Clients
         System.Threading.Tasks.Task<Version> GetLatestVersionAsync();
         System.Threading.Tasks.Task<Version> GetMinimumSupportedVersionAsync();
         System.Threading.Tasks.Task<string> GetDownloadUriAsync();
+
+        /// <summary>
+        /// The updater's calls: the server's versions and installer address (the user, tool folder and
+        /// file name of the older file-based check are not needed by the server).
+        /// </summary>
+        System.Threading.Tasks.Task<Version> GetMinimumSupportedVersion(object user, string toolRootPath, string versionFileName);
+        System.Threading.Tasks.Task<Version> GetLatestVersion(object user, string toolRootPath, string versionFileName);
+        System.Threading.Tasks.Task<string> GetInstallerFile(object user, string toolRootPath, string installerFileName);
     }
 
     public interface IContentClient
@@ -143,6 +168,7 @@ namespace TELBEZO.Hive.Cms.Clients
     public interface IHomeTileClient
     {
         System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.HomeTile>> GetAsync();
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.HomeTile>> GetHomeTilesAsync();
         System.Threading.Tasks.Task SaveAsync(Guid homeTileId, TELBEZO.Hive.Cms.Shared.Requests.UpdateHomeTileRequest request);
     }
 
@@ -174,11 +200,13 @@ namespace TELBEZO.Hive.Cms.Clients
     public interface IRevitCategoryClient
     {
         System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Revit.Models.RevitCategory>> GetAsync();
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Revit.Models.RevitCategory>> GetRevitCategories();
     }
 
     public interface IRevitFamilyHostClient
     {
         System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Revit.Models.RevitFamilyHost>> GetAsync();
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Revit.Models.RevitFamilyHost>> GetRevitFamilyHostsAsync();
     }
 
     public interface IRevitProjectClient
@@ -200,6 +228,7 @@ namespace TELBEZO.Hive.Cms.Clients
         System.Threading.Tasks.Task<bool> ExistsAsync(string name, TELBEZO.Hive.Cms.Shared.Models.SavedSearchScope scope);
         System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.SavedSearch> GetByIdAsync(Guid savedSearchId);
         System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.SavedSearch>> GetAllAsync();
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.SavedSearch>> GetUserSavedSearches();
         System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.SavedSearch> UpdateAsync(Guid savedSearchId, TELBEZO.Hive.Cms.Shared.Requests.UpdateSavedSearchRequest request);
         System.Threading.Tasks.Task DeleteAsync(Guid savedSearchId);
     }
@@ -225,6 +254,12 @@ namespace TELBEZO.Hive.Cms.Clients
         /// </summary>
         System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<TELBEZO.Hive.Cms.Shared.Models.Tag>> GetAsync(Guid? organizationId, int page, int pageSize);
         System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.MyTag>> GetMyTagsAsync();
+        System.Threading.Tasks.Task<System.Collections.Generic.IEnumerable<TELBEZO.Hive.Cms.Shared.Models.MyTag>> ListTagsAsync();
+        /// <summary>
+        /// One page of tags from the same route as GetAsync, with pageParams.Sort passed as "sort" (the caches
+        /// filter with it: "organizationId;{id}" or "organizationType;0").
+        /// </summary>
+        System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<TELBEZO.Hive.Cms.Shared.Models.Tag>> ReadAllTagsAsync(CMS.Shared.Api.PageParamsModel pageParams);
         System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.Tag> CreateAsync(TELBEZO.Hive.Cms.Shared.Requests.CreateTagRequest request);
         System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.Tag> UpdateAsync(Guid tagId, TELBEZO.Hive.Cms.Shared.Requests.UpdateTagRequest request);
     }

@@ -214,5 +214,31 @@ namespace TELBEZO.Hive.Cms.Clients
 			// it changes the public contract.
 			SupportClients = supportClient;
 		}
+
+		/// <summary>
+		/// The organization whose settings were last read, for GetContentProcessorSettingsAsync.
+		/// </summary>
+		private System.Guid? _organizationId;
+
+		/// <summary>
+		/// Reads the organization's settings and remembers the organization for
+		/// GetContentProcessorSettingsAsync.
+		/// </summary>
+		public System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.OrganizationSettings> GetOrganizationSettingsAsync(System.Guid organizationId)
+		{
+			_organizationId = organizationId;
+			return Organizations.GetSettingsAsync(organizationId);
+		}
+
+		/// <summary>
+		/// The content processor settings of the organization last asked for; null before any.
+		/// </summary>
+		public async System.Threading.Tasks.Task<TELBEZO.Hive.Cms.Shared.Models.ContentProcessorSettings> GetContentProcessorSettingsAsync()
+		{
+			return _organizationId == null ? null : await Organizations.GetContentProcessorSettingsAsync(_organizationId.Value);
+		}
+
+		public System.Threading.Tasks.Task WriteAcadComponentPropertiesToCTCDBAsync<TFileType>(int categoryId, System.Collections.Generic.IEnumerable<TFileType> fileTypes)
+			=> AcadContents.WriteComponentPropertiesAsync(categoryId, fileTypes);
 	}
 }

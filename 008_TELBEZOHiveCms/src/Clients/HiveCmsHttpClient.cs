@@ -9,6 +9,11 @@ namespace TELBEZO.Hive.Cms.Clients
     public partial class HiveCmsHttpClient : HttpClient
     {
         /// <summary>
+        /// The timeout of every request of the client, in minutes; long enough for a search or an upload.
+        /// </summary>
+        public const int SearchTimeoutInMinutes = 5;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="HiveCmsHttpClient"/> class that has the same configuration
         ///     as the one defined in the parent (HttpClient) with the additional ability to set the base address.
         /// </summary>
@@ -18,7 +23,8 @@ namespace TELBEZO.Hive.Cms.Clients
         {
             // Throws UriFormatException if the address is not absolute, so relative routes
             // elsewhere depend on a full address here.
-            BaseAddress = new Uri(baseAddress);
+            // A trailing "/" keeps the address's last path segment when relative routes are resolved against it.
+            BaseAddress = new Uri(baseAddress.EndsWith("/") ? baseAddress : baseAddress + "/");
             // The timeout applies to every request sent through this client instance.
             Timeout = TimeSpan.FromMinutes(SearchTimeoutInMinutes);
             // This is a process-wide setting and affects every other connection opened afterwards.

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Requests;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -12,6 +13,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// </summary>
     public class HomeTileClient : ClientBase, IHomeTileClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "HomeTile".
+        /// </summary>
+        public HomeTileClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "HomeTile")
+        {
+        }
+
         /// <summary>
         /// Get async.
         /// </summary>
@@ -23,6 +32,8 @@ namespace TELBEZO.Hive.Cms.Clients
             var client = await GetCmsClientAsync();
             return await client.GetFromProductServerAsync<IEnumerable<HomeTile>>(route);
         }
+
+        public Task<IEnumerable<HomeTile>> GetHomeTilesAsync() => GetAsync();
 
         /// <summary>
         /// Replaces the tile with the given id using a PUT of the serialized request.

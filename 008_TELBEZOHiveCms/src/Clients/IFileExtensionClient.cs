@@ -9,5 +9,6 @@ namespace TELBEZO.Hive.Cms.Clients
     public interface IFileExtensionClient
     {
         Task<List<string>> GetAsync();
+        Task<List<string>> ReadFileExtensionsAsync();
     }
 }

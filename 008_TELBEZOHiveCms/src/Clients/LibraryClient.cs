@@ -7,6 +7,7 @@ using TELBEZO.Client.Shared;
 using TELBEZO.Client.Shared.Collections;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Requests;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -17,6 +18,14 @@ namespace TELBEZO.Hive.Cms.Clients
     /// </summary>
     public class LibraryClient : ClientBase, ILibraryClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/Library".
+        /// </summary>
+        public LibraryClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/Library")
+        {
+        }
+
         #region Method(s)
 
         public async Task DeleteAsync(Guid libraryId)

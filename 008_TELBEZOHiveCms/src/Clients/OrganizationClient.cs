@@ -1,5 +1,7 @@
+using System.Net.Http;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Shared.Models;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -8,6 +10,14 @@ namespace TELBEZO.Hive.Cms.Clients
 	/// </summary>
 	public class OrganizationClient : ClientBase, IOrganizationClient
 	{
+		/// <summary>
+		/// A client of the CMS server that httpClient addresses, on the routes under "api/v3/organization".
+		/// </summary>
+		public OrganizationClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+			: base(httpClient, authenticationTools, "api/v3/organization")
+		{
+		}
+
 		#region Implementation
 
 		/// <summary>
@@ -17,9 +27,7 @@ namespace TELBEZO.Hive.Cms.Clients
 		/// <returns></returns>
 		public async Task<OrganizationSettings> GetSettingsAsync(System.Guid organizationId)
 		{
-			// The returned task always completes with null; the organization identifier is not
-			// read. Callers must handle a null settings object.
-			return null;
+			return await SendAndProcessResponse<OrganizationSettings>(HttpMethod.Get, $"{ApiClientUrl}/{organizationId:D}/settings");
 		}
 
 		/// <summary>
@@ -29,9 +37,7 @@ namespace TELBEZO.Hive.Cms.Clients
 		/// <returns></returns>
 		public async Task<ContentProcessorSettings> GetContentProcessorSettingsAsync(System.Guid organizationId)
 		{
-			// As with GetSettingsAsync, this always yields null for any identifier, so callers
-			// must guard against a null ContentProcessorSettings.
-			return null;
+			return await SendAndProcessResponse<ContentProcessorSettings>(HttpMethod.Get, $"{ApiClientUrl}/{organizationId:D}/contentprocessor/settings");
 		}
 
 		/// <summary>
@@ -42,6 +48,7 @@ namespace TELBEZO.Hive.Cms.Clients
 		/// <returns></returns>
 		public async Task SaveSettingsAsync(System.Guid organizationId, OrganizationSettings organizationSettings)
 		{
+			await PutAsync($"{ApiClientUrl}/{organizationId:D}/settings", organizationSettings);
 		}
 
 		/// <summary>
@@ -52,6 +59,7 @@ namespace TELBEZO.Hive.Cms.Clients
 		/// <returns></returns>
 		public async Task SaveContentProcessorSettingsAsync(System.Guid organizationId, ContentProcessorSettings settings)
 		{
+			await PutAsync($"{ApiClientUrl}/{organizationId:D}/contentprocessor/settings", settings);
 		}
 
 		/// <summary>
@@ -62,6 +70,8 @@ namespace TELBEZO.Hive.Cms.Clients
 		/// <returns></returns>
 		public async Task SaveRevitFamilyPreviewGeneratorSettingsAsync(System.Guid organizationId, string settings)
 		{
+			// The settings text goes as a JSON string.
+			await PutAsync($"{ApiClientUrl}/{organizationId:D}/revitfamilypreviewgenerator/settings", settings);
 		}
 
 		#endregion

@@ -4,11 +4,20 @@ using System.Threading.Tasks;
 
 using TELBEZO.Hive.Cms.Shared.Revit.Models;
 using TELBEZO.Client.Shared;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
     public class RevitCategoryClient : ClientBase, IRevitCategoryClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/Revit/Categories".
+        /// </summary>
+        public RevitCategoryClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/Revit/Categories")
+        {
+        }
+
         #region Method(s)
 
         /// <summary>
@@ -25,6 +34,8 @@ namespace TELBEZO.Hive.Cms.Clients
             var revitCategories = await response.Content.ReadAsAsync < IEnumerable<RevitCategory>>();
             return revitCategories;
         }
+
+        public Task<IEnumerable<RevitCategory>> GetRevitCategories() => GetAsync();
 
         #endregion
     }

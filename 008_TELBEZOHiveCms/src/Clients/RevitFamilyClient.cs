@@ -7,11 +7,20 @@ using TELBEZO.Hive.Cms.Shared.Responses;
 using TELBEZO.Hive.Cms.Shared.Revit.Requests;
 using TELBEZO.Hive.Cms.Shared.Revit.Responses;
 using TELBEZO.Client.Shared;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
     public class RevitFamilyClient : ClientBase, IRevitFamilyClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/RevitFamily".
+        /// </summary>
+        public RevitFamilyClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/RevitFamily")
+        {
+        }
+
         #region Method(s)
 
         /// <summary>

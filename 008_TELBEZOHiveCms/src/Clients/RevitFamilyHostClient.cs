@@ -1,6 +1,7 @@
 using TELBEZO.Hive.Cms.Shared.Revit.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -12,6 +13,14 @@ namespace TELBEZO.Hive.Cms.Clients
     public class RevitFamilyHostClient : ClientBase, IRevitFamilyHostClient
     {
         /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/revitfamilyhost".
+        /// </summary>
+        public RevitFamilyHostClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/revitfamilyhost")
+        {
+        }
+
+        /// <summary>
         /// Gets this instance.
         /// </summary>
         /// <returns>A <see cref="T:System.Threading.Tasks.Task" /> representing the asynchronous operation.</returns>
@@ -21,5 +30,7 @@ namespace TELBEZO.Hive.Cms.Clients
             // parameters.
             return await this.GetAsync<IEnumerable<RevitFamilyHost>>($"/api/revitfamilyhost/");
         }
+
+        public Task<IEnumerable<RevitFamilyHost>> GetRevitFamilyHostsAsync() => GetAsync();
     }
 }

@@ -4,11 +4,20 @@ using System.Threading.Tasks;
 
 using TELBEZO.Hive.Cms.Shared.Revit.Requests;
 using TELBEZO.Client.Shared;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
     public class RevitProjectClient : ClientBase, IRevitProjectClient
     {
+        /// <summary>
+        /// A client of the CMS server that httpClient addresses, on the routes under "api/RevitProject".
+        /// </summary>
+        public RevitProjectClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+            : base(httpClient, authenticationTools, "api/RevitProject")
+        {
+        }
+
         #region Method(s)
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Hive.Cms.Shared.Responses;
 using Newtonsoft.Json;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
@@ -12,11 +13,20 @@ namespace TELBEZO.Hive.Cms.Clients
 	/// </summary>
 	public class SessionClient : ClientBase, ISessionClient
 	{
+		/// <summary>
+		/// A client of the CMS server that httpClient addresses, on the routes under "api/v3/session".
+		/// </summary>
+		public SessionClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+			: base(httpClient, authenticationTools, "api/v3/session")
+		{
+		}
+
 		public async Task<StartSessionResponse> StartAsync()
 		{
-			// The body is sent without a media type, so StringContent labels it text/plain.
+			// The body is labelled application/json (StringContent alone would say text/plain, which a
+			// JSON endpoint refuses).
 			var httpResponse = await this.HttpClient.PostAsync(this.ApiClientUrl + "/StartSession",
-																new StringContent(JsonConvert.SerializeObject(new StartSessionRequest())));
+																new StringContent(JsonConvert.SerializeObject(new StartSessionRequest()), System.Text.Encoding.UTF8, "application/json"));
 			var response = await this.ProcessResponse<StartSessionResponse>(httpResponse);
 			return response;
 		}
@@ -25,7 +35,7 @@ namespace TELBEZO.Hive.Cms.Clients
 		{
 			// The response is not read, so a failed end is not reported to the caller.
 			await this.HttpClient.PostAsync(this.ApiClientUrl + "/EndSession",
-											new StringContent(JsonConvert.SerializeObject(new EndSessionRequest())));
+											new StringContent(JsonConvert.SerializeObject(new EndSessionRequest()), System.Text.Encoding.UTF8, "application/json"));
 		}
 	}
 }

@@ -9,11 +9,20 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web;
+using TELBEZO.Authentication;
 
 namespace TELBEZO.Hive.Cms.Clients
 {
 	public class TagClient : ClientBase, ITagClient
 	{
+		/// <summary>
+		/// A client of the CMS server that httpClient addresses, on the routes under "api/v3".
+		/// </summary>
+		public TagClient(HiveCmsHttpClient httpClient, IAuthenticationTools authenticationTools)
+			: base(httpClient, authenticationTools, "api/v3")
+		{
+		}
+
 		public async Task<IPagedList<Tag>> GetAsync(Guid? organizationId, int page, int pageSize)
 		{
 			// An empty parsed query gives a collection whose ToString URL-encodes, e.g.
@@ -34,6 +43,18 @@ namespace TELBEZO.Hive.Cms.Clients
 			var requestUrl = this.ApiClientUrl + "/tags/my";
 			var myTags = await this.SendAndProcessResponse<IEnumerable<MyTag>>(HttpMethod.Get, requestUrl);
 			return myTags;
+		}
+
+		public Task<IEnumerable<MyTag>> ListTagsAsync() => GetMyTagsAsync();
+
+		public async Task<IPagedList<Tag>> ReadAllTagsAsync(CMS.Shared.Api.PageParamsModel pageParams)
+		{
+			// The same tags route as GetAsync; the caller's sort (its organization filter) goes along as is.
+			var query = HttpUtility.ParseQueryString(String.Empty);
+			query["page"] = pageParams.Page.ToString();
+			query["pageSize"] = pageParams.PageSize.ToString();
+			query["sort"] = pageParams.Sort;
+			return await this.SendAndProcessResponse<PagedList<Tag>>(HttpMethod.Get, this.ApiClientUrl + "/tags?" + query);
 		}
 
 		public async Task<Tag> CreateAsync(CreateTagRequest request)
