@@ -113,3 +113,48 @@ namespace TELBEZO.Accounts.Api.Client
         }
     }
 }
+
+namespace TELBEZO.Accounts.Shared.Sessions
+{
+    /// <summary>
+    /// The session of the signed-in user of this program: the local user, as the sign-in gives it.
+    /// </summary>
+    public class UserSession
+    {
+        private static readonly Lazy<UserSession> _instance = new Lazy<UserSession>(() =>
+        {
+            var user = new Authentication.AddIns.AddInAuthentication(null, Authentication.Shared.AuthenticationEnvironment.Production).GetSignedInUser();
+            return new UserSession { UserId = user.Id, Email = user.Email, DisplayName = user.DisplayName };
+        });
+
+        public static UserSession Instance => _instance.Value;
+
+        public Guid UserId { get; private set; }
+
+        public string Email { get; private set; }
+
+        public string DisplayName { get; private set; }
+    }
+}
+
+namespace TELBEZO.Accounts.Shared.HiveUser
+{
+    /// <summary>
+    /// The last sign-in on this machine: who signed in and when.
+    /// </summary>
+    public class UserData
+    {
+        public UserData(Guid guid, string email, DateTime signedInAt)
+        {
+            Guid = guid;
+            Email = email;
+            SignedInAt = signedInAt;
+        }
+
+        public Guid Guid { get; }
+
+        public string Email { get; }
+
+        public DateTime SignedInAt { get; }
+    }
+}

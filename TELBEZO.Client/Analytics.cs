@@ -176,3 +176,77 @@ namespace TELBEZO.Analytics.Client
         }
     }
 }
+
+namespace TELBEZO.Analytics.Events
+{
+    /// <summary>
+    /// An action of the user, recorded by the analytics (written to the trace).
+    /// </summary>
+    public class AnalyticsEvent
+    {
+        public AnalyticsEvent(string category, string action, string label = null)
+        {
+            Category = category;
+            Action = action;
+            Label = label;
+        }
+
+        public string Category { get; }
+
+        public string Action { get; }
+
+        public string Label { get; }
+
+        public override string ToString() => Category + " " + Action + (Label == null ? string.Empty : " (" + Label + ")");
+    }
+}
+
+namespace TELBEZO.Analytics
+{
+    /// <summary>
+    /// Where the analytics reports what it does: the program's logger, of whatever type it has.
+    /// </summary>
+    public static class AnalyticsProcessor
+    {
+        public static object Logger { get; set; }
+    }
+}
+
+namespace TELBEZO.Analytics.Shared
+{
+    /// <summary>
+    /// The analytics of the program's session: the user and the session id, recorded to the trace only.
+    /// </summary>
+    public class AnalyticsService
+    {
+        public static AnalyticsService Instance { get; } = new AnalyticsService();
+
+        private Guid _userAccountGuid;
+
+        public Guid SessionId { get; } = Guid.NewGuid();
+
+        public void SetUser(Guid accountGuid, string email)
+        {
+            _userAccountGuid = accountGuid;
+            Trace.TraceInformation("analytics: user " + email + " (" + accountGuid + "), session " + SessionId);
+        }
+
+        public Guid GetAnalyticsClientUserAccountGuid() => _userAccountGuid;
+
+        public Guid GetAnalyticsClientSessionId() => SessionId;
+
+        public void TrackEvent(Events.AnalyticsEvent analyticsEvent)
+        {
+            Trace.TraceInformation("analytics: " + analyticsEvent);
+        }
+    }
+
+    public static class FileVersionTools
+    {
+        /// <summary>
+        /// The file version of the program (its entry assembly, else this one).
+        /// </summary>
+        public static string FileVersionString =>
+            FileVersionInfo.GetVersionInfo((System.Reflection.Assembly.GetEntryAssembly() ?? typeof(FileVersionTools).Assembly).Location).FileVersion;
+    }
+}

@@ -92,6 +92,48 @@ namespace TELBEZO.Authentication.Data
     /// </summary>
     public class TelbezoUser : User
     {
+        public string UserFirstName { get; set; }
+
+        public string UserLastName { get; set; }
+    }
+
+    public enum AuthenticationResultCause
+    {
+        Successful,
+        NeedCredentials,
+        NeedEmailVerification,
+        NoLicenseAvailable,
+        Failed
+    }
+
+    public enum LoginSessionStatus
+    {
+        LoggedOut,
+        LoggedIn
+    }
+
+    /// <summary>
+    /// The profile of the signed-in account.
+    /// </summary>
+    public class IdentityProfile
+    {
+        public Guid AccountNumber { get; set; }
+
+        public string UsernameAssociatedWithProfile { get; set; }
+
+        public string FirstName { get; set; }
+
+        public string LastName { get; set; }
+
+        public string DisplayName { get; set; }
+    }
+
+    /// <summary>
+    /// What the sign-in is configured for: the key of the product signed in to.
+    /// </summary>
+    public class AuthenticationConfiguration
+    {
+        public string ProductKey { get; set; }
     }
 
     public class AuthenticationResult
@@ -104,6 +146,18 @@ namespace TELBEZO.Authentication.Data
         /// The signed-in user (a TelbezoUser), or null when the sign-in failed.
         /// </summary>
         public User LoggedInUser { get; set; }
+
+        public AuthenticationResultCause Cause { get; set; }
+
+        public string EmailAddress { get; set; }
+
+        public IdentityProfile IdentityProfile { get; set; }
+
+        public string AccessToken { get; set; }
+
+        public string WorkFlowType { get; set; }
+
+        public LoginSessionStatus Status { get; set; }
     }
 }
 
@@ -128,9 +182,38 @@ namespace TELBEZO.Authentication
         Task<AuthenticationResult> SignInAsync(AuthenticationMethod method);
 
         Task SignOutAsync();
+
+        AuthenticationConfiguration Configuration { get; }
+
+        /// <summary>
+        /// Whether the sign-in keeps a web socket open to the service (never, for the local sign-in).
+        /// </summary>
+        bool UseCmWebSockets { get; }
+
+        /// <summary>
+        /// The signed-in user, signing in first when no one is; forceRefresh signs in again.
+        /// </summary>
+        Task<AuthenticationResult> Authenticate(bool forceRefresh = false);
+
+        Task<AuthenticationResult> LoginAsync(string clientId, string server);
+
+        Task<AuthenticationResult> ShowLoginWindowAsync(string clientId, string server, string emailAddress);
+
+        void CloseWebSocket();
+
+        Task<TelbezoUser> GetCurrentUserAsync();
     }
 
-    public class AuthenticationTools : IAuthenticationTools
+    /// <summary>
+    /// The account side of the sign-in: signing the user out.
+    /// </summary>
+    public interface IAccountService
+    {
+        /// <param name="closeWebSocket">Also close the web socket to the service, when one is open.</param>
+        void Logout(bool closeWebSocket);
+    }
+
+    public class AuthenticationTools : IAuthenticationTools, IAccountService
     {
         public AuthenticationTools(string server, AuthenticationEnvironment environment)
         {
@@ -143,6 +226,10 @@ namespace TELBEZO.Authentication
         public AuthenticationEnvironment Environment { get; }
 
         public TelbezoUser LoggedInUser { get; private set; }
+
+        public AuthenticationConfiguration Configuration { get; } = new AuthenticationConfiguration();
+
+        public bool UseCmWebSockets => false;
 
         /// <summary>
         /// Signs in the local user, the same user (and ids) that the add-ins' sign-in gives.
@@ -157,19 +244,71 @@ namespace TELBEZO.Authentication
                 DisplayName = local.DisplayName,
                 OrganizationId = local.OrganizationId,
                 OrganizationName = local.OrganizationName,
+                UserFirstName = local.DisplayName,
+                UserLastName = string.Empty,
             };
-            return Task.FromResult(new AuthenticationResult
-            {
-                Succeeded = true,
-                Message = "Signed in as " + LoggedInUser.Email + ".",
-                LoggedInUser = LoggedInUser,
-            });
+            return Task.FromResult(Result(LoggedInUser));
         }
 
         public Task SignOutAsync()
         {
             LoggedInUser = null;
             return Task.FromResult(0);
+        }
+
+        public async Task<AuthenticationResult> Authenticate(bool forceRefresh = false)
+        {
+            if (LoggedInUser != null && !forceRefresh)
+            {
+                return Result(LoggedInUser);
+            }
+
+            await SignInAsync(AuthenticationMethod.TELBEZOAccounts).ConfigureAwait(false);
+            return Result(LoggedInUser);
+        }
+
+        /// <summary>
+        /// Signs in the local user for the client; the same as the sign-in window would.
+        /// </summary>
+        public Task<AuthenticationResult> LoginAsync(string clientId, string server) => Authenticate(true);
+
+        public Task<AuthenticationResult> ShowLoginWindowAsync(string clientId, string server, string emailAddress) => Authenticate(true);
+
+        public void CloseWebSocket()
+        {
+        }
+
+        public void Logout(bool closeWebSocket)
+        {
+            LoggedInUser = null;
+            if (closeWebSocket)
+            {
+                CloseWebSocket();
+            }
+        }
+
+        public async Task<TelbezoUser> GetCurrentUserAsync() => (TelbezoUser)(await Authenticate().ConfigureAwait(false)).LoggedInUser;
+
+        private static AuthenticationResult Result(TelbezoUser user)
+        {
+            return new AuthenticationResult
+            {
+                Succeeded = true,
+                Cause = AuthenticationResultCause.Successful,
+                Status = LoginSessionStatus.LoggedIn,
+                Message = "Signed in as " + user.Email + ".",
+                LoggedInUser = user,
+                EmailAddress = user.Email,
+                IdentityProfile = new IdentityProfile
+                {
+                    AccountNumber = user.Id,
+                    UsernameAssociatedWithProfile = user.Email,
+                    FirstName = user.UserFirstName,
+                    LastName = user.UserLastName,
+                    DisplayName = user.DisplayName,
+                },
+                AccessToken = user.Id.ToString("N"),
+            };
         }
     }
 }

@@ -41,6 +41,16 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 			set { _processId = value; }
 		}
 
+		/// <summary>
+		/// The name of the program's installation folder (e.g. "Revit 2019").
+		/// </summary>
+		public string Architecture { get; set; }
+
+		/// <summary>
+		/// The folder of the program's executable.
+		/// </summary>
+		public string Directory { get; set; }
+
 		public DesignApplicationData()
 		{
 		}

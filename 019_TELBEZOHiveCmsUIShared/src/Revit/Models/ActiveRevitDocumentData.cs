@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Revit.FileReader;
 
@@ -16,6 +17,18 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public int? Version { get; set; }
         public WorkSharingMode? WorkSharingMode { get; set; }
         public string CentralModelFilePath { get; set; }
+
+        /// <summary>
+        /// The Dynamo script that was run in the document, when one was.
+        /// </summary>
+        public string DynamoScriptName { get; set; }
+
+        public string DynamoScriptPath { get; set; }
+
+        /// <summary>
+        /// The families loaded in the document.
+        /// </summary>
+        public List<RevitFamilyData> Families { get; set; }
 
         public ActiveRevitDocumentData() { }
 

@@ -30,5 +30,11 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         }
 
         public List<int> OpenViewIds { get; set; }
+
+        public RevitProjectElementData LoadedElement { get; set; }
+
+        public string DynamoGraphName { get; set; }
+
+        public string DynamoGraphPath { get; set; }
     }
 }

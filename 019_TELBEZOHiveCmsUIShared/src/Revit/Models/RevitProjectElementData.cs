@@ -31,6 +31,11 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public string Message { get; set; }
 
         /// <summary>
+        /// The Revit project the element is in.
+        /// </summary>
+        public string RevitFilePath { get; set; }
+
+        /// <summary>
         ///     Default Constructor for RevitProjectElementData
         /// </summary>
         public RevitProjectElementData()

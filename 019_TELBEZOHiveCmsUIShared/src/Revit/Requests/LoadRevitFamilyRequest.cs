@@ -9,6 +9,15 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
     {
         public string FamilyName { get; set; }
         public string FamilyFilePath { get; set; }
+
+        /// <summary>
+        /// The same as <see cref="FamilyFilePath"/>.
+        /// </summary>
+        public string FilePath
+        {
+            get => FamilyFilePath;
+            set => FamilyFilePath = value;
+        }
         public bool ReloadFamily { get; set; }
         public bool PromptFamilyInstancePlacement { get; set; }
         public List<string> FamilyTypesToLoad { get; set; }

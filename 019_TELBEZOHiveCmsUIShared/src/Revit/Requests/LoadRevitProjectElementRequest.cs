@@ -10,6 +10,26 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
         public int ElementId { get; set; }
         public string ElementName { get; set; }
         public string SourceProjectFilePath { get; set; }
+
+        /// <summary>
+        /// The same as <see cref="SourceProjectFilePath"/>.
+        /// </summary>
+        public string FilePath
+        {
+            get => SourceProjectFilePath;
+            set => SourceProjectFilePath = value;
+        }
+
+        /// <summary>
+        /// The size and style of the element's rendered views, and view settings that come on top; null when not set.
+        /// </summary>
+        public int? RenderViewWidth { get; set; }
+
+        public int? RenderViewHeight { get; set; }
+
+        public string RenderStyle { get; set; }
+
+        public Newtonsoft.Json.Linq.JObject ViewSettings { get; set; }
         public bool ReloadElement { get; set; }
         public bool PromptInstancePlacement { get; set; }
         public List<int> ElementIdsToExclude { get; set; }

@@ -7,6 +7,22 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
     {
         public string ModelFilePath { get; set; }
 
+        /// <summary>
+        /// The same as <see cref="ModelFilePath"/>.
+        /// </summary>
+        public string FilePath
+        {
+            get => ModelFilePath;
+            set => ModelFilePath = value;
+        }
+
+        public string DisplayName { get; set; }
+
+        /// <summary>
+        /// The file is a family (.rfa), not a project.
+        /// </summary>
+        public bool IsRFA { get; set; }
+
         public bool OpenFileAsIs { get; set; }
         public bool DetachFromCentral { get; set; }
         public bool DetachFromCentralPreserveWorksets { get; set; }

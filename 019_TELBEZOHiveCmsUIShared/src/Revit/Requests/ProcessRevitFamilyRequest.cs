@@ -7,6 +7,15 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
     {
         public string FilePath { get; set; }
         public bool GeneratePreviewImage { get; set; }
+
+        /// <summary>
+        /// The same as <see cref="GeneratePreviewImage"/>: the preview is made by the TELBEZO preview generator.
+        /// </summary>
+        public bool GeneratePreviewImageWithTelbezoGenerator
+        {
+            get => GeneratePreviewImage;
+            set => GeneratePreviewImage = value;
+        }
         public string PreviewGeneratorSettings { get; set; }
         /// <summary>
         /// Message is not set by either constructor.
