@@ -26,6 +26,15 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 {
 	public partial class AcadDesignApplication : DesignApplication
 	{
+		/// <summary>
+		/// An AutoCAD-family program (the type tells which) of this version in the process with
+		/// this id, whose add-in serves its web API at apiBaseUri (absolute, ending with a slash).
+		/// </summary>
+		public AcadDesignApplication(UI.Shared.Models.DesignApplicationType type, int version, int processId, string apiBaseUri, ILogger logger)
+			: base(type, version, processId, apiBaseUri, logger)
+		{
+		}
+
 		/// <inheritdoc />
 		public override async Task<AcadFileData> OpenFile(FileItem fileItem)
 		{

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 using TELBEZO.Hive.Cms.ViewModels;
 
@@ -15,8 +16,15 @@ namespace TELBEZO.Hive.Cms.DesignApplication
     /// Wraps one running design program reached through its local web service; its display name is
     /// fixed once from the window title seen at construction.
     /// </summary>
-    public class DesignApplication : NotifyPropertyChanged, IDisposable
+    public partial class DesignApplication : NotifyPropertyChanged, IDisposable
     {
+        /// <summary>
+        /// Timeout of the operation calls (Post/Get): they wait on work done in the design
+        /// program, e.g. opening a drawing, so they get far more than the 2000 ms of the alive
+        /// check.
+        /// </summary>
+        public static readonly TimeSpan OperationTimeout = TimeSpan.FromMinutes(5);
+
         private bool _bringWindowInForeground;
         private string _mainWindowTitle;
         private readonly ILogger _logger;
@@ -27,6 +35,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         private readonly int processId;
         private readonly string apiBaseUri;
         private readonly HttpClient httpClient;
+        private readonly HttpClient operationHttpClient;
 
 
         public string Name
@@ -67,6 +76,30 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         }
 
         /// <summary>
+        /// The design program's process while it runs; null once it has exited or when the id is
+        /// unknown.
+        /// </summary>
+        public Process ProcessObject
+        {
+            get
+            {
+                try
+                {
+                    var process = Process.GetProcessById(processId);
+                    return process.HasExited ? null : process;
+                }
+                catch (ArgumentException)
+                {
+                    return null;
+                }
+                catch (InvalidOperationException)
+                {
+                    return null;
+                }
+            }
+        }
+
+        /// <summary>
         /// The process must exist when constructing: GetProcessById throws for an unknown id, so
         /// the title lookup fails before the HTTP client is built.
         /// </summary>
@@ -85,6 +118,108 @@ namespace TELBEZO.Hive.Cms.DesignApplication
             // appended by plain string concatenation.
             httpClient = new HttpClient { BaseAddress = new Uri(this.apiBaseUri), Timeout = TimeSpan.FromMilliseconds(2000) };
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            operationHttpClient = new HttpClient { BaseAddress = new Uri(this.apiBaseUri), Timeout = OperationTimeout };
+            operationHttpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+        }
+
+        /// <summary>
+        /// The absolute address of a route of the design program's web API: the route, with or
+        /// without a leading slash, put after ApiBaseUri, e.g. "/api/revit/documents/active" gives
+        /// "http://localhost:4312/api/revit/documents/active".
+        /// </summary>
+        protected string GetUrl(string route)
+        {
+            if (route == null)
+                throw new ArgumentNullException(nameof(route));
+
+            return apiBaseUri.TrimEnd('/') + "/" + route.TrimStart('/');
+        }
+
+        /// <summary>
+        /// Throws an HttpRequestException that names the program, the status and the address when
+        /// the response is not a 2xx one; the body the API sent, if any, ends the message.
+        /// </summary>
+        protected void ValidateResponseSuccess(HttpResponseMessage response)
+        {
+            if (response == null)
+                throw new ArgumentNullException(nameof(response));
+
+            if (response.IsSuccessStatusCode)
+                return;
+
+            string body = null;
+            try
+            {
+                body = response.Content?.ReadAsStringAsync().GetAwaiter().GetResult();
+            }
+            catch (Exception)
+            {
+                // The body only adds detail to the message; an unreadable one is left out.
+            }
+
+            var message = $"{Name}: {(int)response.StatusCode} {response.ReasonPhrase} from {response.RequestMessage?.RequestUri}";
+            if (!string.IsNullOrWhiteSpace(body))
+                message += ": " + body;
+
+            throw new HttpRequestException(message);
+        }
+
+        /// <summary>
+        /// POSTs the body as JSON (no body when null) to a route of the design program's web API
+        /// and returns the response once its status is checked; the caller disposes it.
+        /// </summary>
+        protected async Task<HttpResponseMessage> Post(string endpoint, object body)
+        {
+            HttpContent content = body == null
+                ? null
+                : new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
+
+            var response = await operationHttpClient.PostAsync(GetUrl(endpoint), content);
+            try
+            {
+                ValidateResponseSuccess(response);
+            }
+            catch
+            {
+                response.Dispose();
+                throw;
+            }
+            return response;
+        }
+
+        /// <summary>
+        /// POSTs the body as JSON and reads the JSON answer as T.
+        /// </summary>
+        protected async Task<T> Post<T>(string endpoint, object body)
+        {
+            using (var response = await Post(endpoint, body))
+            {
+                return await ReadAsync<T>(response);
+            }
+        }
+
+        /// <summary>
+        /// GETs a route of the design program's web API and reads the JSON answer as T.
+        /// </summary>
+        protected async Task<T> Get<T>(string endpoint)
+        {
+            using (var response = await operationHttpClient.GetAsync(GetUrl(endpoint)))
+            {
+                ValidateResponseSuccess(response);
+                return await ReadAsync<T>(response);
+            }
+        }
+
+        /// <summary>
+        /// An empty body (e.g. 204) gives default(T).
+        /// </summary>
+        private static async Task<T> ReadAsync<T>(HttpResponseMessage response)
+        {
+            if (response.Content == null)
+                return default(T);
+
+            var json = await response.Content.ReadAsStringAsync();
+            return string.IsNullOrWhiteSpace(json) ? default(T) : JsonConvert.DeserializeObject<T>(json);
         }
 
         /// <summary>
@@ -300,6 +435,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
             // Disposes the HTTP client; any later request through this instance throws
             // ObjectDisposedException.
             httpClient.Dispose();
+            operationHttpClient.Dispose();
             _logger.LogDebug(Name + " being disposed of.", false);
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using TELBEZO.Hive.Cms.ViewModels;
@@ -25,6 +26,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         private bool _anyAcadDesignApplicationAvailable = true;
 
         private UI.Shared.Models.DesignApplication _selectedDesignApplication = null;
+
+        private readonly object _syncLock = new object();
+        // The proxies of the running programs; every access holds _syncLock.
+        private readonly List<DesignApplication> _availableDesignApplications = new List<DesignApplication>();
 
         public event EventHandler<string> OnSelectionChanged;
 
@@ -127,6 +132,121 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
         private void DesignApplications_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+        }
+
+        public object SyncLock
+        {
+            get { return _syncLock; }
+        }
+
+        /// <summary>
+        /// The entry wraps the scanner's data; it is added on the UI thread, like Add, but
+        /// without blocking the scan.
+        /// </summary>
+        public async Task<UI.Shared.Models.DesignApplication> AddAsync(DesignApplicationData designApplicationData)
+        {
+            if (designApplicationData == null)
+                throw new ArgumentNullException(nameof(designApplicationData));
+
+            var designApplication = new UI.Shared.Models.DesignApplication { Data = designApplicationData };
+            await Application.Current.Dispatcher.InvokeAsync(() => DesignApplications.Add(designApplication));
+            return designApplication;
+        }
+
+        public IEnumerable<DesignApplication> AvailableDesignApplications
+        {
+            get
+            {
+                lock (_syncLock)
+                {
+                    return _availableDesignApplications.ToList();
+                }
+            }
+        }
+
+        public void Add(DesignApplication designApplication)
+        {
+            if (designApplication == null)
+                return;
+
+            lock (_syncLock)
+            {
+                if (_availableDesignApplications.Any(da => da.ProcessId == designApplication.ProcessId))
+                    return;
+
+                _availableDesignApplications.Add(designApplication);
+            }
+        }
+
+        /// <summary>
+        /// The proxy is disposed, so later calls through it throw ObjectDisposedException.
+        /// </summary>
+        public void Remove(DesignApplication designApplication)
+        {
+            if (designApplication == null)
+                return;
+
+            bool removed;
+            lock (_syncLock)
+            {
+                removed = _availableDesignApplications.Remove(designApplication);
+            }
+            if (!removed)
+                return;
+
+            // The registered entries of that process go too, so the list shown no longer offers
+            // a program that has exited.
+            var processId = designApplication.ProcessId;
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                foreach (var entry in DesignApplications.Where(da => da.Data != null && da.Data.ProcessId == processId).ToList())
+                {
+                    DesignApplications.Remove(entry);
+                }
+            });
+
+            designApplication.Dispose();
+        }
+
+        public DesignApplication GetCurrentDesignApplication()
+        {
+            var available = AvailableDesignApplications.ToList();
+            var selectedProcessId = SelectedDesignApplication?.Data?.ProcessId;
+
+            return available.FirstOrDefault(da => selectedProcessId.HasValue && da.ProcessId == selectedProcessId.Value)
+                ?? available.FirstOrDefault();
+        }
+
+        public UI.Shared.Models.DesignApplicationType? GetCurrentApplicationType()
+        {
+            return GetCurrentDesignApplication()?.Type;
+        }
+
+        public DesignApplication FindCompatibleDesignApplication(Shared.Models.DocumentType documentType)
+        {
+            Func<DesignApplication, bool> isCompatible;
+            switch (documentType)
+            {
+                case Shared.Models.DocumentType.RevitF:
+                case Shared.Models.DocumentType.RevitP:
+                    isCompatible = da => da is RevitDesignApplication;
+                    break;
+                case Shared.Models.DocumentType.AcadD:
+                case Shared.Models.DocumentType.AcadC:
+                    isCompatible = da => da is AcadDesignApplication;
+                    break;
+                case Shared.Models.DocumentType.AcadDRvt:
+                    isCompatible = da => da is RevitDesignApplication || da is AcadDesignApplication;
+                    break;
+                default:
+                    return null;
+            }
+
+            var current = GetCurrentDesignApplication();
+            if (current != null && isCompatible(current))
+                return current;
+
+            return AvailableDesignApplications.FirstOrDefault(isCompatible);
         }
     }
 }

@@ -94,21 +94,20 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
                 _logger.Write(LogEventType.Information, message: $"Processing {processName} with the PID {process.Id}...");
 
-                var processStartInfo = process.StartInfo;
+                // The executable's path comes from the process's main module: StartInfo only
+                // describes processes started from here, so for a running Revit its FileName is
+                // empty.
+                var filePath = process.MainModule.FileName;
+                _logger.Write(LogEventType.Information, message: $"Process MainModule.FileName = {filePath}");
 
-                var filePath = processStartInfo.FileName;
-                _logger.Write(LogEventType.Information, message: $"Process StartInfo.FileName = {filePath}");
-
-                // For example, "C:\Program Files\Autodesk\Revit 2019\Revit.exe" gives the index of
-                // the last backslash. The substring "\Revit.exe" minus the backslash is
+                // For example, "C:\Program Files\Autodesk\Revit 2019\Revit.exe" gives
                 // "Revit.exe". The check below is ordinal and case-sensitive, so "REVIT.EXE" would
                 // be skipped.
-                var lastSeparatorIndex = filePath.LastIndexOf(@"\");
-                var filename = filePath.Substring(startIndex: lastSeparatorIndex).Replace(@"\", "");
+                var filename = Path.GetFileName(filePath);
 
                 if (!string.Equals(filename, $"{processName}.exe"))
                 {
-                    _logger.Write(LogEventType.Warning, message: $"Skipping {processName} because the Process.StartInfo.FileName is not equal to \"{processName}.exe\".");
+                    _logger.Write(LogEventType.Warning, message: $"Skipping {processName} because the Process.MainModule.FileName is not equal to \"{processName}.exe\".");
                     continue;
                 }
 
@@ -232,17 +231,17 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
                 _logger.Write(LogEventType.Information, message: $"Processing {processName} with the PID {process.Id}...");
 
-                var processStartInfo = process.StartInfo;
+                // The executable's path comes from the process's main module: StartInfo only
+                // describes processes started from here, so for a running AutoCAD its FileName is
+                // empty.
+                var filePath = process.MainModule.FileName;
+                _logger.Write(LogEventType.Information, message: $"Process MainModule.FileName = {filePath}");
 
-                var filePath = processStartInfo.FileName;
-                _logger.Write(LogEventType.Information, message: $"Process StartInfo.FileName = {filePath}");
-
-                var lastSeparatorIndex = filePath.LastIndexOf(@"\");
-                var filename = filePath.Substring(startIndex: lastSeparatorIndex).Replace(@"\", "");
+                var filename = Path.GetFileName(filePath);
 
                 if (!string.Equals(filename, $"{processName}.exe"))
                 {
-                    _logger.Write(LogEventType.Warning, message: $"Skipping {processName} because the Process.StartInfo.FileName is not equal to \"{processName}.exe\".");
+                    _logger.Write(LogEventType.Warning, message: $"Skipping {processName} because the Process.MainModule.FileName is not equal to \"{processName}.exe\".");
                     continue;
                 }
 

@@ -26,6 +26,27 @@ namespace TELBEZO.Hive.Cms.DesignApplication
     /// </summary>
     public class RevitDesignApplication : DesignApplication
     {
+        /// <summary>
+        /// The Dynamo graph extension: such a file is loaded from where it is, not from the
+        /// local copy of a family.
+        /// </summary>
+        private const string DynamoScriptExtension = ".dyn";
+
+        /// <summary>
+        /// A Revit of this version (the year, e.g. 2020) in the process with this id, whose add-in
+        /// serves its web API at apiBaseUri (absolute, ending with a slash).
+        /// </summary>
+        public RevitDesignApplication(int version, int processId, string apiBaseUri, ILogger logger)
+            : base(UI.Shared.Models.DesignApplicationType.Revit, version, processId, apiBaseUri, logger)
+        {
+        }
+
+        private static bool isDynamoScript(string filePath)
+        {
+            return !string.IsNullOrEmpty(filePath)
+                && string.Equals(System.IO.Path.GetExtension(filePath), DynamoScriptExtension, StringComparison.OrdinalIgnoreCase);
+        }
+
         #region Model Methods
 
         public async Task<ActiveRevitDocumentData> LoadFamilyAsync(LoadRevitFamilyRequest request)
