@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Timers;
-using System.Windows;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.DesignApplication
@@ -53,8 +52,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 if (isRunning)
                     continue;
 
-                // Removal is marshalled to the WPF UI thread, where the bound collection lives.
-                Application.Current.Dispatcher.Invoke(() => _designApplicationManager.Remove(designApplication));
+                // The manager marshals the removal from the bound collection to the WPF UI thread
+                // itself (and guards its list of proxies with a lock), so it is called from this
+                // timer thread directly; the monitor then needs no WPF application to run.
+                _designApplicationManager.Remove(designApplication);
                 _logger.LogMessage(designApplication.Type + " " + designApplication.Version + " removed!");
             }
         }
