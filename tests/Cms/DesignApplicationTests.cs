@@ -179,7 +179,8 @@ namespace Program.Tests.Cms
                         lock (available) return available.ToList();
                     case "Remove":
                         var designApplication = (ProxyBase)call.Args[0];
-                        lock (available) available.Remove(designApplication);
+                        // By reference: proxies of one program and title compare equal.
+                        lock (available) available.RemoveAll(da => ReferenceEquals(da, designApplication));
                         removed.Add(designApplication);
                         return null;
                     default:
@@ -195,7 +196,7 @@ namespace Program.Tests.Cms
             Assert.Same(exited, first);
             Thread.Sleep(TimeSpan.FromSeconds(6));
             Assert.Empty(removed);
-            lock (available) Assert.Equal(new[] { running }, available);
+            lock (available) Assert.Same(running, Assert.Single(available));
         }
 
         // ---- the scanner ----

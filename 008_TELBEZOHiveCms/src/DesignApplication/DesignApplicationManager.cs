@@ -189,7 +189,9 @@ namespace TELBEZO.Hive.Cms.DesignApplication
             bool removed;
             lock (_syncLock)
             {
-                removed = _availableDesignApplications.Remove(designApplication);
+                // By reference: DesignApplication.Equals ignores the process id, so List.Remove
+                // could take another instance of the same program and title.
+                removed = _availableDesignApplications.RemoveAll(da => ReferenceEquals(da, designApplication)) > 0;
             }
             if (!removed)
                 return;
