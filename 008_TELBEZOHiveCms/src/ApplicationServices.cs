@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using TELBEZO.Client.Shared;
 using TELBEZO.Hive.Cms.Clients;
+using TELBEZO.Hive.Cms.Shared;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Hive.Cms.Shared.Revit.Requests;

@@ -8,7 +8,7 @@ using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.Properties;
 using TELBEZO.Hive.Cms.Resources;
 using TELBEZO.Hive.Cms.ViewModels;
-using TELBEZO.Hive.Cms.Views;
+using TELBEZO.Hive.Cms.Ui;
 using Microsoft.Win32;
 using TELBEZO.Hive.Cms.Helpers;
 using Unity;
@@ -54,7 +54,7 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         public IWindow ShowSplashScreen()
         {
-            var splash = new SplashWindow();
+            var splash = new SplashScreenWindow(App);
             splash.Self.Show();
             return splash;
         }
@@ -79,15 +79,21 @@ namespace TELBEZO.Hive.Cms
         /// <param name="title">The title.</param>
         public void ShowEventLogDialog(Util.LoggingTools.EventLoggingDSFunctions eventLoggingDSFunctions, string title = null, bool anErrorEventIsRequired = true)
         {
-        }
+            // The event log view is not part of the core: the events are shown as a message, one
+            // line per event. With anErrorEventIsRequired nothing is shown unless an error was logged.
+            var events = eventLoggingDSFunctions?.EventLoggingDS?.Event;
+            if (events == null || events.Rows.Count == 0)
+                return;
 
-        /// <summary>
-        /// Shows the event log dialog.
-        /// </summary>
-        /// <param name="eventLogViewModel">The event log view model.</param>
-        /// <param name="anErrorEventIsRequired">if set to <c>true</c> [an error event is required].</param>
-        private void ShowEventLogDialog(EventLogViewModel eventLogViewModel, bool anErrorEventIsRequired = true)
-        {
+            if (anErrorEventIsRequired
+                && eventLoggingDSFunctions.EventLoggingDS.GetEventCount(Util.LoggingTools.SeverityLevel.Error) == 0
+                && eventLoggingDSFunctions.EventLoggingDS.GetEventCount(Util.LoggingTools.SeverityLevel.Exception) == 0)
+                return;
+
+            var lines = events.Rows.Cast<System.Data.DataRow>()
+                .Where(r => r.RowState != System.Data.DataRowState.Deleted)
+                .Select(r => $"{r["Severity"]}: {r["Description"]}");
+            this.ShowMessageDialog(string.Join(Environment.NewLine, lines), title ?? "Event Log");
         }
 
         /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using TELBEZO.Hive.Cms.ViewModels.ContentItem;
-using TELBEZO.Hive.Cms.ViewModels.Resource;
 using System.Windows;
 
 namespace TELBEZO.Hive.Cms.Converters

@@ -10,6 +10,14 @@ namespace TELBEZO.Hive.Cms.Models
         SavedSearches,
         CreateRequest,
         AddContents,
-        Manage
+        Manage,
+        /// <summary>
+        /// The package deploy view: nothing dropped yet, files dragged over it, a package dropped,
+        /// or only unsupported files dropped.
+        /// </summary>
+        NoContent,
+        DropNow,
+        Package,
+        Unsupported
     }
 }

@@ -12,7 +12,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// Main search screen: runs searches, pages more results in and tracks which filters are
     /// applied.
     /// </summary>
-    public interface ISearchContentViewModel : IViewModelBase, INotifyPropertyChanged
+    public partial interface ISearchContentViewModel : IViewModelBase, INotifyPropertyChanged
     {
         bool EnlargePreviewOnMouseHover { get; set; }
 

@@ -19,6 +19,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool _isCancellable;
         private readonly ICommand _cancel;
 
+        public ProgressViewModel()
+        {
+            _cancel = new RelayCommand(Cancel);
+        }
+
         /// <summary>
         /// The current progress value.
         /// </summary>
