@@ -310,7 +310,7 @@ namespace TELBEZO.Hive.Cms
                 // Clearing the user raises a property change that bound views use to leave
                 // signed-in state.
                 ActiveUser = null;
-                ActiveView = null;
+                ActiveView = ActiveView.Home;
             }
         }
 

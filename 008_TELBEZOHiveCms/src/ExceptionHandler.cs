@@ -46,6 +46,11 @@ namespace TELBEZO.Hive.Cms
 		/// </summary>
 		public void Handle(string message, string title = "HIVE CMS") => _dialogPresenter.ShowDialog(Application.Current.MainWindow, message, title);
 
+		/// <summary>
+		/// Only logs; no dialog is shown.
+		/// </summary>
+		public void Log(Exception ex, string when = null) => _logger.LogException(ex, when);
+
         #endregion
     }
 }

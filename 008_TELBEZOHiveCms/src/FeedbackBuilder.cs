@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Analytics.Shared;
+using TELBEZO.Util.DebugTools;
 using System.Windows.Media.Imaging;
 
 namespace TELBEZO.Hive.Cms

@@ -10,5 +10,11 @@ namespace TELBEZO.Hive.Cms
         void Handle(Exception ex, string when = null, string title = "HIVE CMS");
 
         void Handle(string message, string title = "HIVE CMS");
+
+        /// <summary>
+        /// Writes the exception to the log without showing anything (background work such as
+        /// cache refreshes).
+        /// </summary>
+        void Log(Exception ex, string when = null);
     }
 }

@@ -104,6 +104,11 @@ namespace TELBEZO.Hive.Cms
 		public static void Debug(object value) => WriteToFile(CurrentLogFilePath, "DEBUG", null, Convert.ToString(value), true);
 
 		/// <summary>
+		/// Any object, written as its text at INFO level to the current log file.
+		/// </summary>
+		public static void Info(object value) => WriteToFile(CurrentLogFilePath, "INFO", null, Convert.ToString(value), true);
+
+		/// <summary>
 		/// A copy of the current log file in memory, read while the file stays open for writing.
 		/// </summary>
 		public static Stream GetLogToStream()

@@ -36,7 +36,7 @@ namespace TELBEZO.Hive.Cms.Cache
                 return;
 
             Clear();
-            foreach (var tag in tags.AllItems.Select(t => new MyTag(t.Id, t.Name, t.Scope, t.Discipline, t.Category)))
+            foreach (var tag in tags.Select(t => new MyTag(t.Id, t.Name, t.Scope, t.Discipline, t.Category)))
                 Add(tag);
         }
 

@@ -1,3 +1,4 @@
+using TELBEZO.Accounts.Shared.Sessions;
 using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Shared.Exceptions;
 using TELBEZO.Hive.Cms.Shared.Models;

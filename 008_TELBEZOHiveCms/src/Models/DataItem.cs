@@ -18,6 +18,22 @@ namespace TELBEZO.Hive.Cms.Models
       }
     }
 
+    private string _text;
+    /// <summary>
+    /// The text the item is shown with.
+    /// </summary>
+    public string Text
+    {
+      get
+      {
+        return _text;
+      }
+      set
+      {
+        Set( ref _text, value );
+      }
+    }
+
     public DataItem()
     {
     }

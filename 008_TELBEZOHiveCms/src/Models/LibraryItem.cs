@@ -11,6 +11,11 @@ namespace TELBEZO.Hive.Cms.Models
 
         public bool IsShared { get { return _isShared; } }
 
+        /// <summary>
+        /// The library's id.
+        /// </summary>
+        public System.Guid Id { get; set; }
+
         public LibraryItem() { }
 
         public LibraryItem(Library library)

@@ -7,6 +7,16 @@ namespace TELBEZO.Hive.Cms.Models
     {
         Content,
         Tag,
-        Category
+        Category,
+        /// <summary>
+        /// The sources a suggestion comes from, each grouped under its own header.
+        /// </summary>
+        Search,
+        Folder,
+        Revit,
+        BIM360,
+        Acad,
+        TBX,
+        Zendesk
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using TELBEZO.Hive.Cms.Services;
 
@@ -6,7 +7,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// <summary>
     /// A View Model for data bound to a <see cref="Controls.ProgressView"/>
     /// </summary>
-    public class ProgressViewModel : ViewModelBase
+    public class ProgressViewModel : ViewModelBase, IDisposable
     {
         private int _value;
         private int _maxValue;
@@ -84,6 +85,60 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public ICommand CancelCommand
         {
             get { return _cancel; }
+        }
+
+        private double _secondsRemaining;
+
+        /// <summary>
+        /// The same as <see cref="Value"/>, under the name the download progress uses.
+        /// </summary>
+        public int Progress
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        /// <summary>
+        /// The same as <see cref="MaxValue"/>, under the name the download progress uses.
+        /// </summary>
+        public int ProgressMaximum
+        {
+            get { return MaxValue; }
+            set { MaxValue = value; }
+        }
+
+        /// <summary>
+        /// The estimated time left of the operation, in seconds.
+        /// </summary>
+        public double SecondsRemaining
+        {
+            get { return _secondsRemaining; }
+            set { SetProperty(ref _secondsRemaining, value); }
+        }
+
+        /// <summary>
+        /// Set once the operation is over and its progress is to be hidden.
+        /// </summary>
+        public bool IsCompleted { get; private set; }
+
+        /// <summary>
+        /// Raised once when the operation is over, so the view showing the progress can close.
+        /// </summary>
+        public event EventHandler Completed;
+
+        /// <summary>
+        /// Ends the progress: marks it completed and raises <see cref="Completed"/> (once).
+        /// </summary>
+        public void Dispose()
+        {
+            if (IsCompleted)
+            {
+                return;
+            }
+
+            IsCompleted = true;
+            OnPropertyChanged(nameof(IsCompleted));
+            Completed?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
