@@ -33,6 +33,7 @@ using TELBEZO.Hive.Cms.FileReader;
 using TELBEZO.Revit.DashboardData;
 using TELBEZO.Hive.Cms.UI.Shared.Acad.Extensions;
 using TELBEZO.Hive.Cms.DesignApplication;
+using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace TELBEZO.Hive.Cms
 {
@@ -120,7 +121,7 @@ namespace TELBEZO.Hive.Cms
                         , startInstancePlacement, selectedType);
                     if (docData != null)
                     {
-                        ReportContentLoaded(content.Id, docData, searchPageId);
+                        ReportContentLoaded(content.Id.GetValueOrDefault(), docData, searchPageId);
                     }
                     break;
 
@@ -162,7 +163,7 @@ namespace TELBEZO.Hive.Cms
             {
                 LogTools.LogError(ex, "Error in OpenRevitTemplateFileAsync");
                 MessageDistributor.Publish(new NotificationMessage("Content", "Open", "Error opening the file",
-                    ex.Message + @" on " + content.ReportingFullName(), DialogResult.OK));
+                    ex.Message + @" on " + content.ReportingFullName, DialogResult.OK));
             }
         }
 
@@ -179,7 +180,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + @" is not compatible with installed version(s) of Revit for design use.",
+                        content.ReportingFullName + @" is not compatible with installed version(s) of Revit for design use.",
                         DisplayDataFunctions.GetHiveProductVersionDisplayName(revitDesignApplication.HiveApplication.ProductVersion) + " is not compatible", DialogResult.OK));
                     return null;
                 }
@@ -194,7 +195,7 @@ namespace TELBEZO.Hive.Cms
                     if (File.Exists(contentActualPath) == false)
                     {
                         MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + "Unable to download the chosen file for design.", "", DialogResult.OK));
+                        content.ReportingFullName + "Unable to download the chosen file for design.", "", DialogResult.OK));
                         return null;
                     }
                 }
@@ -206,12 +207,12 @@ namespace TELBEZO.Hive.Cms
 
                 if (result == null)
                 {
-                    LogTools.LogError("Error Opening Content" + content.ReportingFullName() + content.Id.ToString());
+                    LogTools.LogError("Error Opening Content" + content.ReportingFullName + content.Id.ToString());
                 }
             }
             catch (Exception ex)
             {
-                LogTools.LogError(ex, "Error opening content: " + content.ReportingFullName() + content.Id.ToString());
+                LogTools.LogError(ex, "Error opening content: " + content.ReportingFullName + content.Id.ToString());
             }
             return result;
         }
@@ -242,7 +243,7 @@ namespace TELBEZO.Hive.Cms
                     var activeAcadDocumentData = await LoadAcadDrawingAsync(content, reload, acadDesignApplication, startInstancePlacement);
                     if (activeAcadDocumentData != null)
                     {
-                        ReportContentLoaded(content.Id, activeAcadDocumentData, searchPageId);
+                        ReportContentLoaded(content.Id.GetValueOrDefault(), activeAcadDocumentData, searchPageId);
                     }
                     break;
 
@@ -265,7 +266,7 @@ namespace TELBEZO.Hive.Cms
                     var dynamoDocData = await LoadDynamoScriptAsync(content, acadDesignApplication);
                     if (dynamoDocData != null)
                     {
-                        ReportContentLoaded(content.Id, dynamoDocData, searchPageId);
+                        ReportContentLoaded(content.Id.GetValueOrDefault(), dynamoDocData, searchPageId);
                     }
                     break;
             }
@@ -275,7 +276,7 @@ namespace TELBEZO.Hive.Cms
         {
             try
             {
-                var contentDetails = await _app.HttpClients.DesignToData.Contents.Details(content.Id);
+                var contentDetails = await _app.HttpClients.DesignToData.Contents.Details(content.Id.GetValueOrDefault());
                 if (contentDetails == null)
                 {
                     return null;
@@ -295,7 +296,7 @@ namespace TELBEZO.Hive.Cms
 
         private async Task LoadCIMTemplateAsync(Shared.Models.Content content, AcadDesignApplication designApplication)
         {
-            var contentDetails = await _app.HttpClients.DesignToData.Contents.Details(content.Id);
+            var contentDetails = await _app.HttpClients.DesignToData.Contents.Details(content.Id.GetValueOrDefault());
             // Commands are comma separated, and empty entries are dropped. A "_NEW" entry is run
             // on its own first so that a new drawing exists. Its slot is then replaced with a LOAD
             // of the local content file. The rest pass through unchanged in the same order.
@@ -349,7 +350,7 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         public async Task<string> GetContentActualPathAsync(Shared.Models.Content content, int version)
         {
-            var cim = await _app.HttpClients.DesignToData.CreateCIM.GetCIMFromContentId(content.Id, version);
+            var cim = await _app.HttpClients.DesignToData.CreateCIM.GetCIMFromContentId(content.Id.GetValueOrDefault(), version);
             // An empty string means no CIM record was found for that content and version.
             return cim != null ? cim.DstFilePath : "";
         }
@@ -368,7 +369,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use.",
+                        content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use.",
                         DisplayDataFunctions.GetHiveProductVersionDisplayName(designApplication.HiveApplication.ProductVersion) + " is not compatible", DialogResult.OK));
                     return null;
                 }
@@ -380,7 +381,7 @@ namespace TELBEZO.Hive.Cms
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                                content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
+                                content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
                             return null;
                         }
                 }
@@ -390,7 +391,7 @@ namespace TELBEZO.Hive.Cms
 
                 if (result == null)
                 {
-                    LogTools.LogError("Error Opening Content" + content.ReportingFullName() + content.Id);
+                    LogTools.LogError("Error Opening Content" + content.ReportingFullName + content.Id);
                 }
             }
             catch (Exception ex)
@@ -414,7 +415,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use."
+                        content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use."
                         , DisplayDataFunctions.GetHiveProductVersionDisplayName(designApplication.HiveApplication.ProductVersion) + " is not compatible", DialogResult.OK));
                     return null;
                 }
@@ -426,7 +427,7 @@ namespace TELBEZO.Hive.Cms
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                                content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
+                                content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
                             return null;
                         }
                 }
@@ -435,7 +436,7 @@ namespace TELBEZO.Hive.Cms
                 result = FunctionWrapper.Handle(() => designApplication.LoadDrawing(contentFile.AbsolutePath, false));
                 if (result == null)
                 {
-                    LogTools.LogError("Error Opening Content" + content.ReportingFullName() + content.Id.ToString());
+                    LogTools.LogError("Error Opening Content" + content.ReportingFullName + content.Id.ToString());
                 }
             }
             catch (Exception ex)
@@ -481,7 +482,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use.",
+                        content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use.",
                         DisplayDataFunctions.GetHiveProductVersionDisplayName(acadDesignApplication.HiveApplication.ProductVersion) + " is not compatible", DialogResult.OK));
                     return null;
                 }
@@ -493,7 +494,7 @@ namespace TELBEZO.Hive.Cms
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                                content.ReportingFullName() + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
+                                content.ReportingFullName + @" is not compatible with installed version(s) of AutoCAD for design use.", "", DialogResult.OK));
                             return null;
                         }
                 }
@@ -502,7 +503,7 @@ namespace TELBEZO.Hive.Cms
 
                 if (result == null)
                 {
-                    LogTools.LogError("Error Opening Content" + content.ReportingFullName() + content.Id);
+                    LogTools.LogError("Error Opening Content" + content.ReportingFullName + content.Id);
                 }
             }
             catch (Exception ex)
@@ -524,7 +525,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + @" is not compatible with installed version(s) of Revit for design use.",
+                        content.ReportingFullName + @" is not compatible with installed version(s) of Revit for design use.",
                         DisplayDataFunctions.GetHiveProductVersionDisplayName(revitDesignApplication.HiveApplication.ProductVersion) + " is not compatible", DialogResult.OK));
                     return null;
                 }
@@ -536,7 +537,7 @@ namespace TELBEZO.Hive.Cms
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                                content.ReportingFullName() + @" is not compatible with installed version(s) of Revit for design use.", "", DialogResult.OK));
+                                content.ReportingFullName + @" is not compatible with installed version(s) of Revit for design use.", "", DialogResult.OK));
                             return null;
                         }
                 }
@@ -545,7 +546,7 @@ namespace TELBEZO.Hive.Cms
 
                 if (result == null)
                 {
-                    LogTools.LogError("Error Opening Content" + content.ReportingFullName() + content.Id);
+                    LogTools.LogError("Error Opening Content" + content.ReportingFullName + content.Id);
                 }
             }
             catch (Exception ex)
@@ -625,7 +626,7 @@ namespace TELBEZO.Hive.Cms
                 if (contentFile == null)
                 {
                     MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                        content.ReportingFullName() + "Unable to download the chosen file for design.", "", DialogResult.OK));
+                        content.ReportingFullName + "Unable to download the chosen file for design.", "", DialogResult.OK));
                     return null;
                 }
 
@@ -636,7 +637,7 @@ namespace TELBEZO.Hive.Cms
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
-                                content.ReportingFullName() + "Unable to download the chosen file for design.", "", DialogResult.OK));
+                                content.ReportingFullName + "Unable to download the chosen file for design.", "", DialogResult.OK));
                             return null;
                         }
                 }
@@ -657,7 +658,7 @@ namespace TELBEZO.Hive.Cms
                 // sent only from its callback, after the user has chosen.
                 if (elementTypes != null && elementTypes.Count > 0)
                 {
-                    var message = new ShowRevitSheetViewsSelectorMessage(content.Id, Guid.Empty, nameof(TextResources.SelectFamilyType), false, elementTypes);
+                    var message = new ShowRevitSheetViewsSelectorMessage(content.Id.GetValueOrDefault(), Guid.Empty, nameof(TextResources.SelectFamilyType), false, elementTypes);
 
                     var callback = new Action(() =>
                     {
@@ -707,7 +708,7 @@ namespace TELBEZO.Hive.Cms
                 }
                 else if (response.ActiveRevitDocumentData.ElementData.AnnotationType == AnnotationType.DraftingView)
                 {
-                    TELBEZO.Hive.Cms.UI.Shared.Messages.MessageDistributor.Publish(new ShowRevitSheetViewsSelectorMessage(content.Id, Guid.Empty, "Select Dimensioning and/or Text Style Types", false, response.ElementTypes));
+                    TELBEZO.Hive.Cms.UI.Shared.Messages.MessageDistributor.Publish(new ShowRevitSheetViewsSelectorMessage(content.Id.GetValueOrDefault(), Guid.Empty, "Select Dimensioning and/or Text Style Types", false, response.ElementTypes));
                 }
             }
             catch (Exception ex)
@@ -719,7 +720,7 @@ namespace TELBEZO.Hive.Cms
             // result was already set.
             if (result != null)
             {
-                ReportContentLoaded(content.Id, result, Guid.Empty);
+                ReportContentLoaded(content.Id.GetValueOrDefault(), result, Guid.Empty);
             }
             return result;
         }

@@ -104,7 +104,7 @@ namespace TELBEZO.Hive.Cms
 				{ "ApplicationVersion", threeDigitApplicationVersion },
 				{
 					"ApplicationBuildSemanticVersion",
-					Constants.APP_SEMANTIC_VERSION ?? UI.Shared.Constants.APP_SEMANTIC_VERSION
+					Constants.APP_SEMANTIC_VERSION ?? appVersion
 				},
 				{ "HostApplicationName", hostApplication },
 				{"WindowsVersion", Util.WindowsVersionTools.GetWindowsVersion()}
@@ -185,7 +185,7 @@ namespace TELBEZO.Hive.Cms
 			var summary = $"SUMMARY:\r\n" +
 			              $"App Name: {appName}\r\n" +
 			              $"App Version: {GetThreeDigitVersion(appVersion)}\r\n" +
-			              $"Windows: {WindowsVersionTools.GetWindowsVersion()}\r\n";
+			              $"Windows: {Util.WindowsVersionTools.GetWindowsVersion()}\r\n";
 
 			summary += Util.SensitiveDataUtility.SanitizeStringContent($"Windows FQDN: {Tools.GetSystemDomainName()}\r\n");
 			summary += $"Legacy Windows User: {legacyUser.DomainName}\\{legacyUser.UserName}\r\n";

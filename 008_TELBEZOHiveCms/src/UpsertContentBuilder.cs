@@ -80,8 +80,9 @@ namespace TELBEZO.Hive.Cms
                     RevisionNote = revisionNote,
                     Name = _content.Name,
                     Properties = upsertContent.Properties,
-                    Content = upsertContent.Content,
-                    PreviewImageBytes = _uploadPreview ? _content.PreviewImageBytes : null,
+                    // The file's bytes and the preview go as the request's stream parts.
+                    File = upsertContent.Content == null ? null : new UploadFile(System.IO.Path.GetFileName(_content.FilePath), new System.IO.MemoryStream(upsertContent.Content)),
+                    Thumbnail = _uploadPreview && _content.PreviewImageBytes != null ? new UploadFile("preview.png", new System.IO.MemoryStream(_content.PreviewImageBytes)) : null,
                     IncrementRevision = _incrementRevision,
                     GenerateActivity = _generateActivity,
                     UploadRevitType = _uploadRevitType,
