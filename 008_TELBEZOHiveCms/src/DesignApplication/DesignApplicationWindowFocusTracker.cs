@@ -8,7 +8,7 @@ using System.Windows.Interop;
 using TELBEZO.Hive.Cms.Features.Cad.Views;
 using TELBEZO.Hive.Cms.Network;
 using TELBEZO.Hive.Cms.Shared.Contracts;
-using TELBEZO.Hive.Cms.UI.Shared.Constants;
+using static TELBEZO.Hive.Cms.UI.Shared.Constants;
 using TELBEZO.Hive.Cms.UI.Shared.Network;
 using TELBEZO.Shared.Features.Analytics;
 

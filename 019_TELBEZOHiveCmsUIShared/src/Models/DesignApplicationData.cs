@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using TELBEZO.Hive.Cms.UI.Shared.Services.DesignServices;
+using TELBEZO.Hive.Cms.UI.Shared.ViewModels;
 using System.Runtime.CompilerServices;
 
 
@@ -50,6 +53,32 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 		/// The folder of the program's executable.
 		/// </summary>
 		public string Directory { get; set; }
+
+		/// <summary>
+		/// The content of the authorization file the application was found with (null when it could not be read).
+		/// </summary>
+		public string Authorization { get; set; }
+
+		/// <summary>
+		/// How family previews are exported from this application.
+		/// </summary>
+		public FamilyPreviewExportMode FamilyPreviewExportMode { get; set; }
+
+		/// <summary>
+		/// The preview formats this application can export.
+		/// </summary>
+		[Newtonsoft.Json.JsonIgnore]
+		public List<ExportFormatViewModel> ExportFormatItems { get; } = new List<ExportFormatViewModel>();
+
+		/// <summary>
+		/// The modules (DLLs) of interest loaded in the application's process.
+		/// </summary>
+		public List<DesignApplicationModuleData> Modules { get; set; } = new List<DesignApplicationModuleData>();
+
+		/// <summary>
+		/// The family template files (.rft) installed for the application.
+		/// </summary>
+		public List<string> FamilyTemplates { get; set; } = new List<string>();
 
 		public DesignApplicationData()
 		{

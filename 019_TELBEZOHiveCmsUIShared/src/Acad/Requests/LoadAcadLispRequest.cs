@@ -14,7 +14,36 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
 
         #endregion
 
+        /// <summary>
+        /// The file as the add-in should read it (forward slashes); the same as FilePath.
+        /// </summary>
+        public string SrcFilePath
+        {
+            get => FilePath;
+            set => FilePath = value;
+        }
+
+        /// <summary>
+        /// The title of the AutoCAD window the routine is meant for (null: the active one).
+        /// </summary>
+        public string WindowTitle { get; set; }
+
+        /// <summary>
+        /// Whether the file is fetched again even if a copy is there.
+        /// </summary>
+        public bool ForceDownload { get; set; }
+
+        /// <summary>
+        /// Whether the commands run are written to the analytics log.
+        /// </summary>
+        public bool LogRunAutoCADCommands { get; set; }
+
         #region constructors
+        public LoadAcadLispRequest()
+        {
+            FunctionName = string.Empty;
+        }
+
         public LoadAcadLispRequest(string filePath, string funtionName, string commandString)
             : base(filePath, commandString)
         {

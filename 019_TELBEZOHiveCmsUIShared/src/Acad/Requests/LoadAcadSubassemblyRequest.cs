@@ -19,3 +19,23 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
         }
     }
 }
+
+namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
+{
+    /// <summary>
+    /// Loads the subassemblies of a downloaded .NET assembly (Civil 3D) by its path.
+    /// </summary>
+    public class LoadAcadSubAssemblyRequest : LoadAcadSubassemblyRequest
+    {
+        public LoadAcadSubAssemblyRequest()
+        {
+        }
+
+        public LoadAcadSubAssemblyRequest(string filePath)
+        {
+            FilePath = filePath;
+        }
+
+        public string FilePath { get; set; }
+    }
+}

@@ -16,6 +16,25 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
 
         public bool ReloadStyle { get; set; }
 
+        /// <summary>
+        /// Whether the user is asked to place the style's object once it is loaded.
+        /// </summary>
+        public bool StartPlacement { get; set; }
+
+        public LoadC3DStyleRequest()
+        {
+        }
+
+        /// <summary>
+        /// The styles of a downloaded file, named after the file (category left for the add-in to read from the file).
+        /// </summary>
+        public LoadC3DStyleRequest(string filePath, bool startPlacement)
+        {
+            Name = System.IO.Path.GetFileNameWithoutExtension(filePath ?? string.Empty);
+            SourceFilePath = filePath;
+            StartPlacement = startPlacement;
+        }
+
         public LoadC3DStyleRequest(string name, string filePath, AcadCategoryEnum styleCategory, bool reload)
         {
             Name = name;

@@ -30,6 +30,11 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         /// </summary>
         public List<RevitFamilyData> Families { get; set; }
 
+        /// <summary>
+        /// The element last loaded or picked in the document (null when none).
+        /// </summary>
+        public RevitElementData ElementData { get; set; }
+
         public ActiveRevitDocumentData() { }
 
         /// <summary>

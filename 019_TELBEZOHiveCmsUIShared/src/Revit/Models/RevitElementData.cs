@@ -28,6 +28,16 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public RevitCategory Category { get; set; }
 
         /// <summary>
+        /// Revit's UniqueId of the element, as a Guid (Guid.Empty when unknown).
+        /// </summary>
+        public System.Guid UniqueId { get; set; }
+
+        /// <summary>
+        /// The kind of annotation view the element is (None for model elements).
+        /// </summary>
+        public AnnotationType AnnotationType { get; set; }
+
+        /// <summary>
         ///     Default Constructor for RevitElementData
         /// </summary>
         public RevitElementData() { }

@@ -36,5 +36,16 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public string DynamoGraphName { get; set; }
 
         public string DynamoGraphPath { get; set; }
+
+        /// <summary>
+        /// The types of the loaded element the user can pick from (empty when there is no choice).
+        /// </summary>
+        public List<RevitElementData> ElementTypes { get; set; } = new List<RevitElementData>();
+
+        /// <summary>
+        /// The state of the document after the load: this result itself.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public ActiveRevitDocumentData ActiveRevitDocumentData => this;
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
 {
@@ -22,6 +23,26 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
         public bool PromptFamilyInstancePlacement { get; set; }
         public List<string> FamilyTypesToLoad { get; set; }
 
+
+        /// <summary>
+        /// The family type to place (null: let Revit ask).
+        /// </summary>
+        public IntIdName SelectedType { get; set; }
+
+        /// <summary>
+        /// Load options as JSON, passed on to Revit as they are.
+        /// </summary>
+        public string Options { get; set; } = "{}";
+
+        /// <summary>
+        /// A family file to load, named after the file.
+        /// </summary>
+        public LoadRevitFamilyRequest(string familyFilePath, bool reloadFamily, bool promptFamilyInstancePlacement, IntIdName selectedType = null)
+            : this(System.IO.Path.GetFileNameWithoutExtension(familyFilePath ?? string.Empty), familyFilePath, reloadFamily, promptFamilyInstancePlacement,
+                   selectedType?.Name != null ? new List<string> { selectedType.Name } : null)
+        {
+            SelectedType = selectedType;
+        }
 
         public LoadRevitFamilyRequest()
         {

@@ -40,6 +40,14 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
         /// Both constructors start ElementIdsToExclude as an empty list, so callers can add to it
         /// without a null check.
         /// </summary>
+        /// <summary>
+        /// All the elements of a project-element file (no element picked).
+        /// </summary>
+        public LoadRevitProjectElementRequest(string filePath, bool reloadElement, bool promptInstancePlacement)
+            : this(0, System.IO.Path.GetFileNameWithoutExtension(filePath ?? string.Empty), filePath, reloadElement, promptInstancePlacement)
+        {
+        }
+
         public LoadRevitProjectElementRequest()
         {
             ElementIdsToExclude = new List<int>();

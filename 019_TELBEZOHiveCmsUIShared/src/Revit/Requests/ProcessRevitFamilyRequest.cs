@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Net.Http;
+
 namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
 {
     /// <summary>
@@ -22,6 +25,19 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Requests
         /// </summary>
         public string Message { get; set; }
 
+
+        /// <summary>
+        /// As a form, the way the add-in's family route binds it.
+        /// </summary>
+        public FormUrlEncodedContent ToFormUrlEncodedContent()
+        {
+            return new FormUrlEncodedContent(new[]
+            {
+                new KeyValuePair<string, string>("filePath", FilePath ?? string.Empty),
+                new KeyValuePair<string, string>("generatePreviewImage", GeneratePreviewImage.ToString()),
+                new KeyValuePair<string, string>("previewGeneratorSettings", PreviewGeneratorSettings ?? string.Empty),
+            });
+        }
 
         public ProcessRevitFamilyRequest()
         {
