@@ -30,6 +30,35 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Messages
             }
         }
 
+        /// <summary>
+        /// Publishes a message that answers later (e.g. a dialog the user closes): <paramref name="onCompleted"/> runs when
+        /// the subscriber that handles it calls its Callback (ShowRevitSheetViewsSelectorMessage), or, for other messages,
+        /// once all subscribers have run.
+        /// </summary>
+        public static void Publish<T>(T message, Action<T> onCompleted)
+        {
+            if (onCompleted == null)
+            {
+                Publish(message);
+                return;
+            }
+
+            if (message is ShowRevitSheetViewsSelectorMessage selectorMessage)
+            {
+                var previous = selectorMessage.Callback;
+                selectorMessage.Callback = () =>
+                {
+                    previous?.Invoke();
+                    onCompleted(message);
+                };
+                Publish(message);
+                return;
+            }
+
+            Publish(message);
+            onCompleted(message);
+        }
+
         public static void Publish<T>(T message)
         {
             List<KeyValuePair<Type, Delegate>> subscribers;
@@ -50,6 +79,14 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Messages
     /// </summary>
     public class NotificationMessage
     {
+        /// <summary>
+        /// The same, with the buttons named by the generic DialogResult (same values as Windows Forms').
+        /// </summary>
+        public NotificationMessage(string category, string action, string title, string message, Generic.DialogResult buttons)
+            : this(category, action, title, message, (DialogResult)(int)buttons)
+        {
+        }
+
         public NotificationMessage(string category, string action, string title, string message, DialogResult buttons)
         {
             Category = category;
@@ -107,6 +144,22 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Messages
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Messages.Generic
 {
+    /// <summary>
+    /// The buttons of a notice (and the one the user pressed), for code without Windows Forms; the values are those of
+    /// System.Windows.Forms.DialogResult.
+    /// </summary>
+    public enum DialogResult
+    {
+        None = 0,
+        OK = 1,
+        Cancel = 2,
+        Abort = 3,
+        Retry = 4,
+        Ignore = 5,
+        Yes = 6,
+        No = 7
+    }
+
     /// <summary>
     /// A content was opened (of the Hive.Cms.Shared content model, kept as it is given).
     /// </summary>

@@ -18,6 +18,11 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
         /// StyleType
         /// </summary>
         public StyleType StyleType { get; set; }
+
+        /// <summary>
+        /// The name the style gets in the drawing.
+        /// </summary>
+        public string StyleName { get; set; }
         /// <summary>
         /// Category
         /// </summary>

@@ -25,6 +25,18 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         /// <summary>
         ///     Default constructor for RevitFamilyTypeData class.
         /// </summary>
+        /// <summary>
+        /// The id of the FamilySymbol in the document it was read from.
+        /// </summary>
+        public int ElementId { get; set; }
+
+        /// <summary>
+        /// The name and file of the family the type belongs to.
+        /// </summary>
+        public string ParentFamilyName { get; set; }
+
+        public string ParentFamilyPath { get; set; }
+
         public RevitFamilyTypeData()
         {
             // Parameters is get-only, so the list exists from construction on and callers can only

@@ -66,6 +66,58 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         /// <summary>
         ///     Default Constructor for RevitParameterData
         /// </summary>
+        /// <summary>
+        /// "Instance" or "Type", as the parameter belongs to instances or to the type.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string Type => IsInstance ? "Instance" : "Type";
+
+        /// <summary>
+        /// The value as Revit shows it (the same as ValueAsString).
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string ValueText => ValueAsString;
+
+        /// <summary>
+        /// The name of Revit's StorageType for StorageTypeId (None, Integer, Double, String, ElementId).
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string StorageType
+        {
+            get
+            {
+                switch (StorageTypeId)
+                {
+                    case 1: return "Integer";
+                    case 2: return "Double";
+                    case 3: return "String";
+                    case 4: return "ElementId";
+                    default: return "None";
+                }
+            }
+        }
+
+        [Newtonsoft.Json.JsonIgnore]
+        public bool IsSharedParameter => SharedParameterGuid.HasValue && SharedParameterGuid.Value != Guid.Empty;
+
+        /// <summary>
+        /// The value in Revit's internal units (the same as ValueInSystemUnit).
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public double? ValueInHostUnits => ValueInSystemUnit;
+
+        /// <summary>
+        /// The unit type of the value (the same as UnitTypeIdVersionless).
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string HostUnitsType => UnitTypeIdVersionless;
+
+        /// <summary>
+        /// The parameter type id, as text.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public string ParameterType => ParameterTypeId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
         public RevitParameterData() { }
 
         /// <summary>
