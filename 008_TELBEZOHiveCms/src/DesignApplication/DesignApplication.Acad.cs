@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.SharedProps.Acad.Models.Props;
 using TELBEZO.Hive.Cms.Shared.Acad;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
 using TELBEZO.Hive.Cms.Shared.Acad.Requests;
