@@ -451,7 +451,7 @@ namespace TELBEZO.Hive.Cms
                         }
                         // This property is added for every Acad file, whether or not the file was
                         // substituted.
-                        addPropsHelper(originalTypeNameStr.PropertyName, string.Empty, originalTypeNameStr.Value, DashboardDS._StringStorageUnitType);
+                        addPropsHelper(originalTypeNameStr.PropertyName, originalTypeNameStr.Value, 0, DashboardDS._StringStorageUnitType);
 
                         contentProps = contentPropsList.ToArray();
                      }

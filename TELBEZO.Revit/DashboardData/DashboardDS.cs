@@ -24,7 +24,7 @@ namespace TELBEZO.Revit.DashboardData
         /// <summary>
         /// The text that marks a preview file's name (name + marker + extension).
         /// </summary>
-        public const string PreviewMarker = "_PREVIEW";
+        public const string PreviewMarker = "_TELBEZOPreview";
 
         public const int _IntegerStorageUnitType = 1;
 

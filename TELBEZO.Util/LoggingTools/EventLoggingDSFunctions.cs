@@ -76,6 +76,17 @@ namespace TELBEZO.Util.LoggingTools
             AddEvent(severity.ToString(), description, details);
         }
 
+        /// <summary>
+        /// Adds an analytics event as an information event: "category|type" is the description and the
+        /// label (what the event is about) the details.
+        /// </summary>
+        /// <param name="category">The event's category (an enum of the caller's, e.g. FileUpload).</param>
+        /// <param name="eventType">What the event reports (an enum of the caller's, e.g. ContentUploaded).</param>
+        public void LogEvent(Enum category, Enum eventType, string label)
+        {
+            AddEvent(SeverityLevel.Information, $"{category}|{eventType}", label);
+        }
+
         private void AddEvent(string severity, string description, string details)
         {
             DateTime now = DateTime.Now;

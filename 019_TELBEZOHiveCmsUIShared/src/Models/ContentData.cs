@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Windows.Media.Imaging;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Models
@@ -24,6 +26,18 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 		private byte[] _fileBytes;
 
 		private byte[] _previewImageBytes;
+
+		private ContentType _contentType;
+
+		private string _localPath;
+
+		private string _pathOfPreviewOverride;
+
+		private BitmapSource _previewImageOverride;
+
+		private ContentCategory _category;
+
+		private ContentProperty[] _contentProperties;
 
 		/// <summary>
 		/// Readonly and set by every constructor, so Properties is never null. Callers add items to
@@ -71,6 +85,66 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 		{
 			get { return _previewImageBytes; }
 			set { _previewImageBytes = value; }
+		}
+
+		/// <summary>
+		/// The design application the content belongs to (Revit or Acad); Unknown until set. The Revit
+		/// and AutoCAD data classes set it in their constructors.
+		/// </summary>
+		public ContentType ContentType
+		{
+			get { return _contentType; }
+			set { _contentType = value; }
+		}
+
+		/// <summary>
+		/// Where the file is on this machine: the path set, else FilePath.
+		/// </summary>
+		public string LocalPath
+		{
+			get { return _localPath ?? _filePath; }
+			set { _localPath = value; }
+		}
+
+		/// <summary>
+		/// An image file to upload as the preview instead of the one made from the content; null for
+		/// none.
+		/// </summary>
+		public string PathOfPreviewOverride
+		{
+			get { return _pathOfPreviewOverride; }
+			set { _pathOfPreviewOverride = value; }
+		}
+
+		/// <summary>
+		/// An image to upload as the preview instead of the one made from the content; null for none.
+		/// Kept in memory only: it is not serialized.
+		/// </summary>
+		[Newtonsoft.Json.JsonIgnore]
+		public BitmapSource PreviewImageOverride
+		{
+			get { return _previewImageOverride; }
+			set { _previewImageOverride = value; }
+		}
+
+		/// <summary>
+		/// The category the user filed the content under, with its type and filter values; null when
+		/// none was chosen.
+		/// </summary>
+		public ContentCategory Category
+		{
+			get { return _category; }
+			set { _category = value; }
+		}
+
+		/// <summary>
+		/// The properties to upload with the content (type parameters, AutoCAD properties); null
+		/// until set.
+		/// </summary>
+		public ContentProperty[] ContentProperties
+		{
+			get { return _contentProperties; }
+			set { _contentProperties = value; }
 		}
 
 		/// <summary>

@@ -1,3 +1,5 @@
+using TELBEZO.Hive.Cms.Shared.Revit.Enums;
+
 namespace TELBEZO.Hive.Cms.Shared.Revit.Models
 {
     /// <summary>
@@ -39,6 +41,12 @@ namespace TELBEZO.Hive.Cms.Shared.Revit.Models
         /// The parameter type; "NONE" for a shared parameter kept out of the upload.
         /// </summary>
         public string ParameterType { get; set; }
+
+        /// <summary>
+        /// Where a shared parameter stands with respect to the shared parameter file's groups;
+        /// Standard unless said.
+        /// </summary>
+        public ParameterState ParameterState { get; set; }
 
         public RevitParameter()
         {

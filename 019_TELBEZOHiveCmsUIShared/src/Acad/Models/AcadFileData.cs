@@ -21,12 +21,20 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
         public DisplayUnit DisplayUnit { get; set; }
 
         /// <summary>
+        /// What the add-in read of the file: its category and the insert data of the one kind of
+        /// content it holds. Never null from either constructor.
+        /// </summary>
+        public AcadData AcadData { get; set; }
+
+        /// <summary>
         /// Parameterless constructor for object initializers and serializers; it still creates
         /// Properties.
         /// </summary>
         public AcadFileData()
         {
             Properties = new List<ContentProperty>();
+            AcadData = new AcadData();
+            ContentType = ContentType.Acad;
         }
 
         /// <summary>
@@ -53,6 +61,8 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
             previewImageBytes)
         {
             Properties = new List<ContentProperty>();
+            AcadData = new AcadData();
+            ContentType = ContentType.Acad;
             Instructions = instructions;
             DisplayUnit = displayUnit;
             AcadVersion = acadVersion;

@@ -24,9 +24,9 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
         /// </summary>
         public string StyleName { get; set; }
         /// <summary>
-        /// Category
+        /// Category (the style's AutoCAD category; it hides the content category of ContentData)
         /// </summary>
-        public AcadCategoryEnum Category { get; set; }
+        public new AcadCategoryEnum Category { get; set; }
         /// <summary>
         /// DisplayUnit
         /// </summary>

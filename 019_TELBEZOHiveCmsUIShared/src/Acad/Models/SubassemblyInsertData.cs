@@ -38,6 +38,26 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
         /// PreviewImage
         /// </summary>
         public byte[] PreviewImage { get; set; }
+        /// <summary>
+        /// SubAssemblyProps (the subassembly's properties to upload with it)
+        /// </summary>
+        public IList<SubassemblyParams> SubAssemblyProps { get; set; }
+        /// <summary>
+        /// BandBasedPropsDictionary (band-based properties to upload with it, by name)
+        /// </summary>
+        public Dictionary<string, string> BandBasedPropsDictionary { get; set; }
+        /// <summary>
+        /// FaceBasedPropsDictionary (face-based properties to upload with it, by name)
+        /// </summary>
+        public Dictionary<string, string> FaceBasedPropsDictionary { get; set; }
+        /// <summary>
+        /// PointBasedPropsDictionary (point-based properties to upload with it, by name)
+        /// </summary>
+        public Dictionary<string, string> PointBasedPropsDictionary { get; set; }
+        /// <summary>
+        /// CardPointPropsDictionary (card-point properties to upload with it, by name)
+        /// </summary>
+        public Dictionary<string, string> CardPointPropsDictionary { get; set; }
         #endregion
 
         #region public methods

@@ -15,7 +15,10 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public int RevitVersion { get; set; }
         public int RevitCategoryId { get; set; }
 
-        public RevitContentData() { }
+        public RevitContentData()
+        {
+            this.ContentType = ContentType.Revit;
+        }
 
         /// <summary>
         /// The first seven arguments go unchanged to the ContentData constructor, and the last
@@ -24,6 +27,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public RevitContentData(string name, string filePath, long fileSizeInBytes, DateTime fileCreatedAt, DateTime fileModifiedAt, byte[] fileBytes, byte[] previewImageBytes, DisplayUnit displayUnit, int revitVersion, int revitCategoryId)
             : base( name, filePath, fileSizeInBytes, fileCreatedAt, fileModifiedAt, fileBytes, previewImageBytes )
         {
+            this.ContentType = ContentType.Revit;
             this.DisplayUnit = displayUnit;
             this.RevitVersion = revitVersion;
             this.RevitCategoryId = revitCategoryId;

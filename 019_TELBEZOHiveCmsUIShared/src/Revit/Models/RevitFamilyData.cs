@@ -33,6 +33,22 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         public List<RevitFamilyTypeData> RevitFamilyTypes { get; }
 
         /// <summary>
+        ///     The model the dashboard had current when the family was uploaded.
+        /// </summary>
+        public string DashboardCurrentModel { get; set; }
+
+        /// <summary>
+        ///     All the models of the dashboard when the family was uploaded.
+        /// </summary>
+        public List<string> DashboardAllModels { get; set; }
+
+        /// <summary>
+        ///     The family's types with all their parameters, including shared parameters outside the
+        ///     shared parameter file's groups (see <see cref="RevitParameter.ParameterState"/>).
+        /// </summary>
+        public List<RevitFamilyType> AllUnknowns { get; }
+
+        /// <summary>
         ///     Default constructor for RevitFamilyData class.
         /// </summary>
         public RevitFamilyData()
@@ -40,6 +56,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
             // The type list is get-only, so a constructor is the only place it can be created.
             // Every constructor must create it, or callers adding types would hit a null list.
             RevitFamilyTypes = new List<RevitFamilyTypeData>();
+            AllUnknowns = new List<RevitFamilyType>();
         }
 
         /// <summary>
@@ -68,6 +85,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
             // too. TypeCatalogFileBytes may be null when the family has no type catalog, because
             // nothing here checks it.
             RevitFamilyTypes    = new List<RevitFamilyTypeData>();
+            AllUnknowns         = new List<RevitFamilyType>();
             TypeCatalogFileBytes = typeCatalogFileBytes;
             // The host type is stored only here. The base constructor receives every other
             // argument except the type catalog bytes.

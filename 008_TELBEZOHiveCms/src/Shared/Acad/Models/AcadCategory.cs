@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using TELBEZO.Hive.Cms.Shared.Acad.Enums;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.Shared.Acad.Models
 {
@@ -27,5 +29,10 @@ namespace TELBEZO.Hive.Cms.Shared.Acad.Models
         public bool IsSelected { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// The types of the category, by id and name; empty until set.
+        /// </summary>
+        public List<IntIdName> Types { get; set; } = new List<IntIdName>();
     }
 }
