@@ -5,6 +5,7 @@ using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
@@ -168,13 +169,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// POSTs the body as JSON (no body when null) to a route of the design program's web API
         /// and returns the response once its status is checked; the caller disposes it.
         /// </summary>
-        protected async Task<HttpResponseMessage> Post(string endpoint, object body)
+        protected async Task<HttpResponseMessage> Post(string endpoint, object body, CancellationToken cancellationToken = default(CancellationToken))
         {
             HttpContent content = body == null
                 ? null
                 : new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
-            var response = await operationHttpClient.PostAsync(GetUrl(endpoint), content);
+            var response = await operationHttpClient.PostAsync(GetUrl(endpoint), content, cancellationToken);
             try
             {
                 ValidateResponseSuccess(response);
@@ -190,9 +191,9 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// <summary>
         /// POSTs the body as JSON and reads the JSON answer as T.
         /// </summary>
-        protected async Task<T> Post<T>(string endpoint, object body)
+        protected async Task<T> Post<T>(string endpoint, object body, CancellationToken cancellationToken = default(CancellationToken))
         {
-            using (var response = await Post(endpoint, body))
+            using (var response = await Post(endpoint, body, cancellationToken))
             {
                 return await ReadAsync<T>(response);
             }
@@ -201,9 +202,9 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// <summary>
         /// GETs a route of the design program's web API and reads the JSON answer as T.
         /// </summary>
-        protected async Task<T> Get<T>(string endpoint)
+        protected async Task<T> Get<T>(string endpoint, CancellationToken cancellationToken = default(CancellationToken))
         {
-            using (var response = await operationHttpClient.GetAsync(GetUrl(endpoint)))
+            using (var response = await operationHttpClient.GetAsync(GetUrl(endpoint), cancellationToken))
             {
                 ValidateResponseSuccess(response);
                 return await ReadAsync<T>(response);

@@ -24,7 +24,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
     /// <summary>
     /// Revit media provider.
     /// </summary>
-    public class RevitDesignApplication : DesignApplication
+    public partial class RevitDesignApplication : DesignApplication
     {
         /// <summary>
         /// The Dynamo graph extension: such a file is loaded from where it is, not from the

@@ -14,7 +14,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// Chooses which views of a sheet to load, either every view that passes the name filter or
     /// only the ticked ones, and records the chosen name on each viewport.
     /// </summary>
-    public class RevitSheetViewsSelectorViewModel : ViewModelBase, IRevitSheetViewsSelectorViewModel
+    public partial class RevitSheetViewsSelectorViewModel : ViewModelBase, IRevitSheetViewsSelectorViewModel
     {
         private readonly int _revitVersion;
         private readonly IApplicationState _app;
