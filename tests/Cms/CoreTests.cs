@@ -10,6 +10,7 @@ using TELBEZO.Hive.Cms.Shared.Revit.Requests;
 using TELBEZO.Hive.Cms.Shared.Revit.Responses;
 using TELBEZO.Client.Shared;
 using TELBEZO.Hive.Cms.Shared.Requests;
+using TELBEZO.Hive.Cms.Shared;
 using Xunit;
 
 namespace Program.Tests.Cms
