@@ -43,8 +43,64 @@ namespace Program.Tests.Cms
                 => Task.FromResult<DownloadRevitFamilyResponse>(null);
         }
 
-        private static ApplicationState NewState()
-            => new ApplicationState(new Logger(), null, null, new DialogPresenter(), null, new EventHub());
+        /// <summary>
+        /// The application state that the content file provider reads: the repository, the message
+        /// service, the log and the downloads window. ApplicationState itself needs a dialog presenter,
+        /// and every IDialogPresenter names WPF's Window (SelectFiles), which Mono can't load.
+        /// </summary>
+        private class RepositoryState : IApplicationState
+        {
+            public readonly List<string> Messages = new List<string>();
+
+            public RepositoryState(IRepositoryApi repositoryApi)
+            {
+                RepositoryApi = repositoryApi;
+                MessageService = new MessageRecorder(Messages);
+            }
+
+            private class MessageRecorder : IMessageService
+            {
+                private readonly List<string> _messages;
+                public MessageRecorder(List<string> messages) { _messages = messages; }
+                public void Show(string title, string message) => _messages.Add(title + ": " + message);
+            }
+
+            public IRepositoryApi RepositoryApi { get; }
+            public IMessageService MessageService { get; }
+            public DownloadsProgressWindow DownloadsProgressWindow { get; } = new DownloadsProgressWindow();
+            public void LogError(string message, Exception exception = null) => Messages.Add(message);
+            public void AddProcessedDirectoryTarget(string directoryPath) { }
+
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+            public event EventHandler OnSignIn { add { } remove { } }
+            public event EventHandler OnSignOut { add { } remove { } }
+            public TELBEZO.Hive.Cms.Models.ActiveUser ActiveUser => null;
+            public TELBEZO.Hive.Cms.Models.ActiveView ActiveView { get; set; }
+            public IDialogPresenter DialogPresenter => null;
+            public IEventHub EventHub => null;
+            public IExceptionHandler ExceptionHandler => null;
+            public bool IsBusy { get; set; }
+            public ILogger Logger => null;
+            public string Name => "HIVE CMS";
+            public AppSettings Settings => null;
+            public HiveCmsUris Uris => null;
+            public TELBEZO.Hive.Cms.ViewModels.ISearchBarViewModel SearchBarViewModel { get; set; }
+            public TELBEZO.Hive.Cms.Clients.IHiveCmsClient Client => null;
+            public TELBEZO.Hive.Cms.Cache.ICacheManager Cache => null;
+            public Version Version => null;
+            public string Environment { get; set; }
+            public Task EndSessionAsync() => Task.CompletedTask;
+            public void StartSession(AppSettings settings, TELBEZO.Hive.Cms.Models.ActiveUser activeUser, HiveCmsUris uris) { }
+            public int AccountType { get; set; }
+            public TELBEZO.Hive.Cms.Models.ActiveUser CurrentUser => null;
+            public string ToolRootPath => null;
+            public string CloudToolRootPath => null;
+            public string CurrentModel => null;
+            public IEnumerable<string> ModelDataCollection => null;
+            public UserSettings UserSettings => null;
+            public SelectedRevitDocumentData SelectedRevitDocumentData => null;
+            public HttpClients HttpClients => null;
+        }
 
         [Fact]
         public void RangeCollection_AddRange_RemoveRange_Reset_RaiseOneNotificationEach()
@@ -59,7 +115,7 @@ namespace Program.Tests.Cms
             collection.Reset(new[] { 9 });
 
             Assert.Equal(new[] { 9 }, collection.ToArray());
-            Assert.Equal(new[] { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Reset }, actions);
+            Assert.Equal(new List<NotifyCollectionChangedAction> { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Reset }, actions);
         }
 
         [Fact]
@@ -78,12 +134,13 @@ namespace Program.Tests.Cms
         }
 
         // Job #13/#12: the upload's metadata is read from the file (name, folder, size, dates).
-        [Fact]
+        // The builder takes the drive as the text before the first backslash of the full path;
+        // under MONO_IOMAP=all Mono turns every backslash of a path into a slash, so the builder
+        // throws for any file there.
+        [WindowsFact("UpsertContentBuilder takes the drive before the first backslash of the full path, which Mono's paths never hold")]
         public void UpsertContentBuilder_ReadsTheFilesProperties()
         {
-            // The builder takes the drive as the text before the first backslash; here (no drive
-            // letters) a folder whose name holds one stands for it.
-            var folder = Path.Combine(_folder, @"drive\library");
+            var folder = Path.Combine(_folder, "library");
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, "Desk.rfa");
             File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
@@ -92,7 +149,8 @@ namespace Program.Tests.Cms
             var properties = upsert.Properties.ToDictionary(p => p.Key, p => p.Value);
 
             Assert.Equal("Desk.rfa", properties["Filename"]);
-            Assert.Equal(Path.Combine(_folder, "drive"), properties["Drive"]);
+            Assert.Equal(Path.GetPathRoot(path).TrimEnd('\\'), properties["Drive"]);
+            Assert.Equal(folder, properties["Folder"]);
             Assert.Equal(".rfa", properties["FileExtension"]);
             Assert.Equal("5", properties["FileSize"]);
             Assert.Equal(File.GetLastWriteTime(path).ToString("u"), properties["Dwg.DateModified"]);
@@ -107,8 +165,7 @@ namespace Program.Tests.Cms
             var repository = new FilesRepository();
             var fileId = Guid.NewGuid();
             repository.Files[fileId] = new byte[] { 7, 8, 9 };
-            var state = NewState();
-            state.RepositoryApi = repository;
+            var state = new RepositoryState(repository);
 
             var provider = new ContentFileProvider(state);
             var name = "CoreTests_" + Guid.NewGuid().ToString("N") + ".dwg";
@@ -116,6 +173,7 @@ namespace Program.Tests.Cms
 
             try
             {
+                Assert.Empty(state.Messages);
                 Assert.False(result.Item2);
                 Assert.Equal(Path.Combine(Path.GetTempPath(), Path.GetFileName(@"folder\" + name)), result.Item1);
                 Assert.Equal(new byte[] { 7, 8, 9 }, File.ReadAllBytes(result.Item1));
@@ -126,8 +184,12 @@ namespace Program.Tests.Cms
             }
         }
 
+        // FeedbackBuilder.Build takes the screenshot as a WPF BitmapImage and encodes it with WPF's
+        // JpegBitmapEncoder: Mono compiles neither Build nor its callers, even without a screenshot.
+        private const string FeedbackNeedsWpf = "FeedbackBuilder.Build names WPF's BitmapImage and JpegBitmapEncoder (the screenshot), which Mono lacks";
+
         // Job #25: feedback carries the given attachments as base64, skipping missing and oversize files.
-        [Fact]
+        [WindowsFact(FeedbackNeedsWpf)]
         public void FeedbackBuilder_AttachesFilesAsBase64()
         {
             var small = Path.Combine(_folder, "small.txt");
@@ -146,7 +208,7 @@ namespace Program.Tests.Cms
         }
 
         // Job #25: the log file written by the logger goes along with a bug report.
-        [Fact]
+        [WindowsFact(FeedbackNeedsWpf)]
         public void FeedbackBuilder_BugReportCarriesTheLogFile()
         {
             var logger = new Logger();
