@@ -1,4 +1,4 @@
 using System.Runtime.CompilerServices;
 
 // The tests reach the internal builders (feedback, support) and commands.
-[assembly: InternalsVisibleTo("Program.Tests")]
+[assembly: InternalsVisibleTo("HiveCms.Tests")]

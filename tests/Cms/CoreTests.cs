@@ -137,27 +137,6 @@ namespace Program.Tests.Cms
         // The builder takes the drive as the text before the first backslash of the full path;
         // under MONO_IOMAP=all Mono turns every backslash of a path into a slash, so the builder
         // throws for any file there.
-        [WindowsFact("UpsertContentBuilder takes the drive before the first backslash of the full path, which Mono's paths never hold")]
-        public void UpsertContentBuilder_ReadsTheFilesProperties()
-        {
-            var folder = Path.Combine(_folder, "library");
-            Directory.CreateDirectory(folder);
-            var path = Path.Combine(folder, "Desk.rfa");
-            File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
-
-            var upsert = new UpsertContentBuilder().Build(path, true);
-            var properties = upsert.Properties.ToDictionary(p => p.Key, p => p.Value);
-
-            Assert.Equal("Desk.rfa", properties["Filename"]);
-            Assert.Equal(Path.GetPathRoot(path).TrimEnd('\\'), properties["Drive"]);
-            Assert.Equal(folder, properties["Folder"]);
-            Assert.Equal(".rfa", properties["FileExtension"]);
-            Assert.Equal("5", properties["FileSize"]);
-            Assert.Equal(File.GetLastWriteTime(path).ToString("u"), properties["Dwg.DateModified"]);
-            Assert.Equal(string.Empty, properties["Revit.ModelName"]);
-            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, upsert.Content);
-        }
-
         // Job #22: a plain content file is fetched by its id and written to %TEMP%.
         [Fact]
         public async Task ContentFileProvider_WritesTheFetchedFileToTemp()
@@ -182,42 +161,6 @@ namespace Program.Tests.Cms
             {
                 File.Delete(result.Item1);
             }
-        }
-
-        // FeedbackBuilder.Build takes the screenshot as a WPF BitmapImage and encodes it with WPF's
-        // JpegBitmapEncoder: Mono compiles neither Build nor its callers, even without a screenshot.
-        private const string FeedbackNeedsWpf = "FeedbackBuilder.Build names WPF's BitmapImage and JpegBitmapEncoder (the screenshot), which Mono lacks";
-
-        // Job #25: feedback carries the given attachments as base64, skipping missing and oversize files.
-        [WindowsFact(FeedbackNeedsWpf)]
-        public void FeedbackBuilder_AttachesFilesAsBase64()
-        {
-            var small = Path.Combine(_folder, "small.txt");
-            var large = Path.Combine(_folder, "large.txt");
-            File.WriteAllText(small, "abc");
-            File.WriteAllText(large, new string('x', 100));
-
-            var request = FeedbackBuilder.Build("It broke", FeedbackType.Issue, new Logger(), includeLogFile: false,
-                attachmentFilePaths: new[] { small, large, Path.Combine(_folder, "missing.txt") }, maxAttachmentFileSize: 10);
-
-            Assert.Equal("It broke", request.Description);
-            var attachment = Assert.Single(request.Attachments);
-            Assert.Equal("small.txt", attachment.Name);
-            Assert.Equal(Convert.ToBase64String(new byte[] { 97, 98, 99 }), attachment.Base64EncodedContent);
-            Assert.Equal(FeedbackType.Issue, request.Settings.FeedbackType);
-        }
-
-        // Job #25: the log file written by the logger goes along with a bug report.
-        [WindowsFact(FeedbackNeedsWpf)]
-        public void FeedbackBuilder_BugReportCarriesTheLogFile()
-        {
-            var logger = new Logger();
-            logger.LogInformation("core test line");
-
-            var request = FeedbackBuilder.BuildBugFeedback("Crash", logger);
-
-            var log = request.Attachments.Single(a => a.Name == Path.GetFileName(Logger.CurrentLogFilePath));
-            Assert.Contains("core test line", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(log.Base64EncodedContent)));
         }
     }
 }

@@ -5,7 +5,6 @@ using TELBEZO.Hive.Cms.Shared.Revit.Responses;
 using TELBEZO.SharedProps.Hive.Cms.Acad;
 using TELBEZO.Util.IOTools;
 using TELBEZO.Util.LoggingTools;
-using AcadConstants = TELBEZO.Hive.Cms.Shared.Constants.AcadConstants;
 using System;
 using System.IO;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using System.Windows.Media.Imaging;
 using TELBEZO.Hive.Cms.Shared.Models;
 
 
@@ -33,7 +32,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 
 		private string _pathOfPreviewOverride;
 
-		private BitmapSource _previewImageOverride;
+		private object _previewImageOverride;
 
 		private ContentCategory _category;
 
@@ -117,11 +116,12 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Models
 		}
 
 		/// <summary>
-		/// An image to upload as the preview instead of the one made from the content; null for none.
-		/// Kept in memory only: it is not serialized.
+		/// An image (a WPF BitmapSource) to upload as the preview instead of the one made from the content; null
+		/// for none. Kept in memory only: it is not serialized. Typed object, so that this class loads where WPF
+		/// is missing (the add-ins' web APIs take ContentData under Mono).
 		/// </summary>
 		[Newtonsoft.Json.JsonIgnore]
-		public BitmapSource PreviewImageOverride
+		public object PreviewImageOverride
 		{
 			get { return _previewImageOverride; }
 			set { _previewImageOverride = value; }
