@@ -46,6 +46,9 @@ namespace TELBEZO.Hive.Cms
                 path = await GetDownloadedContentFilePathAsync(contentFile);
             }
 
+            // Where the file now lies on this computer, for the callers that read the content file's path.
+            if (!string.IsNullOrEmpty(path)) contentFile.AbsolutePath = path;
+
             // The flag reports which path produced the result: true means the metadata file of a
             // family download, false a plain content file.
             return new Tuple<string, bool>(path, contentFile.Rfa);

@@ -90,7 +90,9 @@ namespace TELBEZO.Hive.Cms
                     UpdateExistingContent = updateExistingContent
                 };
 
-                var content = await _client.Contents.UpsertAsync(request, false);
+                // The stream form, the only one that sends the request itself (organization, libraries, tags, note,
+                // properties) beside the file.
+                var content = await _client.Contents.UpsertAsync(request, true);
                 response.ResponseType = content == null
                     ? TELBEZO.Hive.Cms.Shared.Responses.ResponseType.NoResponse
                     : updateExistingContent ? TELBEZO.Hive.Cms.Shared.Responses.ResponseType.UpdatedContent : TELBEZO.Hive.Cms.Shared.Responses.ResponseType.NewContent;
