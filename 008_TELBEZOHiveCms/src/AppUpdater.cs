@@ -151,6 +151,9 @@ namespace TELBEZO.Hive.Cms {
         }
 
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e) {
+            if ( e.Error != null || e.Cancelled ) {
+                return; // a failed download has no installer to run; UpdateAsync throws its error
+            }
             // Show Progress
             if ( _progressViewModel != null ) {
                 _progressViewModel.Message = "Installing...";

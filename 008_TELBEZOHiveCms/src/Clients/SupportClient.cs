@@ -52,7 +52,7 @@ namespace TELBEZO.Hive.Cms.Clients
 
             // The URL is rebuilt from scratch on every call, so values from an earlier submission
             // never carry over into this one.
-            _supportBaseUrl = $"https://supportcenter.example/submitfeedback.aspx?";
+            _supportBaseUrl = Properties.Settings.Default.SUPPORT_CENTER_ADDRESS;
             // Each product flag is 1 only when the product key matches its literal exactly, so an
             // unrecognised key sends 0 for every product flag.
             _supportBaseUrl += $"ConstructionSpecifications={(productKey == "cms" ? 1 : 0)}";

@@ -23,5 +23,12 @@ namespace TELBEZO.Hive.Cms.Properties
         [System.Configuration.ApplicationScopedSetting]
         [System.Configuration.DefaultSettingValue("http://127.0.0.1:5380/")]
         public string HIVE_CMS_SERVER_ADDRESS => (string)this[nameof(HIVE_CMS_SERVER_ADDRESS)];
+
+        /// <summary>
+        /// The support centre's ticket address, to which the ticket's fields are appended as a query.
+        /// </summary>
+        [System.Configuration.ApplicationScopedSetting]
+        [System.Configuration.DefaultSettingValue("https://supportcenter.example/submitfeedback.aspx?")]
+        public string SUPPORT_CENTER_ADDRESS => (string)this[nameof(SUPPORT_CENTER_ADDRESS)];
     }
 }
