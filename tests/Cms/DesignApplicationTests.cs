@@ -36,11 +36,11 @@ namespace Program.Tests.Cms
         [Fact]
         public async Task Availability_is_true_when_the_alive_route_answers()
         {
-            using (var api = new LocalApi((path, body) => path == "/hivecms/json/alive" ? (200, "true") : (404, "")))
+            using (var api = new LocalApi((path, body) => path == "/api/design-application/available" ? (200, "true") : (404, "")))
             using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
             {
                 Assert.True(await proxy.IsAvailableAsync());
-                Assert.Contains("/hivecms/json/alive", api.Requests);
+                Assert.Contains("/api/design-application/available", api.Requests);
             }
         }
 

@@ -271,7 +271,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
             // Uses the 2000 ms timeout set in the constructor; a timeout or connection failure
             // throws out of this method instead of returning false.
-            var response = await httpClient.GetAsync(new Uri(apiBaseUri + "hivecms/json/alive"));
+            var response = await httpClient.GetAsync(new Uri(apiBaseUri + "api/design-application/available"));
             if (!response.IsSuccessStatusCode)
                 return false;
 

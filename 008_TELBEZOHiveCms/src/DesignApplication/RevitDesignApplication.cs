@@ -41,6 +41,11 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         {
         }
 
+        /// <summary>
+        /// A body for the add-in's [FromBody] parameters: the value as JSON.
+        /// </summary>
+        private static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json");
+
         private static bool isDynamoScript(string filePath)
         {
             return !string.IsNullOrEmpty(filePath)
@@ -57,15 +62,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 LoadOptions = request.Options,
             };
 
-            var url = "/api/files/openfile";
+            var url = FamilyLoadRoute;
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", isDynamoScript(request.FilePath)? request.FilePath : loadData.GetLocalFilePath()),
-                new KeyValuePair<string, string>("family", "true"),
-                new KeyValuePair<string, string>("overwriteIfExists", "true")
-            });
+            // The request as the add-in takes it (LoadRevitFamilyRequest), with the family's local path.
+            var body = JObject.FromObject(request);
+            body["FamilyFilePath"] = body["FilePath"] = isDynamoScript(request.FilePath) ? request.FilePath : loadData.GetLocalFilePath();
+            var formContent = Json(body);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -80,32 +83,32 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
         internal async Task<DisplayUnit> GetUnitsAsync(string filePath)
         {
-            // The file path is Base64Url-encoded so that slashes and colons in it can travel as
-            // one URL segment. Unlike the other calls, this relative link is not passed through
-            // GetUrl.
-            var link = $"/api/file/{Base64Url.EncodeString(filePath)}/units";
+            // The file path travels escaped in the query string.
+            var link = GetUrl($"api/revit/documents/unit?filePath={Uri.EscapeDataString(filePath)}");
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.GetAsync(link)))
             {
                 response.EnsureSuccessStatusCode();
 
-                var result = await response.Content.ReadAsAsync<RevitUnitsResult>();
-                return result.DisplayUnit;
+                return await response.Content.ReadAsAsync<DisplayUnit>();
             }
         }
 
         internal async Task<bool> CheckIfFamilyIsLoadedAsync(string familyName)
         {
-            var data = await GetActiveDocumentAsync();
-
-            // The name match is exact and case-sensitive. A fresh document query is made on every
-            // call.
-            return data.Families.Any(f => f.Name == familyName);
+            // The add-in answers whether the active document has a family of this name (the active
+            // document's data does not list its families). A fresh query is made on every call.
+            var link = GetUrl($"api/revit/families/loaded?familyName={Uri.EscapeDataString(familyName)}");
+            using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.GetAsync(link)))
+            {
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadAsAsync<bool>();
+            }
         }
 
         internal async Task<ActiveRevitDocumentData> GetActiveDocumentAsync()
         {
-            var url = $"/api/activedocument";
+            var url = "api/revit/documents/active";
             var link = GetUrl(url);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.GetAsync(link)))
@@ -128,10 +131,9 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 PreviewGeneratorSettings = previewGeneratorSettings
             };
 
-            // The response is not disposed here because its content is read after validation. It
-            // is posted to HiveUrl.RevitFamily rather than to a link from GetUrl.
+            // The response is not disposed here because its content is read after validation.
             var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync(
-                                (accessTokenClient) => accessTokenClient.PostAsync(HiveUrl.RevitFamily, processRevitFamilyRequest.ToFormUrlEncodedContent()));
+                                (accessTokenClient) => accessTokenClient.PostAsync(GetUrl(HiveUrl.RevitFamily), Json(processRevitFamilyRequest)));
 
             ValidateResponseSuccess(response);
 
@@ -142,16 +144,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
         internal async Task OpenProjectAsync(OpenRevitProjectFileRequest request)
         {
-            var url = $"/api/files/openproject";
+            var url = "api/revit/projects/open";
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", request.FilePath),
-                new KeyValuePair<string, string>("displayName", request.DisplayName),
-                new KeyValuePair<string, string>("isRFA", request.IsRFA.ToString()),
-                new KeyValuePair<string, string>("detachFromCentral", request.DetachFromCentral.ToString()),
-            });
+            var formContent = Json(request);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -162,7 +158,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
         internal async Task<IEnumerable<RevitElementData>> GetProjectElementsAsync()
         {
-            var url = $"/api/activedocument/elements";
+            var url = "api/revit/projects/elements";
             var link = GetUrl(url);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.GetAsync(link)))
@@ -170,16 +166,14 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 if (response.IsSuccessStatusCode == false)
                     throw new Exception("Failed to retrieve document elements from Revit.");
 
-                var result = await response.Content.ReadAsAsync<RevitActiveDocumentElements>();
-
-                return result.Elements;
+                return await response.Content.ReadAsAsync<List<RevitElementData>>();
             }
         }
 
         internal async Task<RevitProjectElementData> ProcessProjectElementAsync(ProcessRevitProjectElementRequest request)
         {
             var revitProjectElement = new RevitProjectElementData();
-            var url = $"/api/activedocument/elements/{request.ElementId}/image";
+            var url = "api/revit/projects/elements/process";
             // The URL is built outside the delegate and the form content inside it. Each
             // invocation by the handler therefore posts new content rather than a content object
             // that was already sent.
@@ -196,14 +190,8 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                     NullValueHandling = NullValueHandling.Ignore,
                 };
 
-                var data = new FormUrlEncodedContent(new[]
-                {
-                    new KeyValuePair<string, string>("processSubelements", request.ProcessSubelements.ToString()),
-                    new KeyValuePair<string, string>("renderViewWidth", request.RenderViewWidth.ToString()),
-                    new KeyValuePair<string, string>("renderViewHeight", request.RenderViewHeight.ToString()),
-                    new KeyValuePair<string, string>("renderStyle", request.RenderStyle.ToString()),
-                    new KeyValuePair<string, string>("viewSettings", Util.JsonConvertWrapper.SerializeObject(imageData.ViewSettings, serializationSettings)),
-                });
+                // The request as the add-in takes it (ProcessRevitProjectElementRequest), view settings included.
+                var data = new StringContent(Util.JsonConvertWrapper.SerializeObject(request, serializationSettings), System.Text.Encoding.UTF8, "application/json");
 
                 var result = await accessTokenClient.PostAsync(link, data);
                 return result;
@@ -225,16 +213,11 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 Request = new LoadRevitProjectElementRequest() { FilePath = dynamoScriptPath },
             };
 
-            var url = "/api/files/openfile";
+            var url = DocumentLoadDynamoScriptRoute;
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", dynamoScriptPath),
-                new KeyValuePair<string, string>("projectElement", "true"),
-                new KeyValuePair<string, string>("dynamoScriptPath", loadData.GetLocalFilePath()),
-                new KeyValuePair<string, string>("overwriteIfExists", "true")
-            });
+            // The add-in takes the path of the script to run (a JSON string).
+            var formContent = Json(loadData.GetLocalFilePath());
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -268,15 +251,11 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// <param name="contentFilePath">The file path to open.</param>
         internal async Task OpenFileAsync(string contentFilePath)
         {
-            // This calls openfile2, a separate endpoint from openfile, and sends only the path,
-            // with no family or project-element flags.
-            var url = "/api/files/openfile2";
+            // This sends only the path (a JSON string), with no family or project-element flags.
+            var url = DocumentOpenRoute;
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", contentFilePath)
-            });
+            var formContent = Json(contentFilePath);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -292,13 +271,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         internal async Task OpenFileWithExtEventAsync(string contentFilePath)
         {
             // This posts the same form as OpenFileAsync, but to the external-event endpoint.
-            var url = "/api/files/openfile-withextevent";
+            var url = "api/revit/documents/openexternal";
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", contentFilePath)
-            });
+            var formContent = Json(contentFilePath);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -309,19 +285,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
         internal async Task<RevitLoadProjectElementResult> LoadProjectElementAsync(LoadRevitProjectElementRequest request)
         {
-            var url = "/api/files/openfile";
+            var url = ProjectElementLoadRoute;
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", request.FilePath),
-                new KeyValuePair<string, string>("projectElement", "true"),
-                new KeyValuePair<string, string>("overwriteIfExists", "true"),
-                new KeyValuePair<string, string>("renderViewWidth", request.RenderViewWidth.ToString()),
-                new KeyValuePair<string, string>("renderViewHeight", request.RenderViewHeight.ToString()),
-                new KeyValuePair<string, string>("renderStyle", request.RenderStyle.ToString()),
-                new KeyValuePair<string, string>("viewSettings", JsonConvert.SerializeObject(request.ViewSettings)),
-            });
+            var formContent = Json(request);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -366,13 +333,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// </summary>
         internal async Task OpenTemplateAsync(string revitTemplateFilePath)
         {
-            var url = "/api/files/opentemplate";
+            var url = "api/revit/templates/open";
             var link = GetUrl(url);
 
-            FormUrlEncodedContent formContent = new FormUrlEncodedContent(new[]
-            {
-                new KeyValuePair<string, string>("filePath", revitTemplateFilePath),
-            });
+            var formContent = Json(revitTemplateFilePath);
 
             using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, formContent)))
             {
@@ -384,10 +348,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         public async Task CloseViewsAsync(IEnumerable<int> openViewIds)
         {
             var viewIds = new RevitProjectViewIds() { ViewIds = openViewIds };
-            var url = "/api/activedocument/elements/views/close";
+            var url = "api/revit/projects/close-views";
             var link = GetUrl(url);
 
-            var postData = viewIds.ToFormUrlEncodedContent();
+            var postData = Json(viewIds.ViewIds);
             // This uses InvokeApplicationCallAsync with a validation callback instead of the
             // internal variant, so no response is returned to this method.
             await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallAsync(
@@ -401,28 +365,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// </summary>
         internal async Task<List<RevitElementData>> GetVportsAsync(LoadRevitProjectElementRequest request)
         {
-            var url = $"/api/activedocument/elements/views/vports";
+            var url = "api/revit/projects/elements/vports";
             var link = GetUrl(url);
 
-            // Only values the request actually sets are added, and ViewSettings is merged last. On
-            // a key clash, such as renderStyle, the value from ViewSettings wins. With no values
-            // set, the string "{}" is sent.
-            var renderSettings = new JObject();
-            if (request.RenderViewWidth.HasValue)
-                renderSettings.Add("renderViewWidth", request.RenderViewWidth.Value);
-            if (request.RenderViewHeight.HasValue)
-                renderSettings.Add("renderViewHeight", request.RenderViewHeight.Value);
-            if (request.RenderStyle != null)
-                renderSettings.Add("renderStyle", request.RenderStyle);
-            if (request.ViewSettings != null)
-                renderSettings.Merge(request.ViewSettings);
+            // The request as the add-in takes it (LoadRevitProjectElementRequest).
+            var postData = Json(request);
 
-            var postDataFormValues = new[]
-            {
-                new KeyValuePair<string, string>("viewSettings", renderSettings.ToString()),
-            };
-
-            using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, new FormUrlEncodedContent(postDataFormValues))))
+            using (var response = await MediaProxy.DockServerAccessToken.ApiHandler.InvokeApplicationCallInternalAsync((accessTokenClient) => accessTokenClient.PostAsync(link, postData)))
             {
                 response.EnsureSuccessStatusCode();
 
