@@ -8,6 +8,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using Microsoft.Owin.Hosting;
+using Program.Tests.Account;
 using TELBEZO.Hive.Cms;
 using TELBEZO.Hive.Cms.DesignApplication;
 using Xunit;
@@ -24,42 +25,54 @@ namespace Program.Tests.Cms
     public class LocalApiTests
     {
         [Fact]
-        public async Task Register_and_UnRegister_posts_reach_the_design_application_manager()
+        public async Task Register_and_UnRegister_posts_reach_the_design_application_manager_with_the_programs_proxy()
         {
             var manager = new RecordingManager();
             var previous = WebApiStartup.DesignApplicationManager;
             WebApiStartup.DesignApplicationManager = manager.Proxy;
             var port = FreePort();
+            // The registering program: this process, whose add-in API is a test server (it answers the alive check).
+            var pid = System.Diagnostics.Process.GetCurrentProcess().Id;
             try
             {
+                using (var addIn = new TestServer())
                 using (WebApp.Start<WebApiStartup>($"http://localhost:{port}/"))
                 {
-                    // As the Revit add-in (014 HiveCmsService) posts.
-                    var revit = new DesignApplicationData(DesignApplicationType.Revit, 2022, 4242, "http://localhost:4242/");
+                    var addInRoot = addIn.BaseUri.Substring(0, addIn.BaseUri.Length - "/api".Length);
+
+                    // As the Revit add-in (014 HiveCmsService) posts, with its address as the add-ins give it (no slash).
+                    var revit = new DesignApplicationData(DesignApplicationType.Revit, 2022, pid, addInRoot);
                     using (var client = new HttpClient { BaseAddress = new Uri($"http://localhost:{port}/hive-cms.web/v1/RevitProcessHandle/") })
                     {
                         var registered = await client.PostAsJsonAsync("Register", revit);
                         Assert.True(registered.StatusCode == HttpStatusCode.OK, registered.StatusCode + " " + await registered.Content.ReadAsStringAsync());
                         var entry = Assert.Single(manager.Entries);
-                        Assert.Equal(4242, entry.Data.ProcessId);
+                        Assert.Equal(pid, entry.Data.ProcessId);
                         Assert.Equal(DesignApplicationType.Revit, entry.Data.Type);
                         Assert.Equal(2022, entry.Data.Version);
-                        Assert.Equal("http://localhost:4242/", entry.Data.ApiBaseUri);
+                        var proxy = Assert.IsType<RevitDesignApplication>(Assert.Single(manager.Proxies));
+                        Assert.Equal(addInRoot + "/", proxy.ApiBaseUri);
+                        addIn.Reply("true");
+                        Assert.True(proxy.IsDesignApplicationReady());
+                        Assert.Equal("GET /api/design-application/available", addIn.Last.Method + " " + addIn.Last.PathAndQuery);
 
                         var unregistered = await client.PostAsJsonAsync("UnRegister", revit);
                         Assert.True(unregistered.StatusCode == HttpStatusCode.OK, unregistered.StatusCode + " " + await unregistered.Content.ReadAsStringAsync());
                         Assert.Empty(manager.Entries);
-                        Assert.Equal(new[] { "AddAsync:4242", "Remove:4242" }, manager.Calls);
+                        Assert.Empty(manager.Proxies);
+                        Assert.Equal(new[] { "AddAsync:" + pid, "Add:" + pid, "Remove:" + pid, "Remove proxy:" + pid }, manager.Calls);
                     }
 
                     // As the AutoCAD add-in (010 HiveCmsService) posts: at the root of the address.
-                    var acad = new DesignApplicationData(DesignApplicationType.AutoCAD, 2024, 4343, "http://localhost:4343/");
+                    var acad = new DesignApplicationData(DesignApplicationType.AutoCAD, 2024, pid, addInRoot);
                     using (var client = new HttpClient { BaseAddress = new Uri($"http://localhost:{port}") })
                     {
                         Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("Register", acad)).StatusCode);
-                        Assert.Equal(4343, Assert.Single(manager.Entries).Data.ProcessId);
+                        Assert.Equal(pid, Assert.Single(manager.Entries).Data.ProcessId);
+                        Assert.Equal(2024, Assert.IsType<AcadDesignApplication>(Assert.Single(manager.Proxies)).Version);
                         Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("UnRegister", acad)).StatusCode);
                         Assert.Empty(manager.Entries);
+                        Assert.Empty(manager.Proxies);
                     }
                 }
             }
@@ -79,13 +92,14 @@ namespace Program.Tests.Cms
         }
 
         /// <summary>
-        /// An IDesignApplicationManager that keeps the registered entries in a list and records the
-        /// AddAsync and Remove calls (the real manager needs WPF's dispatcher and CollectionViewSource).
+        /// An IDesignApplicationManager that keeps the registered entries and the proxies in lists and records the
+        /// AddAsync, Add and Remove calls (the real manager needs WPF's dispatcher and CollectionViewSource).
         /// </summary>
         private sealed class RecordingManager : RealProxy
         {
             private readonly object _syncLock = new object();
             private readonly ObservableRangeCollection<UiDesignApplication> _entries = new ObservableRangeCollection<UiDesignApplication>();
+            private readonly List<DesignApplication> _proxies = new List<DesignApplication>();
 
             internal readonly List<string> Calls = new List<string>();
 
@@ -99,6 +113,11 @@ namespace Program.Tests.Cms
             internal List<UiDesignApplication> Entries
             {
                 get { lock (_syncLock) { return _entries.ToList(); } }
+            }
+
+            internal List<DesignApplication> Proxies
+            {
+                get { lock (_syncLock) { return _proxies.ToList(); } }
             }
 
             public override IMessage Invoke(IMessage message)
@@ -125,6 +144,17 @@ namespace Program.Tests.Cms
                         case "Remove" when call.InArgs[0] is UiDesignApplication removed:
                             _entries.Remove(removed);
                             Calls.Add("Remove:" + removed.Data.ProcessId);
+                            break;
+                        case "Add" when call.InArgs[0] is DesignApplication proxy:
+                            _proxies.Add(proxy);
+                            Calls.Add("Add:" + proxy.ProcessId);
+                            break;
+                        case "get_AvailableDesignApplications":
+                            result = _proxies.ToList();
+                            break;
+                        case "Remove" when call.InArgs[0] is DesignApplication proxy:
+                            _proxies.Remove(proxy);
+                            Calls.Add("Remove proxy:" + proxy.ProcessId);
                             break;
                         default:
                             throw new NotSupportedException(call.MethodName);

@@ -32,8 +32,8 @@ namespace TELBEZO.Hive.Cms.Controllers
         }
 
         /// <summary>
-        /// Registers the program with the manager. A process already registered (by an earlier
-        /// post or by the scanner) is not added twice.
+        /// Registers the program with the manager, and its proxy. A process already registered (by
+        /// an earlier post or by the scanner) is not added twice.
         /// </summary>
         [HttpPost]
         public async Task<IHttpActionResult> Register([FromBody] DesignApplicationData designApplicationData)
@@ -50,11 +50,13 @@ namespace TELBEZO.Hive.Cms.Controllers
             }
 
             await _designApplicationManager.AddAsync(designApplicationData);
+            // The proxy that content is opened through (FindCompatibleDesignApplication).
+            _designApplicationManager.Add(DesignApplication.DesignApplication.ForProgram(designApplicationData, new Logger()));
             return Ok();
         }
 
         /// <summary>
-        /// Drops the registered entries of the posted program's process.
+        /// Drops the registered entries and the proxy of the posted program's process.
         /// </summary>
         [HttpPost]
         public IHttpActionResult UnRegister([FromBody] DesignApplicationData designApplicationData)
@@ -74,6 +76,8 @@ namespace TELBEZO.Hive.Cms.Controllers
 
             foreach (var entry in entries)
                 _designApplicationManager.Remove(entry);
+            foreach (var proxy in _designApplicationManager.AvailableDesignApplications.Where(da => da.ProcessId == designApplicationData.ProcessId).ToList())
+                _designApplicationManager.Remove(proxy);
             return Ok();
         }
     }

@@ -101,6 +101,29 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         }
 
         /// <summary>
+        /// The proxy of a running program from the data it registers with or the scanner finds:
+        /// Revit's for Revit, AutoCAD's for the AutoCAD family, none (null) for another type. Its
+        /// web API is at ApiBaseUri or, where none is given, at the port its process id gives
+        /// (HiveCmsServiceHelper.ProcessToPortConverter, as the add-ins compute it).
+        /// </summary>
+        public static DesignApplication ForProgram(DesignApplicationData data, ILogger logger)
+        {
+            var apiBaseUri = string.IsNullOrEmpty(data.ApiBaseUri)
+                ? Network.Routing.Hive_Connector_Api(data.ProcessId, string.Empty)
+                : data.ApiBaseUri.TrimEnd('/') + "/";
+            switch (data.Type)
+            {
+                case DesignApplicationType.Revit:
+                    return new RevitDesignApplication(data.Version, data.ProcessId, apiBaseUri, logger);
+                case DesignApplicationType.AutoCAD:
+                case DesignApplicationType.BricsCad:
+                    return new AcadDesignApplication(data.Type, data.Version, data.ProcessId, apiBaseUri, logger);
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
         /// The process must exist when constructing: GetProcessById throws for an unknown id, so
         /// the title lookup fails before the HTTP client is built.
         /// </summary>

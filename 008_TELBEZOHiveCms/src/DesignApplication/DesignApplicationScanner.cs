@@ -130,6 +130,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 // settings or modules.
                 var designApplication = await _designApplicationManager.AddAsync(new DesignApplicationData
                 {
+                    Type = DesignApplicationType.Revit,
                     ProcessId = process.Id,
                     Version = new VersionData
                     {
@@ -147,6 +148,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 // instead of throwing.
                 var authorization = FileActions.TryGetFileContent(ApplicationFilePaths.AuthorizationFilePath);
                 designApplication.Data.Authorization = authorization.ActionSuccessful ? authorization.FileContent : null;
+                _designApplicationManager.Add(DesignApplication.ForProgram(designApplication.Data, _logger));
 
                 // Only major version 2016 gets the 2016 mode and formats. Every other major, older
                 // or newer, takes the 2017-and-up branch.
@@ -259,6 +261,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
                 var designApplication = await _designApplicationManager.AddAsync(new DesignApplicationData
                 {
+                    Type = DesignApplicationType.AutoCAD,
                     ProcessId = process.Id,
                     Version = new VersionData
                     {
@@ -274,6 +277,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 // The same authorization file as for Revit. A failed read leaves null.
                 var authorization = FileActions.TryGetFileContent(ApplicationFilePaths.AuthorizationFilePath);
                 designApplication.Data.Authorization = authorization.ActionSuccessful ? authorization.FileContent : null;
+                _designApplicationManager.Add(DesignApplication.ForProgram(designApplication.Data, _logger));
 
                 // Module names are matched the same way as in the Revit scan: case-insensitive
                 // substring, each module added once.
