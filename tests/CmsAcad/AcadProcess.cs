@@ -47,6 +47,11 @@ namespace Program.Tests.CmsAcad
             _client = new HttpClient { BaseAddress = new Uri("http://localhost:" + port + "/"), Timeout = TimeSpan.FromSeconds(60) };
         }
 
+        /// <summary>
+        /// The host's process id (the add-in's port is derived from it).
+        /// </summary>
+        public int ProcessId => _process.Id;
+
         public string Output
         {
             get { lock (_output) { return _output.ToString(); } }

@@ -96,12 +96,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// <summary>
         /// Inserts a drawing into the active drawing as a block named after the file, reloading
         /// the block definition when asked and then, when asked, letting the user place it; returns
-        /// the active drawing's state afterwards.
+        /// the active drawing's state afterwards. The block goes in at full scale (the add-in reads its insert
+        /// instructions, and fails on none).
         /// </summary>
         public Task<ActiveAcadDocumentData> LoadDrawing(string drawingFilePath, bool reload, bool startPlacement = false)
         {
             var request = new LoadAcadBlockRequest(Path.GetFileNameWithoutExtension(drawingFilePath ?? string.Empty),
-                drawingFilePath, reload, startPlacement, null);
+                drawingFilePath, reload, startPlacement, new TELBEZO.Hive.Cms.Shared.Acad.Models.BlockInsertData { ScaleFactor = 1 });
             return Post<ActiveAcadDocumentData>(BlockLoadRoute, request);
         }
 

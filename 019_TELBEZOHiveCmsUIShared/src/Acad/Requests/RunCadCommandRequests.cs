@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TELBEZO.Hive.Cms.Shared.Acad.Models;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
 {
     /// <summary>
-    /// Commands to run, in order, on the AutoCAD command line.
+    /// Commands to run, in order, on the AutoCAD command line. The add-in's command-macro route reads them as a
+    /// command macro (CommandMacroInsertData: the commands, each ended by ';', Enter in a macro).
     /// </summary>
-    public class RunAutoCADCommandRequest
+    public class RunAutoCADCommandRequest : LoadAcadCommandMacroRequest
     {
         public RunAutoCADCommandRequest()
         {
@@ -16,6 +18,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
         public RunAutoCADCommandRequest(params string[] commands)
         {
             Commands = (commands ?? Array.Empty<string>()).Where(c => !string.IsNullOrEmpty(c)).ToList();
+            CommandMacroInsertData = new CommandMacroInsertData { Name = string.Join(",", Commands), CommandString = string.Concat(Commands.Select(c => c + ";")) };
         }
 
         public List<string> Commands { get; set; } = new List<string>();
