@@ -26,7 +26,8 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Requests
         }
 
         /// <summary>
-        /// The styles of a downloaded file, named after the file (category left for the add-in to read from the file).
+        /// The style of a downloaded file, named after the file; the category stays at its default (AlignmentStyles),
+        /// since the content the opener has names none, and the add-in imports only a style of the category asked.
         /// </summary>
         public LoadC3DStyleRequest(string filePath, bool startPlacement)
         {
