@@ -15,7 +15,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// services of <see cref="IViewModelBase"/>, which the container fills in when it builds a view
     /// model (its [Dependency] properties) and which a view model may also be given by its maker.
     /// </summary>
-    public abstract class ViewModelBase : NotifyPropertyChanged, IViewModelBase
+    public abstract partial class ViewModelBase : NotifyPropertyChanged, IViewModelBase
     {
         private string _title;
         private bool _isBusy;
