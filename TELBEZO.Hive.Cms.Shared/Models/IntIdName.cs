@@ -10,6 +10,12 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         {
         }
 
+        /// <summary>An entity known by its number only (e.g. a version), shown as that number.</summary>
+        public IntIdName(int id)
+            : this(id, id.ToString(System.Globalization.CultureInfo.InvariantCulture))
+        {
+        }
+
         public IntIdName(int id, string name)
         {
             Id = id;

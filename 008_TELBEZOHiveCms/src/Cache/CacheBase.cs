@@ -26,6 +26,11 @@ namespace TELBEZO.Hive.Cms.Cache
 
         public abstract Task RefreshAsync();
 
+        /// <summary>
+        /// True while the cache is reloading its items; a derived cache sets it around its refresh.
+        /// </summary>
+        public bool IsLoading { get; protected set; }
+
         #region Protected Methods
 
         /// <summary>

@@ -8,5 +8,10 @@ namespace TELBEZO.Hive.Cms.Cache
     public interface ICache<T> : IObservableRangeCollection<T>
     {
         Task RefreshAsync();
+
+        /// <summary>
+        /// True while the cache is reloading its items.
+        /// </summary>
+        bool IsLoading { get; }
     }
 }

@@ -28,6 +28,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private readonly ICommand _saveSettingsCommand;
         #endregion
 
+        public ContentProcessorSettingsViewModel(IOrganizationClient organizationClient)
+        {
+            this._organizationClient = organizationClient;
+            this._saveSettingsCommand = new RelayCommand(SaveSettings);
+        }
+
         #region Properties
 
         public ContentProcessorSettings Settings
@@ -70,13 +76,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             await base.RefreshViewModelAsync();
 
-            if (this.App.OrganizationId.HasValue)
+            if ((this.App.ActiveUser?.Organization?.Id).HasValue)
             {
-                var contentProcessorSettings = await this._organizationClient.GetContentProcessorSettings(this.App.OrganizationId.Value);
+                var contentProcessorSettings = await this._organizationClient.GetContentProcessorSettingsAsync((this.App.ActiveUser?.Organization?.Id).Value);
 
                 // An organization with no stored settings gets an empty object already stamped
                 // with its id, so a later save targets that organization.
-                this.Settings = (contentProcessorSettings == null) ? new ContentProcessorSettings() { OrganizationId = (Guid)this.App.OrganizationId } : contentProcessorSettings;
+                this.Settings = (contentProcessorSettings == null) ? new ContentProcessorSettings() { OrganizationId = (Guid)(this.App.ActiveUser?.Organization?.Id) } : contentProcessorSettings;
             }
             else
             {
@@ -95,11 +101,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         async private void SaveSettings() {
             try {
-                if (this.App.OrganizationId == null) {
+                if ((this.App.ActiveUser?.Organization?.Id) == null) {
                     throw new Exception("Organization not specified!");
                 }
 
-                await this._organizationClient.SaveContentProcessorSettingsForOrganizationAsync((Guid)this.App.OrganizationId, this.Settings);
+                await this._organizationClient.SaveContentProcessorSettingsAsync((Guid)(this.App.ActiveUser?.Organization?.Id), this.Settings);
                 MessageBox.Show("Content Processor settings applied!");
 
                 // Reloads from the server after a successful save, so the screen shows what was

@@ -11,6 +11,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class DeleteContentViewModel : ItemSelectorViewModelBase<CheckableDataItem<IntIdName>, IntIdName>, IDeleteContentViewModel
     {
+        /// <summary>
+        /// Lists the versions (content files) of the content, newest first, for the user to choose from.
+        /// </summary>
+        public DeleteContentViewModel(Content content)
+        {
+            Content = content;
+            UpdateSelectionCommand = new RelayCommand(UpdateSelection);
+            DeleteCommand = new RelayCommand(Delete);
+            PopulateItems();
+        }
+
         public Content Content { get; }
 
         /// <summary>
@@ -33,7 +44,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             await base.InitializeViewModelAsync();
             // False when exactly one item is checked, otherwise true, including when nothing is
             // checked.
-            AreVersionsSelected = Items.Where(ci => ci.Checked == true).Count() == 1 ? false : true;
+            AreVersionsSelected = Items.Where(ci => ci.IsChecked == true).Count() == 1 ? false : true;
         }
 
         protected override void CreateItem() { }
@@ -42,12 +53,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // Newest version first; each item's Id is the version value, which Delete matches
             // against.
-            foreach (var version in Content.Versions.OrderByDescending(cf => cf.VersionNumber).Select(cf => new IntIdName(cf.Version)))
+            foreach (var version in Content.ContentFiles.OrderByDescending(cf => cf.Version).Select(cf => new IntIdName(cf.Version)))
             {
                 var versionItem = new CheckableDataItem<IntIdName>()
                 {
                     Data = version,
-                    Name = version.Name,
+                    Text = version.Name,
                 };
 
                 Items.Add(versionItem);
@@ -56,7 +67,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         private void UpdateSelection()
         {
-            var selectedversions = Items.Where(ci => ci.Checked == true).Select(ci => ci.Data).ToList();
+            var selectedversions = Items.Where(ci => ci.IsChecked == true).Select(ci => ci.Data).ToList();
             // True only for a partial choice of two or more, e.g. 2 checked out of 4.
             AreVersionsSelected = (selectedversions.Count > 1 && selectedversions.Count < Items.Count) ? true : false;
             // Checking every version turns the request into a full delete.
@@ -74,16 +85,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return;
             }
 
-            var selectedVersions = Items.Where(ci => ci.Checked == true).Select(ci => ci.Data).ToList();
+            var selectedVersions = Items.Where(ci => ci.IsChecked == true).Select(ci => ci.Data).ToList();
 
             // Iterates over a copy, since Versions is changed inside the loop.
-            foreach (var cf in Content.Versions.ToList())
+            foreach (var cf in Content.ContentFiles.ToList())
             {
                 if (selectedVersions.Select(v => v.Id).Contains(cf.Version))
                 {
                     // Removes the picked versions from Content itself, which the caller reads back
                     // after the dialog closes.
-                    Content.Versions.Remove(cf);
+                    Content.ContentFiles.Remove(cf);
                 }
             }
             DialogResult = true;

@@ -23,6 +23,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private string _existingContentDetailsPath;
         private string _existingContentDetailsName;
 
+        public EnterContentNameViewModel(IHiveCmsClient hiveCmsClient, IApplicationState app)
+        {
+            _hiveCmsClient = hiveCmsClient;
+            _app = app;
+            _checkNameCommand = new RelayCommand(CheckName);
+        }
+
         public ICommand CheckNameCommand => _checkNameCommand;
 
         public string Title
@@ -71,24 +78,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // The client call runs on a worker thread so the dialog stays responsive while the
             // directory is fetched.
-            var t = Task.Run(() => _hiveCmsClient.GetDirectory(_app.SelectedProject.ProjectId, Title));
+            var t = Task.Run(() => _hiveCmsClient.Contents.NameExistsAsync(_app.ActiveUser.Organization.Id, Title, ContentName));
 
-            var parentDirectory = await t;
-            // Exact, case-sensitive comparison, so names differing only in case count as free; a
-            // null directory counts as no match.
-            var child = parentDirectory?.Children.Find(x => x.Name == ContentName);
-            var exists = false;
+            // The server looks the name up among the contents under the path Title of the
+            // organization.
+            var exists = await t;
 
-            if (child != null)
+            if (exists)
             {
-                exists = true;
-                // The existing item's path and name are recorded only when the match is a
-                // ContentDetailsViewModel; other child kinds still count as taken.
-                if (child is ContentDetailsViewModel contentDetailsViewModel)
-                {
-                    ExistingItemPath = contentDetailsViewModel.Path;
-                    ExistingItemName = contentDetailsViewModel.Name;
-                }
+                // The existing item is the one under that path with that name.
+                ExistingItemPath = Title;
+                ExistingItemName = ContentName;
             }
 
             return exists;

@@ -120,12 +120,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <summary>
         /// Items that are checked in the DataGrid (entire item)
         /// </summary>
-        public IEnumerable<T> CheckedItems => Items.Where(i => i.Checked);
+        public IEnumerable<T> CheckedItems => Items.Where(i => i.IsChecked);
 
         /// <summary>
         /// Items that are checked in the DataGrid (data item only - view model holds the data item and some other props
         /// </summary>
-        public IEnumerable<S> CheckedDataItems { get => Items.Where(i => i.Checked).Select(i => i.Item); set => Cache.CheckItemsAndUncheckRest(value); }
+        public IEnumerable<S> CheckedDataItems { get => Items.Where(i => i.IsChecked).Select(i => i.Data); set => Items.CheckItemsAndUncheckRest(value); }
 
         /// <summary>
         /// Get the data items that are checked in the DataGrid
@@ -138,7 +138,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // Copied to a list once so the Checked filter runs a single time; when nothing is
                 // checked, every item is returned, and an empty Items gives an empty result.
                 var checkedDataItems = CheckedDataItems.ToList();
-                return checkedDataItems.Count > 0 ? checkedDataItems : Items.Select(i => i.Item);
+                return checkedDataItems.Count > 0 ? checkedDataItems : Items.Select(i => i.Data);
             }
         }
 
@@ -171,7 +171,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // Matching uses Equals on S, so a value-equal copy also matches; when nothing matches,
             // the current item is kept if one is set, otherwise the first item is selected.
-            var item = Items.FirstOrDefault(i => Equals(i.Item, itemToSelect));
+            var item = Items.FirstOrDefault(i => Equals(i.Data, itemToSelect));
             if (item == null)
             {
                 Debug.WriteLine("WARN: Couldn't select item based on the supplied item");
@@ -215,7 +215,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return true;
 
             // Case-insensitive substring match; e.g. filter "wall" keeps "Curtain Wall".
-            return item.Display.ToLower().Contains(ItemFilterText.ToLower());
+            return item.Text.ToLower().Contains(ItemFilterText.ToLower());
         }
 
         private async void Refresh()
@@ -234,9 +234,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             if (numCheckedItems == 0)
                 DisplayText = _defaultDisplayText;
             else if (numCheckedItems > 1)
-                DisplayText = $"{checkedItems[0].Display} + {numCheckedItems - 1} other(s)";
+                DisplayText = $"{checkedItems[0].Text} + {numCheckedItems - 1} other(s)";
             else
-                DisplayText = checkedItems[0].Display;
+                DisplayText = checkedItems[0].Text;
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <param name="check"></param>
         public void ToggleCheckAllItems(bool check)
         {
-            CheckedDataItems = check ? Items.Select(i => i.Item) : Enumerable.Empty<S>();
+            CheckedDataItems = check ? Items.Select(i => i.Data) : Enumerable.Empty<S>();
         }
 
         #endregion
@@ -271,7 +271,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Reselects only when the sender is a cache that has finished loading; a null or
             // non-cache sender skips this step.
             if ((sender as ICache<S>)?.IsLoading == false)
-                SelectItem(checkedItem == null ? default(S) : checkedItem.Item);
+                SelectItem(checkedItem == null ? default(S) : checkedItem.Data);
 
             // Setting the same text raises no change and does not refresh the view.
             ItemFilterText = filterText;

@@ -18,6 +18,7 @@ namespace TELBEZO.Hive.Cms.Views
             InitializeComponent();
 
             _viewModel = viewModel;
+            DataContext = viewModel;
 
             // Both handlers are attached once here and never detached, so each window instance
             // gets one Loaded and one Closed call.
