@@ -38,6 +38,11 @@ namespace TELBEZO.Hive.Cms
         EventLoggingDSFunctions CreateEventLogger();
 
         /// <summary>
+        /// The session's event log: every information, warning and error line the program logs this session.
+        /// </summary>
+        EventLoggingDSFunctions LogWriter { get; }
+
+        /// <summary>
         /// Debug texts; writeToTrace also sends the line to the trace listeners.
         /// </summary>
         void LogDebug(string text, bool writeToTrace = true);

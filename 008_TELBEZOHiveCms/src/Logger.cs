@@ -132,6 +132,13 @@ namespace TELBEZO.Hive.Cms
 
 		public EventLoggingDSFunctions CreateEventLogger() => new EventLoggingDSFunctions();
 
+		/// <summary>
+		/// One for the whole session (all loggers share it), so the event log window shows what any of them wrote.
+		/// </summary>
+		public EventLoggingDSFunctions LogWriter => SessionLog;
+
+		private static readonly EventLoggingDSFunctions SessionLog = new EventLoggingDSFunctions();
+
 		private void Write(string level, string text, bool writeToTrace = true)
 		{
 			var path = _logFolderPath == null ? CurrentLogFilePath : GetLogFilePath(_logFolderPath, _logFrequency);
@@ -141,6 +148,16 @@ namespace TELBEZO.Hive.Cms
 		private static void WriteToFile(string path, string level, string user, string text, bool writeToTrace)
 		{
 			var line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{level}]{(string.IsNullOrEmpty(user) ? "" : " " + user)} {text}";
+			// The session log keeps the information, warning and error lines (not the debug ones); loggers on
+			// several threads add to it one at a time, and a failure there never fails the logging.
+			if (level == "INFO" || level == "INFORMATION" || level == "WARNING" || level == "ERROR")
+			{
+				lock (SessionLog)
+				{
+					Try.IgnoreError(() => SessionLog.AddEvent(level == "ERROR" ? SeverityLevel.Error : level == "WARNING" ? SeverityLevel.Warning : SeverityLevel.Information, text));
+				}
+			}
+
 			if (writeToTrace)
 			{
 				Trace.WriteLine(line);

@@ -4,7 +4,7 @@ namespace TELBEZO.Hive.Cms.Properties
     /// The program's settings (App.config, section applicationSettings), in the form the settings
     /// designer writes: each value has a default that App.config may override.
     /// </summary>
-    internal sealed class Settings : System.Configuration.ApplicationSettingsBase
+    internal sealed partial class Settings : System.Configuration.ApplicationSettingsBase
     {
         private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
 

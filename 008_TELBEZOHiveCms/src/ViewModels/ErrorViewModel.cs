@@ -7,7 +7,6 @@ namespace TELBEZO.Hive.Cms.ViewModels
     using System.Windows.Input;
     using Accounts.Shared.Models;
     using Util.LoggingTools;
-    using CommandHelpers;
 
     public class ErrorViewModel : NotifyPropertyChanged
     {
@@ -54,11 +53,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             sb.Append("User: ");
             // Requires a loaded account profile; with none, building the report throws before
             // anything is logged.
-            sb.Append(this.App.AccountProfile.FirstName);
-            sb.Append(" ");
-            sb.AppendLine(this.App.AccountProfile.LastName);
+            sb.AppendLine(this.App.ActiveUser.DisplayName);
             sb.Append("Email: ");
-            sb.AppendLine(this.App.AccountProfile.Email);
+            sb.AppendLine(this.App.ActiveUser.Email);
 
             // AppendLine puts the message on its own line after the label, unlike the other
             // fields.

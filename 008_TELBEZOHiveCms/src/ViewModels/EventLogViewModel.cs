@@ -94,7 +94,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
      
      private readonly ObservableRangeCollection<EventLogItem> _logItems;
 
-     private readonly EventLoggingDS _eventLoggingDS;
+     private readonly SessionEventLog _eventLoggingDS;
 
      private readonly ICollectionView _logItemsView;
 
@@ -110,10 +110,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
      /// Property setters run before the view exists; the null-conditional Refresh in each setter is
      /// what lets them be called here.
      /// </summary>
-     public EventLogViewModel()
+     public EventLogViewModel(ILogger logger)
      {
+        Logger = logger;
         _logItems = new ObservableRangeCollection<EventLogItem>();
-        _eventLoggingDS = new EventLoggingDS(_logItems)
+        _eventLoggingDS = new SessionEventLog(_logItems)
         {
            Logger = Logger.LogWriter
         };
@@ -125,8 +126,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         ShowWarningMessages = true;
         ShowSuccessMessages = true;
 
-        var dummyEventLogItemObject = new EventLogItem();
-        var dummyEventLogItemType = dummyEventLogItemObject.GetType();
+        var dummyEventLogItemType = typeof(EventLogItem);
 
         // Sorting by name keeps the order of settings writes stable between runs.
         var itemProperties = dummyEventLogItemType.GetProperties().OrderBy(o => o.Name);
@@ -180,7 +180,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         // Message types outside the four known ones fall back to the Info flag.
         var filterFrom = showInfoMessages;
         var logItem = (EventLogItem)logItemObject;
-        switch (logItem.MsgType)
+        switch (logItem.Type)
         {
            case "ERROR":
               filterFrom = showErrorMessages;
@@ -203,7 +203,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         return filterFrom && filterText;
      }
 
-     public EventLoggingDS EventLoggingDS => _eventLoggingDS;
+     public SessionEventLog EventLoggingDS => _eventLoggingDS;
 
 
     public ICollectionView LogItemsView => _logItemsView;
@@ -255,6 +255,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
         Settings.Default.UserIsColumnVisible = IsUserColumnVisible;
         Settings.Default.ComputerIsColumnVisible = IsComputerColumnVisible;
         Settings.Default.KeywordsIsColumnVisible = IsKeywordsColumnVisible; Settings.Default.Save();
+        // The counts have no change notification of their own: an empty name tells the view to read them all again.
+        OnPropertyChanged(string.Empty);
      }
 
      private void SaveLogToCsv()
@@ -268,8 +270,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
            try
            {
               var workbook = GenerateWorkbook();
-              // Saved in the Excel 97-2003 binary format, whatever extension the chosen name has.
-              workbook.SaveAs(saveFileDialog.FileName, FileFormat.Excel8);
+              // Saved as an xlsx workbook (the format the SpreadsheetGear stand-in writes), whatever extension the chosen name has.
+              workbook.SaveAs(saveFileDialog.FileName, FileFormat.OpenXMLWorkbook);
               var fileName = Path.GetFileName(saveFileDialog.FileName);
               // Rows are flagged Exported only once SaveAs has succeeded; a failed save leaves
               // them unflagged.
@@ -279,11 +281,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
               }
 
               EventLoggingDS.EventLog.AcceptChanges();
-              MessageBox.Show($"Log of session exported successfully.\r\nCheck '{ fileName }'.", App.ShortCMSName + " - Export", MessageBoxButton.OK, MessageBoxImage.Information);
+              MessageBox.Show($"Log of session exported successfully.\r\nCheck '{ fileName }'.", App.Name + " - Export", MessageBoxButton.OK, MessageBoxImage.Information);
            }
            catch (Exception ex)
            {
-              MessageBox.Show($"Export of session log failed. Check that the directory is writable and is not being used by another process.\r\nDetails: { ex.ToString() }", App.ShortCMSName + " - Export", MessageBoxButton.OK, MessageBoxImage.Error);
+              MessageBox.Show($"Export of session log failed. Check that the directory is writable and is not being used by another process.\r\nDetails: { ex.ToString() }", App.Name + " - Export", MessageBoxButton.OK, MessageBoxImage.Error);
            }
         }
      }
@@ -303,7 +305,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         }
         catch (Exception)
         {
-           MessageBox.Show("Copy of session log failed.", App.ShortCMSName + " - Export", MessageBoxButton.OK, MessageBoxImage.Error);
+           MessageBox.Show("Copy of session log failed.", App.Name + " - Export", MessageBoxButton.OK, MessageBoxImage.Error);
         }
      }
 

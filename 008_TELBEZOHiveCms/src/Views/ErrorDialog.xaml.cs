@@ -15,14 +15,17 @@ namespace TELBEZO.Hive.Cms.Views
         public ErrorDialog(ViewModels.ErrorViewModel viewModel)
         {
             InitializeComponent();
+            DataContext = viewModel;
         }
         
         private void CopyToClipboardButton_OnClick(object sender, RoutedEventArgs e)
         {
+            Clipboard.SetText(((ViewModels.ErrorViewModel)DataContext).ErrorMessage ?? string.Empty);
         }
 
         private void CopyToClipboardButton_OnMouseLeave(object sender, MouseEventArgs e)
         {
+            CopyToClipboardToolTip.IsOpen = false;
         }
     }
 }
