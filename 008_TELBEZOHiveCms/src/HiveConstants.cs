@@ -34,5 +34,16 @@ namespace TELBEZO.Hive.Cms
         /// </summary>
         public static readonly string Credentials_JSON_File = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO", "HIVE CMS", "credentials.json");
+
+        /// <summary>
+        /// The help documents that the About screen opens, in the Documents folder beside the program.
+        /// </summary>
+        public static readonly string EULA = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS EULA.pdf");
+
+        public static readonly string ReleaseNotesFullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS Release Notes.pdf");
+
+        public static readonly string HiveUserGuideFullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS User Guide.pdf");
+
+        public static readonly string HiveUserGuideVideosConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS User Guide Videos.html");
     }
 }

@@ -10,5 +10,25 @@ namespace TELBEZO.Hive.Cms.Properties
         /// </summary>
         internal static string HIVE_CMS_DESIGN_APPLICATION_AUTOCAD_COULD_NOT_FIND_BYLAYER_ALIAS =>
             "The layer alias for ByLayer could not be found; the block is inserted on the current layer.";
+
+        /// <summary>
+        /// The About screen's EULA confirmation: its question, its title and its two answers.
+        /// </summary>
+        internal static string HiveUsers_End_User_License_Text => "The HIVE CMS End User License Agreement will open. Do you want to continue?";
+
+        internal static string EULA_Confirm_Message => "End User License Agreement";
+
+        internal static string Yes => "Yes";
+
+        internal static string No => "No";
+
+        /// <summary>
+        /// The About screen's update check: up to date, or {0}: the newer version; the title of both.
+        /// </summary>
+        internal static string Hive_Up_To_Date => "HIVE CMS is up to date.";
+
+        internal static string Hive_Update_Available => "HIVE CMS {0} is available.";
+
+        internal static string Version_Control_Message => "Version Control";
     }
 }

@@ -1,10 +1,8 @@
-using System.Reflection;
+using System.Diagnostics;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Properties;
-using TELBEZO.Hive.Cms.Shared.Commands;
 using System.Windows.Input;
 using TELBEZO.Hive.Cms.Shared.Models;
-using TELBEZO.Util.Shared.Dialogs;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -74,7 +72,15 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         #endregion
 
-
+        public AboutViewModel(IAppUpdater appUpdater)
+        {
+            _appUpdater = appUpdater;
+            _updateCommand = new RelayCommand(Update);
+            _openVideosCommand = new RelayCommand(OpenVideos);
+            _openUserGuideCommand = new RelayCommand(OpenUserGuide);
+            _openReleaseNotesCommand = new RelayCommand(OpenReleaseNotes);
+            _openEulaCommand = new RelayCommand(OpenEula);
+        }
 
         #region Private Methods
 
@@ -85,9 +91,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // The licence file opens only when the user answers Yes; answering No leaves the
             // dialog with no further action.
-            if (this.ShowConfirmationMessageDialog(Resources.HiveUsers_End_User_License_Text, Resources.EULA_Confirm_Message, Resources.Yes, Resources.No))
+            if (this.ShowConfirmationMessageDialog(Texts.HiveUsers_End_User_License_Text, Texts.EULA_Confirm_Message, Texts.Yes, Texts.No))
             {
-                AppControlManager.OpenFile(HiveGlobal.HiveConstants.EULA);
+                Process.Start(HiveConstants.EULA);
             }
         }
 
@@ -96,7 +102,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void OpenReleaseNotes()
         {
-            AppControlManager.OpenFile(HiveGlobal.HiveConstants.ReleaseNotesFullPath);
+            Process.Start(HiveConstants.ReleaseNotesFullPath);
         }
 
         /// <summary>
@@ -104,7 +110,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void OpenUserGuide()
         {
-            AppControlManager.OpenFile(HiveGlobal.HiveConstants.HiveUserGuideFullPath);
+            Process.Start(HiveConstants.HiveUserGuideFullPath);
         }
 
         /// <summary>
@@ -112,7 +118,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void OpenVideos()
         {
-            AppControlManager.OpenFile(HiveGlobal.HiveConstants.HiveUserGuideVideosConfigPath);
+            Process.Start(HiveConstants.HiveUserGuideVideosConfigPath);
         }
 
         /// <summary>
@@ -121,14 +127,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         public override async Task InitializeViewModelAsync()
         {
-            var installerInformation = await _appUpdater.DownloadHiveInstallerInformationIfExistsAsync(TELBEZO.Hive.Cms.Shared.HiveGlobal.HiveConstants.InstallerInformationFileUrl, TELBEZO.Hive.Cms.Shared.HiveGlobal.HiveConstants.HiveInstallerFilePath, true);
+            var installerInformation = await Task.Run(() => _appUpdater.CheckNetworkUpdates()) ? _appUpdater.UpdateVersionNumber : null;
             // A null result means no installer information was found; the version comparison then
             // never runs, so a missing or malformed version string there is never split.
             if (installerInformation != null
-                && this.CompareVersionsExceptBuildFromVersionNumbers(installerInformation.InstallerVersion.Split('.'), Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.')))
+                && this.CompareVersionsExceptBuildFromVersionNumbers(installerInformation.ToString().Split('.'), _appUpdater.InstalledVersionNumber.ToString().Split('.')))
             {
                 IsUpdateAvailable = true;
-                AppNotificationProvider.NotifyNewAppUpdateAvailable(installerInformation);
+                DialogPresenter.ShowMessageDialog(string.Format(Texts.Hive_Update_Available, installerInformation), Texts.Version_Control_Message);
             }
 
         }
@@ -139,18 +145,18 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async void Update()
         {
             // Check if Hive has an available update
-            var installerInformation = await _appUpdater.DownloadHiveInstallerInformationIfExistsAsync(TELBEZO.Hive.Cms.Shared.HiveGlobal.HiveConstants.InstallerInformationFileUrl, TELBEZO.Hive.Cms.Shared.HiveGlobal.HiveConstants.HiveInstallerFilePath, true);
+            var installerInformation = await Task.Run(() => _appUpdater.CheckNetworkUpdates()) ? _appUpdater.UpdateVersionNumber : null;
             if (installerInformation != null
-                && this.CompareVersionsExceptBuildFromVersionNumbers(installerInformation.InstallerVersion.Split('.'), Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.')))
+                && this.CompareVersionsExceptBuildFromVersionNumbers(installerInformation.ToString().Split('.'), _appUpdater.InstalledVersionNumber.ToString().Split('.')))
             {
                 IsUpdateAvailable = true;
-                AppNotificationProvider.NotifyNewAppUpdateAvailable(installerInformation);
+                DialogPresenter.ShowMessageDialog(string.Format(Texts.Hive_Update_Available, installerInformation), Texts.Version_Control_Message);
             }
             else
             {
                 // Reached both when the download returns null and when the installer is not newer,
                 // so the user always gets a status message.
-                AppNotificationProvider.NotifyStatus(Resources.Hive_Up_To_Date, Resources.Version_Control_Message);
+                DialogPresenter.ShowMessageDialog(Texts.Hive_Up_To_Date, Texts.Version_Control_Message);
             }
         }
 

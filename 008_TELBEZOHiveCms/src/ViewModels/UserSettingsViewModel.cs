@@ -1,4 +1,5 @@
 using TELBEZO.Client.Shared;
+using TELBEZO.Hive.Cms.Properties;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Util.LoggingTools;
 using Microsoft.WindowsAPICodePack.Shell;
@@ -45,6 +46,34 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public ICommand SaveSettingsCommand => _saveSettingsCommand;
 
         /// <summary>
+        /// Starts from the stored settings and lists the log frequencies to choose from.
+        /// </summary>
+        public UserSettingsViewModel()
+        {
+            _logFrequencies = new List<LogFrequency>();
+            PopulateLogFrequencies();
+            _displayRevitFamilyTypeSelectorDialog = Settings.Default.DisplayRevitFamilyTypeSelectorDialog;
+            _displayViewSelectorWhenLoadingSheets = Settings.Default.DisplayViewSelectorWhenLoadingSheets;
+            _logFrequency = Settings.Default.LogFrequency;
+            _itemsToDisplayPerPage = Settings.Default.ItemsToDisplayPerPage;
+            _enlargePreviewImageOnMouseHover = Settings.Default.EnlargePreviewImageOnMouseHover;
+            _previewImageSizeInPercentageOnMouseHover = Settings.Default.PreviewImageSizeInPercentageOnMouseHover;
+            _notifyUpdateIsAvailableOnLogin = Settings.Default.NotifyUpdateIsAvailableOnLogin;
+            _clearCacheCommand = new RelayCommand(ClearCache, CanExecuteClearCache);
+            _openCacheFolderCommand = new RelayCommand(OpenCacheFolder);
+            _saveSettingsCommand = new RelayCommand(SaveSettings);
+        }
+
+        /// <summary>
+        /// Opening the view measures the cache.
+        /// </summary>
+        public override Task InitializeViewModelAsync()
+        {
+            UpdateCacheInfo();
+            return base.InitializeViewModelAsync();
+        }
+
+        /// <summary>
         /// Adds every LogFrequency enum member, in declaration order, so the picker always matches
         /// the enum; calling it twice would list each value twice.
         /// </summary>
@@ -89,7 +118,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             Settings.Default.EnlargePreviewImageOnMouseHover = EnlargePreviewImageOnMouseHover;
             Settings.Default.PreviewImageSizeInPercentageOnMouseHover = PreviewImageSizeInPercentageOnMouseHover;
             Settings.Default.NotifyUpdateIsAvailableOnLogin = NotifyUpdateIsAvailableOnLogin;
-            await CustomTasks.SaveAppSettingsAsync();
+            await Task.Run(() => Settings.Default.Save());
             Close(false);
         }
 

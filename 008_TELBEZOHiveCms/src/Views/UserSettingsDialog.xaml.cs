@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using TELBEZO.Accounts.Shared.Models;
 using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.ViewModels;
-using TELBEZO.Util.LoggingTools.LoggingBaseClasses;
 
-using UserSettingsModel = TELBEZO.Hive.Cms.Models.UserSettings;
 namespace TELBEZO.Hive.Cms.Views
 {
     /// <summary>
@@ -15,12 +13,13 @@ namespace TELBEZO.Hive.Cms.Views
     public partial class UserSettingsDialog : IWindow
     {
         /// <summary>
-        /// The view model and owner are accepted but not stored here.
+        /// The view model is the dialog's data context; the owner is not stored.
         /// </summary>
         public UserSettingsDialog(UserSettingsViewModel viewModel, IWindow ownerWindow)
         {
             
             InitializeComponent();
+            DataContext = viewModel;
         }
 
         /// <summary>
