@@ -66,11 +66,28 @@ namespace TELBEZO.Hive.Cms
         /// <param name="ownerWindow">The owner window.</param>
         /// <returns>Wether the result was true or not.</returns>
         public bool ShowDialog(IViewModelBase viewModel, IWindow ownerWindow)
-        {            
-            // Always returns true without showing anything, whatever view model or owner window is
-            // passed.
-            return true;
+        {
+            if (!Views.TryGetValue(viewModel.GetType(), out var makeView))
+                throw new NotSupportedException($"No dialog shows a {viewModel.GetType().Name}.");
+
+            var view = makeView(viewModel, ownerWindow);
+            viewModel.Window = view;
+            DialogShown?.Invoke(this, EventArgs.Empty);
+            // A dialog that gives no Self (UserSettingsDialog) is itself the window.
+            return (view.Self ?? (Window)view).ShowDialog() == true;
         }
+
+        /// <summary>
+        /// The dialog of each view model type that ShowDialog shows.
+        /// </summary>
+        private static readonly Dictionary<Type, Func<IViewModelBase, IWindow, IWindow>> Views = new Dictionary<Type, Func<IViewModelBase, IWindow, IWindow>>
+        {
+            { typeof(AboutViewModel), (viewModel, owner) => new Views.AboutDialog(viewModel, owner) },
+            { typeof(UserSettingsViewModel), (viewModel, owner) => new Views.UserSettingsDialog((UserSettingsViewModel)viewModel, owner) },
+            { typeof(ContentProcessorSettingsViewModel), (viewModel, owner) => new Views.ContentProcessorSettingsDialog((IContentProcessorSettingsViewModel)viewModel, owner) },
+            { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
+            { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
+        };
 
         /// <summary>
         /// Shows the event log dialog.
