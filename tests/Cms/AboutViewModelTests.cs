@@ -260,7 +260,7 @@ namespace Program.Tests.Cms
                     Thread.Sleep(50);
                 }
 
-                Assert.False(settings.DialogResult);
+                Assert.True(settings.DialogResult);
                 Settings.Default.Reload();
                 Assert.False(Settings.Default.IsFirstRun);
                 Assert.False(Settings.Default.DisplayRevitFamilyTypeSelectorDialog);

@@ -21,7 +21,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         public void Close()
         {
-            Close(DialogResult == true);
+            Close(DialogResult != true);
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         protected ViewModelBase()
         {
-            CloseCommand = new RelayCommand(() => Close(false));
+            CloseCommand = new RelayCommand(() => Close(true));
         }
 
         [Dependency]
@@ -96,12 +96,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         }
 
         /// <summary>
-        /// Ends the dialog with the result (accepted or not) and closes its window, if one shows it.
+        /// Ends the dialog, cancelled or accepted, and closes its window, if one shows it (the view models
+        /// override it as Close(bool canceled)).
         /// </summary>
-        public virtual void Close(bool dialogResult)
+        protected virtual void Close(bool canceled = false)
         {
-            DialogResult = dialogResult;
-            Canceled = !dialogResult;
+            Canceled = canceled;
+            DialogResult = !canceled;
             Window?.Close();
         }
 
