@@ -36,5 +36,16 @@ namespace TELBEZO.Hive.Cms
         public const string DefaultSupportEmail = "support@supportcenter.example";
 
         public const string EmailDateFormat = "yyyy-MM-dd HH:mm:ss";
+
+        public static class Clipboard
+        {
+            public static class DataFormats
+            {
+                /// <summary>
+                /// The drag-and-drop formats that carry files to attach (Windows Explorer's file list).
+                /// </summary>
+                public static readonly string[] Attachments = { "FileDrop" };
+            }
+        }
     }
 }

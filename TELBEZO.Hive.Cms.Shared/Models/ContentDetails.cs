@@ -8,5 +8,7 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         /// as stored with the content; may contain '#' characters that are not part of a command.
         /// </summary>
         public string RunAutoCADCommands { get; set; }
+
+        public System.Guid ContentId { get; set; }
     }
 }

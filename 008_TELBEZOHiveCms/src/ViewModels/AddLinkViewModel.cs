@@ -9,6 +9,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class AddLinkViewModel : ViewModelBase
     {
+        public AddLinkViewModel()
+        {
+            _addLinkCommand = new RelayCommand(AddLink, CanAddLink);
+        }
+
         private string _url;
         public string Url
         {
@@ -36,14 +41,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool CanAddLink() => true;
 
         /// <summary>
-        /// Pairs a fresh link dialog with a new view model each call; the dialog is not shown here.
+        /// Accepts the link: the dialog closes and the caller adds the link in Url.
         /// </summary>
         private void AddLink()
         {
-            var dialog = new LinkAttachmentDialogWindow();
-            var viewModel = new LinkAttachmentDialogViewModel();
-
-            dialog.DataContext = viewModel;
+            Close(true);
         }
     }
 }

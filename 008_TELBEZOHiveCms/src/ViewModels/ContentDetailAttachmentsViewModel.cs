@@ -5,12 +5,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TELBEZO.Analytics;
+using TELBEZO.Analytics.Events;
 using TELBEZO.Analytics.Shared;
 using TELBEZO.Client.Shared.Collections;
+using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.Shared.Models;
+using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Hive.Cms.UI.Shared;
-using TELBEZO.Hive.Cms.UI.Shared.CommonDialogs;
-using TELBEZO.Hive.Cms.UI.Shared.ContentDetail;
 using TELBEZO.Util.LoggingTools;
 using Application = System.Windows.Application;
 using TELBEZO.Hive.Cms.Shared;
@@ -29,6 +30,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool _canManageAttachments;
 
         #endregion
+
+        /// <summary>
+        /// The attachments panel of a content; the services (Client, DialogPresenter, App) are the base's.
+        /// </summary>
+        public ContentDetailAttachmentsViewModel()
+        {
+            _attachments = new ObservableRangeCollection<ContentAttachment>();
+            AttachmentView = System.Windows.Data.CollectionViewSource.GetDefaultView(_attachments);
+            AddAttachmentsCommand = new RelayCommand(AddAttachments, CanAddAttachments);
+            RemoveAttachmentCommand = new RelayCommand<ContentAttachment>(RemoveAttachment);
+            AddLinkCommand = new RelayCommand(AddLink, CanAddLink);
+            OpenAttachmentCommand = new AsyncCommand(attachment => OpenAttachmentAsync((ContentAttachment)attachment));
+            DownloadAttachmentCommand = new AsyncCommand(attachment => DownloadAttachmentAsync((ContentAttachment)attachment));
+        }
 
         #region Public Properties
 
@@ -94,6 +109,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public ICommand AddLinkCommand { get; }
 
         /// <summary>
+        /// Opens an Attachment in the user's default program.
+        /// </summary>
+        public AsyncCommand OpenAttachmentCommand { get; }
+
+        /// <summary>
+        /// Saves a copy of an Attachment where the user chooses.
+        /// </summary>
+        public AsyncCommand DownloadAttachmentCommand { get; }
+
+        /// <summary>
         /// Notifies listeners of the attachment count changing.
         /// </summary>
         public event EventHandler AttachmentCountChanged;
@@ -115,12 +140,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
             Content = content;
             // Only administrators may add or remove attachments; the value is recomputed on every
             // content switch.
-            CanManageAttachments = CmsApi.Current.CurrentPrincipal.UserRole == LibraryRole.Administrator;
-            IPagedList<ContentAttachment> contentAttachments = await CmsApi.Current.GetContentAttachments(Content.CompositeLibraryId, Content.ContentId);
+            CanManageAttachments = App?.ActiveUser?.IsCmsAdmin == true;
+            IPagedList<ContentAttachment> contentAttachments = await Client.Contents.GetAttachmentsAsync(Content.ContentId, 1, int.MaxValue);
 
             // ReplaceRange swaps the whole list in one step, so attachments of the previously
             // viewed content never mix with the new ones.
-            _attachments.ReplaceRange(contentAttachments);
+            _attachments.Reset(contentAttachments);
 
             // Raised after the list is replaced so listeners read the new count.
             AttachmentCountChanged?.Invoke(this, EventArgs.Empty);
@@ -129,32 +154,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async void AddLink()
         {
             // Show dialog to add link
-            AddLinkDialog addLinkDialog = new AddLinkDialog()
-            {
-                Owner = Application.Current.MainWindow
-            };
+            AddLinkViewModel addLinkDialog = new AddLinkViewModel();
 
-            // ShowDialog returns null or false on cancel; only an explicit true proceeds.
-            if (addLinkDialog.ShowDialog() != true)
+            // ShowDialog returns false on cancel; only an accepted dialog proceeds.
+            if (!DialogPresenter.ShowDialog(addLinkDialog, Application.Current.MainWindow as IWindow))
                 return;
 
             // The link is created on the server but not added to the displayed list here, so it
             // appears after the next UpdateViewModelAsync.
-            ContentAttachment contentAttachment = await AddFileAttachmentAsync(addLinkDialog.LinkPath, true);
+            ContentAttachment contentAttachment = await AddFileAttachmentAsync(addLinkDialog.Url, true);
 
-            // The second argument is 1 on success and 0 when creation returned null; the content
+            // The action is LinkAdded on success and LinkNotAdded when creation returned null; the content
             // id is left empty on failure.
-            CmsEventLog.Current.LogEvent(26, contentAttachment != null ? 1 : 0, new object[]
-            {
-                1L,
-                0,
-                0,
-                contentAttachment != null ? SharedUtil.ConvertGuidToSqlString(contentAttachment.ContentId) : "",
-                "",
-                "",
-                "",
-                ""
-            });
+            AnalyticsService.Instance.TrackEvent(new AnalyticsEvent("Attachments", contentAttachment != null ? "LinkAdded" : "LinkNotAdded",
+                contentAttachment != null ? contentAttachment.ContentId.ToString("D") : ""));
         }
 
         /// <summary>
@@ -163,18 +176,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async void AddAttachments()
         {
             //Prompt the user for the files to attach.
-            ClientOpenFileDialog openFileDialog = new ClientOpenFileDialog
-            {
-                Multiselect = true,
-                Title = "Add Attachments",
-                Filter = "All Files|*.*"
-            };
+            // A cancel gives a single null entry.
+            List<string> fileNames = DialogPresenter.SelectFiles(null, true, "Add Attachments", "All Files|*.*", Application.Current.MainWindow).Where(f => f != null).ToList();
 
             // Cancelling the file dialog adds nothing and records no analytics.
-            if (openFileDialog.ShowDialog(Application.Current.MainWindow) != true)
+            if (fileNames.Count == 0)
                 return;
 
-            await AddAttachmentsAsync(openFileDialog.FileNames);
+            await AddAttachmentsAsync(fileNames);
         }
 
         /// <summary>
@@ -210,7 +219,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             // Count is the number of files actually created, e.g. 2 when 3 files were chosen and
             // one returned null.
-            AnalyticsApi.Current.SaveEvent(CCAnalyticType.AttachmentsAdded, count, 0, 0, null, Content.CompositeLibraryId, null, null, null);
+            AnalyticsService.Instance.TrackEvent(new AnalyticsEvent("Attachments", "AttachmentsAdded", count.ToString()));
 
             AttachmentCountChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -223,7 +232,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // Content must already be set by UpdateViewModelAsync, since its ids address the
             // request.
-            byte[] attachmentFile = await CmsApi.Current.GetContentAttachmentFileAsync(Content.CompositeLibraryId, Content.ContentId, attachment.AttachmentId);
+            byte[] attachmentFile = await Client.Contents.DownloadAttachmentAsync(Content.ContentId, attachment.AttachmentId);
 
             // Nothing is opened or recorded when no file data comes back.
             if (attachmentFile == null)
@@ -232,15 +241,29 @@ namespace TELBEZO.Hive.Cms.ViewModels
             await NativeMethods.OpenFileInUserDefault(attachmentFile, attachment.Name, attachment.Extension);
 
             // Recorded only after the open call completes.
-            AnalyticsApi.Current.SaveEvent(CCAnalyticType.AttachmentOpened, new CCAnalyticObject[]
-            {
-               new CCAnalyticObject
-               {
-                 ItemId = Content.ContentId,
-                 ParentId = Content.CompositeLibraryId,
-                 Type = AnalyticObjectType.Content
-               }
-            });
+            AnalyticsService.Instance.TrackEvent(new AnalyticsEvent("Attachments", "AttachmentOpened", Content.ContentId.ToString("D")));
+        }
+
+        /// <summary>
+        /// Asks where to save a copy of the Attachment and saves it there.
+        /// </summary>
+        /// <param name="attachment">Attachment to download.</param>
+        private async Task DownloadAttachmentAsync(ContentAttachment attachment)
+        {
+            string filePath = DialogPresenter.SaveFile(null, "Download Attachment");
+            if (filePath == null)
+                return;
+
+            await SaveAttachmentAsync(attachment, filePath);
+        }
+
+        /// <summary>
+        /// Writes the Attachment's file, as the server holds it, to the file path.
+        /// </summary>
+        private async Task SaveAttachmentAsync(ContentAttachment attachment, string filePath)
+        {
+            byte[] attachmentFile = await Client.Contents.DownloadAttachmentAsync(Content.ContentId, attachment.AttachmentId);
+            System.IO.File.WriteAllBytes(filePath, attachmentFile);
         }
 
         /// <summary>
@@ -251,17 +274,22 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <returns>Newly created Attachment.</returns>
         private async Task<ContentAttachment> AddFileAttachmentAsync(string filePath, bool isLink)
         {
-            ContentAttachmentSettings contentAttachmentSettings = new ContentAttachmentSettings()
+            // A file is sent as the request's body; a link sends no file, only its path.
+            using (System.IO.Stream stream = isLink ? (System.IO.Stream)new System.IO.MemoryStream() : System.IO.File.OpenRead(filePath))
             {
-                Name = System.IO.Path.GetFileName(filePath),
-                ContentId = Content.ContentId,
-                AttachmentType = isLink ? ContentAttachmentType.Link : ContentAttachmentType.Attachment
-            };
+                AddContentAttachmentRequest contentAttachmentSettings = new AddContentAttachmentRequest()
+                {
+                    Name = System.IO.Path.GetFileName(filePath),
+                    Link = isLink ? filePath : null,
+                    Stream = stream,
+                    AttachmentType = isLink ? ContentAttachmentType.Link : ContentAttachmentType.Attachment
+                };
 
-            // May return null; callers treat null as a failed creation.
-            ContentAttachment contentAttachment = await CmsApi.Current.CreateContentAttachment(Content.CompositeLibraryId, Content.ContentId, contentAttachmentSettings);
+                // May return null; callers treat null as a failed creation.
+                ContentAttachment contentAttachment = await Client.Contents.AddAttachmentAsync(Content.ContentId, contentAttachmentSettings);
 
-            return contentAttachment;
+                return contentAttachment;
+            }
         }
 
         /// <summary>
@@ -270,21 +298,24 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <param name="attachment">Attachment to be removed.</param>
         private async void RemoveAttachment(ContentAttachment attachment)
         {
-            HiveDialog dialog = new ConfirmRemoveContentAttachmentDialog
-            {
-                Attachment = attachment
-            };
-
-            bool? result = dialog.ShowDialog();
-            // Anything other than an explicit confirmation, including null, cancels the removal.
-            if (!(result == true))
+            bool result = ShowConfirmationMessageDialog($"Remove the attachment {attachment.Name}?", "Remove Attachment", "Remove", "Cancel");
+            // Anything other than an explicit confirmation cancels the removal.
+            if (!result)
             {
                 return;
             }
 
+            await RemoveAttachmentAsync(attachment);
+        }
+
+        /// <summary>
+        /// Removes the attachment from the Content on the server, then from the list.
+        /// </summary>
+        private async Task RemoveAttachmentAsync(ContentAttachment attachment)
+        {
             // The server removal is awaited before the local list changes, so the item stays
             // visible if the call throws.
-            await CmsApi.Current.RemoveContentAttachment(Content.CompositeLibraryId, Content.ContentId, attachment.AttachmentId);
+            await Client.Contents.RemoveAttachmentAsync(Content.ContentId, attachment.AttachmentId);
             // Remove matches this exact attachment instance from the list.
             _attachments.Remove(attachment);
             AttachmentCountChanged?.Invoke(this, EventArgs.Empty);

@@ -13,6 +13,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
     {
         Task AddAttachmentsAsync(IReadOnlyCollection<string> filePaths);
         Task OpenAttachmentAsync(ContentAttachment attachment);
+        AsyncCommand OpenAttachmentCommand { get; }
+        AsyncCommand DownloadAttachmentCommand { get; }
 
         event EventHandler AttachmentCountChanged;
     }

@@ -7,7 +7,7 @@ using TELBEZO.Hive.Cms.ViewModels;
 using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.Models;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using File = TELBEZO.Hive.Cms.Shared.Models.File;
+using File = TELBEZO.Hive.Cms.Shared.Models.ContentAttachment;
 
 namespace TELBEZO.Hive.Cms.Views
 {
@@ -48,7 +48,7 @@ namespace TELBEZO.Hive.Cms.Views
             var attachment = (File)((DragAndDropItemControl)sender).Item;
             // Exceptions thrown here escape the async void handler and go to the dispatcher, not
             // to a caller.
-            await _viewModel.ViewAttachmentAsync(attachment);
+            await _viewModel.OpenAttachmentAsync(attachment);
         }
 
         private void DragAndDropItemControl_OnPreviewDragEnter(object sender, DragEventArgs e)
