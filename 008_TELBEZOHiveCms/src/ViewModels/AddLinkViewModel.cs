@@ -45,7 +45,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void AddLink()
         {
-            Close(true);
+            Close(false);
         }
     }
 }
