@@ -87,6 +87,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(ContentProcessorSettingsViewModel), (viewModel, owner) => new Views.ContentProcessorSettingsDialog((IContentProcessorSettingsViewModel)viewModel, owner) },
             { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
+            { typeof(AcadContentProcessorViewModel), (viewModel, owner) => new Views.AcadContentProcessorDialog((IAcadContentProcessorViewModel)viewModel, owner) },
         };
 
         /// <summary>

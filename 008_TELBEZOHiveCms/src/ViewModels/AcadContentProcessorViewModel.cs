@@ -19,6 +19,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     {
         #region Private Fields
         private readonly IOrganizationClient _organizationClient;
+        private readonly DesignApplication.IDesignApplicationManager _designApplicationManager;
         private ISelectAcadColorViewModel _selectAcadColorViewModel;
 
         #region Commands
@@ -76,6 +77,35 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool _shouldAcadSettingNameDisabled;
         #endregion Private Fields
 
+        /// <summary>
+        /// The organisation client goes on to the colour picker; the design-application manager finds the AutoCAD
+        /// whose add-in reads the block's drawing.
+        /// </summary>
+        public AcadContentProcessorViewModel(IOrganizationClient organizationClient,
+            DesignApplication.IDesignApplicationManager designApplicationManager)
+        {
+            _organizationClient = organizationClient;
+            _designApplicationManager = designApplicationManager;
+            _saveSettingsCommand = new RelayCommand(SaveSettings);
+            _showAcadColorDialogCommand = new RelayCommand(ShowAcadColorDialog);
+            _acadMeasurements = new ObservableCollection<InsertMeasurement>();
+            _acadUnits = new ObservableCollection<InsertInsUnit>();
+            _acadLayerProps = new ObservableCollection<CmsAcadLayerProps>();
+            _acadLayers = new ObservableCollection<string>();
+            _acadNewLayers = new ObservableCollection<string>();
+            _acadLinetypes = new ObservableCollection<string>();
+            _acadLineWeights = new ObservableCollection<string>();
+            _acadRawLineWeights = new ObservableCollection<string>();
+            _acadPlotStyles = new ObservableCollection<string>();
+            _acadColors = new ObservableCollection<string>();
+            _acadTransparencies = new ObservableCollection<string>();
+            _acadExplodeOptions = new ObservableCollection<InsertExplode>();
+            _acadPromptForRotations = new ObservableCollection<InsertPromptForRotation>();
+            _acadPromptForScales = new ObservableCollection<InsertPromptForScale>();
+            _acadRotations = new ObservableCollection<double>();
+            _acadAuxScales = new ObservableCollection<InsertAuxScale>();
+        }
+
         #region Overrides
 
         public override async Task RefreshViewModelAsync()
@@ -92,7 +122,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// Each read of the property builds a new command object, so bindings that re-read it get a
         /// fresh instance.
         /// </summary>
-        public ICommand SaveSettingsCommand => new DelegateCommand(SaveSettings);
+        public ICommand SaveSettingsCommand => new RelayCommand(SaveSettings);
 
         /// <summary>
         /// async void is used because DelegateCommand takes a plain action. The lock flags are
@@ -100,6 +130,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void SaveSettings()
         {
+          SaveAcadSettingsValues();
           bool result = await CmsAcadHelpers.SaveAcadSettingsAsync(AcadBlockSettings);
           if (result) {
               CmsAcadHelpers.ShowAutoCloseMessageBox("Note", "Content Processor updated successfully");
@@ -125,9 +156,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             if (AcadLayerProps.Count == 0)
             {
                 var r = CmsAcadHelpers.GetCmsLayerProps();
-                if (r.Success)
+                if (r.IsSuccess)
                 {
-                    foreach (var p in r.Result)
+                    foreach (var p in r.Value)
                         AcadLayerProps.Add(p);
                 }
                 else
@@ -772,7 +803,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
-        public ICommand ShowAcadColorDialogCommand => new DelegateCommand(ShowAcadColorDialog);
+        public ICommand ShowAcadColorDialogCommand => new RelayCommand(ShowAcadColorDialog);
 
         private void ShowAcadColorDialog()
         {
@@ -1147,5 +1178,135 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             return 1;
         }
+
+        #region Loading
+
+        private System.Drawing.Color _color;
+
+        /// <summary>
+        /// The colour that the colour picker opens at (its nearest colour index), as the colour box chose it.
+        /// </summary>
+        public System.Drawing.Color Color
+        {
+            get => _color;
+            set
+            {
+                _color = value;
+                OnPropertyChanged(nameof(Color));
+            }
+        }
+
+        /// <summary>
+        /// The colour box's entries: each colour of the palette (made on first read) by its index (the key) and its
+        /// red, green and blue, one character a byte (the value, which the view hands back to ReadBits).
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, string>> AcadColorValues => (AcadColorPairs ?? (AcadColorPairs = new ObservableCollection<AcadColorPair>(new AcadColorListHelper().Colors)))
+            .Select(p => new KeyValuePair<string, string>(p.AcadColor.Name, new string(new[] { (char)p.Color.R, (char)p.Color.G, (char)p.Color.B })));
+
+        /// <summary>
+        /// Takes the colour the colour box chose, as its red, green and blue bytes (with alpha first when there are
+        /// four); other lengths are ignored.
+        /// </summary>
+        public void ReadBits(byte[] bits)
+        {
+            if (bits?.Length == 3)
+                Color = System.Drawing.Color.FromArgb(bits[0], bits[1], bits[2]);
+            else if (bits?.Length == 4)
+                Color = System.Drawing.Color.FromArgb(bits[0], bits[1], bits[2], bits[3]);
+        }
+
+        /// <summary>
+        /// Lists the fixed choices (measurements, units, auxiliary scales, explode options, prompts, transparencies,
+        /// rotations, the colour palette) and selects in them, and in the scales and names, what the block's settings
+        /// hold (new settings when there are none).
+        /// </summary>
+        private void SetAcadSettingsDefaults()
+        {
+            if (AcadBlockSettings == null)
+                AcadBlockSettings = new BlockInsertData();
+            var settings = AcadBlockSettings;
+
+            AcadMeasurements = new ObservableCollection<InsertMeasurement>
+            {
+                new InsertMeasurement { Idx = 0, Description = CmsAcadConstants.AcadVaries },
+                new InsertMeasurement { Idx = 1, Description = "Imperial" },
+                new InsertMeasurement { Idx = 2, Description = "Metric" }
+            };
+            var measurement = settings.Measurement != 0 ? settings.Measurement : GetMeasurement(settings.InsertUnits);
+            AcadSelectedMeasurement = AcadMeasurements.FirstOrDefault(m => m.Idx == measurement) ?? AcadMeasurements[1];
+
+            ModifyUnits(false);
+            AcadSelectedUoM = AcadUoMs.FirstOrDefault(u => u.Index == settings.InsUnits) ?? AcadUoMs.First();
+            ModifyAuxScales(false);
+            AcadSelectedAuxScale = AcadAuxScales.FirstOrDefault(a => Math.Abs(a.Multiplier - settings.AuxScale) < 0.00001) ?? AcadAuxScales.First();
+            ModifyExplodeOptions(false);
+            AcadSelectedExplodeOption = AcadExplodeOptions.FirstOrDefault(e => e.Idx == (settings.ExplodeOption ?? settings.ExplodeOnInsert));
+            ModifyPromptForRotations(false);
+            AcadSelectedPromptForRotation = AcadPromptForRotations[settings.PromptForRotation == 1 ? 0 : 1];
+            ModifyPromptForScales(false);
+            AcadSelectedPromptForScale = AcadPromptForScales.FirstOrDefault(p => p.ScaleIdx == settings.PromptForScale) ?? AcadPromptForScales.First();
+            ModifyTransparencies(false);
+            AcadSelectedTransparency = settings.Transparency ?? "ByLayer";
+            AcadRotations = new ObservableCollection<double> { 0, 90, 180, 270 };
+
+            AcadSelectedBlockName = settings.BlockName;
+            _acadInitialSettingName = settings.Name;
+            AcadSettingName = settings.Name;
+            AcadSelectedRotation = settings.Rotation;
+            AcadSelectedScaleFactor = settings.ScaleFactor;
+            AcadSelectedScaleFactorY = settings.SpecialOptions.ScaleFactorY;
+            AcadSelectedScaleFactorZ = settings.SpecialOptions.ScaleFactorZ;
+            AcadMatchXScaleFactor = settings.SpecialOptions.MatchXScaleFactor;
+            AcadSelectedLinetypeScale = 1;
+        }
+
+        /// <summary>
+        /// Loads the choices of the settings: the layers of the block's drawing (SourceFile) through the AutoCAD add-in
+        /// when an AutoCAD is running, else the layers of the saved settings, else layer "0"; their linetypes,
+        /// lineweights, plot styles and colours; then selects the block's saved layer values, or the drawing's active
+        /// layer.
+        /// </summary>
+        public async Task LoadPropertyValuesAsync()
+        {
+            IsBusy = true;
+            try
+            {
+                var acad = _designApplicationManager?.GetCurrentDesignApplication() as DesignApplication.AcadDesignApplication;
+                var drawing = AcadBlockSettings?.SourceFile;
+                if (AcadLayerProps.Count == 0 && acad != null && !string.IsNullOrWhiteSpace(drawing))
+                {
+                    try
+                    {
+                        foreach (var layer in await acad.GetDocumentLayerPropsAsync(drawing) ?? new List<CmsAcadLayerProps>())
+                            AcadLayerProps.Add(layer.WithByLayerValues());
+                    }
+                    catch (System.Net.Http.HttpRequestException e)
+                    {
+                        Logger?.LogException(e, $"The layers of {drawing} could not be read");
+                    }
+                }
+
+                PopulateAcadControls();
+                ModifyLayers(false);
+                ModifyLinetypes(false);
+                ModifyLineWeights(false);
+                ModifyPlotStyles(false);
+                AcadColors = new ObservableCollection<string>(new[] { "ByLayer", CmsAcadConstants.AcadDefaultColorByBlock }
+                    .Concat(AcadLayerProps.Select(p => p.ByLayerColor))
+                    .Where(c => !string.IsNullOrWhiteSpace(c))
+                    .Distinct(StringComparer.OrdinalIgnoreCase));
+
+                if (!string.IsNullOrWhiteSpace(AcadBlockSettings.LayerProps?.Name))
+                    SetAcadBlockInsertValues(AcadBlockSettings);
+                else
+                    AcadSelectedLayer = (AcadLayerProps.FirstOrDefault(p => p.IsActive) ?? AcadLayerProps.FirstOrDefault())?.Name;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        #endregion Loading
     }
 }

@@ -53,6 +53,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// Disables the setting name field when set.
         /// </summary>
         bool ShouldAcadSettingNameDisabled { get; set; }
+
+        /// <summary>
+        /// Loads the layers, linetypes, lineweights, plot styles and colours to choose from, and the block's values.
+        /// </summary>
+        System.Threading.Tasks.Task LoadPropertyValuesAsync();
+
+        /// <summary>
+        /// Takes the colour the colour box chose, as its red, green and blue bytes.
+        /// </summary>
+        void ReadBits(byte[] bits);
     }
 
 

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Threading.Tasks;
+using System.Linq;
+using TELBEZO.Hive.Cms.Clients;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -12,6 +14,19 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class SelectAcadColorViewModel : ViewModelBase, ISelectAcadColorViewModel
     {
+        private readonly IOrganizationClient _organizationClient;
+
+        /// <summary>
+        /// Lists the content processor's colour palette and makes the command that applies the chosen colour.
+        /// </summary>
+        public SelectAcadColorViewModel(IOrganizationClient organizationClient)
+        {
+            _organizationClient = organizationClient;
+            _listHelper = new AcadColorListHelper();
+            _SelectableColors = _listHelper.Colors;
+            _ApplyCommand = new RelayCommand(Apply);
+        }
+
         /// <summary>
         /// Nothing is prepared here, so the selectable colors, key and apply command all have to be
         /// assigned from outside before the dialog shows anything.
@@ -116,6 +131,49 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
+        private int _currentColorIndex;
+
+        /// <summary>
+        /// The colour index the picker opens at: selects the palette's colour of that index (none when the palette has
+        /// none).
+        /// </summary>
+        public int CurrentColorIndex
+        {
+            get => _currentColorIndex;
+            set
+            {
+                _currentColorIndex = value;
+                SelectedIndexColor = SelectableColors?.FirstOrDefault(c => c.AcadColor?.Name == value.ToString());
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>
+        /// Whether the settings that the chosen colour overrides are replaced (handed on by the content processor).
+        /// </summary>
+        public bool ReplaceOverriddenSettings { get; set; }
+
+        private bool _isVaryColorDuplicateNameAcad;
+
+        /// <summary>
+        /// True when the colour varies (the block keeps its own colours): the content processor then takes ByBlock
+        /// instead of the chosen colour.
+        /// </summary>
+        public bool IsVaryColorDuplicateNameAcad
+        {
+            get => _isVaryColorDuplicateNameAcad;
+            set
+            {
+                _isVaryColorDuplicateNameAcad = value;
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>
+        /// The AutoCAD colour of the selected palette entry.
+        /// </summary>
+        public AcadColor SelectedAcadColor => SelectedIndexColor?.AcadColor;
+
         #endregion
 
         /// <summary>
@@ -124,7 +182,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void Apply()
         {
-
+            if (SelectedIndexColor == null && !IsVaryColorDuplicateNameAcad)
+                return;
+            if (SelectedIndexColor != null)
+                SelectedColor = SelectedIndexColor.Color;
+            Close(true);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace TELBEZO.Hive.Cms.Views
 
                 // Shows the stored factor in the same units that AcadSF_KeyUp converts back from,
                 // e.g. 0.00833 shows as 1.
-                AcadSF.Text = $"{_viewModel.InstanceConfig.AcadScaleFactor * 1000 / 8.33}";
+                AcadSF.Text = $"{_viewModel.AcadBlockSettings.ScaleFactor * 1000 / 8.33}";
 
                 await _viewModel.LoadPropertyValuesAsync();
 
