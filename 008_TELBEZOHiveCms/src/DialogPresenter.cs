@@ -88,6 +88,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
             { typeof(AddLinkViewModel), (viewModel, owner) => new Views.AddLinkDialog(viewModel, owner) },
+            { typeof(AcadContentProcessorViewModel), (viewModel, owner) => new Views.AcadContentProcessorDialog((IAcadContentProcessorViewModel)viewModel, owner) },
         };
 
         /// <summary>
