@@ -332,5 +332,16 @@ namespace TELBEZO.Hive.Cms
             // OnSignIn again.
             _onSignIn?.Invoke(this, EventArgs.Empty);
         }
+
+        private bool _refreshContent;
+
+        /// <summary>
+        ///  Property:   RefreshContent (a content changed on the server; the shown contents are to be read again)
+        /// </summary>
+        public bool RefreshContent
+        {
+            get => _refreshContent;
+            set => NotifyPropertyChanged(ref _refreshContent, value);
+        }
     }
 }

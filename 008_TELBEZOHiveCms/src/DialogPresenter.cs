@@ -87,6 +87,8 @@ namespace TELBEZO.Hive.Cms
             { typeof(ContentProcessorSettingsViewModel), (viewModel, owner) => new Views.ContentProcessorSettingsDialog((IContentProcessorSettingsViewModel)viewModel, owner) },
             { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
+            { typeof(UpsertContentReviewViewModel), (viewModel, owner) => new Views.ContentReviewDialog(viewModel, owner) },
+            { typeof(ContentReviewsViewModel), (viewModel, owner) => new Views.ContentReviewsDialog(viewModel, owner) },
         };
 
         /// <summary>

@@ -100,5 +100,10 @@ namespace TELBEZO.Hive.Cms
         /// Remembers a temporary folder to remove once its content has been processed.
         /// </summary>
         void AddProcessedDirectoryTarget(string directoryPath);
+
+        /// <summary>
+        /// Set when a content changed on the server (e.g. a review posted), so that the shown contents are read again.
+        /// </summary>
+        bool RefreshContent { get; set; }
     }
 }

@@ -114,5 +114,39 @@ namespace TELBEZO.Hive.Cms
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
         #endregion
+
+        #region paging
+        private System.Func<int, int, System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<T>>> _requestPage;
+
+        /// <summary>
+        /// How many items RequestData and RequestMoreData ask for at a time.
+        /// </summary>
+        public int PageSize { get; set; } = 10;
+
+        /// <summary>
+        /// Replaces the items with the first page that the request (given the page size and the number of items to
+        /// skip) answers, and keeps the request for <see cref="RequestMoreData"/>. Returns that page.
+        /// </summary>
+        public async System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<T>> RequestData(System.Func<int, int, System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<T>>> requestPage)
+        {
+            _requestPage = requestPage;
+            var page = await requestPage(PageSize, 0);
+            Reset(page);
+            return page;
+        }
+
+        /// <summary>
+        /// Appends the next page (skipping the items already held) of the last RequestData's request; null when
+        /// there was none.
+        /// </summary>
+        public async System.Threading.Tasks.Task<TELBEZO.Client.Shared.Collections.IPagedList<T>> RequestMoreData()
+        {
+            if (_requestPage == null)
+                return null;
+            var page = await _requestPage(PageSize, Count);
+            AddRange(page);
+            return page;
+        }
+        #endregion
     }
 }

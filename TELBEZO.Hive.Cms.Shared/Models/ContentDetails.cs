@@ -8,5 +8,17 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         /// as stored with the content; may contain '#' characters that are not part of a command.
         /// </summary>
         public string RunAutoCADCommands { get; set; }
+
+        public System.Guid Id { get; set; }
+        public string Name { get; set; }
+
+        /// <summary>The library of the organization that holds the content.</summary>
+        public System.Guid OrganizationLibraryId { get; set; }
+
+        public int NumberOfReviews { get; set; }
+
+        /// <summary>The average rating rounded to whole stars; <see cref="RatingExact"/> keeps it unrounded.</summary>
+        public int Rating { get; set; }
+        public double RatingExact { get; set; }
     }
 }

@@ -48,13 +48,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // The view wraps _reviews itself, so adding or removing reviews in the collection
             // shows up in the bound list without rebuilding the view.
             _reviewsView = new ListCollectionView(_reviews);
-            _postReviewCommand = new DelegateCommand(PostReview);
-            _deleteReviewCommand = new DelegateCommand(DeleteReview);
-            _deleteSelectedReviewCommand = new DelegateCommand<ContentReview>(DeleteSelectedReview);
-            _showMoreReviewsCommand = new DelegateCommand(ShowMoreReviews);
+            _postReviewCommand = new RelayCommand(PostReview);
+            _deleteReviewCommand = new RelayCommand(DeleteReview);
+            _deleteSelectedReviewCommand = new RelayCommand<ContentReview>(DeleteSelectedReview);
+            _showMoreReviewsCommand = new RelayCommand(ShowMoreReviews);
             // Edit shares PostReview with posting. PostReview decides between creating and editing
             // by whether MyContentReview is null.
-            _editReviewCommand = new DelegateCommand(PostReview);
+            _editReviewCommand = new RelayCommand(PostReview);
         }
 
         #endregion
@@ -172,10 +172,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // RequestData calls the delegate with a page size and skip count and returns the page
             // it got, which also carries the total count across all pages.
             IPagedList<ContentReview> reviews = await _reviews.RequestData(async (i_count, i_skip) =>
-                                                    await this.Reviews.GetContentReviewsAsync(
+                                                    await this.Reviews.GetReviewsAsync(
                                                         this.Content.Id,
-                                                        i_count,
-                                                        i_skip
+                                                        i_skip / i_count + 1,
+                                                        i_count
                                                     )
                                                 );
 
@@ -187,11 +187,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
 
             // A user can review if they are looking at the library detail page and are not a library admin
-            LibraryRole role = this.DetailsBaseViewModel.MyOrganizationLibraries.FirstOrDefault(lib => lib.LibraryId == this.Content.OrganizationLibraryId).LibraryRole;
+            LibraryRole role = this.Cache.Libraries.FirstOrDefault(lib => lib.Id == this.Content.OrganizationLibraryId)?.Role ?? LibraryRole.None;
             // CanReview is only assigned when the role is not Admin. For an admin it keeps
             // whatever value it had before.
             if (role != LibraryRole.Admin)
-                CanReview = this.DetailsBaseViewModel is LibraryContentDetailsViewModel;
+                CanReview = role != LibraryRole.None;
 
             // This has to run after the reviews are loaded, because it searches the loaded
             // collection for the current user's review.
@@ -201,7 +201,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // loaded out of 37, it gives 37.
             this.Content.NumberOfReviews = reviews.TotalCount; //Since the search doesn't return this no matter what, we need to update it manually.
 
-            double rating = (await this.Reviews.GetContentReviewAsync(content.Id)).AverageRating;
+            double rating = await this.Reviews.GetAverageRatingAsync(content.Id);
             // Math.Round rounds halves to the even number, so an average of 2.5 shows 2 and 3.5
             // shows 4. RatingExact keeps the unrounded value.
             this.Content.Rating = (int)Math.Round(rating);
@@ -215,10 +215,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async Task RefreshReviews(Guid contentId)
         {
             IPagedList<ContentReview> reviews = await _reviews.RequestData(async (i_count, i_skip) =>
-                                                    await this.Reviews.GetContentReviewsAsync(
+                                                    await this.Reviews.GetReviewsAsync(
                                                         contentId,
-                                                         i_count,
-                                                        i_skip
+                                                         i_skip / i_count + 1,
+                                                        i_count
                                                     )
                                                 );
 
@@ -231,7 +231,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             this.Content.NumberOfReviews = reviews.TotalCount; //Since the search doesn't return this no matter what, we need to update it manually.
 
-            double rating = (await this.Reviews.GetContentReviewAsync(contentId)).AverageRating;
+            double rating = await this.Reviews.GetAverageRatingAsync(contentId);
             this.Content.Rating = (int)Math.Round(rating);
             this.Content.RatingExact = rating;
         }
@@ -241,13 +241,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void DeleteReview()
         {
-            await this.Reviews.DeleteContentReviewAsync(this.MyContentReview.ContentId, this.MyContentReview.Id);
+            await this.Reviews.DeleteReviewAsync(this.MyContentReview.ContentId, this.MyContentReview.Id);
 
             // The list is refreshed before UpdateCanWriteNewReview runs. Otherwise the deleted
             // review would still be found and posting would stay blocked.
             await this.RefreshReviews(this.Content.Id);
 
-            ContentDetails content = await this.Contents.GetContentAsync(this.Content.Id);
+            ContentDetails content = await this.Contents.GetDetailsAsync(this.Content.Id);
 
             // Content is replaced with a fresh object from the server. The setter raises change
             // notification, so bindings to Content pick up the new instance.
@@ -262,11 +262,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void DeleteSelectedReview(ContentReview review)
         {
-            await this.Reviews.DeleteContentReviewAsync(review.ContentId, review.Id);
+            await this.Reviews.DeleteReviewAsync(review.ContentId, review.Id);
 
             await this.RefreshReviews(this.Content.Id);
 
-            ContentDetails content = await this.Contents.GetContentAsync(this.Content.Id);
+            ContentDetails content = await this.Contents.GetDetailsAsync(this.Content.Id);
 
             this.Content = content;
 
@@ -279,14 +279,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void PostReview()
         {
-            var viewModelWindowAccess = new ViewModelWindowAccess
-            {
-                PresentationContext = this.CurrentWindowAccess.PresentationContext,
-                DependencyResolver = this.CurrentWindowAccess.DependencyResolver
-            };
-
-            UpsertContentReviewViewModel viewModel = new UpsertContentReviewViewModel() { WindowAccess = viewModelWindowAccess };
-            viewModel.ContentEvent += ModalContentEventHandler;
+            // The dialog's view model works with this one's services; the program's dialog presenter shows it.
+            UpsertContentReviewViewModel viewModel = new UpsertContentReviewViewModel() { Client = this.Client, App = this.App, Logger = this.Logger, DialogPresenter = this.DialogPresenter, ExceptionHandler = this.ExceptionHandler, Cache = this.Cache };
             await viewModel.InitializeViewModelAsync();
             viewModel.SetOrganizationSettings(_organizationSettings);
 
@@ -299,16 +293,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             await viewModel.DisplayReviews();
 
-            await CurrentWindowAccess.WindowService.ShowWindowAsync(viewModel);
+            this.DialogPresenter.ShowDialog(viewModel, this.Window);
 
             // The summary is fetched again after the dialog closes, so a saved, changed or
             // cancelled review is reflected from the server.
-            double rating = (await this.Reviews.GetContentReviewAsync(Content.Id)).AverageRating;
+            double rating = await this.Reviews.GetAverageRatingAsync(Content.Id);
             this.Content.Rating = (int)Math.Round(rating);
             this.Content.RatingExact = rating;
             // The count here comes from the review summary, not the paged list's TotalCount used
             // elsewhere.
-            this.Content.NumberOfReviews = (await this.Reviews.GetContentReviewAsync(Content.Id)).ReviewCount;
+            this.Content.NumberOfReviews = (await this.Reviews.GetReviewsAsync(Content.Id, 1, 1)).TotalCount;
             // Lets the owning detail view model pick up the new rating and count.
             if (this.RatingCountUpdated != null)
                 this.RatingCountUpdated(this, null);
@@ -323,7 +317,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Only reviews whose author has a non-empty ProfileImagePath are considered, and only
             // pages already loaded are searched. A review of the user's on an unloaded page is not
             // found.
-            ContentReview review = this._reviews.Where(cr => cr.User.ProfileImagePath != "").FirstOrDefault(cr => cr.UserId == Globals.User.Id);
+            ContentReview review = this._reviews.Where(cr => cr.User.ProfileImagePath != "").FirstOrDefault(cr => cr.UserId == App.ActiveUser.Id);
             if (review == null)
             {
                 // No review from the current user was found, so posting is allowed and there is

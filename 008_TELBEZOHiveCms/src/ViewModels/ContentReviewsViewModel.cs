@@ -25,6 +25,47 @@ namespace TELBEZO.Hive.Cms.ViewModels
 		private int _currentPage;
 		private int _totalContentReviews;
 
+		/// <summary>
+		/// Creates the reviews of the content (none loaded yet) and the command that loads their next page.
+		/// </summary>
+		public ContentReviewsViewModel(ContentDetails content)
+		{
+			this.Content = content;
+			this._reviews = new ObservableRangeCollection<ContentReview>();
+			this.ReviewsView = new System.Windows.Data.ListCollectionView(this._reviews);
+			this.LoadMoreReviewsCommand = new RelayCommand(async () => await this.LoadMoreReviewsAsync(), this.CanBeginNextPageLoad);
+			this.CanLoadMoreReviews = true;
+		}
+
+		/// <summary>
+		/// Loads the first page of the reviews.
+		/// </summary>
+		public override async System.Threading.Tasks.Task InitializeViewModelAsync()
+		{
+			await base.InitializeViewModelAsync();
+			await this.LoadMoreReviewsAsync();
+		}
+
+		/// <summary>
+		/// Appends the next page of the content's reviews, and notes the total and whether more remain.
+		/// </summary>
+		public async System.Threading.Tasks.Task LoadMoreReviewsAsync()
+		{
+			this.IsBusy = true;
+			try
+			{
+				IPagedList<ContentReview> page = await this.Client.Contents.GetReviewsAsync(this.Content.Id, this._currentPage + 1, this._reviews.PageSize);
+				this._currentPage++;
+				this._reviews.AddRange(page);
+				this.TotalContentReviews = page.TotalCount;
+				this.CanLoadMoreReviews = this._reviews.Count < page.TotalCount;
+			}
+			finally
+			{
+				this.IsBusy = false;
+			}
+		}
+
 		public bool CanLoadMoreReviews
 		{
 			get { return this._canLoadMoreReviews; }
@@ -43,7 +84,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool CanBeginNextPageLoad()
 		{
-			return !this.CanLoadMoreReviews || !this.CanLoadMoreReviews;
+			return this.CanLoadMoreReviews && !this.IsBusy;
 		}
 	}
 }

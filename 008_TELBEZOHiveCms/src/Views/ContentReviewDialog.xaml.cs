@@ -3,7 +3,7 @@ using System.Windows;
 using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.ViewModels;
 using Infragistics.Windows.Themes;
-using TELBEZO.Hive.Cms.Constants;
+using static TELBEZO.Hive.Cms.Constants;
 
 #if ETABS
 using TELBEZO.Hive.Cms.ETABSUI.Controls;
@@ -50,7 +50,7 @@ namespace TELBEZO.Hive.Cms.Views
             var parent = this.Self;
             this.DataContext = viewModel;
 
-            viewModel.DialogWindow = this;
+            viewModel.Window = this;
 
             if (ownerWindow != null)
             {
