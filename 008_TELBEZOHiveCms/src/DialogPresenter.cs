@@ -89,6 +89,8 @@ namespace TELBEZO.Hive.Cms
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
             { typeof(AddLinkViewModel), (viewModel, owner) => new Views.AddLinkDialog(viewModel, owner) },
             { typeof(AcadContentProcessorViewModel), (viewModel, owner) => new Views.AcadContentProcessorDialog((IAcadContentProcessorViewModel)viewModel, owner) },
+            { typeof(UpsertContentReviewViewModel), (viewModel, owner) => new Views.ContentReviewDialog(viewModel, owner) },
+            { typeof(ContentReviewsViewModel), (viewModel, owner) => new Views.ContentReviewsDialog(viewModel, owner) },
         };
 
         /// <summary>

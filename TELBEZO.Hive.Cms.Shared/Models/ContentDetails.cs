@@ -9,6 +9,19 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         /// </summary>
         public string RunAutoCADCommands { get; set; }
 
-        public System.Guid ContentId { get; set; }
+        public System.Guid Id { get; set; }
+
+        /// <summary>The same as <see cref="Id"/> (the attachments' callers name it so).</summary>
+        public System.Guid ContentId { get => Id; set => Id = value; }
+        public string Name { get; set; }
+
+        /// <summary>The library of the organization that holds the content.</summary>
+        public System.Guid OrganizationLibraryId { get; set; }
+
+        public int NumberOfReviews { get; set; }
+
+        /// <summary>The average rating rounded to whole stars; <see cref="RatingExact"/> keeps it unrounded.</summary>
+        public int Rating { get; set; }
+        public double RatingExact { get; set; }
     }
 }
