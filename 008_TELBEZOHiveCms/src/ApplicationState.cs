@@ -332,5 +332,7 @@ namespace TELBEZO.Hive.Cms
             // OnSignIn again.
             _onSignIn?.Invoke(this, EventArgs.Empty);
         }
+    
+        public FileReader.RevitSheetsFileReader RevitSheetsFileReader { get; } = new FileReader.RevitSheetsFileReader();
     }
 }

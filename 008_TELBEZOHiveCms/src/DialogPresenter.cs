@@ -87,6 +87,10 @@ namespace TELBEZO.Hive.Cms
             { typeof(ContentProcessorSettingsViewModel), (viewModel, owner) => new Views.ContentProcessorSettingsDialog((IContentProcessorSettingsViewModel)viewModel, owner) },
             { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
+            { typeof(RevitSheetViewsSelectorViewModel), (viewModel, owner) => new Views.RevitSheetViewsSelectorDialog((RevitSheetViewsSelectorViewModel)viewModel, owner) },
+            { typeof(SelectRevitProjectElementsViewModel), (viewModel, owner) => new Views.SelectRevitProjectElementsDialog((ISelectRevitProjectElementsViewModel)viewModel, owner) },
+            { typeof(RevitProjectElementSelectorViewModel), (viewModel, owner) => new Views.RevitProjectElementSelectorDialog(viewModel, owner) },
+            { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
         };
 
         /// <summary>

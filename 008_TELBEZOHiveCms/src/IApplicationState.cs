@@ -100,5 +100,10 @@ namespace TELBEZO.Hive.Cms
         /// Remembers a temporary folder to remove once its content has been processed.
         /// </summary>
         void AddProcessedDirectoryTarget(string directoryPath);
+
+        /// <summary>
+        /// The names of the views that the viewports of the sheets read so far show (the sheet-views selector lists them).
+        /// </summary>
+        FileReader.RevitSheetsFileReader RevitSheetsFileReader { get; }
     }
 }

@@ -70,6 +70,7 @@ namespace Program.Tests.Cms
             public DownloadsProgressWindow DownloadsProgressWindow { get; } = new DownloadsProgressWindow();
             public void LogError(string message, Exception exception = null) => Messages.Add(message);
             public void AddProcessedDirectoryTarget(string directoryPath) { }
+            public TELBEZO.Hive.Cms.FileReader.RevitSheetsFileReader RevitSheetsFileReader => null;
 
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
             public event EventHandler OnSignIn { add { } remove { } }

@@ -1,5 +1,8 @@
+using System;
 using TELBEZO.Hive.Cms.Common;
 using System.Windows.Input;
+using TELBEZO.Hive.Cms.DesignApplication;
+using TELBEZO.Hive.Cms.UI.Shared.Revit.Requests;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -17,6 +20,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
     private bool _detachFromCentral;
     private bool _createNewLocalFromLocal;
     private bool _continueOpeningLocalFile;
+    private readonly RevitDesignApplication _revitDesignApplication;
+    private readonly string _modelFilePath;
+    private readonly string _centralModelFilePath;
+
+    /// <summary>
+    /// The options for opening this model (a central model, or a local copy of the central model at
+    /// centralModelFilePath) in this Revit.
+    /// </summary>
+    public OpenRevitProjectViewModel(RevitDesignApplication revitDesignApplication, string modelFilePath, string centralModelFilePath, bool isCentralFile, bool canCreateLocalFile)
+    {
+      _revitDesignApplication = revitDesignApplication;
+      _modelFilePath = modelFilePath;
+      _centralModelFilePath = centralModelFilePath;
+      _isCentralFile = isCentralFile;
+      CanCreateLocalFile = canCreateLocalFile;
+      OpenCommand = new RelayCommand(Open);
+    }
 
     /// <summary>
     /// Get-only, so it can only be set from a constructor or initializer and stays fixed for the
@@ -77,8 +97,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public ICommand OpenCommand { get; }
 
-    private void Open()
+    private async void Open()
     {
+      // The add-in (RevitProjectFileOpener) takes the first of: as it is, detached, a new local file from the central
+      // model; a new local from a local copy is made from that copy's central model.
+      var newLocal = CanCreateLocalFile && (IsCentralFile ? CreateNewLocalFileFromCentral : CreateNewLocalFromLocal);
+      var request = new OpenRevitProjectFileRequest(_modelFilePath, !DetachFromCentral && !newLocal, DetachFromCentral,
+        DetachFromCentralPreserveWorksets, DetachFromCentralDiscardWorksets, newLocal, IsCentralFile ? _modelFilePath : _centralModelFilePath);
+      try
+      {
+        await _revitDesignApplication.OpenProjectAsync(request);
+        Close(true);
+      }
+      catch (Exception ex)
+      {
+        // The dialog stays open, so another option can be tried.
+        Log.Error(ex, "Open Revit project");
+      }
     }
   }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TELBEZO.Hive.Cms.UI.Shared.Revit;
 using TELBEZO.Hive.Cms.UI.Shared.Revit.Models;
 using System.Windows;
@@ -12,6 +13,19 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         private RevitElementData _selectedProjectElement;
         private ObservableRangeCollection<RevitElementData> _projectElements;
         private readonly ICommand _selectProjectElementCommand;
+        /// <summary>
+        /// Receives the command that loads the picked element (the window, or whoever shows the selector).
+        /// </summary>
+        private readonly IRevitLoadSheetWindow _window;
+
+        public RevitProjectElementSelectorViewModel(IEnumerable<RevitElementData> projectElements, IRevitLoadSheetWindow window)
+        {
+            _projectElements = new ObservableRangeCollection<RevitElementData>();
+            _projectElements.AddRange(projectElements);
+            _window = window;
+            // Picking ends the dialog as accepted once a load command was handed over.
+            _selectProjectElementCommand = new RelayCommand(() => { SelectProjectElement(); if (_window.RevitLoadSheetCommandData != null) Close(true); });
+        }
 
         public RevitElementData SelectedProjectElement {
             get {

@@ -30,6 +30,40 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool _loadSpecificViews = true;
         private readonly ObservableRangeCollection<SelectableNamedIdItem> _viewNames;
         public List<RevitElementData> Viewports;
+        private bool _showScroller;
+        private bool _showLoader;
+
+        public RevitSheetViewsSelectorViewModel(IApplicationState app, int revitVersion)
+        {
+            _app = app;
+            _revitVersion = revitVersion;
+            _viewNames = new ObservableRangeCollection<SelectableNamedIdItem>();
+            // Loading names the chosen view on each viewport and ends the dialog as accepted.
+            _loadSelectedViewsCommand = new RelayCommand(() => { LoadSelectedViews(); Close(true); });
+            _loadAllViewsCommand = new RelayCommand(() => { LoadAllViews(); Close(true); });
+        }
+
+        /// <summary>
+        /// Whether the list shows that more names are coming; the dialog clears it (and ShowLoader, its busy indicator)
+        /// once the filtered list is in.
+        /// </summary>
+        public bool ShowScroller
+        {
+            get { return _showScroller; }
+            set { SetProperty(ref _showScroller, value); }
+        }
+
+        /// <summary>
+        /// The viewports listed, as the dialog watches them (it lists the view names again when they change); filled by
+        /// InitializeViewNames.
+        /// </summary>
+        public ObservableRangeCollection<RevitElementData> RevitSheetVieEntities { get; } = new ObservableRangeCollection<RevitElementData>();
+
+        public bool ShowLoader
+        {
+            get { return _showLoader; }
+            set { SetProperty(ref _showLoader, value); }
+        }
 
         public ICommand LoadSelectedViewsCommand
         {
@@ -104,7 +138,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             {
                 // Items are matched to viewports by IntId, which holds the viewport's
                 // ReferencedViewId.
-                return _viewNames.Where(i => i.Selected).Select(i => i.IntId);
+                return _viewNames.Where(i => i.IsSelected).Select(i => i.Id);
             }
         }
 
@@ -115,11 +149,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public async Task InitializeViewNames(List<RevitElementData> viewports)
         {
             Viewports = viewports;
+            RevitSheetVieEntities.Reset(viewports);
 
             var viewIds = viewports.Select(viewport => viewport.FileData.ReferencedViewId);
 
             // Items are sorted by id, so the list order stays the same after each refresh.
-            ViewNames.AddRange((await _app.RevitSheetsFileReader.GetViewNamesAsync(viewIds)).OrderBy(i => i.IntId));
+            ViewNames.AddRange((await _app.RevitSheetsFileReader.GetViewNamesAsync(viewIds)).OrderBy(i => i.Id));
         }
 
         public async Task FilterViewNames()
@@ -141,7 +176,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 filteredViewNames = await _app.RevitSheetsFileReader.GetViewNamesAsync(viewIds);
             }
 
-            ViewNames.AddRange(filteredViewNames.OrderBy(i => i.IntId));
+            ViewNames.AddRange(filteredViewNames.OrderBy(i => i.Id));
         }
 
         private void LoadAllViews()
@@ -151,7 +186,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Ticks are cleared because loading all views ignores the current selection.
             foreach (var item in ViewNames)
             {
-                item.Selected = false;
+                item.IsSelected = false;
             }
 
             SelectableNamedIdItem[] filteredViewNames = null;
@@ -172,7 +207,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             foreach (var viewport in Viewports)
             {
-                var viewName = filteredViewNames.FirstOrDefault(i => i.IntId == viewport.FileData.ReferencedViewId);
+                var viewName = filteredViewNames.FirstOrDefault(i => i.Id == viewport.FileData.ReferencedViewId);
 
                 // Viewports whose view is filtered out keep their previous view name and are not
                 // counted.
@@ -193,13 +228,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // The query is lazy and is evaluated again for each viewport, so it reflects the ticks
             // at the time of loading.
-            var selectedItems = ViewNames.Where(i => i.Selected);
+            var selectedItems = ViewNames.Where(i => i.IsSelected);
 
             TotalSheetViews = 0;
 
             foreach (var viewport in this.Viewports)
             {
-                var comparisonItem = selectedItems.FirstOrDefault(i => viewport.FileData.ReferencedViewId == i.IntId);
+                var comparisonItem = selectedItems.FirstOrDefault(i => viewport.FileData.ReferencedViewId == i.Id);
 
                 if (null != comparisonItem)
                 {

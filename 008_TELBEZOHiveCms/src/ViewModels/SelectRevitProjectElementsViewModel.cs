@@ -36,6 +36,35 @@ namespace TELBEZO.Hive.Cms.ViewModels
 		public System.Windows.Input.ICommand CheckSelectedItemsCommand { get; }
 		public System.Windows.Input.ICommand UnCheckSelectedItemsCommand { get; }
 
+		/// <summary>
+		/// Lists the elements of the project open in the current Revit (InitializeViewModelAsync) to check and add.
+		/// </summary>
+		public SelectRevitProjectElementsViewModel(IDesignApplicationManager designApplicationManager)
+		{
+			this._designApplicationManager = designApplicationManager;
+			this._projectElementItems = new ObservableRangeCollection<RevitProjectElementItem>();
+			this.ProjectElementItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(this._projectElementItems);
+			this.ProjectElementItemsView.Filter = this.FilterProjectElementItem;
+			// Adding ends the dialog as accepted once a selection was made (SelectRevitProjectItems cancels it otherwise).
+			this.AddProjectElementsCommand = new RelayCommand(() => { this.SelectRevitProjectItems(); if (!this.Canceled) this.Close(true); });
+			this.CheckSelectedItemsCommand = new RelayCommand(() => this.ToggleCheckItem(true));
+			this.UnCheckSelectedItemsCommand = new RelayCommand(() => this.ToggleCheckItem(false));
+		}
+
+		/// <summary>
+		/// The elements of the active project, read from the current Revit's add-in (api/revit/projects/elements), each
+		/// shown by its name; none when no Revit runs.
+		/// </summary>
+		public override async System.Threading.Tasks.Task InitializeViewModelAsync()
+		{
+			if (this._designApplicationManager.GetCurrentDesignApplication() is RevitDesignApplication revit)
+			{
+				var elements = await revit.GetProjectElementsAsync();
+				this._projectElementItems.Reset(elements.Select(e => new RevitProjectElementItem(e) { Text = e.Name }));
+			}
+			await base.InitializeViewModelAsync();
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SelectRevitProjectItems()
 		{
@@ -43,7 +72,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 			{
 				// Only checked items are kept, and items whose element data match under
 				// WorksetComparer collapse to one entry, so a duplicate element is added once.
-				List<RevitElementData> content = this._projectElementItems.Where(ei => ei.IsChecked == true).Select(ei => ei.RevitElementData).Distinct<RevitElementData>(new WorksetComparer()).ToList<RevitElementData>();
+				List<RevitElementData> content = this._projectElementItems.Where(ei => ei.IsChecked == true).Select(ei => ei.Data).Distinct<RevitElementData>(new WorksetComparer()).ToList<RevitElementData>();
 				if (!content.Any<RevitElementData>())
 				{
 					// An empty result is reported through the catch below, so the dialog is
@@ -54,7 +83,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 			}
 			catch (AggregateException ex)
 			{
-				ViewModelBase.Log.Warn(ex);
+				Log.Warn(ex);
 				this.DialogCloseCancel();
 			}
 		}
@@ -64,7 +93,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 		{
 			// A null or whitespace filter shows every item; otherwise the match is a
 			// case-insensitive substring of Description, so "wall" matches "Basic Wall".
-			return string.IsNullOrWhiteSpace(this._projectElementFilterText) || ((RevitProjectElementItem)obj).Description.IndexOf(this._projectElementFilterText, StringComparison.OrdinalIgnoreCase) >= 0;
+			return string.IsNullOrWhiteSpace(this._projectElementFilterText) || ((RevitProjectElementItem)obj).Text.IndexOf(this._projectElementFilterText, StringComparison.OrdinalIgnoreCase) >= 0;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -77,7 +106,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 			// Only items the filter still shows are touched; selected items hidden by the filter
 			// keep their checked state.
 			foreach (RevitProjectElementItem item in this.ProjectElementItemsView.Cast<RevitProjectElementItem>().Where(ei => ei.IsSelected))
-				item.IsChecked = new bool?(check);
+				item.IsChecked = check;
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace TELBEZO.Hive.Cms.Views
             // on Enter.
             if (e == null || e.Key == Key.Enter)
             {
-                await _viewModel.UpdateFilteredListAsync();
+                await _viewModel.FilterViewNames();
                 // The scroller and loader are hidden only after the filtered list has finished
                 // updating.
                 _viewModel.ShowScroller = false;

@@ -1,4 +1,5 @@
 using TELBEZO.Hive.Cms.Shared.Revit.Models;
+using TELBEZO.Hive.Cms.UI.Shared.Revit;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
 {
@@ -72,5 +73,25 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
             Category   = category;
             ImageBytes = imageBytes;
         }
+
+        /// <summary>
+        ///     The file the element is read from, and, for a viewport, the id of the view it shows.
+        /// </summary>
+        public RevitElementFileData FileData { get; set; }
+
+        /// <summary>
+        ///     The name of the sheet view chosen to load for this viewport (null until one is chosen).
+        /// </summary>
+        public string RevitLoadSheetView { get; set; }
+
+        /// <summary>
+        ///     The viewport of a sheet that this element is, with the view it is to show.
+        /// </summary>
+        public RevitSheetViewport RevitSheetViewport { get; set; } = new RevitSheetViewport();
+
+        /// <summary>
+        ///     What kind of project element this is (a sheet, …).
+        /// </summary>
+        public RevitElementType RevitElementType { get; set; }
     }
 }
