@@ -343,5 +343,8 @@ namespace TELBEZO.Hive.Cms
             get => _refreshContent;
             set => NotifyPropertyChanged(ref _refreshContent, value);
         }
+
+    
+        public FileReader.RevitSheetsFileReader RevitSheetsFileReader { get; } = new FileReader.RevitSheetsFileReader();
     }
 }

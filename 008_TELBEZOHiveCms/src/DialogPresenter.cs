@@ -91,6 +91,10 @@ namespace TELBEZO.Hive.Cms
             { typeof(AcadContentProcessorViewModel), (viewModel, owner) => new Views.AcadContentProcessorDialog((IAcadContentProcessorViewModel)viewModel, owner) },
             { typeof(UpsertContentReviewViewModel), (viewModel, owner) => new Views.ContentReviewDialog(viewModel, owner) },
             { typeof(ContentReviewsViewModel), (viewModel, owner) => new Views.ContentReviewsDialog(viewModel, owner) },
+            { typeof(RevitSheetViewsSelectorViewModel), (viewModel, owner) => new Views.RevitSheetViewsSelectorDialog((RevitSheetViewsSelectorViewModel)viewModel, owner) },
+            { typeof(SelectRevitProjectElementsViewModel), (viewModel, owner) => new Views.SelectRevitProjectElementsDialog((ISelectRevitProjectElementsViewModel)viewModel, owner) },
+            { typeof(RevitProjectElementSelectorViewModel), (viewModel, owner) => new Views.RevitProjectElementSelectorDialog(viewModel, owner) },
+            { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
         };
 
         /// <summary>

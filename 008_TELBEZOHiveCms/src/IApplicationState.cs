@@ -105,5 +105,10 @@ namespace TELBEZO.Hive.Cms
         /// Set when a content changed on the server (e.g. a review posted), so that the shown contents are read again.
         /// </summary>
         bool RefreshContent { get; set; }
+
+        /// <summary>
+        /// The names of the views that the viewports of the sheets read so far show (the sheet-views selector lists them).
+        /// </summary>
+        FileReader.RevitSheetsFileReader RevitSheetsFileReader { get; }
     }
 }

@@ -71,6 +71,7 @@ namespace Program.Tests.Cms
             public void LogError(string message, Exception exception = null) => Messages.Add(message);
             public void AddProcessedDirectoryTarget(string directoryPath) { }
             public bool RefreshContent { get; set; }
+            public TELBEZO.Hive.Cms.FileReader.RevitSheetsFileReader RevitSheetsFileReader => null;
 
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged { add { } remove { } }
             public event EventHandler OnSignIn { add { } remove { } }
