@@ -148,5 +148,10 @@ namespace TELBEZO.Hive.Cms
             return page;
         }
         #endregion
+
+        /// <summary>
+        /// How many items a user of the list keeps at most (the search bar's recent searches).
+        /// </summary>
+        public int Capacity { get; set; }
     }
 }

@@ -17,6 +17,10 @@ namespace TELBEZO.Hive.Cms.Models
         BIM360,
         Acad,
         TBX,
-        Zendesk
+        Zendesk,
+        /// <summary>
+        /// A suggestion the user picked before (the search bar's recent searches).
+        /// </summary>
+        RecentSearch
     }
 }

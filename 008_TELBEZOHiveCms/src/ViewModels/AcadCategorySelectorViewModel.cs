@@ -1,5 +1,5 @@
+using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Models;
-using TELBEZO.Hive.Cms.Shared.Acad;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
     public class AcadCategorySelectorViewModel : ItemSelectorViewModelBase<CheckableDataItem<AcadCategory>, AcadCategory>, IAcadCategorySelectorViewModel
     {
         /// <summary>
+        /// Lists the categories of the AutoCAD category cache.
+        /// </summary>
+        public AcadCategorySelectorViewModel(IAcadCategoryCache acadCategoryCache) : base(acadCategoryCache)
+        {
+            PopulateItems();
+        }
+
+        /// <summary>
         /// Nothing to set up here, but kept so callers can treat all selectors the same way.
         /// </summary>
         public void Configure()
@@ -22,7 +30,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         protected override void PopulateItems()
         {
-            foreach (var x in AcadCategory.All().OrderBy(i => i.Name))
+            foreach (var x in Cache.OrderBy(i => i.Name))
             {
                 var sectionData = new CheckableDataItem<AcadCategory>()
                 {

@@ -1,5 +1,6 @@
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,11 +11,19 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class DisplayUnitSelectorViewModel: ItemSelectorViewModelBase<CheckableDataItem<IntIdName>, IntIdName>
     {
+        /// <summary>
+        /// Lists the unit systems (the values of DisplayUnit, by their display texts).
+        /// </summary>
+        public DisplayUnitSelectorViewModel()
+        {
+            PopulateItems();
+        }
+
         protected override void CreateItem() { }
 
         protected override void PopulateItems()
         {
-            foreach (var x in DisplayUnit.All().OrderBy(i => i.Name))
+            foreach (var x in Enum.GetValues(typeof(DisplayUnit)).Cast<DisplayUnit>().Distinct().Select(u => new IntIdName((int)u, u.GetDescription())).OrderBy(i => i.Name))
             {
                 var displayUnitData = new CheckableDataItem<IntIdName>()
                 {

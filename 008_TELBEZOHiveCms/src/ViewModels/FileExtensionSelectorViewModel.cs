@@ -1,3 +1,4 @@
+using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 using System.Collections.Generic;
@@ -7,6 +8,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
 {
     public class FileExtensionSelectorViewModel : ItemSelectorViewModelBase<CheckableDataItem<IntIdName>, IntIdName>, IFileExtensionSelectorViewModel
     {
+        /// <summary>
+        /// Lists the file extensions of the file-extension cache.
+        /// </summary>
+        public FileExtensionSelectorViewModel(IFileExtensionCache fileExtensionCache) : base(fileExtensionCache)
+        {
+            PopulateItems();
+        }
+
         public void Configure()
         {
         }
@@ -15,11 +24,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         protected override void PopulateItems()
         {
-            foreach (var x in FileExtension.All().OrderBy(i => i.Name))
+            foreach (var x in Cache.OrderBy(i => i.Name))
             {
                 // Cuts the name at " Files". A name without it makes IndexOf return -1, and Remove
                 // then throws.
-                var name = x.Name.Remove(x.Name.IndexOf(" Files"));
+                var name = x.Name.Contains(" Files") ? x.Name.Remove(x.Name.IndexOf(" Files")) : x.Name;
 
                 var fileExtensionData = new CheckableDataItem<IntIdName>()
                 {

@@ -3,7 +3,6 @@ using TELBEZO.Hive.Cms.DesignApplication;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Services;
 using TELBEZO.Hive.Cms.Shared.Acad.Models;
-using TELBEZO.Hive.Cms.UI.Shared.Cache;
 using System.Collections.Generic;
 
 namespace TELBEZO.Hive.Cms.ViewModels

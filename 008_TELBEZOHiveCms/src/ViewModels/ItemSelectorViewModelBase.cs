@@ -50,6 +50,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
             _toggleCheckAllFilesCommand = new RelayCommand<bool>(ToggleCheckAllItems);
         }
 
+        /// <summary>
+        /// A picker of the items of the given cache (Cache); a change of the cache reselects and updates the summary.
+        /// </summary>
+        protected ItemSelectorViewModelBase(ICache<S> cache) : this()
+        {
+            _cache = cache;
+            if (cache != null)
+                cache.CollectionChanged += Cache_CollectionChanged;
+        }
+
         #region Abstract Methods
 
         protected abstract void CreateItem();
@@ -222,7 +232,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // The display text is recomputed after repopulating, so the summary follows the new
             // check states.
+            // The list is built anew (PopulateItems adds to it); items shown with a checked item's text stay checked,
+            // as a reloaded cache holds new copies of the same data.
+            var checkedTexts = new HashSet<string>(CheckedItems.Select(i => i.Text));
+            Items.Clear();
             PopulateItems();
+            foreach (var item in Items)
+                item.IsChecked = checkedTexts.Contains(item.Text);
             UpdateDisplayText();
         }
 
@@ -246,6 +262,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public void ToggleCheckAllItems(bool check)
         {
             CheckedDataItems = check ? Items.Select(i => i.Data) : Enumerable.Empty<S>();
+        }
+
+        /// <summary>
+        /// Adds the given items to the list and updates the summary text.
+        /// </summary>
+        protected void CreateItems(IEnumerable<T> items)
+        {
+            Items.AddRange(items);
+            UpdateDisplayText();
+        }
+
+        /// <summary>
+        /// Unchecks every item.
+        /// </summary>
+        public void DeselectAll()
+        {
+            ToggleCheckAllItems(false);
         }
 
         #endregion

@@ -6,13 +6,10 @@ using System.Windows.Input;
 
 using System.ComponentModel;
 
-using System.Windows.Controls;
-
 using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Models;
-using TELBEZO.Hive.Cms.Shared.Params;
-using TELBEZO.Hive.Cms.ViewModels.Utilities;
+using TELBEZO.Hive.Cms.Shared.Requests;
 using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.ViewModels
@@ -59,21 +56,21 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // Suggestions fall back to the recent searches first, so an empty or whitespace query
             // shows only those and a failed lookup below leaves them in place.
-            SearchSuggestionItems.ReplaceWith(_recentlySearchedItems);
+            SearchSuggestionItems.Reset(_recentlySearchedItems);
             if (string.IsNullOrWhiteSpace(Query))
             {
                 return;
             }
 
-            var querySearch = new SearchContentParams
+            var querySearch = new SearchContentRequest
             {
                 Name = Query,
-                LibraryType = LibrarySelectorViewModel.SelectedLibrary.ToModel()
+                LibraryIds = LibrarySelectorViewModel?.CheckedDataItems.Select(l => l.Id).ToList()
             };
-            var contents = await _contentClient.GetContentsAsync(querySearch);
+            var contents = (await _contentClient.SuggestAsync(querySearch))?.Contents ?? new List<Content>();
             // Content results replace the recent searches entirely; recent items are shown only
             // while the query is blank or before the lookup returns.
-            SearchSuggestionItems.ReplaceWith(contents.Select(x => new SearchSuggestionItem { Type = SearchSuggestionType.Content, Present = x.Name, Value = x.Name, Image = ContentTypeExtentions.GetImage(x.ContentType.ToString()) }));
+            SearchSuggestionItems.Reset(contents.Select(x => new SearchSuggestionItem(x.Name, SearchSuggestionType.Content, x.Name)));
         }
 
         private void AddToRecentlySearchedItem(SearchSuggestionItem searchSuggestionItem)
@@ -86,7 +83,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
 
             // A copy typed as RecentSearch is stored, so the caller's item keeps its own Type.
-            _recentlySearchedItems.Insert(0, new SearchSuggestionItem { Type = SearchSuggestionType.RecentSearch, Present = searchSuggestionItem.Present, Value = searchSuggestionItem.Value, Image = searchSuggestionItem.Image } );
+            _recentlySearchedItems.Insert(0, new SearchSuggestionItem(searchSuggestionItem.Name, SearchSuggestionType.RecentSearch, searchSuggestionItem.Value));
             // The recent list is capped at the suggestion collection's Capacity; with a capacity
             // of 5 and 6 entries, the oldest one at index 5 is dropped.
             if(_recentlySearchedItems.Count > SearchSuggestionItems.Capacity)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 
@@ -10,96 +11,85 @@ namespace TELBEZO.Hive.Cms.ViewModels
     public class TagSelectorViewModel
         : ItemSelectorViewModelBase<CheckableDataItem<MyTag>, MyTag>, ITagSelectorViewModel
     {
+        /// <summary>
+        /// Lists the tags of the tag cache.
+        /// </summary>
+        public TagSelectorViewModel(ITagCache tagCache) : base(tagCache)
+        {
+            PopulateItems();
+        }
+
         #region Methods
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Configure(bool canCreateTag)
         {
-            IsSelectable = false;
-
-            MultipleSelectionEnabled = true;
-            ClearActionEnabled = false;
-
-            if (canCreateTag)
-            {
-                // With no create action set, the picker only offers existing tags.
-                CreateItemAction = CreateItem;
-            }
+            // With creating off, the picker only offers existing tags.
+            CanCreateItem = canCreateTag;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void CreateItem()
         {
-            // The new tag gets a fresh id, so Select cannot find it by a previously known id.
+            // The new tag, named by the text typed in the filter box, gets a fresh id, so Select cannot find it
+            // by a previously known id.
             var tag = new MyTag
             {
-                Title = Title.Value,
-                TagId = Guid.NewGuid()
+                Name = ItemFilterText,
+                Id = Guid.NewGuid()
             };
 
-            Items.Add(new CheckableDataItem<MyTag>(tag)
+            Items.Add(new CheckableDataItem<MyTag>(tag, tag.Name)
             {
                 IsChecked = true
             });
 
-            // Clearing the title after adding lets the user type the next new tag.
-            Title.Value = string.Empty;
+            // Clearing the text after adding lets the user type the next new tag.
+            ItemFilterText = string.Empty;
+            UpdateDisplayText();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void PopulateItems()
         {
-            void AddTags(TagCountModel tagCountModel)
+            foreach (var tag in Cache)
             {
-                var tags = tagCountModel.TagDetails;
-
-                if (tags != null)
+                if (tag != null)
                 {
-                    foreach (var tag in tags)
-                    {
-                        if (tag != null)
-                        {
-                            Items.Add(new CheckableDataItem<MyTag>(tag));
-                        }
-                    }
+                    Items.Add(new CheckableDataItem<MyTag>(tag, tag.Name));
                 }
             }
-
-            // Popular tags come first, then recently used ones; a tag in both lists is added
-            // twice. A null PageSize is passed as 0.
-            AddTags(new PopularTagCountModel(0, PageSize ?? 0, this.Shell()));
-            AddTags(new RecentlyUsedTagCountModel(0, PageSize ?? 0, this.Shell()));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Select(IReadOnlyCollection<Guid> ids)
         {
-            ids.ForEach((lci) =>
+            foreach (var lci in ids)
             {
-                if (Items.Any((i) => lci == i.Data?.TagId))
+                if (Items.Any((i) => lci == i.Data?.Id))
                 {
                     // Only the first item with a matching tag id is checked; any later duplicates
                     // stay as they were.
-                    Items.First((i) => lci == i.Data?.TagId).IsChecked = true;
+                    Items.First((i) => lci == i.Data?.Id).IsChecked = true;
                 }
                 else
                 {
                     // Ids that are neither listed nor found in the view's tags are skipped without
                     // notice.
-                    if (View.Tags != null
+                    if (Cache != null
                         &&
-                        View.Tags.Any((t) => t.TagId == lci))
+                        Cache.Any((t) => t.Id == lci))
                     {
                         var tag
                             =
-                            View.Tags.First((t) => t.TagId == lci);
+                            Cache.First((t) => t.Id == lci);
 
-                        Items.Add(new CheckableDataItem<MyTag>(tag)
+                        Items.Add(new CheckableDataItem<MyTag>(tag, tag.Name)
                         {
                             IsChecked = true
                         });
                     }
                 }
-            });
+            }
 
             // Items is raised as a whole because checking an existing item does not change the
             // collection, so its CollectionChanged would not fire.

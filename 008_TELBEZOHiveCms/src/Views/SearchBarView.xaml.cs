@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TELBEZO.Hive.Cms.Shared.Enums.EventMessenger;
 using TELBEZO.Hive.Cms.ViewModels;
 
 namespace TELBEZO.Hive.Cms.Views
@@ -26,7 +25,6 @@ namespace TELBEZO.Hive.Cms.Views
             this.InitializeComponent();
 
             DataContextChanged += SearchBarView_OnDataContextChanged;
-            EventMessenger.Instance.FocusOnSearchBar += EventMessenger_FocusOnSearchBar;
         }
 
         private void EventMessenger_FocusOnSearchBar(object sender, EventArgs e)
@@ -138,6 +136,13 @@ namespace TELBEZO.Hive.Cms.Views
         {
             // Any other data context leaves this null, and the handlers then throw on use.
             _viewModel = DataContext as SearchBarViewModel;
+            // The application's event hub asks for the focus (once, however often the data context changes).
+            var eventHub = _viewModel?.App?.EventHub;
+            if (eventHub != null)
+            {
+                eventHub.FocusOnSearchBar -= EventMessenger_FocusOnSearchBar;
+                eventHub.FocusOnSearchBar += EventMessenger_FocusOnSearchBar;
+            }
         }
 
         #endregion

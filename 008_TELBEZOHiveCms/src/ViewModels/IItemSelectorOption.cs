@@ -1,0 +1,11 @@
+// An option of the click-to-pick ItemSelectorDialog (issue 17, slice Pickers): clicking it runs its ApplyCommand
+// with the option itself.
+using System.Windows.Input;
+
+namespace TELBEZO.Hive.Cms.ViewModels.ListItems
+{
+    public interface IItemSelectorOption
+    {
+        ICommand ApplyCommand { get; }
+    }
+}
