@@ -95,6 +95,8 @@ namespace TELBEZO.Hive.Cms
             { typeof(SelectRevitProjectElementsViewModel), (viewModel, owner) => new Views.SelectRevitProjectElementsDialog((ISelectRevitProjectElementsViewModel)viewModel, owner) },
             { typeof(RevitProjectElementSelectorViewModel), (viewModel, owner) => new Views.RevitProjectElementSelectorDialog(viewModel, owner) },
             { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
+            { typeof(ContentVersionSelectorViewModel), (viewModel, owner) => new Views.ContentVersionSelectorDialog(viewModel, owner) },
+            { typeof(FeedbackViewModel), (viewModel, owner) => new Views.FeedbackDialog((FeedbackViewModel)viewModel, owner) },
         };
 
         /// <summary>
@@ -169,6 +171,15 @@ namespace TELBEZO.Hive.Cms
         /// <param name="ownerWindow">The owner window.</param>
         public void ShowProgressDialog(ProgressViewModel progressViewModel, IWindow ownerWindow = null)
         {
+            // Shown without blocking: the operation goes on and ends the progress (Dispose), which closes the dialog.
+            if (progressViewModel.IsCompleted)
+                return;
+
+            var dialog = new Views.ProgressDialog(progressViewModel, ownerWindow);
+            progressViewModel.Window = dialog;
+            progressViewModel.Completed += (sender, e) => dialog.Dispatcher.BeginInvoke(new Action(dialog.Close));
+            dialog.Show();
+            DialogShown?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace TELBEZO.Hive.Cms.Models
 
         public ContentType Type { get; set; }
 
-        public string Path { get; }
+        public string Path { get; set; }
 
         public string Extension { get; }
 
@@ -164,5 +164,15 @@ namespace TELBEZO.Hive.Cms.Models
                 RevitElementId,
                 IsUpdate);
         }
+
+        /// <summary>
+        /// The item's full path (the feedback attachments are told apart by it).
+        /// </summary>
+        public string FullName => FilePath;
+
+        /// <summary>
+        /// Takes the item out of the list that holds it (set by that list's owner, e.g. the feedback attachments).
+        /// </summary>
+        public Action<FileItem> Remove { get; set; }
     }
 }

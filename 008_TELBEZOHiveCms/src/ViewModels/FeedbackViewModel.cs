@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 using TELBEZO.Hive.Cms.Models;
 
@@ -21,6 +24,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private bool _isBugReport;
         private bool _includeLogFile = true;
         private readonly ObservableRangeCollection<FileItem> _attachments;
+
+        /// <summary>
+        /// No attachments yet; the send command sends the feedback to the CMS server.
+        /// </summary>
+        public FeedbackViewModel()
+        {
+            _attachments = new ObservableRangeCollection<FileItem>();
+            Attachments = CollectionViewSource.GetDefaultView(_attachments);
+            SendFeedbackCommand = new RelayCommand(async () => await SendFeedbackAsync(), CanSendFeedback);
+        }
 
         public ICollectionView Attachments { get; }
 
@@ -81,6 +94,19 @@ namespace TELBEZO.Hive.Cms.ViewModels
         }
 
         /// <summary>
+        /// Sends the description as a bug report or as feedback (feature request, nice to have) with the chosen
+        /// attachments, the log file and the screenshot if asked (the program's feedback request), then closes
+        /// the dialog accepted.
+        /// </summary>
+        private async Task SendFeedbackAsync()
+        {
+            var request = FeedbackBuilder.Build(Description, IsBugReport ? FeedbackType.Bug : FeedbackType.Feedback, Logger as TELBEZO.Hive.Cms.Logger,
+                IncludeLogFile, IncludeScreenshot ? Screenshot : null, _attachments.Select(a => a.FilePath));
+            await Client.Feedbacks.SubmitFeedbackAsync(request);
+            Close(false);
+        }
+
+        /// <summary>
         /// Takes every file in all subfolders, flattened; duplicates are skipped by AddFile.
         /// Directory.GetFiles throws for a missing or inaccessible folder, and nothing here catches
         /// it.
@@ -108,8 +134,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // of this collection.
             _attachments.Add(new FileItem
             {
-                FilePath = filePath,
-                FileName = Path.GetFileName(filePath),
+                Path = filePath,
+                Name = Path.GetFileName(filePath),
                 Remove = RemoveFile
             });
         }

@@ -1,6 +1,8 @@
 using TELBEZO.Client.Shared.Services.Files;
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using TELBEZO.Hive.Cms.Extensions;
 
 namespace TELBEZO.Hive.Cms.Views
 {
@@ -18,19 +20,34 @@ namespace TELBEZO.Hive.Cms.Views
             InitializeComponent();
 
             _viewModel = viewModel;
+            DataContext = viewModel;
+            this.InitOwnerWindow(ownerWindow);
         }
 
         private void DragAndDropItemControl_OnPreviewDrop(object sender, DragEventArgs e)
         {
+            // A dropped folder gives all its files.
+            foreach (var path in e.GetFilePaths() ?? new string[0])
+            {
+                if (Directory.Exists(path))
+                    _viewModel.AddFolder(path);
+                else
+                    _viewModel.AddFile(path);
+            }
+            e.Handled = true;
         }
 
         private void DragAndDropItemControl_OnPreviewDragEnter(object sender, DragEventArgs e)
         {
+            e.Effects = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+            e.Handled = true;
         }
 
         private void AttachmentButton_OnClick(object sender, RoutedEventArgs e)
         {
-
+            var dialog = new Microsoft.Win32.OpenFileDialog { Multiselect = true, Title = "Attach Files" };
+            if (dialog.ShowDialog(this) == true)
+                _viewModel.AddFiles(dialog.FileNames);
         }
 
         /// <summary>
