@@ -1,12 +1,17 @@
-// The TELBEZO Accounts API client that the AD Synchronizer (003) uploads its users through. The accounts service is
+// The TELBEZO Accounts API client that the AD Synchronizer (003) uploads its users through, and that HIVE CMS's group
+// and user pickers (IAccountsClient) search the company's groups and users through. The accounts service is
 // not rebuilt here: this plain stand-in posts to the accounts web API stand-in (stubs/AccountsServer) at the address of
 // the service that the authentication tools sign in to, as the signed-in user.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using TELBEZO.Accounts.Shared.Models;
+using Newtonsoft.Json;
 using TELBEZO.Authentication;
+using TELBEZO.Client.Shared.Collections;
 
 namespace TELBEZO.Accounts.Shared.Models
 {
@@ -18,7 +23,7 @@ namespace TELBEZO.Accounts.Shared.Models
 
 namespace TELBEZO.Accounts.Api.Client
 {
-    public class AccountsClient
+    public class AccountsClient : IAccountsClient
     {
         public AccountsClient(IAuthenticationTools authenticationTools, AccountsEnvironment environment)
         {
@@ -75,6 +80,45 @@ namespace TELBEZO.Accounts.Api.Client
                 string body = response.Content == null ? string.Empty : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 throw new HttpRequestException(string.Format("The accounts service answered {0} ({1}): {2}", (int)response.StatusCode, response.ReasonPhrase, body));
             }
+        }
+
+        /// <summary>
+        /// The service lists the company's groups (GET groups); the name search and the paging are made here.
+        /// </summary>
+        public async Task<PagedList<Group>> SearchGroupsAsync(string query, int pageSize, int page)
+        {
+            var groups = await GetListAsync<Group>("groups").ConfigureAwait(false);
+            return Page(groups.Where(g => Holds(g.Name, query)), page, pageSize);
+        }
+
+        /// <summary>
+        /// The service lists the company's users (GET users); the search on e-mail and name and the paging are made here.
+        /// </summary>
+        public async Task<PagedList<User>> GetUsers(SearchAndFilterCriteria criteria)
+        {
+            var users = await GetListAsync<User>("users").ConfigureAwait(false);
+            return Page(users.Where(u => Holds(u.Email, criteria.Query) || Holds(u.FirstName + " " + u.LastName, criteria.Query)),
+                criteria.Page, criteria.PageSize);
+        }
+
+        private async Task<List<T>> GetListAsync<T>(string path)
+        {
+            using (var client = CreateHttpClient())
+            using (var response = await client.GetAsync(path).ConfigureAwait(false))
+            {
+                await EnsureSuccessAsync(response).ConfigureAwait(false);
+                var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+                return JsonConvert.DeserializeObject<List<T>>(body) ?? new List<T>();
+            }
+        }
+
+        private static bool Holds(string text, string query) =>
+            string.IsNullOrWhiteSpace(query) || (text ?? string.Empty).IndexOf(query.Trim(), StringComparison.OrdinalIgnoreCase) >= 0;
+
+        private static PagedList<T> Page<T>(IEnumerable<T> items, int page, int pageSize)
+        {
+            var all = items.ToList();
+            return new PagedList<T>(all.Skip((page - 1) * pageSize).Take(pageSize), page, pageSize, all.Count);
         }
     }
 

@@ -163,6 +163,11 @@ namespace TELBEZO.Client.Shared.Collections
         public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>
+        /// The number of items in the whole list (TotalCount, by the name the group search reads).
+        /// </summary>
+        public int TotalItemCount => TotalCount;
     }
 }
 

@@ -87,6 +87,10 @@ namespace TELBEZO.Hive.Cms
             { typeof(ContentProcessorSettingsViewModel), (viewModel, owner) => new Views.ContentProcessorSettingsDialog((IContentProcessorSettingsViewModel)viewModel, owner) },
             { typeof(DeleteContentViewModel), (viewModel, owner) => new Views.DeleteContentDialog(viewModel, owner) },
             { typeof(EnterContentNameViewModel), (viewModel, owner) => new Views.EnterContentNameDialog(viewModel, owner) },
+            { typeof(GroupSelectorViewModel), (viewModel, owner) => new Views.GroupSelectorDialog((GroupSelectorViewModel)viewModel, owner) },
+            { typeof(UserSelectorViewModel), (viewModel, owner) => new Views.UserSelectorDialog((UserSelectorViewModel)viewModel, owner) },
+            { typeof(InviteUsersViewModel), (viewModel, owner) => new Views.InviteUserWindow((InviteUsersViewModel)viewModel, owner) },
+            { typeof(SaveSearchViewModel), (viewModel, owner) => new Views.SaveSearchDialog((SaveSearchViewModel)viewModel, owner) },
         };
 
         /// <summary>

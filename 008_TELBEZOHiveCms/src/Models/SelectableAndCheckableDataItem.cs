@@ -29,6 +29,17 @@ namespace TELBEZO.Hive.Cms.Models
         public SelectableAndCheckableDataItem(T data) : base(data)
         { }
 
+        /// <summary>
+        /// An item checked or not, and open to selection or not (a picker counts only checked items that can be selected).
+        /// </summary>
+        public SelectableAndCheckableDataItem(T data, bool checkIt, bool selectIt) : base(data)
+        {
+            _isChecked = checkIt;
+            IsSelectable = selectIt;
+        }
+
+        public bool IsSelectable { get; set; }
+
         #endregion Constructors
     }
 }

@@ -42,6 +42,15 @@ namespace TELBEZO.Hive.Cms.ViewModels
         #endregion
 
         #region Constructors 
+        public GroupSelectorViewModel(IAccountsClient accountsClient)
+        {
+            _accountsClient = accountsClient;
+            _groupItems = new ObservableRangeCollection<SelectableAndCheckableDataItem<Group>>();
+            GroupItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(_groupItems);
+            LoadMoreGroupsCommand = new RelayCommand(LoadMoreGroups, CanLoadMore);
+            SearchGroupsCommand = new RelayCommand(SearchGroups);
+            SelectGroupsCommand = new RelayCommand(SelectGroups);
+        }
         #endregion
 
         #region Public Properties
@@ -81,6 +90,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// Gets the Select Groups Command.
         /// </summary>
         public ICommand SelectGroupsCommand { get; }
+
+        /// <summary>
+        /// The groups loaded so far, for the dialog to check and count.
+        /// </summary>
+        public List<SelectableAndCheckableDataItem<Group>> GroupList => _groupItems.ToList();
 
         #endregion
 
@@ -177,7 +191,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Select checked Groups.
             SelectedGroups = _groupItems
                 .Where(gi => gi.IsChecked == true && gi.IsSelectable == true)
-                .Select(gi => gi.Item);
+                .Select(gi => gi.Data);
         }
 
         #endregion

@@ -162,6 +162,23 @@ public class SaveSearchViewModel : ViewModelBase
     public ICommand SaveCommand => _saveCommand;
     public ICommand SelectGroupsCommand => _selectGroupsCommand;
 
+    /// <summary>
+    /// Whether the dialog offers to save the search as new or over a saved one (the opener sets it).
+    /// </summary>
+    public bool CanNameSearchChange { get; set; }
+
+    /// <summary>
+    /// The accounts the dialog's permission list added and removed in its last change.
+    /// </summary>
+    public List<Guid> AddedAccountIds { get; } = new List<Guid>();
+
+    public List<Guid> RemovedAccountIds { get; } = new List<Guid>();
+
+    /// <summary>
+    /// The messages of a running save; none while none runs.
+    /// </summary>
+    public ProgressMessages? ProgressMessages { get; set; }
+
     public ICommand? RemoveGroupsCommand
     {
         get => _removeGroupsCommand;
@@ -172,15 +189,32 @@ public class SaveSearchViewModel : ViewModelBase
         }
     }
 
+    public SaveSearchViewModel(IAccountsClient accountsClient, IHiveCmsClient hiveCmsClient, ISavedSearchCache savedSearchCache,
+        UpsertSavedSearchRequest upsertSavedSearchRequest)
+    {
+        _accountsClient = accountsClient;
+        _hiveCmsClient = hiveCmsClient;
+        _savedSearchCache = savedSearchCache;
+        _upsertSavedSearchRequest = upsertSavedSearchRequest;
+        SelectedGroups = new List<Group>();
+        _groups = new ObservableRangeCollection<Group>();
+        _savedSearches = new ObservableRangeCollection<SavedSearch>();
+        _collectionView = System.Windows.Data.CollectionViewSource.GetDefaultView(_savedSearches);
+        _groupItemsCollectionView = System.Windows.Data.CollectionViewSource.GetDefaultView(_groups);
+        _selectGroupsCommand = new RelayCommand(SelectGroups);
+        _saveCommand = new RelayCommand(Save, CanSave);
+        _removeGroupsCommand = new RelayCommand(RemoveGroups, CanRemoveGroups);
+    }
+
     public override async Task InitializeViewModelAsync()
     {
         await base.InitializeViewModelAsync();
 
-        var savedSearchesTask = _savedSearchCache.GetSavedSearchesAsync();
+        var savedSearchesTask = _savedSearchCache.RefreshAsync();
 
         await savedSearchesTask;
 
-        var savedSearches = _savedSearchCache.SavedSearches;
+        var savedSearches = _savedSearchCache.ToList();
 
         _savedSearches.Clear();
         // Clears first, so a repeated initialization replaces the list instead of duplicating it.
@@ -254,6 +288,8 @@ public class SaveSearchViewModel : ViewModelBase
     {
         try
         {
+            _upsertSavedSearchRequest.Name = Name;
+            _upsertSavedSearchRequest.Description = Description;
             if (New)
             {
                 // With a filter, the chosen IDs are appended to the existing GroupIds, which must
@@ -272,7 +308,7 @@ public class SaveSearchViewModel : ViewModelBase
                 DialogResult = true;
                 // Static, so the next dialog opened preselects this search.
                 SaveSearchDialog.PreviouslySelectedSavedSearch = SavedSearch;
-                CloseWindow?.Invoke(this, new EventArgs());
+                Window?.Close();
             }
             else if (Overwrite && SelectedSavedSearch is not null)
             {
@@ -282,22 +318,22 @@ public class SaveSearchViewModel : ViewModelBase
                 _upsertSavedSearchRequest.GroupIds = SelectedSavedSearch.GroupIds;
 
                 // The update is keyed by the stored search's owner, not by the current user.
-                SavedSearch = await _savedSearchCache.UpdateAsync(SelectedSavedSearch.OwnerId, _upsertSavedSearchRequest);
+                SavedSearch = await _savedSearchCache.UpdateAsync(SelectedSavedSearch.SavedSearchId, _upsertSavedSearchRequest);
                 DialogResult = true;
                 SaveSearchDialog.PreviouslySelectedSavedSearch = SavedSearch;
-                CloseWindow?.Invoke(this, new EventArgs());
+                Window?.Close();
             }
             else
             {
                 DialogResult = false;
-                CloseWindow?.Invoke(this, new EventArgs());
+                Window?.Close();
             }
         }
         catch (Exception exception)
         {
-            ExceptionHandler?.Invoke(this, exception);
+            ExceptionHandler?.Handle(exception);
             DialogResult = false;
-            CloseWindow?.Invoke(this, new EventArgs());
+            Window?.Close();
         }
     }
 

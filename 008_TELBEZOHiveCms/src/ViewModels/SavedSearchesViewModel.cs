@@ -75,6 +75,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         public ICommand ChangeViewLayoutCommand => _changeViewLayoutCommand;
 
+        public SavedSearchesViewModel(IHiveCmsClient hiveCmsClient, ISavedSearchCache savedSearchCache, IAccountsClient accountsClient)
+        {
+            _hiveCmsClient = hiveCmsClient;
+            _savedSearchCache = savedSearchCache;
+            _accountsClient = accountsClient;
+            _savedSearchItems = new ObservableRangeCollection<SavedSearchItem>();
+            _savedSearchItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(_savedSearchItems);
+            _executeCommand = new RelayCommand(Execute, AnyItemSelected);
+            _editCommand = new RelayCommand(Edit, SingleItemSelected);
+            _deleteCommand = new RelayCommand(Delete, AnyItemSelected);
+            _refreshCommand = new RelayCommand(Refresh);
+            _changeViewLayoutCommand = new RelayCommand<ViewLayout>(ChangeViewLayout);
+        }
+
         public override async Task InitializeViewModelAsync()
         {
             await base.InitializeViewModelAsync();
@@ -91,32 +105,32 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         private async void Delete()
         {
-            EventLoggingDSFunctions.LogEvent("Saved Searches View", "Delete Selected");
+            Logger?.LogWriter?.AddEvent(SeverityLevel.Information, "Saved Searches View", "Delete Selected");
 
             // The selection is copied to a list first because items are removed from the
             // collection inside the loop; enumerating it directly would throw once the first
             // removal happens. Items whose delete call returns false stay in the list.
             foreach (var ssi in _savedSearchItems.Where(ss => ss.IsSelected).ToList())
             {
-                if (await _hiveCmsClient.DeleteSavedSearchAsync(ssi.SavedSearchId))
+                if (await _hiveCmsClient.DeleteSavedSearchAsync(ssi.Data.SavedSearchId))
                     _savedSearchItems.Remove(ssi);
             }
         }
 
         private void Edit()
         {
-            EventLoggingDSFunctions.LogEvent("Saved Searches View", "Edit Selected");
+            Logger?.LogWriter?.AddEvent(SeverityLevel.Information, "Saved Searches View", "Edit Selected");
         }
 
         private void Execute()
         {
-            EventLoggingDSFunctions.LogEvent("Saved Searches View", "Execute Selected");
+            Logger?.LogWriter?.AddEvent(SeverityLevel.Information, "Saved Searches View", "Execute Selected");
            
             // Only the first selected item is run, even when several are selected.
             var selectedItem = _savedSearchItems.Where(ss => ss.IsSelected).FirstOrDefault();
             if (selectedItem != null)
             {
-                ExecuteSavedSearch?.Invoke(this, selectedItem.SavedSearch);
+                ExecuteSavedSearch?.Invoke(this, selectedItem.Data);
             }
         }
 
@@ -151,7 +165,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             // A null filter shows every item, while an empty string also passes because every name
             // contains "".
-            if (this.FilterText != null && !ssi.Name.Contains(FilterText))
+            if (this.FilterText != null && !ssi.Data.Name.Contains(FilterText))
                 return false;
 
             return true;
@@ -171,7 +185,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // lost.
             _savedSearchItems.Clear();
             _savedSearchItems.AddRange(
-                _savedSearchCache.GetAllSavedSearches().Select(ss => new SavedSearchItem(ss))
+                _savedSearchCache.Select(ss => new SavedSearchItem(ss))
                 );
         }
 
@@ -181,7 +195,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void Refresh()
         {
-            await _savedSearchCache.DownloadSavedSearchesAsync();
+            await _savedSearchCache.RefreshAsync();
             PopulateItems();
         }
 

@@ -61,12 +61,25 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private readonly ICommand _loadMoreUsersCommand;
         public ICommand LoadMoreUsersCommand => _loadMoreUsersCommand;
 
+        public UserSelectorViewModel(IAccountsClient accountsClient, IEnumerable<Guid> selectedUserIds)
+        {
+            _accountsClient = accountsClient;
+            _selectedUserIds = selectedUserIds;
+            _roles = new List<LibraryRole>();
+            UserItems = new ObservableRangeCollection<SelectableAndCheckableDataItem<User>>();
+            _userItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(UserItems);
+            _userItemsView.Filter = FilterUser;
+            _okCommand = new RelayCommand<IWindow>(Ok);
+            _searchUserCommand = new RelayCommand(Search);
+            _loadMoreUsersCommand = new RelayCommand(LoadMoreUser, () => CanLoadMore);
+        }
+
         public override async Task InitializeViewModelAsync()
         {
             await base.InitializeViewModelAsync();
 
+            // Setting the first role (in PopulateLibraryRoles) already searches.
             PopulateLibraryRoles();
-            Search();
         }
 
         private void Ok(IWindow window)
@@ -74,8 +87,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // The query is deferred, so it reflects the items' IsEnabled flags at the time
             // SelectedUsers is enumerated, not when OK is pressed.
             SelectedUsers = UserItems
-                .Where(ui => ui.IsEnabled)
-                .Select(ui => ui.DataItem);
+                .Where(ui => ui.IsChecked)
+                .Select(ui => ui.Data);
 
             window?.Close();
         }
@@ -128,7 +141,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                        where !_selectedUserIds.Contains(user.UserUuid)
                        select new SelectableAndCheckableDataItem<User>
                        {
-                           DataItem = user,
+                           Data = user,
                            IsChecked = _selectedUserIds.Contains(user.UserUuid)
                        };
             UserItems.AddRange(sdis);

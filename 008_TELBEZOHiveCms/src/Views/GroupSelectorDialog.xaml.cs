@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELBEZO.Hive.Cms.Abstractions;
+using TELBEZO.Accounts.Shared.Models;
+using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.ViewModels;
 using TELBEZO.Hive.Cms.Repositories;
 
@@ -104,10 +106,8 @@ namespace TELBEZO.Hive.Cms.Views
                 return;
             }
 
-            this._viewModel.DownloadSearchResultsCommand.Execute(null);
-
             e.Handled = true;
-            await this._viewModel.DownloadSearchResultsCommand.ExecutedTask;
+            await this._viewModel.SearchAsync(newSearch: true);
 
             // Focus and highlight the search text.
             var focusedControl = Keyboard.Focus(this.FilterTextBox);
@@ -123,7 +123,7 @@ namespace TELBEZO.Hive.Cms.Views
         /// </summary>
         private void SelectItemCheckbox_OnChecked(object sender, RoutedEventArgs e)
         {
-            if (this._suspendItemSelectionEvent || !(sender is CheckBox checkBox) || !(checkBox.DataContext is DrawingGroupSummaryListItemViewModel dataContext) || dataContext.IsSelected)
+            if (this._suspendItemSelectionEvent || !(sender is CheckBox checkBox) || !(checkBox.DataContext is SelectableAndCheckableDataItem<Group> dataContext) || dataContext.IsSelected)
             {
                 return;
             }
@@ -137,7 +137,7 @@ namespace TELBEZO.Hive.Cms.Views
         /// </summary>
         private void SelectItemCheckbox_OnUnchecked(object sender, RoutedEventArgs e)
         {
-            if (this._suspendItemSelectionEvent || !(sender is CheckBox checkBox) || !(checkBox.DataContext is DrawingGroupSummaryListItemViewModel dataContext) || !dataContext.IsSelected)
+            if (this._suspendItemSelectionEvent || !(sender is CheckBox checkBox) || !(checkBox.DataContext is SelectableAndCheckableDataItem<Group> dataContext) || !dataContext.IsSelected)
             {
                 return;
             }

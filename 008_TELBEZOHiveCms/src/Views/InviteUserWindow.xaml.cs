@@ -13,6 +13,7 @@ namespace TELBEZO.Hive.Cms.Views
 
         public InviteUserWindow(InviteUsersViewModel viewModel, IWindow ownerWindow)
         {
+            DataContext = _viewModel = viewModel;
             InitializeComponent();
         }
 

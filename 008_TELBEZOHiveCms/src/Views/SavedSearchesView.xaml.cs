@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELBEZO.Analytics;
+using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.ViewModels;
 using TELBEZO.Hive.Cms.Views.Dashboards;
 using TELBEZO.Util.LoggingTools;
@@ -28,8 +29,7 @@ namespace TELBEZO.Hive.Cms.Views
 			if(e.OriginalSource is Border border && border.Name == "DataGridRowBorder"
 			                                     && _viewModel is not null)
 			{
-				var savedSearchesView = DashboardController.GetView<SavedSearchDashboard>();
-				_viewModel.OpenSavedSearchView(savedSearchesView);
+				_viewModel.Execute(((SavedSearchItem)border.DataContext).Data);
 			}
 		}
 
@@ -39,7 +39,7 @@ namespace TELBEZO.Hive.Cms.Views
 			if(e.OriginalSource is Border border && border.Name == "ElementGridRowBorder"
 			                                     && _viewModel is not null)
 			{
-				_viewModel.SelectedSavedSearch = border.DataContext as SavedSearchItemViewModel;
+				((SavedSearchItem)border.DataContext).IsSelected = true;
 			}
 		}
 

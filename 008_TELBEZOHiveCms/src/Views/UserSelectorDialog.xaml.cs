@@ -29,7 +29,7 @@ namespace TELBEZO.Hive.Cms.Views
 
         public UserSelectorDialog(UserSelectorViewModel viewModel, IWindow ownerWindow)
         {
-            _viewModel = viewModel;
+            DataContext = _viewModel = viewModel;
             InitializeComponent();
         }
 
@@ -46,7 +46,7 @@ namespace TELBEZO.Hive.Cms.Views
         {
             // Counts rows selected in the grid, not rows whose box is checked; an empty list gives
             // "0 selected item(s)".
-            var count = _viewModel.FinalList.AllItems.Count(ui => ui.IsSelected);
+            var count = _viewModel.UserItems.Count(ui => ui.IsSelected);
 
             SelectedUserItemsCountTextBlock.Text = $"{count} selected item(s)";
         }
@@ -60,7 +60,7 @@ namespace TELBEZO.Hive.Cms.Views
             // which calls back in here; the flag marks that re-entry.
             _suspendItemSelectionEvent = true;
 
-            foreach (var user in _viewModel.FinalList.AllItems)
+            foreach (var user in _viewModel.UserItems)
             {
                 // Only grid-selected rows follow the clicked box, so one click sets every selected
                 // row to the same value.
