@@ -97,6 +97,10 @@ namespace TELBEZO.Hive.Cms
             { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
             { typeof(ContentVersionSelectorViewModel), (viewModel, owner) => new Views.ContentVersionSelectorDialog(viewModel, owner) },
             { typeof(FeedbackViewModel), (viewModel, owner) => new Views.FeedbackDialog((FeedbackViewModel)viewModel, owner) },
+            { typeof(GroupSelectorViewModel), (viewModel, owner) => new Views.GroupSelectorDialog((GroupSelectorViewModel)viewModel, owner) },
+            { typeof(UserSelectorViewModel), (viewModel, owner) => new Views.UserSelectorDialog((UserSelectorViewModel)viewModel, owner) },
+            { typeof(InviteUsersViewModel), (viewModel, owner) => new Views.InviteUserWindow((InviteUsersViewModel)viewModel, owner) },
+            { typeof(SaveSearchViewModel), (viewModel, owner) => new Views.SaveSearchDialog((SaveSearchViewModel)viewModel, owner) },
         };
 
         /// <summary>

@@ -1,4 +1,4 @@
-// The owner set-up of the dialogs that are shown over another window (progress, Revit family types, save search).
+// The owner set-up of the dialogs that are shown over another window (progress, Revit family types, save search, feedback).
 using System.Windows;
 using TELBEZO.Hive.Cms.Abstractions;
 
