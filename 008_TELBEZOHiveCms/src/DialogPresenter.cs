@@ -95,6 +95,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(SelectRevitProjectElementsViewModel), (viewModel, owner) => new Views.SelectRevitProjectElementsDialog((ISelectRevitProjectElementsViewModel)viewModel, owner) },
             { typeof(RevitProjectElementSelectorViewModel), (viewModel, owner) => new Views.RevitProjectElementSelectorDialog(viewModel, owner) },
             { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
+            { typeof(ConfigureHomeViewModel), (viewModel, owner) => new Views.ConfigureHomeDialog((ConfigureHomeViewModel)viewModel, owner) },
         };
 
         /// <summary>

@@ -6,6 +6,14 @@ namespace TELBEZO.Hive.Cms
     public enum HomeScreen
     {
         MainMenu,
-        SubMenu
+        SubMenu,
+
+        // The home screen (Home) and the sub-view of each home tile type (HomeViewModel).
+        Home,
+        MyLibraries,
+        RevitCategories,
+        AcadCategories,
+        SavedSearches,
+        Tags
     }
 }

@@ -38,5 +38,13 @@ namespace TELBEZO.Hive.Cms.Models
             IsShared = isShared;
             IsPublic = isPublic;
         }
+
+        /// <summary>
+        /// True when the tile's header (its name) holds the word, in any case.
+        /// </summary>
+        public bool HeaderMatch(string word)
+        {
+            return Name?.IndexOf(word, System.StringComparison.OrdinalIgnoreCase) >= 0;
+        }
     }
 }

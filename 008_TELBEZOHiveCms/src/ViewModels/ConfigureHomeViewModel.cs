@@ -19,6 +19,21 @@ namespace TELBEZO.Hive.Cms.ViewModels
     private HomeTile _selectedHomeTile;
     #endregion Fields
 
+    /// <summary>
+    /// The tiles of the home screen to reorder: they are listed from the home tile cache by their Order, moved up
+    /// and down, and their new order is saved through the home tile client (PUT HomeTile/{id}).
+    /// </summary>
+    public ConfigureHomeViewModel(IHomeTileCache homeTileCache, IHomeTileClient homeTileClient)
+    {
+      _homeTileCache = homeTileCache;
+      _homeTileClient = homeTileClient;
+      _homeTiles = new ObservableRangeCollection<HomeTile>();
+      HomeTilesView = System.Windows.Data.CollectionViewSource.GetDefaultView(_homeTiles);
+      MoveUpHomeTileCommand = new RelayCommand(MoveUpHomeTile);
+      MoveDownHomeTileCommand = new RelayCommand(MoveDownHomeTile);
+      SaveConfigurationCommand = new RelayCommand(SaveConfiguration);
+    }
+
     #region Properties
     public HomeTile SelectedHomeTile
     {
@@ -39,15 +54,25 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
       // The null-conditional yields null when no cache was supplied. A cache whose HomeTiles is
       // null still throws here.
-      var validHomeTiles = _homeTileCache?.HomeTiles.Where(ac => true);
+      var validHomeTiles = _homeTileCache?.Where(ac => true);
+
+      _homeTiles.Clear();
+      if (validHomeTiles != null)
+        _homeTiles.AddRange(validHomeTiles.OrderBy(ac => ac.Order));
     }
 
     private void MoveDownHomeTile()
     {
+      var index = _homeTiles.IndexOf(SelectedHomeTile);
+      if (index >= 0 && index < _homeTiles.Count - 1)
+        _homeTiles.Move(index, index + 1);
     }
 
     private void MoveUpHomeTile()
     {
+      var index = _homeTiles.IndexOf(SelectedHomeTile);
+      if (index > 0)
+        _homeTiles.Move(index, index - 1);
     }
 
     /// <summary>
@@ -56,13 +81,31 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     private async void SaveConfiguration()
     {
-      var homeTiles = _homeTiles.Where(ac => true);
-
-      foreach (var homeTile in homeTiles)
+      try
       {
-        // FirstOrDefault gives null when the cache is absent or holds no tiles, so validHomeTile
-        // may be null.
-        var validHomeTile = _homeTileCache?.HomeTiles.FirstOrDefault(ac => true);
+        var homeTiles = _homeTiles.Where(ac => true).ToList();
+        // The tiles keep the order numbers they had, handed out again in their new places.
+        var orders = homeTiles.Select(ac => ac.Order).OrderBy(order => order).ToList();
+
+        for (var index = 0; index < homeTiles.Count; index++)
+        {
+          var homeTile = homeTiles[index];
+          // FirstOrDefault gives null when the cache is absent or no longer holds the tile, so
+          // validHomeTile may be null.
+          var validHomeTile = _homeTileCache?.FirstOrDefault(ac => ac.Id == homeTile.Id);
+          if (validHomeTile == null || validHomeTile.Order == orders[index])
+            continue;
+
+          await _homeTileClient.SaveAsync(homeTile.Id, new Shared.Requests.UpdateHomeTileRequest { Order = orders[index] });
+          validHomeTile.Order = orders[index];
+        }
+
+        Close(false);
+      }
+      catch (Exception ex)
+      {
+        Log.Error(ex);
+        AddMessage(Shared.Localization.Notifications.Message_Error_Planned);
       }
     }
     #endregion Methods

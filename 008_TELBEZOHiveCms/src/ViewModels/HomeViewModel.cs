@@ -42,6 +42,32 @@ namespace TELBEZO.Hive.Cms.ViewModels
         #endregion
 
 
+        /// <summary>
+        /// The home screen over the program's caches (home tiles, libraries, Revit/AutoCAD categories, saved searches,
+        /// tags); the home tile client saves the tiles' order (configure home).
+        /// </summary>
+        public HomeViewModel(ICacheManager cacheManager, IHomeTileClient homeTileClient)
+        {
+            Cache = cacheManager;
+            _homeTileCache = cacheManager.HomeTiles;
+            _libraryCache = cacheManager.Libraries;
+            _revitCategoryCache = cacheManager.RevitCategories;
+            _acadCategoryCache = cacheManager.AcadCategories;
+            _savedSearchCache = cacheManager.SavedSearches;
+            _tagCache = cacheManager.Tags;
+            _homeTileClient = homeTileClient;
+            _homeSubTiles = new ObservableRangeCollection<HomeSubTile>();
+            HomeTileView = System.Windows.Data.CollectionViewSource.GetDefaultView(_homeTileCache);
+            HomeSubTileView = System.Windows.Data.CollectionViewSource.GetDefaultView(_homeSubTiles);
+            ConfigureHomeCommand = new RelayCommand(ConfigureHome);
+            OpenManagementPortalCommand = new RelayCommand(OpenManagementPortal);
+            DisplayHomeViewCommand = new RelayCommand(DisplayHomeView);
+            ExecuteHomeTileCommand = new RelayCommand<Shared.Models.HomeTile>(ExecuteHomeTile);
+            ExecuteHomeSubTileCommand = new RelayCommand<HomeSubTile>(ExecuteHomeSubTile);
+            RefreshCommand = new RelayCommand(Refresh);
+            ManageCommand = new RelayCommand(Manage);
+        }
+
         #region public variables
 
         /// <summary>
@@ -63,7 +89,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _homeSubTileFilterText = value;
-                Notify(nameof(HomeSubTileFilterText));
+                OnPropertyChanged(nameof(HomeSubTileFilterText));
+                // Mended: the view filters again with the new text (its filter ran only on a change of the sub tiles).
+                HomeSubTileView.Refresh();
             }
         }
 
@@ -76,7 +104,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _canOpenManagementPortal = value;
-                Notify(nameof(CanOpenManagementPortal));
+                OnPropertyChanged(nameof(CanOpenManagementPortal));
             }
         }
 
@@ -89,7 +117,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _canManageHomeTile = value;
-                Notify(nameof(CanManageHomeTile));
+                OnPropertyChanged(nameof(CanManageHomeTile));
             }
         }
 
@@ -102,7 +130,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _activeScreen = value;
-                Notify(nameof(ActiveScreen));
+                OnPropertyChanged(nameof(ActiveScreen));
             }
         }
 
@@ -150,7 +178,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _filterPlaceholder = value;
-                Notify(nameof(FilterPlaceholder));
+                OnPropertyChanged(nameof(FilterPlaceholder));
             }
         }
 
@@ -163,7 +191,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _header = value;
-                Notify(nameof(Header));
+                OnPropertyChanged(nameof(Header));
             }
         }
 
@@ -176,7 +204,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 _headerImageSource = value;
-                Notify(nameof(HeaderImageSource));
+                OnPropertyChanged(nameof(HeaderImageSource));
             }
         }
 
@@ -199,7 +227,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             catch (Exception ex)
             {
                 Log.Error(ex);
-                MessageHelper.QueueMessage(this, Shared.Localization.Notifications.Message_Error_Planned);
+                AddMessage(Shared.Localization.Notifications.Message_Error_Planned);
             }
         }
 
@@ -250,7 +278,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // off.
                 if (homeTilePermissionsExists || homeSubTilePermissionsExists)
                 {
-                    await _homeTileCache.RefreshCacheAsync();
+                    await _homeTileCache.RefreshAsync();
                     // _currentHomeTile is only set when a tile or picker choice is executed, so on
                     // first initialization this copy may be null and only the admin check can
                     // grant management.
@@ -270,23 +298,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // empty.
                 if (GetPermissionsChecker().CheckPermission(Shared.Client.Constants.LibrariesFeaturePermission))
                 {
-                    await _libraryCache.RefreshCacheAsync();
+                    await _libraryCache.RefreshAsync();
                 }
                 if (GetPermissionsChecker().CheckPermission(Shared.Client.Constants.TagsFeaturePermission))
                 {
-                    await _tagCache.RefreshCacheAsync();
+                    await _tagCache.RefreshAsync();
                 }
                 if (GetPermissionsChecker().CheckPermission(Shared.Client.Constants.RevitCategoriesFeaturePermission))
                 {
-                    await _revitCategoryCache.RefreshCacheAsync();
+                    await _revitCategoryCache.RefreshAsync();
                 }
                 if (GetPermissionsChecker().CheckPermission(Shared.Client.Constants.AcadCategoriesFeaturePermission))
                 {
-                    await _acadCategoryCache.RefreshCacheAsync();
+                    await _acadCategoryCache.RefreshAsync();
                 }
                 if (GetPermissionsChecker().CheckPermission(Shared.Client.Constants.SavedSearchFeaturePermission))
                 {
-                    await _savedSearchCache.RefreshCacheAsync();
+                    await _savedSearchCache.RefreshAsync();
                 }
                 // DisplayHomeView runs last so the home screen shows the freshly refreshed caches.
                 // An exception in any earlier refresh skips it and leaves the previous screen in
@@ -296,7 +324,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             catch (Exception ex)
             {
                 Log.Error(ex);
-                MessageHelper.QueueMessage(this, Shared.Localization.Notifications.Message_Error_Planned);
+                AddMessage(Shared.Localization.Notifications.Message_Error_Planned);
             }
             finally
             {
@@ -324,19 +352,19 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 {
                     // Reload the cache for the given home tiles.
                     case HomeScreen.MyLibraries:
-                        await _libraryCache.RefreshCacheAsync();
+                        await _libraryCache.RefreshAsync();
                         break;
                     case HomeScreen.RevitCategories:
-                        await _revitCategoryCache.RefreshCacheAsync();
+                        await _revitCategoryCache.RefreshAsync();
                         break;
                     case HomeScreen.AcadCategories:
-                        await _acadCategoryCache.RefreshCacheAsync();
+                        await _acadCategoryCache.RefreshAsync();
                         break;
                     case HomeScreen.SavedSearches:
-                        await _savedSearchCache.RefreshCacheAsync();
+                        await _savedSearchCache.RefreshAsync();
                         break;
                     case HomeScreen.Tags:
-                        await _tagCache.RefreshCacheAsync();
+                        await _tagCache.RefreshAsync();
                         break;
                     // If the user clicked the refresh icon whilst on the home view, reload it.
                     case HomeScreen.Home:
@@ -349,7 +377,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             catch (Exception ex)
             {
                 Log.Error(ex);
-                MessageHelper.QueueMessage(this, Shared.Localization.Notifications.Message_Error_SomethingWentWrong_RefreshingPage);
+                AddMessage(Shared.Localization.Notifications.Message_Error_SomethingWentWrong_RefreshingPage);
             }
             finally
             {
@@ -362,25 +390,27 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void Manage()
         {
-            switch (ActiveScreen)
-            {
-                // Home tiles create does not exist. This button disappears when not on a management page.
-                case HomeScreen.Tags:
-                    new ManageTagView().Show();
-                    break;
-                case HomeScreen.RevitCategories:
-                    new ManageRevitCategoryView().Show();
-                    break;
-                case HomeScreen.AcadCategories:
-                    new ManageAcadCategoryView().Show();
-                    break;
-                case HomeScreen.SavedSearches:
-                    new ManageSavedSearchView().Show();
-                    break;
-                case HomeScreen.MyLibraries:
-                    new ManageMyLibraryView().Show();
-                    break;
-            }
+            // The management windows (ManageTagView, ManageRevitCategoryView, ManageAcadCategoryView,
+            // ManageSavedSearchView, ManageMyLibraryView) exist nowhere, so these branches are left out:
+            //switch (ActiveScreen)
+            //{
+            //    // Home tiles create does not exist. This button disappears when not on a management page.
+            //    case HomeScreen.Tags:
+            //        new ManageTagView().Show();
+            //        break;
+            //    case HomeScreen.RevitCategories:
+            //        new ManageRevitCategoryView().Show();
+            //        break;
+            //    case HomeScreen.AcadCategories:
+            //        new ManageAcadCategoryView().Show();
+            //        break;
+            //    case HomeScreen.SavedSearches:
+            //        new ManageSavedSearchView().Show();
+            //        break;
+            //    case HomeScreen.MyLibraries:
+            //        new ManageMyLibraryView().Show();
+            //        break;
+            //}
             // Refresh runs right after Show returns, as the manage windows are opened without
             // waiting for them to close. It is async void, so Manage does not wait for it and its
             // errors are handled inside Refresh.
@@ -394,34 +424,42 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             switch (ActiveScreen)
             {
-                case HomeScreen.MyLibraries:
-                    new ManageMyLibraryView().Show();
-                    break;
-                case HomeScreen.RevitCategories:
-                    new ManageRevitCategoryView().Show();
-                    break;
-                case HomeScreen.AcadCategories:
-                    new ManageAcadCategoryView().Show();
-                    break;
-                case HomeScreen.SavedSearches:
-                    new ManageSavedSearchView().Show();
-                    break;
-                case HomeScreen.Tags:
-                    new ManageTagView().Show();
-                    break;
+                // The management windows and the home tile picker exist nowhere, so their branches
+                // are left out; on the home screen the configure-home dialog (ConfigureHomeDialog)
+                // reorders and saves the tiles.
+                //case HomeScreen.MyLibraries:
+                //    new ManageMyLibraryView().Show();
+                //    break;
+                //case HomeScreen.RevitCategories:
+                //    new ManageRevitCategoryView().Show();
+                //    break;
+                //case HomeScreen.AcadCategories:
+                //    new ManageAcadCategoryView().Show();
+                //    break;
+                //case HomeScreen.SavedSearches:
+                //    new ManageSavedSearchView().Show();
+                //    break;
+                //case HomeScreen.Tags:
+                //    new ManageTagView().Show();
+                //    break;
                 case HomeScreen.Home:
-                    IHomeTilePickerView homeTilePickerView = new HomeTilePickerView();
-                    // The tile is applied only if the picker closed with a true result. Cancelling
-                    // keeps the current screen unchanged.
-                    if (homeTilePickerView.ShowWindow())
-                    {
-                        // This cast assumes the picker view's DataContext is a
-                        // HomeTilePickerViewModel. Any other type throws InvalidCastException.
-                        var homeTilePicker = (HomeTilePickerViewModel)homeTilePickerView.DataContext;
-                        _currentHomeTile = homeTilePicker.CurrentTile;
-                        PopulateSubView(_currentHomeTile);
-                        AllowInteraction();
-                    }
+                    //IHomeTilePickerView homeTilePickerView = new HomeTilePickerView();
+                    //// The tile is applied only if the picker closed with a true result. Cancelling
+                    //// keeps the current screen unchanged.
+                    //if (homeTilePickerView.ShowWindow())
+                    //{
+                    //    // This cast assumes the picker view's DataContext is a
+                    //    // HomeTilePickerViewModel. Any other type throws InvalidCastException.
+                    //    var homeTilePicker = (HomeTilePickerViewModel)homeTilePickerView.DataContext;
+                    //    _currentHomeTile = homeTilePicker.CurrentTile;
+                    //    PopulateSubView(_currentHomeTile);
+                    //    AllowInteraction();
+                    //}
+                    var configureHome = new ConfigureHomeViewModel(_homeTileCache, _homeTileClient);
+                    configureHome.InitializeViewModelAsync().GetAwaiter().GetResult();
+                    // Saved tiles carry their new Order: the home view is sorted again.
+                    if (DialogPresenter.ShowDialog(configureHome, Window))
+                        HomeTileView.Refresh();
                     break;
             }
         }
@@ -478,7 +516,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private void ExecuteHomeSubTile(HomeSubTile homeSubTile)
         {
             var routesBasedOnHomeTileType = new HomeViewRoutes(this).ReturnCommands()
-                .Where(x => x.HomeTileType == homeSubTile.HomeTileType);
+                .Where(x => x.HomeTileType == homeSubTile.Type);
 
             foreach (var command in routesBasedOnHomeTileType)
             {
@@ -498,28 +536,15 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // keeps every item.
             if (ActiveScreen == HomeScreen.MyLibraries && !string.IsNullOrWhiteSpace(HomeSubTileFilterText))
             {
-                // The snapshot is taken on every filter call, which is once per item while the
-                // view refreshes.
-                _homeSubTiles.Snapshot();
-
                 // exclude whitespace
                 var filterWords = HomeSubTileFilterText.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 
-                // This tests the whole cached collection, not the item passed in as obj. Each item
-                // is kept or hidden by the same result. Every filter word must match at least one
-                // field of a single entry. Example: for "door steel", one entry must match both
-                // "door" and "steel", each in any field.
-                return _homeSubTiles.Cache.Any(
-                        sp => filterWords.All(fw =>
-                            sp.HeaderMatch(fw) ||
-                            sp.SaveLocationMatch(fw) ||
-                            sp.AuthorMatch(fw) ||
-                            sp.LastUsedMatch(fw) ||
-                            sp.LastUpdatedMatch(fw) ||
-                            sp.DescriptionMatch(fw) ||
-                            sp.AssociatedWithMatch(fw) ||
-                            sp.TagApplicableMatch(fw) ||
-                            sp.OmniClassMatch(fw)));
+                // Mended: each item is tested itself (the whole collection was tested, so every item
+                // was shown or hidden alike). A library tile carries only its header (name), so the
+                // other fields' matches (save location, author, last used/updated, description,
+                // associated with, tag applicable, OmniClass) have nothing to test here.
+                var sp = (HomeSubTile)obj;
+                return filterWords.All(fw => sp.HeaderMatch(fw));
             }
             // Every screen other than libraries, or an empty filter, shows all sub tiles.
             return true;
@@ -529,7 +554,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// Method to populate the home tiles according to the users permissions.
         /// </summary>
         /// <param name="homeTile"><see cref="Shared.Models.HomeTile"/>.</param>
-        private void PopulateSubView(Shared.Models.HomeTile homeTile)
+        internal void PopulateSubView(Shared.Models.HomeTile homeTile)
         {
             try
             {
@@ -543,12 +568,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
                         Header = Shared.Localization.Messages.Screen_Title_Libraries;
                         FilterPlaceholder = Shared.Localization.Messages.Criteria_Placeholder_FilterBy_Libraries;
                         HomeSubTileView.SortDescriptions.Clear();
-                        HomeSubTileView.SortDescriptions.Add(new SortDescription("LibraryName", ListSortDirection.Ascending));
+                        HomeSubTileView.SortDescriptions.Add(new SortDescription(nameof(HomeSubTile.Name), ListSortDirection.Ascending));
                         // The filter is attached before the sub tiles are loaded, so each added
                         // item is evaluated against the current filter text.
                         HomeSubTileView.Filter = FilterHomeSubTile;
                         _homeSubTiles.Clear();
-                        _homeSubTiles.AddRange(_libraryCache.Select(l => new MyLibrary(l)));
+                        _homeSubTiles.AddRange(_libraryCache.Select(l => new HomeSubTile(l.Name, Shared.Models.HomeTileType.MyLibraries, l)));
                         break;
 
                     case (HomeScreen.Home, Shared.Models.HomeTileType.RevitCategories):
@@ -559,7 +584,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                         HomeSubTileView.Filter = null;
                         FilterPlaceholder = Shared.Localization.Messages.Criteria_Placeholder_FilterBy_RevitCategories;
                         _homeSubTiles.Clear();
-                        _homeSubTiles.AddRange(_revitCategoryCache.Select(rc => new Shared.Revit.Models.RevitCategory(rc)));
+                        _homeSubTiles.AddRange(_revitCategoryCache.Select(rc => new HomeSubTile(rc.Name, Shared.Models.HomeTileType.RevitCategories, rc)));
                         break;
 
                     case (HomeScreen.Home, Shared.Models.HomeTileType.AcadCategories):
@@ -570,7 +595,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                         HomeSubTileView.Filter = null;
                         FilterPlaceholder = Shared.Localization.Messages.Criteria_Placeholder_FilterBy_AcadCategories;
                         _homeSubTiles.Clear();
-                        _homeSubTiles.AddRange(_acadCategoryCache.Select(rc => new Shared.Acad.Models.AcadCategory(rc)));
+                        _homeSubTiles.AddRange(_acadCategoryCache.Select(rc => new HomeSubTile(rc.Name, Shared.Models.HomeTileType.AcadCategories, rc)));
                         break;
 
                     case (HomeScreen.Home, Shared.Models.HomeTileType.SavedSearches):
@@ -582,18 +607,18 @@ namespace TELBEZO.Hive.Cms.ViewModels
                         // is current stays in force for saved searches.
                         FilterPlaceholder = Shared.Localization.Messages.Criteria_Placeholder_FilterBy_SavedSearches;
                         _homeSubTiles.Clear();
-                        _homeSubTiles.AddRange(_savedSearchCache.Select(ss => new SavedSearch(ss)));
+                        _homeSubTiles.AddRange(_savedSearchCache.Select(ss => new HomeSubTile(ss.Name, Shared.Models.HomeTileType.SavedSearches, ss)));
                         break;
 
                     case (HomeScreen.Home, Shared.Models.HomeTileType.Tags):
                         ActiveScreen = HomeScreen.Tags;
                         Header = Shared.Localization.Messages.Screen_Title_Tags;
                         HomeSubTileView.SortDescriptions.Clear();
-                        HomeSubTileView.SortDescriptions.Add(new SortDescription("Value", ListSortDirection.Ascending));
+                        HomeSubTileView.SortDescriptions.Add(new SortDescription(nameof(HomeSubTile.Name), ListSortDirection.Ascending));
                         HomeSubTileView.Filter = null;
                         FilterPlaceholder = Shared.Localization.Messages.Criteria_Placeholder_FilterBy_Tags;
                         _homeSubTiles.Clear();
-                        _homeSubTiles.AddRange(_tagCache.Select(t => new MyTag(t)));
+                        _homeSubTiles.AddRange(_tagCache.Select(t => new HomeSubTile(t.Name, Shared.Models.HomeTileType.Tags, t)));
                         break;
                 }
                 // Runs even when no case matched. A null homeTile throws at the switch above, and
@@ -604,7 +629,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             catch (Exception ex)
             {
                 Log.Error(ex);
-                MessageHelper.QueueMessage(this, Shared.Localization.Notifications.Message_Error_Planned);
+                AddMessage(Shared.Localization.Notifications.Message_Error_Planned);
             }
         }
         #endregion
