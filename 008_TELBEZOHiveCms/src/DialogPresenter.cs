@@ -101,6 +101,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(UserSelectorViewModel), (viewModel, owner) => new Views.UserSelectorDialog((UserSelectorViewModel)viewModel, owner) },
             { typeof(InviteUsersViewModel), (viewModel, owner) => new Views.InviteUserWindow((InviteUsersViewModel)viewModel, owner) },
             { typeof(SaveSearchViewModel), (viewModel, owner) => new Views.SaveSearchDialog((SaveSearchViewModel)viewModel, owner) },
+            { typeof(ConfigureHomeViewModel), (viewModel, owner) => new Views.ConfigureHomeDialog((ConfigureHomeViewModel)viewModel, owner) },
         };
 
         /// <summary>
