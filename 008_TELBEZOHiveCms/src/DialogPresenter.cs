@@ -95,6 +95,9 @@ namespace TELBEZO.Hive.Cms
             { typeof(SelectRevitProjectElementsViewModel), (viewModel, owner) => new Views.SelectRevitProjectElementsDialog((ISelectRevitProjectElementsViewModel)viewModel, owner) },
             { typeof(RevitProjectElementSelectorViewModel), (viewModel, owner) => new Views.RevitProjectElementSelectorDialog(viewModel, owner) },
             { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
+            { typeof(AcadCommandMacroViewModel), (viewModel, owner) => new Views.AddAcadCommandMacroDialog((AcadCommandMacroViewModel)viewModel, owner) },
+            { typeof(SelectLispElementViewModel), (viewModel, owner) => new Views.SelectLispElementDialog((SelectLispElementViewModel)viewModel, owner) },
+            { typeof(AcadContentTypeSelectorViewModel), (viewModel, owner) => new Views.AcadContentTypeSelectorDialog(viewModel, owner) },
         };
 
         /// <summary>

@@ -45,5 +45,11 @@ namespace TELBEZO.Hive.Cms
         public static readonly string HiveUserGuideFullPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS User Guide.pdf");
 
         public static readonly string HiveUserGuideVideosConfigPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Documents", "HIVE CMS User Guide Videos.html");
+
+        /// <summary>
+        /// The characters a property value (e.g. a command macro's name) may hold: any but a backslash, which the
+        /// uploader reserves (ContentUploader replaces it in property names).
+        /// </summary>
+        public const string AllowablePropertyValueCharactersRegex = @"^[^\\]+$";
     }
 }

@@ -23,5 +23,8 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         /// <summary>The average rating rounded to whole stars; <see cref="RatingExact"/> keeps it unrounded.</summary>
         public int Rating { get; set; }
         public double RatingExact { get; set; }
+
+        /// <summary>The content's file versions with their design-application properties and components.</summary>
+        public System.Collections.Generic.List<ContentFileDetails> ContentFileDetails { get; set; }
     }
 }

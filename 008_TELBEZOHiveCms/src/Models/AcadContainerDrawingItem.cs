@@ -14,5 +14,20 @@ namespace TELBEZO.Hive.Cms.Models
     public AcadContainerDrawingItem(AcadElementData data) : base( data )
     {
     }
+
+    /// <summary>
+    /// The element's data (Data) under the names the element lists use.
+    /// </summary>
+    public string Name => Data?.Name;
+
+    public string Description => Data?.Description;
+
+    public string ServiceId => Data?.ServiceId;
+
+    public string UniqueId => Data?.UniqueId;
+
+    public string Category => Data?.Category;
+
+    public string ContentContainerUrl => Data?.ContentContainerUrl;
   }
 }

@@ -164,5 +164,10 @@ namespace TELBEZO.Hive.Cms.Models
                 RevitElementId,
                 IsUpdate);
         }
+
+        /// <summary>
+        /// The elements (blocks, assemblies, styles) of the drawing file to choose from for upload.
+        /// </summary>
+        public List<AcadContainerDrawingItem> RevitAcadElements { get; set; } = new List<AcadContainerDrawingItem>();
     }
 }

@@ -16,5 +16,15 @@ namespace TELBEZO.Hive.Cms.Models
         }
 
         #endregion
+
+        /// <summary>
+        /// Whether the list shows the item (the LISP selector's filter sets it).
+        /// </summary>
+        public bool Visible { get; set; } = true;
+
+        /// <summary>
+        /// The key the list sorts by: the function's name.
+        /// </summary>
+        public string SortOrderKey => Data?.FunctionName;
 	}
 }

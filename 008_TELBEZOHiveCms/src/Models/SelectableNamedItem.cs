@@ -20,5 +20,15 @@ namespace TELBEZO.Hive.Cms.Models
         {
             Name = name;
         }
+
+        /// <summary>
+        /// What the list shows for the item.
+        /// </summary>
+        public string Description { get; set; }
+
+        public SelectableNamedItem(bool isSelected)
+        {
+            IsSelected = isSelected;
+        }
     }
 }

@@ -30,5 +30,12 @@ namespace TELBEZO.Hive.Cms.Properties
         internal static string Hive_Update_Available => "HIVE CMS {0} is available.";
 
         internal static string Version_Control_Message => "Version Control";
+
+        /// <summary>
+        /// The AutoCAD command macro screen: a name it cannot save under, and a save that failed.
+        /// </summary>
+        internal static string Unable_To_Save_Object => "Unable to save: enter a name without a backslash.";
+
+        internal static string Updates_Failed => "Saving the changes failed.";
     }
 }

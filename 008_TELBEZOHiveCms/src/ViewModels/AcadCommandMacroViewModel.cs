@@ -13,7 +13,7 @@ using TELBEZO.Util.Shared.Commands;
 using TELBEZO.Util.Shared.Dialogs;
 using TELBEZO.Util.Shared.Helpers;
 using TELBEZO.Util.Shared.Models;
-using Size = TELBEZO.Util.Shared.Models.Size;
+using TELBEZO.Hive.Cms.Shared.Utils;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -132,6 +132,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
+        /// <summary>
+        /// The macro screen of a drawing block (SetAcadCommandMacroInsertValues): save the macro, pick its preview
+        /// image.
+        /// </summary>
+        public AcadCommandMacroViewModel()
+        {
+            _saveAcadCommandMacroCommand = new RelayCommand(SaveAcadCommandMacroExecute, CanSaveAcadCommandMacro);
+            _updatePreviewImageCommand = new RelayCommand(UpdatePreviewImageExecute);
+        }
+
         // Methods
 
         private void SetCommandMacroSettingsDefaults()
@@ -147,8 +157,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             this.CommandMacroInsertData = commandMacroInsertData;
             // Both the insert data and the bound preview start from the default image; the save
             // path relies on this by comparing against the same resource.
-            this.CommandMacroInsertData.SetCommandMacroPreviewImage(Resources.HiveAcad_CommandMacroDefaultImage);
-            this.CommandMacroPreviewImage = Properties.Resources.HiveAcad_CommandMacroDefaultImage;
+            this.CommandMacroInsertData.SetCommandMacroPreviewImage(Images.HiveAcad_CommandMacroDefaultImage);
+            this.CommandMacroPreviewImage = Images.HiveAcad_CommandMacroDefaultImage;
             // For FilePath "C:\Blocks\door.dwg" and Name "Door" this gives -INSERT _B
             // "C:\Blocks\door.dwg=Door".
             this.CommandMacroCommandString = $"-INSERT _B \"{commandMacroInsertData.FilePath}={commandMacroInsertData.Name}\"";
@@ -181,20 +191,24 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // A name with characters outside the allowed pattern stops the save before
                 // anything is added to the library.
                 if (string.IsNullOrEmpty(this.CommandMacroName)
-                    || !(this.CommandMacroName.ValidateStringAgainstAllowableCharacters(HiveGlobal.HiveConstants.AllowablePropertyValueCharactersRegex)))
+                    || !(this.CommandMacroName.ValidateStringAgainstAllowableCharacters(HiveConstants.AllowablePropertyValueCharactersRegex)))
                 {
-                    this.ShowAlertMessageDialog(Resources.Unable_To_Save_Object);
+                    this.ExceptionHandler.Handle(Texts.Unable_To_Save_Object);
                     return;
                 }
 
-                // Instantiate settings for new command macro and set the preview image
-                var newCommandMacro = new Shared.Acad.Models.CommandMacro().Initialize(this.CommandMacroName, this.CommandMacroDescription, this.CommandMacroCommandString);
+                // The new command macro is kept in its insert data, with which the uploader stores it
+                // (ContentUploader: AcadData.CommandMacroProps); its preview image is set below.
+                var newCommandMacro = this.CommandMacroInsertData;
+                newCommandMacro.Name = this.CommandMacroName;
+                newCommandMacro.Description = this.CommandMacroDescription;
+                newCommandMacro.CommandString = this.CommandMacroCommandString;
 
                 // Resize image to match Hive images
                 byte[] imageData;
                 // Compares contents with SequenceEqual, so only a user-picked image is rescaled;
                 // the default image is stored as it is.
-                if (!CommandMacroPreviewImage.SequenceEqual(Properties.Resources.HiveAcad_CommandMacroDefaultImage))
+                if (!CommandMacroPreviewImage.SequenceEqual(Images.HiveAcad_CommandMacroDefaultImage))
                 {
                     imageData = AppResizeHelper.RescaleImageToAppImageMaxSize(CommandMacroPreviewImage);
                 }
@@ -204,23 +218,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 }
 
                 // Set the preview image
-                newCommandMacro.PreviewImage.SetPngBytes(imageData);
+                newCommandMacro.SetCommandMacroPreviewImage(imageData);
 
-                // Add command macro to user library
-                LibraryParser.AddLibraryCommandMacro(newCommandMacro);
-
-                // Update cache whilst in user mode
-                HiveLibraryAcadCommandMacros.ResetCacheList();
-
-                // Signal command macro has been saved
+                // Signal command macro has been saved, and end the dialog accepted
                 this.CommandMacroSettingsSaved = true;
+                this.Close(false);
             }
             catch (Exception e)
             {
-                HiveLog.Error(e);
-                // Any failure in validation, image rescaling or saving is logged and reported with
-                // the stack trace instead of being thrown to the view.
-                AppNotificationProvider.NotifyDetailedErrorMessage(new DetailedError(Resources.Updates_Failed, e.StackTrace));
+                // Any failure in validation, image rescaling or saving is logged and reported
+                // instead of being thrown to the view.
+                ExceptionHandler.Handle(e, Texts.Updates_Failed);
             }
         }
 
@@ -237,14 +245,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 if (!string.IsNullOrEmpty(selectedImageFileName))
                 {
                     var file = new FileInfo(selectedImageFileName);
-                    this.CommandMacroPreviewImage = Utility.GetImageBytesFromFile(file);
+                    this.CommandMacroPreviewImage = ImageUtils.ConvertToBytes(file.FullName);
                 }
             }
             catch (Exception e)
             {
                 // A read failure is only logged; the user sees no message and the previous image
                 // stays.
-                HiveLog.Error(e.ToString());
+                ExceptionHandler.Log(e);
             }
         }
 
@@ -253,9 +261,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void SaveCommandMacroSettingsValues()
         {
-            HiveSettings.UserConfig.CommandMacroName = CommandMacroName;
-            HiveSettings.UserConfig.CommandMacroDescription = CommandMacroDescription;
-            HiveSettings.UserConfig.CommandMacroCommandString = CommandMacroCommandString;
+            Settings.Default.CommandMacroName = CommandMacroName;
+            Settings.Default.CommandMacroDescription = CommandMacroDescription;
+            Settings.Default.CommandMacroCommandString = CommandMacroCommandString;
         }
     }
 }

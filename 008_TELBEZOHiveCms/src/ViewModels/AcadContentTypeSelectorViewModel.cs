@@ -21,6 +21,21 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private ContentFileDetails _selectedVersion;
         private ContentFileComponent _selectedContent;
         private readonly ICommand _loadSelectedAcadFileTypeCommand;
+
+        /// <summary>
+        /// The versions of an AutoCAD content (its details) saved in the given AutoCAD version, the first one
+        /// selected with its first component; loading keeps the chosen component (SelectedContent) and ends the
+        /// dialog accepted.
+        /// </summary>
+        public AcadContentTypeSelectorViewModel(ContentDetails acadType, int acadVersion)
+        {
+            _acadType = acadType;
+            _acadVersion = acadVersion;
+            _acadFileTypes = new ObservableRangeCollection<SelectableNamedItem>();
+            _versions = new ObservableRangeCollection<ContentFileDetails>(GetCompatibleVersions(_acadType, _acadVersion));
+            SelectedVersion = _versions.FirstOrDefault();
+            _loadSelectedAcadFileTypeCommand = new RelayCommand(() => { LoadSelectedAcadFileTypes(); Close(false); }, CanLoadAcadFileTypes);
+        }
         
         public bool LoadSpecificAcadFileTypes
         {
@@ -129,9 +144,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return;
             }
 
-            // Always reads the first entry of Versions, not SelectedVersion, and needs Versions to
-            // hold at least one item.
-            var version = _versions[0];
+            // Reads the selected version (the first entry of Versions when none is selected), so the
+            // component comes from the version whose components the list shows.
+            var version = _selectedVersion ?? _versions[0];
 
             if (!(version.VersionProperties is AcadVersionModel acadVersionModel))
             {

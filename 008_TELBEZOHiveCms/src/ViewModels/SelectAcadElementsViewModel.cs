@@ -20,6 +20,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
     public class SelectAcadElementsViewModel : ViewModelBase, ISelectAcadDrawingElementsViewModel
     {
         /// <summary>
+        /// The elements of the given drawing files (each file's RevitAcadElements, InitializeViewModelAsync), completed
+        /// from the drawings by the current AutoCAD, to check and add (SelectedDrawingElements).
+        /// </summary>
+        public SelectAcadElementsViewModel(IDesignApplicationManager designApplicationManager, List<FileItem> fileItems)
+        {
+            _designApplicationManager = designApplicationManager;
+            FileItems = fileItems;
+            _drawingElementItems = new ObservableRangeCollection<AcadContainerDrawingItem>();
+            DrawingElementItemsView = System.Windows.Data.CollectionViewSource.GetDefaultView(_drawingElementItems);
+            DrawingElementItemsView.Filter = FilterDrawingElementItem;
+            // Adding takes the checked items and ends the dialog accepted.
+            AddDrawingElementsCommand = new RelayCommand(() => { SelectDrawingItems(); Close(false); });
+            CheckSelectedItemsCommand = new RelayCommand(() => ToggleCheckItem(true));
+            UnCheckSelectedItemsCommand = new RelayCommand(() => ToggleCheckItem(false));
+        }
+
+        /// <summary>
         /// Runs on a worker thread and adds to the observable collection there, so the collection
         /// view bound to it must tolerate changes from outside the UI thread.
         /// </summary>

@@ -27,6 +27,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 if (_lispElementFilterText != value)
                 {
                     _lispElementFilterText = value;
+                    // Shows the items whose function name holds the text (any case); an empty text shows all.
+                    foreach (var item in _lispElementItems)
+                        item.Visible = string.IsNullOrWhiteSpace(value) || (item.SortOrderKey ?? "").IndexOf(value, System.StringComparison.OrdinalIgnoreCase) >= 0;
                     // The view does not re-run its filter on its own, so it is refreshed only when
                     // the text actually changes.
                     LispElementItemsView.Refresh();
@@ -56,6 +59,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // The sort is resolved by property name at runtime, so LispElementItem must keep a
             // SortOrderKey property.
             _LispElementItemsView.SortDescriptions.Add(new SortDescription("SortOrderKey", ListSortDirection.Ascending));
+
+            // Adding takes the checked items and ends the dialog accepted.
+            _addDrawingElementsCommand = new RelayCommand(() => { SelectLispItems(); Close(false); });
+            _checkSelectedItemsCommand = new RelayCommand(() => ToggleCheckItem(true));
+            _unCheckSelectedItemsCommand = new RelayCommand(() => ToggleCheckItem(false));
         }
 
         private readonly ICommand _addDrawingElementsCommand;
@@ -86,7 +94,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Builds a new list each time, so the result does not follow later check changes until
             // this runs again.
             SelectedLispElements =
-                _lispElementItems.Where(ei => ei.IsChecked).Select(ei => new LispElementData(ei)).ToList();
+                _lispElementItems.Where(ei => ei.IsChecked).Select(ei => ei.Data).ToList();
         }
 
         private void SelectAllItems()

@@ -34,5 +34,10 @@ namespace TELBEZO.Hive.Cms.Shared.Acad.Models
         {
             PreviewImage = image;
         }
+
+        /// <summary>
+        /// What the macro is for, as the user describes it.
+        /// </summary>
+        public string Description { get; set; }
     }
 }

@@ -26,5 +26,22 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
             Category = category;
             ImageBytes = imageBytes;
         }
+
+        /// <summary>
+        /// The element as the drawing describes it (e.g. a block's or assembly's description).
+        /// </summary>
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The ids under which the element is known once stored (its service and its own unique id).
+        /// </summary>
+        public string ServiceId { get; set; }
+
+        public string UniqueId { get; set; }
+
+        /// <summary>
+        /// The drawing file that contains the element.
+        /// </summary>
+        public string ContentContainerUrl { get; set; }
     }
 }

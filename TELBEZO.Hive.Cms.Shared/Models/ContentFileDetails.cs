@@ -1,0 +1,15 @@
+namespace TELBEZO.Hive.Cms.Shared.Models
+{
+    /// <summary>
+    /// One file version of a content as the details route returns it (ContentDetails.ContentFileDetails): its
+    /// revision and, for AutoCAD content, the design-application version it is saved in and its components.
+    /// </summary>
+    public class ContentFileDetails
+    {
+        /// <summary>The revision of the file.</summary>
+        public int? FileVersion { get; set; }
+
+        /// <summary>The AutoCAD properties of this version; null for other content.</summary>
+        public AcadVersionModel VersionProperties { get; set; }
+    }
+}
