@@ -102,6 +102,9 @@ namespace TELBEZO.Hive.Cms
             { typeof(InviteUsersViewModel), (viewModel, owner) => new Views.InviteUserWindow((InviteUsersViewModel)viewModel, owner) },
             { typeof(SaveSearchViewModel), (viewModel, owner) => new Views.SaveSearchDialog((SaveSearchViewModel)viewModel, owner) },
             { typeof(ConfigureHomeViewModel), (viewModel, owner) => new Views.ConfigureHomeDialog((ConfigureHomeViewModel)viewModel, owner) },
+            { typeof(AcadCommandMacroViewModel), (viewModel, owner) => new Views.AddAcadCommandMacroDialog((AcadCommandMacroViewModel)viewModel, owner) },
+            { typeof(SelectLispElementViewModel), (viewModel, owner) => new Views.SelectLispElementDialog((SelectLispElementViewModel)viewModel, owner) },
+            { typeof(AcadContentTypeSelectorViewModel), (viewModel, owner) => new Views.AcadContentTypeSelectorDialog(viewModel, owner) },
         };
 
         /// <summary>

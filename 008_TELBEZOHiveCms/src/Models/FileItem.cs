@@ -174,5 +174,10 @@ namespace TELBEZO.Hive.Cms.Models
         /// Takes the item out of the list that holds it (set by that list's owner, e.g. the feedback attachments).
         /// </summary>
         public Action<FileItem> Remove { get; set; }
+
+        /// <summary>
+        /// The elements (blocks, assemblies, styles) of the drawing file to choose from for upload.
+        /// </summary>
+        public List<AcadContainerDrawingItem> RevitAcadElements { get; set; } = new List<AcadContainerDrawingItem>();
     }
 }
