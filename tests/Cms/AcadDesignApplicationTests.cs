@@ -34,6 +34,8 @@ namespace Program.Tests.Cms
     /// add-in (010), run in the AutoCAD stand-in host as a process of its own (AcadProcess). The results are read in
     /// the drawings the host saves, in its output, and from api/acad/documents/active.
     /// </summary>
+    // The tests that run a CAD stand-in host as a process of their own run one at a time: together they time out.
+    [Collection("CAD hosts")]
     public class AcadDesignApplicationTests : IDisposable
     {
         private readonly TestServer _cms = new TestServer();

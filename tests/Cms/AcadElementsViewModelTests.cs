@@ -37,6 +37,8 @@ namespace Program.Tests.Cms
     /// CollectionViewSource, which Mono lacks: they are built uninitialized with their fields set as the constructors
     /// set them, a fake collection view in place of WPF's, and the methods their commands run called by name.
     /// </summary>
+    // The tests that run a CAD stand-in host as a process of their own run one at a time: together they time out.
+    [Collection("CAD hosts")]
     public class AcadElementsViewModelTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "AcadElements" + Guid.NewGuid().ToString("N"));

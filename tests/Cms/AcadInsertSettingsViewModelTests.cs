@@ -28,6 +28,8 @@ namespace Program.Tests.Cms
     /// AutoCAD add-in (010, in the AutoCAD stand-in host) through the program's AutoCAD proxy, or from the saved
     /// settings; the settings changed and saved (a JSON file a block in the settings folder, here a folder of the test).
     /// </summary>
+    // The tests that run a CAD stand-in host as a process of their own run one at a time: together they time out.
+    [Collection("CAD hosts")]
     public class AcadInsertSettingsViewModelTests : IDisposable
     {
         private readonly string _savedFolder = CmsAcadHelpers.SettingsFolder;

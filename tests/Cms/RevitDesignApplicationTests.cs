@@ -18,6 +18,8 @@ namespace Program.Tests.Cms
     /// HIVE CMS's Revit proxy (RevitDesignApplication) against the real HIVE CMS Revit add-in (014), run in the Revit
     /// stand-in host as a process of its own (this process has 008 loaded, which the add-in's Web API would scan).
     /// </summary>
+    // The tests that run a CAD stand-in host as a process of their own run one at a time: together they time out.
+    [Collection("CAD hosts")]
     public class RevitDesignApplicationTests
     {
         [Fact]
