@@ -3,5 +3,7 @@ namespace TELBEZO.Hive.Cms.Shared.Responses
     /// <summary>One page of content search results.</summary>
     public class SearchContentResponse
     {
+        /// <summary>The contents found (issue 17: what the search screen shows).</summary>
+        public System.Collections.Generic.List<TELBEZO.Hive.Cms.Shared.Models.Content> Contents { get; set; }
     }
 }

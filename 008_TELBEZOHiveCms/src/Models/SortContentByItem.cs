@@ -31,5 +31,17 @@ namespace TELBEZO.Hive.Cms.Models
                 sortContentBy == SortContentBy.FamilyCategory ? "Family Category" :
                 "Unknown";
         }
+
+        /// <summary>
+        /// A sort option of the filter pane: the field, its direction and the text shown for it.
+        /// </summary>
+        public SortContentByItem(SortContentBy sortContentBy, SortDirection direction, string displayName)
+        {
+            Value = sortContentBy;
+            Direction = direction;
+            DisplayName = displayName;
+        }
+
+        public SortDirection Direction { get; set; }
     }
 }

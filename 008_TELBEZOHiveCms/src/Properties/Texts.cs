@@ -30,5 +30,24 @@ namespace TELBEZO.Hive.Cms.Properties
         internal static string Hive_Update_Available => "HIVE CMS {0} is available.";
 
         internal static string Version_Control_Message => "Version Control";
+
+        /// <summary>
+        /// The sort options of the filter pane.
+        /// </summary>
+        internal static string SortContentByAddedDateNewestFirstText => "Added date (newest first)";
+
+        internal static string SortContentByAddedDateOldestFirstText => "Added date (oldest first)";
+
+        internal static string SortContentByUpdatedDateNewestFirstText => "Updated date (newest first)";
+
+        internal static string SortContentByUpdatedDateOldestFirstText => "Updated date (oldest first)";
+
+        internal static string SortContentByRatingHighestFirstText => "Rating (highest first)";
+
+        internal static string SortContentByRatingLowestFirstText => "Rating (lowest first)";
+
+        internal static string SortContentByNameAscendingText => "Name (A-Z)";
+
+        internal static string SortContentByNameDescendingText => "Name (Z-A)";
     }
 }

@@ -2,6 +2,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Threading.Tasks;
     using System.Windows.Input;
@@ -11,7 +12,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     using TELBEZO.Hive.Cms.Shared.Models;
     using TELBEZO.Hive.Cms.UI.Shared.Models;
 
-    public class FilterContentViewModel : ViewModelBase, IFilterContentViewModel
+    public partial class FilterContentViewModel : ViewModelBase, IFilterContentViewModel
     {
         private readonly IDesignApplicationManager _designApplicationManager;
 
@@ -117,7 +118,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return this.fileExtensionSelectorViewModel;
             }
         }
-        public FileVersionSelectorViewModel FileVersionSelectorViewModel { get; }
+        // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
+        // public FileVersionSelectorViewModel FileVersionSelectorViewModel { get; }
 
         public DisplayUnitSelectorViewModel DisplayUnitSelectorViewModel { get; }
 
@@ -389,7 +391,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // this reduces to IsCurrentDesignApplicationAcad; the DesignApplicationType checks
             // never change the result. Backing fields are written directly here, so no change
             // notification is raised for either flag.
-            this._onlyAcadContent = (this.IsCurrentDesignApplicationAcad && (!this.IsCurrentDesignApplicationAcad || this.DesignApplicationType == DesignApplicationType.Acad2011_32bit || this.DesignApplicationType == DesignApplicationType.Acad2011_64bit || this.DesignApplicationType == DesignApplicationType.Autocad));
+            this._onlyAcadContent = this.IsCurrentDesignApplicationAcad; // (issue 17) the checks of another product's AutoCAD versions (DesignApplicationType.Acad2011_32bit, ...) dropped: they never changed the result
 
             // set the select file version
             this.SetSelectedFileVersion();
@@ -414,8 +416,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Must run after fileExtensionTask has completed, because the file version selector is
             // handed the extension list that the file extension selector loaded, before it
             // initializes itself.
-            this.FileVersionSelectorViewModel.FileExtensions = this.FileExtensionSelectorViewModel.FileExtensions;
-            await this.FileVersionSelectorViewModel.InitializeViewModelAsync();
+            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
+            // this.FileVersionSelectorViewModel.FileExtensions = this.FileExtensionSelectorViewModel.FileExtensions;
+            // await this.FileVersionSelectorViewModel.InitializeViewModelAsync();
 
             // Sort options are built last, so SortByItems stays null until the whole
             // initialization completes; bindings must tolerate a null list until then.
@@ -427,10 +430,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // PreSelectedFileVersion is applied only when set; a null value leaves the selector's
             // current version untouched.
-            if (this._preSelectedFileVersion.HasValue)
-            {
-                this.FileVersionSelectorViewModel.SelectedFileVersion = this._preSelectedFileVersion.Value;
-            }
+            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
+            // if (this._preSelectedFileVersion.HasValue)
+            // {
+            //     this.FileVersionSelectorViewModel.SelectedFileVersion = this._preSelectedFileVersion.Value;
+            // }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -455,20 +459,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearRevitFilters()
         {
-            this.RevitCategorySelectorViewModel.ClearSelectedItems();
-            this.RevitFamilyHostSelectorViewModel.ClearSelectedItems();
-            this.FileExtensionSelectorViewModel.ClearSelectedItems();
+            this.RevitCategorySelectorViewModel.DeselectAll();
+            this.RevitFamilyHostSelectorViewModel.DeselectAll();
+            this.FileExtensionSelectorViewModel.DeselectAll();
             // Zero means no version selected; GetAppliedFilterCount only counts a version above
             // zero.
-            this.FileVersionSelectorViewModel.SelectedFileVersion = 0;
+            // this.FileVersionSelectorViewModel.SelectedFileVersion = 0; (file version filter left out, see above)
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearAcadFilters()
         {
-            this.AcadCategorySelectorViewModel.ClearSelectedItems();
-            this.FileExtensionSelectorViewModel.ClearSelectedItems();
-            this.FileVersionSelectorViewModel.SelectedFileVersion = 0;
+            this.AcadCategorySelectorViewModel.DeselectAll();
+            this.FileExtensionSelectorViewModel.DeselectAll();
+            // this.FileVersionSelectorViewModel.SelectedFileVersion = 0; (file version filter left out, see above)
 
             // Only the Acad branch resets the not-tagged flag, so with a Revit host and the
             // Revit-only toggle on, the flag still changes here as long as the Acad branch runs.
@@ -525,13 +529,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
             if (!string.IsNullOrWhiteSpace(this.UpdatedBy)) { filterCount++; }
 
             // revit filters
-            filterCount += this.TagSelectorViewModel.SelectedItems.Count;
-            filterCount += this.LibrarySelectorViewModel.SelectedItems.Count;
-            filterCount += this.RevitCategorySelectorViewModel.SelectedItems.Count;
-            filterCount += this.RevitFamilyHostSelectorViewModel.SelectedItems.Count;
-            filterCount += this.FileExtensionSelectorViewModel.SelectedItems.Count;
+            filterCount += this.TagSelectorViewModel.CheckedItems.Count();
+            filterCount += this.LibrarySelectorViewModel.CheckedItems.Count();
+            filterCount += this.RevitCategorySelectorViewModel.CheckedItems.Count();
+            filterCount += this.RevitFamilyHostSelectorViewModel.CheckedItems.Count();
+            filterCount += this.FileExtensionSelectorViewModel.CheckedItems.Count();
             // Negative versions are not counted either, only strictly positive ones.
-            if (this.FileVersionSelectorViewModel.SelectedFileVersion > 0) { filterCount++; }
+            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
+            // if (this.FileVersionSelectorViewModel.SelectedFileVersion > 0) { filterCount++; }
 
             return filterCount;
         }
@@ -586,14 +591,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // order follows this list.
             this.SortByItems = new List<SortContentByItem>
             {
-                new SortContentByItem(SortContentBy.AddedDate, SortDirection.Descending, Resources.SortContentByAddedDateNewestFirstText),
-                new SortContentByItem(SortContentBy.AddedDate, SortDirection.Ascending, Resources.SortContentByAddedDateOldestFirstText),
-                new SortContentByItem(SortContentBy.UpdatedDate, SortDirection.Descending, Resources.SortContentByUpdatedDateNewestFirstText),
-                new SortContentByItem(SortContentBy.UpdatedDate, SortDirection.Ascending, Resources.SortContentByUpdatedDateOldestFirstText),
-                new SortContentByItem(SortContentBy.Rating, SortDirection.Descending, Resources.SortContentByRatingHighestFirstText),
-                new SortContentByItem(SortContentBy.Rating, SortDirection.Ascending, Resources.SortContentByRatingLowestFirstText),
-                new SortContentByItem(SortContentBy.Name, SortDirection.Ascending, Resources.SortContentByNameAscendingText),
-                new SortContentByItem(SortContentBy.Name, SortDirection.Descending, Resources.SortContentByNameDescendingText)
+                new SortContentByItem(SortContentBy.AddedDate, SortDirection.Descending, Texts.SortContentByAddedDateNewestFirstText),
+                new SortContentByItem(SortContentBy.AddedDate, SortDirection.Ascending, Texts.SortContentByAddedDateOldestFirstText),
+                new SortContentByItem(SortContentBy.UpdatedDate, SortDirection.Descending, Texts.SortContentByUpdatedDateNewestFirstText),
+                new SortContentByItem(SortContentBy.UpdatedDate, SortDirection.Ascending, Texts.SortContentByUpdatedDateOldestFirstText),
+                new SortContentByItem(SortContentBy.Rating, SortDirection.Descending, Texts.SortContentByRatingHighestFirstText),
+                new SortContentByItem(SortContentBy.Rating, SortDirection.Ascending, Texts.SortContentByRatingLowestFirstText),
+                new SortContentByItem(SortContentBy.Name, SortDirection.Ascending, Texts.SortContentByNameAscendingText),
+                new SortContentByItem(SortContentBy.Name, SortDirection.Descending, Texts.SortContentByNameDescendingText)
             };
         }
 

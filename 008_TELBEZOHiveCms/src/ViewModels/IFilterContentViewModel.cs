@@ -64,5 +64,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// Limits results to content that has no tags.
         /// </summary>
         bool FilterContentByNotTagged { get; set; }
+
+        /// <summary>
+        /// The content search for the given text narrowed by the pane's filters (issue 17: what the search screen
+        /// sends).
+        /// </summary>
+        SearchContentRequest CreateSearchRequest(string query);
+
+        /// <summary>
+        /// Runs that search through the content client and returns the contents found.
+        /// </summary>
+        System.Threading.Tasks.Task<System.Collections.Generic.List<Shared.Models.Content>> SearchAsync(string query);
     }
 }

@@ -31,5 +31,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
         IEnumerable<S> CheckedOrAllDataItems { get; }
         ICommand ApplyCommand { get; set; }
         void SelectItem(S itemToSelect);
+        /// <summary>
+        /// Loads the picker (ViewModelBase's, the filter pane calls it on each of its pickers).
+        /// </summary>
+        System.Threading.Tasks.Task InitializeViewModelAsync();
+        /// <summary>
+        /// Unchecks every item (the filter pane clears its pickers with it).
+        /// </summary>
+        void DeselectAll();
     }
 }
