@@ -37,5 +37,22 @@ namespace TELBEZO.Hive.Cms.Properties
         internal static string Unable_To_Save_Object => "Unable to save: enter a name without a backslash.";
 
         internal static string Updates_Failed => "Saving the changes failed.";
+        /// The sort options of the filter pane.
+        /// </summary>
+        internal static string SortContentByAddedDateNewestFirstText => "Added date (newest first)";
+
+        internal static string SortContentByAddedDateOldestFirstText => "Added date (oldest first)";
+
+        internal static string SortContentByUpdatedDateNewestFirstText => "Updated date (newest first)";
+
+        internal static string SortContentByUpdatedDateOldestFirstText => "Updated date (oldest first)";
+
+        internal static string SortContentByRatingHighestFirstText => "Rating (highest first)";
+
+        internal static string SortContentByRatingLowestFirstText => "Rating (lowest first)";
+
+        internal static string SortContentByNameAscendingText => "Name (A-Z)";
+
+        internal static string SortContentByNameDescendingText => "Name (Z-A)";
     }
 }
