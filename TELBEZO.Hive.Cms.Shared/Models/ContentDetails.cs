@@ -23,5 +23,11 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         /// <summary>The average rating rounded to whole stars; <see cref="RatingExact"/> keeps it unrounded.</summary>
         public int Rating { get; set; }
         public double RatingExact { get; set; }
+
+        /// <summary>The names of the tags the content carries.</summary>
+        public System.Collections.Generic.List<string> Tags { get; set; }
+
+        /// <summary>The files of the content, one per version (and design application version).</summary>
+        public System.Collections.Generic.List<ContentFile> ContentFiles { get; set; } = new System.Collections.Generic.List<ContentFile>();
     }
 }

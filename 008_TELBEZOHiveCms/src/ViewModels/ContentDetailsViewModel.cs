@@ -86,7 +86,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                         // content and are reused for later assignments.
                         if (this._organizationSettings == null)
                         {
-                            this._organizationSettings = OrganizationSettings.Instance;
+                            this._organizationSettings = new OrganizationSettings();
                         }
                         try
                         {
@@ -103,7 +103,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                                     // name match against the taxonomy tag list. With duplicate
                                     // tags on the content, each copy is matched and added
                                     // separately.
-                                    ConfigurationOptionParameter configurationOptionParameter = this._organizationSettings.Taxonomy.TagList.FirstOrDefault((ConfigurationOptionParameter t) => t.Name == text);
+                                    MyTag configurationOptionParameter = this.Cache.Tags.FirstOrDefault((MyTag t) => t.Name == text);
                                     if (configurationOptionParameter != null)
                                     {
                                         this._organizationSettings.ValidatedTags.Add(configurationOptionParameter.Name);
@@ -132,8 +132,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
                             // run twice even when the same file stays selected. Its equality check
                             // would otherwise skip the reload, and the family types would not be
                             // refetched for the new content.
-                            ContentFileDetails selectedRevitFile = this.SelectedRevitFile;
-                            this.SelectedRevitFile = default(ContentFileDetails);
+                            ContentFile selectedRevitFile = this.SelectedRevitFile;
+                            this.SelectedRevitFile = default(ContentFile);
                             this.SelectedRevitFile = selectedRevitFile;
                         }
                         catch (Exception)
@@ -385,9 +385,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
-        ContentFileDetails _selectedRevitFile;
+        ContentFile _selectedRevitFile;
 
-        public ContentFileDetails SelectedRevitFile
+        public ContentFile SelectedRevitFile
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
@@ -407,9 +407,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
                     this._revitFamilyTypes.Clear();
                     if (this._selectedRevitFile != null)
                     {
-                        // Family types are loaded by the file's ContentId, not by the id of the
-                        // content shown in the panel.
-                        this.UpdateRevitFamilies(this._selectedRevitFile.ContentId);
+                        // Family types are loaded for the content shown and the file's version
+                        // (ContentFile carries no content id of its own).
+                        this._familyTypesLoad = this.UpdateRevitFamilies();
                     }
                     // A change of file raises PartsLibrariesVisibility as well, because that value
                     // depends on the selected file.

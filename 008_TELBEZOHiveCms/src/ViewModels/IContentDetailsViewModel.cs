@@ -23,7 +23,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         bool HideEmptyParameters { get; set; }
         bool IsVisible { get; set; }
         IdName SelectedRevitFamilyType { get; set; }
-        ContentFileDetails SelectedRevitFile { get; set; }
+        ContentFile SelectedRevitFile { get; set; }
         ContentSelection Selection { get; set; }
         double Width { get; set; }
 

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TELBEZO.Hive.Cms.Properties;
+using TELBEZO.Hive.Cms.Shared.Models;
 using SpreadsheetGear;
 
 #if ADMIN
@@ -74,7 +75,7 @@ namespace TELBEZO.Hive.Cms.Views
                 e.VerticalOffset == scrollableHeight &&
                 e.VerticalChange > 0) // Only if scrolled down
             {
-                await _viewModel.GetMoreRevitTypes();
+                await _viewModel.LoadMoreTypes();
             }
         }
 
@@ -115,11 +116,11 @@ namespace TELBEZO.Hive.Cms.Views
         {
             var vm = DataContext as ContentDetailsViewModel;
 
-            if (vm != null && !string.IsNullOrEmpty(vm.FilterText))
+            if (vm != null && !string.IsNullOrEmpty(vm.FamilyTypeFilter))
             {
                 vm.AreFamiliesLoaded = false;
-                vm.SearchCriteria = RevitTypeFilterTextBox.Text;
-                await vm.GetAllFilteredRevitTypes(includeUnsynced: true);
+                vm.FamilyTypeFilter = RevitTypeFilterTextBox.Text;
+                await vm.UpdateRevitFamilies();
                 vm.AreFamiliesLoaded = true;
 
                 _viewModel = vm;
@@ -130,8 +131,8 @@ namespace TELBEZO.Hive.Cms.Views
         {
             var vm = DataContext as ContentDetailsViewModel;
             vm.RevitContentTypeAction.Command.Execute(null);
-            vm.SearchCriteria = null;
-            vm.ResultsFilter = null;
+            vm.FamilyTypeFilter = null;
+            vm.ParameterFilter = null;
         }
 
         private async void RevitTypeFilterTextBox_KeyUp(object sender, KeyEventArgs e)

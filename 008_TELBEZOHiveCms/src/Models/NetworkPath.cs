@@ -1,0 +1,9 @@
+// Where a content's network path is available, as the content details' network menu offers it (issue 17, slice Details).
+namespace TELBEZO.Hive.Cms.Models
+{
+    public enum NetworkPath
+    {
+        AllUsersAvailable,
+        Available
+    }
+}
