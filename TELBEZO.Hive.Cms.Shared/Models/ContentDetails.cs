@@ -26,5 +26,11 @@ namespace TELBEZO.Hive.Cms.Shared.Models
 
         /// <summary>The content's file versions with their design-application properties and components.</summary>
         public System.Collections.Generic.List<ContentFileDetails> ContentFileDetails { get; set; }
+
+        /// <summary>The names of the tags the content carries.</summary>
+        public System.Collections.Generic.List<string> Tags { get; set; }
+
+        /// <summary>The files of the content, one per version (and design application version).</summary>
+        public System.Collections.Generic.List<ContentFile> ContentFiles { get; set; } = new System.Collections.Generic.List<ContentFile>();
     }
 }
