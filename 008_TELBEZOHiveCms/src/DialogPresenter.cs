@@ -97,6 +97,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(OpenRevitProjectViewModel), (viewModel, owner) => new Views.OpenRevitProjectDialog(viewModel, owner) },
             { typeof(ContentVersionSelectorViewModel), (viewModel, owner) => new Views.ContentVersionSelectorDialog(viewModel, owner) },
             { typeof(FeedbackViewModel), (viewModel, owner) => new Views.FeedbackDialog((FeedbackViewModel)viewModel, owner) },
+            { typeof(WelcomeViewModel), (viewModel, owner) => new Views.WelcomeWindow((IWelcomeViewModel)viewModel, owner) },
         };
 
         /// <summary>

@@ -11,7 +11,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
+using TELBEZO.Hive.Cms.Shared.Requests;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -42,29 +45,46 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public ICommand ShowOrganizationSettingsCommand => _showOrganizationSettingsCommand;
         public ICommand ShowContentProcessorSettingsCommand => _showContentProcessorSettingsCommand;
 
-        private void ShowContentProcessorSettings() => OpenViewModelInPanelContainer(_contentProcessorSettingsViewModel, ContentType.ContentProcessorSettings);
+        /// <summary>
+        /// The welcome screen with its commands; the content processor settings view model is the one the
+        /// settings command shows.
+        /// </summary>
+        public WelcomeViewModel(IContentProcessorSettingsViewModel contentProcessorSettingsViewModel)
+        {
+            _contentProcessorSettingsViewModel = contentProcessorSettingsViewModel;
+            _welcomeTitle = "Welcome to HIVE CMS";
+            _changeViewCommand = new RelayCommand<WelcomeScreen>(ChangeView);
+            _addContentCommand = new RelayCommand(AddContent);
+            _createLibraryCommand = new AsyncCommand(_ => CreateLibrary());
+            _showOrganizationSettingsCommand = new RelayCommand(ShowOrganizationSettings);
+            _showContentProcessorSettingsCommand = new RelayCommand(ShowContentProcessorSettings);
+        }
+
+        private void ShowContentProcessorSettings() => OpenViewModelInPanelContainer(_contentProcessorSettingsViewModel);
 
         private void ShowOrganizationSettings()
         {
             // A fresh view model with a null argument is created on every call, so organization
             // settings never share state with the injected content processor settings view model.
-            IViewModelBase viewModel = new ContentProccessorSettingsViewModel(null);
-            OpenViewModelInPanelContainer(viewModel, ContentType.OrganizationSettings);
+            IViewModelBase viewModel = new ContentProcessorSettingsViewModel(null);
+            OpenViewModelInPanelContainer(viewModel);
         }
 
-        private void CreateLibrary()
+        private async Task CreateLibrary()
         {
             try
             {
                 // The cache is deleted before the new linked library is created; any failure later
                 // in the try block leaves the cache already emptied.
-                Core.Configuration.DeleteCache();
-                LibraryInfo libraryInfo = LibraryManager.CreateTemporaryLinkedLibrary();
+                CustomTasks.ClearCache();
+                // The program's library: created on the CMS server (POST api/Library/).
+                Library libraryInfo = await Client.Libraries.CreateAsync(new CreateLibraryRequest());
                 // The mapping file is read from the cache folder after it was just cleared, so it
                 // must be recreated by the library creation step or File.ReadAllText throws and
                 // the error is shown to the user.
                 string path = Path.Combine(Core.Configuration.CacheFolderPath, "RevitParameterMapping.json");
-                string jsonString = File.ReadAllText(path);
+                // Nothing in this program recreates it, so a missing file reads as no parameters.
+                string jsonString = File.Exists(path) ? File.ReadAllText(path) : "{}";
                 var containers = ParameterContainerCollection.Deserialize(jsonString);
                 var allImportedParameters = new List<Parameter>();
                 foreach (var container in containers)
@@ -87,22 +107,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 ParameterMappingCollection.CreateInstance(allImportedParameters);
                 // Subscribed before switching so changes raised during the switch reach this view
                 // model.
-                libraryInfo.PropertyChanged += LibraryInfo_PropertyChanged;
-                CustomTasks.SwitchToLinkedLibrary(libraryInfo);
+                // (The server's library raises no changes to subscribe to.) Switching to the new library: the
+                // user's libraries are read again, the new one among them.
+                await Cache.Libraries.RefreshAsync();
+                IsLibraryCreated = Cache.Libraries.Any(l => l.Id == libraryInfo.Id);
             }
             catch (Exception exception)
             {
-                System.Windows.MessageBox.Show(exception.Message);
-                Debug.WriteLineIf(Core.TracingSourceLevels[typeof(CrudLibrariesViewModel).FullName].TraceError, exception.Message);
-                AnalyticsHelper.LogError(exception);
+                ExceptionHandler.Handle(exception.Message);
+                ExceptionHandler.Log(exception, "creating the first library");
             }
         }
 
         private bool CanAddContent()
         {
-            // Checks the file system on every call, so the result reflects the current disk state
-            // rather than a cached flag.
-            IsLibraryCreated = File.Exists(Core.Configuration.LinkedLibrariesDatabaseFilePath);
+            // Checks the user's libraries on every call (a library to add content into), so the
+            // result reflects the current state rather than a cached flag.
+            IsLibraryCreated = Cache.Libraries.Count > 0;
 
             return IsLibraryCreated;
         }
@@ -111,7 +132,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             if (CanAddContent())
             {
-                AppViewModel.Instance.SelectedViewModel = AppViewModel.Instance.ContentProcessorViewModel;
+                App.ActiveView = ActiveView.AddContents;
             }
         }
 

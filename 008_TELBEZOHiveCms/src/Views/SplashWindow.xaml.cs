@@ -44,7 +44,7 @@ namespace TELBEZO.Hive.Cms.Views
                 this.EnvironmentTextBlock.Text = app.Environment;
 
                 // Set Application version.
-                this.AppVersionTextBlock.Text = $"v{app.AppVersion}";
+                this.AppVersionTextBlock.Text = $"v{app.Version}";
 
                 // Set the window position in the center of the screen.
                 this.Top = (SystemParameters.PrimaryScreenHeight - this.MaxHeight) / 2;

@@ -15,6 +15,8 @@ namespace TELBEZO.Hive.Cms.Views
         public WelcomeWindow(IWelcomeViewModel viewModel, IWindow ownerWindow)
         {
             InitializeComponent();
+            DataContext = viewModel;
+            Owner = ownerWindow?.Self;
         }
         /// <summary>
         /// WelcomeDialog is the x:Name of this same window, so Self is the instance itself.
