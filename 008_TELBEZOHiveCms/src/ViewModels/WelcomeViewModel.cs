@@ -80,8 +80,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // The program's library: created on the CMS server (POST api/Library/).
                 Library libraryInfo = await Client.Libraries.CreateAsync(new CreateLibraryRequest());
                 // The mapping file is read from the cache folder after it was just cleared, so it
-                // must be recreated by the library creation step or File.ReadAllText throws and
-                // the error is shown to the user.
+                // would have to be recreated by the library creation step.
                 string path = Path.Combine(Core.Configuration.CacheFolderPath, "RevitParameterMapping.json");
                 // Nothing in this program recreates it, so a missing file reads as no parameters.
                 string jsonString = File.Exists(path) ? File.ReadAllText(path) : "{}";
@@ -105,8 +104,6 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 }
 
                 ParameterMappingCollection.CreateInstance(allImportedParameters);
-                // Subscribed before switching so changes raised during the switch reach this view
-                // model.
                 // (The server's library raises no changes to subscribe to.) Switching to the new library: the
                 // user's libraries are read again, the new one among them.
                 await Cache.Libraries.RefreshAsync();

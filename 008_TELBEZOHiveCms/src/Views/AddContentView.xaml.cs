@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.ViewModels;
 
 namespace TELBEZO.Hive.Cms.Views
@@ -59,10 +60,10 @@ namespace TELBEZO.Hive.Cms.Views
 
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-          // Returns early unless a LibraryWithRoot is picked, ItemsSource is a single
+          // Returns early unless a library (MyLibrary) is picked, ItemsSource is a single
           // AddContentGridRecord, and its library Id differs from the pick.
-          if (!(LibraryCombo.SelectedItem is LibraryWithRoot selectedLibrary) || !(AddContentDataGrid.ItemsSource is AddContentGridRecord itemSource) ||
-              itemSource.Library.Id == selectedLibrary.Id)
+          if (!(LibraryCombo.SelectedItem is MyLibrary selectedLibrary) || !(AddContentDataGrid.ItemsSource is AddContentGridRecord itemSource) ||
+              itemSource.SelectedLibrary?.Id == selectedLibrary.Id)
           {
             return;
           }
@@ -70,7 +71,7 @@ namespace TELBEZO.Hive.Cms.Views
           // Applies the chosen library to every record, not just the selected ones.
           foreach (var addContentGridRecord in _viewModel.AddContentGridRecords)
           {
-            var importItem = addContentGridRecord.SourceItem;
+            var importItem = addContentGridRecord;
             importItem.SelectedLibrary = selectedLibrary;
           }
 
