@@ -105,6 +105,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(AcadCommandMacroViewModel), (viewModel, owner) => new Views.AddAcadCommandMacroDialog((AcadCommandMacroViewModel)viewModel, owner) },
             { typeof(SelectLispElementViewModel), (viewModel, owner) => new Views.SelectLispElementDialog((SelectLispElementViewModel)viewModel, owner) },
             { typeof(AcadContentTypeSelectorViewModel), (viewModel, owner) => new Views.AcadContentTypeSelectorDialog(viewModel, owner) },
+            { typeof(WelcomeViewModel), (viewModel, owner) => new Views.WelcomeWindow((IWelcomeViewModel)viewModel, owner) },
         };
 
         /// <summary>
