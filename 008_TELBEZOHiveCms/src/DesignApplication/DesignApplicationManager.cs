@@ -250,5 +250,16 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
             return AvailableDesignApplications.FirstOrDefault(isCompatible);
         }
+
+        /// <summary>
+        /// Removes (and disposes) every available proxy, as Remove does for one (at sign-out).
+        /// </summary>
+        public void CloseAll()
+        {
+            foreach (var designApplication in AvailableDesignApplications)
+            {
+                Remove(designApplication);
+            }
+        }
     }
 }

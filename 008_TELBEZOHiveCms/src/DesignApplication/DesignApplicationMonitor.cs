@@ -59,5 +59,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 _logger.LogMessage(designApplication.Type + " " + designApplication.Version + " removed!");
             }
         }
+
+        /// <summary>
+        /// Stops the availability checks (at sign-out); Start resumes them.
+        /// </summary>
+        public void StopPollingForAnyApplication()
+        {
+            _timer.Stop();
+        }
     }
 }

@@ -90,5 +90,13 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
 		[DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
 		private static extern int GetWindowThreadProcessId(IntPtr handle, out int processId);
+
+		/// <summary>
+		/// Stops the focus checks (at sign-out); Start resumes them.
+		/// </summary>
+		public void StopTrackingAnyWindow()
+		{
+			_timer.Stop();
+		}
 	}
 }

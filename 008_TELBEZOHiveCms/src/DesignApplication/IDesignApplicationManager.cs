@@ -72,5 +72,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// for AcadD/AcadC, either for AcadDRvt; the current one first. Null when none runs.
         /// </summary>
         DesignApplication FindCompatibleDesignApplication(Shared.Models.DocumentType documentType);
+
+        /// <summary>
+        /// Removes (and disposes) every available proxy, as Remove does (at sign-out).
+        /// </summary>
+        void CloseAll();
     }
 }

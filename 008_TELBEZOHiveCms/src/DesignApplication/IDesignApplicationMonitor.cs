@@ -6,5 +6,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
     public interface IDesignApplicationMonitor
     {
         void Start();
+
+        /// <summary>
+        /// Stops watching (at sign-out).
+        /// </summary>
+        void StopPollingForAnyApplication();
     }
 }

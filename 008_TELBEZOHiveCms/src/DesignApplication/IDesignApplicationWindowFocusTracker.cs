@@ -6,5 +6,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
     public interface IDesignApplicationWindowFocusTracker
     {
         void Start();
+
+        /// <summary>
+        /// Stops tracking (at sign-out).
+        /// </summary>
+        void StopTrackingAnyWindow();
     }
 }

@@ -13,8 +13,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
         ICommand SignOutCommand { get; }
         ICommand SendFeedbackCommand { get; }
         ICommand ShowOrganizationSettingsCommand { get; }
+#if ADD_CONTENT
         IAddContentViewModel AddContentViewModel { get; }
+#endif
+#if SEARCH_CONTENT
         ISearchContentViewModel SearchContentViewModel { get; }
+#endif
         IHomeViewModel HomeViewModel { get; }
         bool IsUserMenuVisible { get; set; }
         /// <summary>

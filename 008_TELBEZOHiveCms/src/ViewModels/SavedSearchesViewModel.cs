@@ -203,5 +203,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             ViewLayout = vl;
         }
+
+        /// <summary>
+        /// Adds a saved search (just saved on the server) to the list.
+        /// </summary>
+        public void AddSavedSearch(SavedSearch savedSearch) => _savedSearchItems.Add(new SavedSearchItem(savedSearch));
     }
 }

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TELBEZO.Accounts.Api.Client;
+using System.Net.Http;
 using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.ViewModels;
 
@@ -22,6 +22,9 @@ namespace TELBEZO.Hive.Cms.Views
         internal MainWindow(IMainViewModel mainViewModel)
         {
             InitializeComponent();
+            _viewModel = mainViewModel;
+            _viewModel.Window = this;
+            DataContext = mainViewModel;
         }
 
         private void SearchContentView_UpdateItem(object sender, UpdateItemEventArgs e)
@@ -34,31 +37,29 @@ namespace TELBEZO.Hive.Cms.Views
 
         private void MainViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Matches the change notification by the enum member's name, so renaming SearchTab
-            // changes which notification resets the search view.
-            if (e.PropertyName == EnumUtil<ViewTabs>.GetName(nameof(ViewTabs.SearchTab)))
-            {
-                SearchContentView.NavigateToStartingPage();
-            }
+            // (Another product's tab model (ViewTabs, EnumUtil) and the SearchContentView element, which the
+            // SearchContent slice brings in: left out; the handler is never subscribed.)
+            // if (e.PropertyName == EnumUtil<ViewTabs>.GetName(nameof(ViewTabs.SearchTab)))
+            // {
+            //     SearchContentView.NavigateToStartingPage();
+            // }
         }
 
         private void DialogPresenter_DialogShown(object sender, EventArgs e)
         {
         }
 
-        private void MainWindow_ContentRendered(object sender, EventArgs e)
+        private async void MainWindow_ContentRendered(object sender, EventArgs e)
         {
             try
             {
+                // The session starts (and the home screen loads) once the window has rendered.
+                await _viewModel.InitializeViewModelAsync();
             }
-            catch (ApiException ex)
+            catch (HttpRequestException ex)
             {
-                var results = new LogEventArgs()
-                {
-                    Message = ex.Message,
-                    Exception = ex
-                };
-                _viewModel.Logger.Error(results);
+                // A failed server call (this program's clients throw HttpRequestException) is logged.
+                _viewModel.Logger.LogException(ex, ex.Message);
             }
             finally
             {
@@ -144,37 +145,16 @@ namespace TELBEZO.Hive.Cms.Views
                 return;
             }
 
-            // The cast assumes the tab order in the XAML matches the ViewTabs order. An index with
-            // no matching member, including -1 when nothing is selected, throws.
-            switch ((ViewTabs)MainMenuTabControl.SelectedIndex)
+            // The cast assumes the tab order in the XAML matches the ActiveView order (this program's screens,
+            // in place of another product's ViewTabs and per-tab view models). An index with no matching member,
+            // including -1 when nothing is selected, throws.
+            var index = MainMenuTabControl.SelectedIndex;
+            if (!Enum.IsDefined(typeof(Models.ActiveView), index))
             {
-                case ViewTabs.SearchTab:
-                    _viewModel.SelectedViewTab = _viewModel.SearchTabViewModel;
-                    break;
-
-                case ViewTabs.ConstraintsTab:
-                    _viewModel.SelectedViewTab = _viewModel.ConstraintsTabViewModel;
-                    break;
-
-                case ViewTabs.MainRequestTab:
-                    _viewModel.SelectedViewTab = _viewModel.MainRequestTabViewModel;
-                    break;
-
-                case ViewTabs.AddContentTab:
-                    _viewModel.SelectedViewTab = _viewModel.AddContentTabViewModel;
-                    break;
-
-                case ViewTabs.SearchOptionsTab:
-                    _viewModel.SelectedViewTab = _viewModel.SearchOptionsTabViewModel;
-                    break;
-
-                case ViewTabs.HelpTab:
-                    _viewModel.SelectedViewTab = _viewModel.HelpTabViewModel;
-                    break;
-
-                default:
-                    throw new ArgumentOutOfRangeException(nameof(e));
+                throw new ArgumentOutOfRangeException(nameof(e));
             }
+
+            _viewModel.App.ActiveView = (Models.ActiveView)index;
         }
 
         private void MinimizeWindowButton_OnClick(object sender, RoutedEventArgs e)
