@@ -114,7 +114,8 @@ namespace Program.Tests.Cms
                 Recorder<IDesignApplicationMonitor>(),
                 Recorder<IDesignApplicationWindowFocusTracker>(),
                 Recorder<IHomeViewModel>(c => c.MethodName == "InitializeViewModelAsync" ? Task.FromResult(0) : null),
-                savedSearches ?? SavedSearches());
+                savedSearches ?? SavedSearches(),
+                Recorder<IAddContentViewModel>(c => c.MethodName == "InitializeViewModelAsync" ? Task.FromResult(0) : null));
             vm.App = App();
             vm.Client = _client;
             vm.Cache = Fake<ICacheManager>.Create(c => c.MethodName == "get_SavedSearches" ? _savedSearchCache : null);

@@ -24,8 +24,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// does that work (IHiveCmsClient, IApplicationState, IAuthenticationTools, the design-application manager and
     /// monitors, the saved-search cache, the event hub, DialogPresenter); the steps no service of this program does
     /// are left out with a note where they stood. The search-content and add-content tabs (ISearchContentViewModel,
-    /// IAddContentViewModel) are brought in by other slices: their members are kept under #if SEARCH_CONTENT /
-    /// #if ADD_CONTENT until the lead joins them.
+    /// IAddContentViewModel) come from other slices: the search-content members are kept under #if SEARCH_CONTENT
+    /// until that screen is built.
     /// </remarks>
     public class MainViewModel : ViewModelBase, IMainViewModel
     {
@@ -78,8 +78,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public MainViewModel(IAppUpdater appUpdater, IAuthenticationTools authenticationTools,
             IDesignApplicationManager designApplicationManager, IDesignApplicationMonitor designApplicationMonitor,
             IDesignApplicationWindowFocusTracker designApplicationWindowFocusTracker,
-            IHomeViewModel homeViewModel, SavedSearchesViewModel savedSearchesViewModel)
+            IHomeViewModel homeViewModel, SavedSearchesViewModel savedSearchesViewModel, IAddContentViewModel addContentViewModel)
         {
+            _addContentViewModel = addContentViewModel;
+            _addContentViewModel.ExecuteShowAddContentTab += AddContentViewModel_ExecuteShowAddContentTab;
             _appUpdater = appUpdater;
             _authenticationTools = authenticationTools;
             _designApplicationManager = designApplicationManager;
