@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using TELBEZO.Hive.Cms.SharedProps.Acad.Controls;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {

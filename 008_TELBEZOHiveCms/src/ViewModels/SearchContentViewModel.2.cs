@@ -27,7 +27,9 @@ using TELBEZO.Hive.Cms.Shared.Enum;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 using TELBEZO.Util.DebugTools;
 using TELBEZO.Util.LoggingTools;
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's search response.
 using SearchContentResponse = TELBEZO.Hive.Cms.UI.Shared.Models.SearchContentResponse;
+#endif
 
 #endregion
 
@@ -38,6 +40,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     {
         #region Private Methods
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's sheet-set and palette-block downloads, comparison side bar, learning paths and sign-in hook (HiveAppManager, Resilio sync, ComparisonSideBar, MemberContentTypes).
         private async Task<bool> DownloadSheetSetFiles(IEnumerable<Content> sheetSetContents, EventLoggingDSFunctions eventLogger)
         {
             // Download all sheet set files together
@@ -163,47 +166,23 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             SearchBarViewModel?.InitializeSearchBar(HiveAppManager.UserSettings);
         }
+#endif
 
         private async void DeleteSingleSelectionVersionedContent()
         {
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.Deleting);
+            // One content: the delete dialog lets the user delete all its versions or only the ones chosen. The dialog works
+            // on a copy, so the shown content keeps its files until the server has deleted them.
+            var singleSelectionContent = SelectedContent;
+            if (singleSelectionContent == null) return;
+            var deleteContentViewModel = new DeleteContentViewModel(new Content(singleSelectionContent));
+            if (!DialogPresenter.ShowDialog(deleteContentViewModel, Window)) return;
 
-            var eventLogger = new EventLoggingDSFunctions(AssemblySessionData.SessionGuid);
-
-            // Delete content from CMS
-            var singleSelectionContent = (ContentItem) SingleSelectionContent;
-
-            var responseSuccess = await DeleteContent(singleSelectionContent);
-            // An empty or null response means the CMS delete failed. Local files are then left in
-            // place, so disk and server stay in step.
-            if (string.IsNullOrEmpty(responseSuccess))
-            {
-                HiveAppManager.UpdateAppStatus(HiveAppStatus.ErrorDeleting);
-                return;
-            }
-
-            //If success response returned, Delete content from source folder
-            var needsRefresh = new Action(() =>
-            {
-                this.RemoveLocallyModifiedRecords();
-            });
-
-            // Get the ContentFiles for the component and all of it's required components
-            var contents = ((ContentItem) SingleSelectionContent).ContentData;
-            var versions = singleSelectionContent.Versions;
-
-            foreach (var content in contents)
-            {
-                // Files in the "IMG" category are skipped, so only design files are removed from
-                // the source folders.
-                var contentFiles = content.ContentFiles.Where(x => !string.Equals("IMG", x.ContentFileCategory));
-                DeleteContentFilesFromSource(contentFiles, versions, eventLogger);
-            }
-            needsRefresh();
-
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.DeletedContent);
+            await DeleteVersionsAsync(singleSelectionContent, deleteContentViewModel);
+            // The other product also removed the local copies from its source folders and Resilio sync (not in this
+            // product).
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's local source folders and Resilio sync.
         private void DeleteContentFilesFromSource(IEnumerable<ContentFile> contentFiles, List<IntIdName> versions, EventLoggingDSFunctions eventLogger)
         {
             // Get FileResults
@@ -230,115 +209,24 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 }
             });
         }
+#endif
 
         private async void DeleteContents()
         {
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.Deleting);
-
-            var eventLogger = new EventLoggingDSFunctions(AssemblySessionData.SessionGuid);
-
-            // Only the versioned and unversioned counts are logged. Selected items of any other
-            // type are not counted.
-            var versionedContentCount = Convert.ToString(SelectedContentItems.Count(x => x.ContentItemType == ContentItemType.SingleAssemblyVersionModel));
-            var unVersionedContentCount = Convert.ToString(SelectedContentItems.Count(x => x.ContentItemType == ContentItemType.UnVersionedContentModel));
-            eventLogger.WriteToAssemblyLog(string.Format("Versioned Files: " + versionedContentCount + "     Unversioned Files: " + unVersionedContentCount), EventTypesLogging.APPLICATION_INFO);
-
-            // Controls stay disabled from here until the end. They are re-enabled on the CMS
-            // failure path as well, so the UI is never left locked after that error.
-            HiveAppManager.IsControlsEnabled = false;
-            var responseSuccess = await DeleteContents(SelectedContentItems, SelectedLearningPathItems.ToList());
-            if (string.IsNullOrEmpty(responseSuccess))
-            {
-                HiveAppManager.UpdateAppStatus(HiveAppStatus.ErrorDeleting);
-                HiveAppManager.IsControlsEnabled = true;
-                return;
-            }
-
-            ClearSearchedContentItemsIfIsMultiSelectionOn();
-
-            // Successfully deleted content from database
+            // Each selected content is deleted on the server (all its versions) and taken off the results once deleted;
+            // the other product's local copies (HiveApplication path, Resilio sync, classic CMS folders) and statistics
+            // are not in this product.
             var contentItems = SelectedContentItems.ToList();
-            var learningPathItems = SelectedLearningPathItems.ToList();
-            var needsRefresh = new Action(() =>
-            {
-                this.ClearSelectedContentItems();
-                this.ClearSelectedLearningPathItems();
-                this.RemoveLocallyModifiedRecords();
-            });
-
-            // Delete files from HiveApplication path, resilio sync and classic cms folder
-            await Task.Run(() =>
-            {
-                var contentFilesFromEachSelectedContent = contentItems.SelectMany(x => x.ContentData).ToList();
-                var versions = contentItems.SelectMany(x => x.Versions).ToList();
-
-                try
-                {
-                    var paths = new List<string>();
-                    foreach (var content in contentFilesFromEachSelectedContent)
-                    {
-                        if (content != null)
-                        {
-                            var contentFiles = content.ContentFiles.Where(x => !string.Equals("IMG", x.ContentFileCategory));
-                            foreach (var contentFile in contentFiles)
-                                paths.AddRange(HiveAppManager.GetAllLocalPathsByContentFile(contentFile, versions));
-                        }
-                    }
-
-                    // Paths are de-duplicated because several files or versions can resolve to the
-                    // same folder. Any path containing the Windchill folder name is never deleted.
-                    paths.Distinct().ToList().ForEach(x =>
-                    {
-                        try
-                        {
-                            if (Directory.Exists(x) && !x.Contains(HiveAppManager.AppSettings.CMSWindchillFolderName))
-                                PathUtility.DeleteDirectory(x, true);
-                        }
-                        catch (Exception ex)
-                        {
-                            eventLogger.WriteToActionLog(ex, string.Format("DeleteContents.DeleteDirectory: {0}", x));
-                        }
-                        finally
-                        {
-                            // The matching ".zip" next to each path is tried even when deleting
-                            // the folder failed or was skipped. Each failure is logged on its own
-                            // and does not stop the other paths.
-                            var zipPath = x + ".zip";
-                            try
-                            {
-                                if (File.Exists(zipPath))
-                                    File.Delete(zipPath);
-                            }
-                            catch (Exception ex)
-                            {
-                                eventLogger.WriteToActionLog(ex, string.Format("DeleteContents.DeleteFile: {0}", zipPath));
-                            }
-                        }
-                    });
+            try {
+                foreach (var contentItem in contentItems) {
+                    await Contents.DeleteAsync(contentItem.Data.ContentId);
+                    _contentItems.Remove(contentItem);
                 }
-                catch (Exception ex)
-                {
-                    DebugLog.WriteToAssemblyLog(ex);
-                }
-            });
-
-            // Delete content from memory
-            foreach (var content in contentItems.SelectMany(x => x.ContentData))
-            {
-                content.LocalPath = null;
-                foreach (var contentFile in content.ContentFiles)
-                    contentFile.LocalPath = null;
             }
-
-            needsRefresh();
-
-            // The result is not awaited, so statistics refresh while the status switches to
-            // deleted.
-            GetStatistics(null, false);
-
-            HiveAppManager.IsControlsEnabled = true;
-
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.DeletedContent);
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, "deleting the content");
+            }
+            ClearSelectedContentItems();
         }
 
         /// <summary>
@@ -349,64 +237,37 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async void EventHub_HomeSubTileSelectionChanged(object sender, HomeSubTile homeSubTile)
         {
             if (homeSubTile == null) return;
-            var uiHomeTileId = homeSubTile.UIHomeTileID;
-
-            // Every case except Filter falls through to the search below. Filter returns right
-            // after opening its panel.
-            switch ((UICategory) uiHomeTileId)
-            {
-                    
-                case UICategory.ObjectCategory:
-                    MemberContentTypes.SelectedContentType = MemberContentTypes.ContentTypes.FirstOrDefault(x => x.ContentTypeName == HiveAppManager.UserSettings.ObjectCategory);
-                    break;
-                case UICategory.CreatedWithCategory:
-                    MemberContentTypes.CreatedWith = HiveAppManager.UserSettings.CreatedWithCategory;
-                    break;
-                case UICategory.CollectionCategory:
-                    MemberContentTypes.SelectedContentType = MemberContentTypes.ContentTypes.FirstOrDefault(x => x.ContentTypeName == HiveAppManager.UserSettings.CollectionCategory);
-                    break;
-                case UICategory.Filter:
-                    DetailFilterPanel.OpenDetailFilterPanel();
-                    return;
-                case UICategory.Favorites:
-                    MemberContentTypes.SelectedContentType = MemberContentTypes.ContentTypes.FirstOrDefault(x => HiveAppManager.UserSettings.IsFavoritesContentTypesSelected(x.ContentTypeName));
-                    break;
-                case UICategory.DesignType:
-                    MemberContentTypes.SelectedContentType = MemberContentTypes.ContentTypes.FirstOrDefault(x => x.ContentTypeName == HiveAppManager.UserSettings.DesignAppTypeCategory);
-                    break;
-                case UICategory.MyMFGTemplate:
-                {
-                    // When neither product gallery flag is set, no contents are loaded for this
-                    // tile. The search below still runs.
-                    if (HiveAppManager.UserSettings.IsMyProductGalleryTypeSelected)
-                    {
-                        var contentDataModels = await HiveAppManager.GetMyProductGalleryContents();
-                        await UpdateSearchContentItemsByContentDatasAsync(contentDataModels);
-                    }
-                    else if (HiveAppManager.UserSettings.IsMyProductGalleryContentsSelected)
-                    {
-                        var contentDataModels = await HiveAppManager.GetMyProductGalleryContentItems();
-                        await UpdateSearchContentItemsByContentDatasAsync(contentDataModels);
-                    }
+            try {
+                // The home screen's sub tile (a saved search, library, tag or category) is checked in the filter pane's
+                // matching picker and all content is searched with it (the other product's UICategory tiles are its own).
+                switch (homeSubTile.Type) {
+                    case HomeTileType.SavedSearches:
+                        if (homeSubTile.Value is SavedSearch savedSearch)
+                            await ExecuteSavedSearchAsync(savedSearch);
+                        return;
+                    case HomeTileType.MyLibraries:
+                        _filterContentViewModel.LibrarySelectorViewModel.Select(new[] { ((MyLibrary)homeSubTile.Value).Id });
+                        break;
+                    case HomeTileType.Tags:
+                        _filterContentViewModel.TagSelectorViewModel.Select(new[] { ((MyTag)homeSubTile.Value).Id });
+                        break;
+                    case HomeTileType.RevitCategories:
+                        _filterContentViewModel.RevitCategorySelectorViewModel.Select(new[] { ((Shared.Revit.Models.RevitCategory)homeSubTile.Value).Id });
+                        break;
+                    case HomeTileType.AcadCategories:
+                        _filterContentViewModel.AcadCategorySelectorViewModel.Select(new[] { ((Shared.Acad.Models.AcadCategory)homeSubTile.Value).Id });
+                        break;
                 }
-                break;
 
-                case UICategory.HiveTemplate:
-                    // This search is not awaited here. The hive template tile is excluded from the
-                    // all-content search below so that the two do not run twice.
-                    SearchContentAsync(true);
-                    break;
-
-                case UICategory.MyLearningPath:
-                    MemberContentTypes.SelectedContentType = MemberContentTypes.ContentTypes.FirstOrDefault(x => x.ContentTypeName == HiveAppManager.UserSettings.MyLearningPathCategory);
-                    break;
+                _searchQuery = string.Empty;
+                await SearchContentAsync();
             }
-
-            if ((UICategory)uiHomeTileId != UICategory.HiveTemplate)
-                // Load root content if this is no from hive template home sub-tiles
-                await SearchAllContentAndLearningPath();
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, "searching the content of the home tile");
+            }
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's home tiles (statistics categories), its filter panel and its paging (HiveAppManager, DetailFilterPanel, MemberContentTypes).
         /// <summary>
         /// Handles the HomeTileSelectionChanged event of the EventHub CenterPanel control.
         /// </summary>
@@ -463,13 +324,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
             HiveAppManager.PaginationCounter += HiveAppManager.UserSettings.ContentCountPerPage;
             await SearchBarViewModel.DoEmptySearch();
         }
+#endif
 
         private void ClearSelectedContentItems()
         {
-            SelectedContentItems.Clear();
-            OnPropertyChanged(nameof(SelectedContentItems));
+            _selectedContentItems.Clear();
+            IsSingleItemSelected = false;
+            IsMultipleItemsSelected = false;
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's statistics paging (GetStatistics).
         /// <summary>
         /// Loads more(Previous) content items into the UI.
         /// </summary>
@@ -477,15 +341,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             await GetStatistics(HiveAppManager.UserSettings.PreviousCategory, false, false, true);
         }
+#endif
 
         /// <summary>
         /// Marks as favorite.
         /// </summary>
         private async void MarkAsFavorite()
         {
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.AddingToFavorites);
-            await UpdateSelectedContentFlag(Flag.Favorite, null);
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.AddedToFavorites);
+            try {
+                foreach (var content in SelectedContents.ToList())
+                    await Contents.MarkAsFavoriteAsync(content.ContentId);
+            }
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, "adding the content to the favorites");
+            }
         }
 
         /// <summary>
@@ -493,14 +362,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void RemoveFavorite()
         {
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.DeletingFromFavorites);
-
-            await UpdateSelectedContentFlag(Flag.Unfavorite, SelectedContent);
-
-            await GetStatistics(HiveAppManager.UserSettings.FavoriteCategory, false);
-            HiveAppManager.UpdateAppStatus(HiveAppStatus.DeletedFromFavorites);
+            // The other product then reloaded its favorites category (GetStatistics), which this product has not.
+            try {
+                foreach (var content in SelectedContents.ToList())
+                    await Contents.RemoveFavoriteAsync(content.ContentId);
+            }
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, "removing the content from the favorites");
+            }
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's application side bar filters.
         private async void DesignApplicationManager_OnSelectionChanged(object sender, string e)
         {
             if (HiveAppManager.UserSettings.DesignApplicationType == DesignApplicationType.Revit)
@@ -511,6 +383,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             await SearchContentAsync(true);
         }
+#endif
 
         /// <summary>
         /// Handles the Search event of the SearchBarViewModel control.
@@ -521,21 +394,22 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private async void SearchBarViewModel_OnSearch(object sender, string e)
         {
             // A new search starts only when no search is running; a null task counts as finished.
-            // Otherwise the search is chained after the running one, and the model refresh below
-            // runs only in the first branch.
-            if (CurrentSearchTask?.IsCompleted != false)
-            {
-                CurrentSearchTask = SearchContentAsync(true);
-                // ConfigureAwait(false) lets the following refresh resume on a worker thread
-                // rather than on the UI thread.
-                await CurrentSearchTask.ConfigureAwait(false);
-
-                await UpdateModelDependentOnSearchResponseAndRefreshUIAsync();
+            // Otherwise the search is chained after the running one.
+            _searchQuery = e;
+            try {
+                if (CurrentSearchTask?.IsCompleted != false) {
+                    CurrentSearchTask = SearchContentAsync();
+                    await CurrentSearchTask;
+                }
+                else
+                    CurrentSearchTask = CurrentSearchTask.ContinueWith(x => SearchContentAsync()).Unwrap();
             }
-            else
-                CurrentSearchTask = CurrentSearchTask.ContinueWith(x => SearchContentAsync(true));
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, "searching the content");
+            }
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's suggestion loading, statistics search, filter counts and Revit details (HiveAppManager, MemberContentTypes, SearchedContentItems).
         private async void SearchBarViewModel_SearchSuggestedItemSelected(object sender, SearchSuggestionItem searchSuggestionItem)
         {
             try
@@ -683,6 +557,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return data;
             });
         }
+#endif
 
         /// <summary>
         /// Gets the content actual paths asynchronous.
@@ -691,58 +566,22 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <returns>Task&lt;List&lt;System.String&gt;&gt;.</returns>
         public async Task<List<string>> GetContentActualPath(Content content)
         {
-            var fullPaths = new List<string> { };
+            // The local path of each version of the content's files, each path once (the content opener resolves them;
+            // the other product built them from its sync objects).
+            var fullPaths = new List<string>();
             if (content?.ContentFiles == null)
-                return await Task.FromResult(fullPaths);
-
-            return await DoWorkAsync(() =>
-            {
-                // Only "CAD" files with an active extension are used. Each one is indexed with the
-                // content's version number.
-                var cfis = (from contentFile in content.ContentFiles where contentFile != null where contentFile.ContentFileCategory == "CAD" where Constants.ActiveFileExtensionList.Contains(contentFile.ContentFileExtension) select new ContentFileIndex(content.VersionNumber, contentFile)).ToList();
-
-                var version = content.AssociatedPublishedVersion;
-                // The associated published version takes priority over the published version. For
-                // learning path content, the learning path's versions replace the content's own.
-                if (string.IsNullOrWhiteSpace(version) == true)
-                    version = content.PublishedVersion;
-
-                if(content.LearningPath is TELBEZO.Hive.Cms.Models.LearningPath learningPath)
-                {
-                    version = learningPath.AssociatedPublishedVersion;
-                    if (string.IsNullOrWhiteSpace(version) == true)
-                        version = learningPath.PublishedVersion;
-                }
-
-                // Without a version no sync path can be built, so an empty list is returned.
-                if (string.IsNullOrWhiteSpace(version) == true)
-                    return fullPaths;
-
-                var publishedItem = new PublishedItem {
-                    PublishedGuid = content.ContentGuid.ToString(),
-                    PublishedVersion = version,
-                    VersionNum = (double)content.VersionNumber
-                };
-
-                var userInfo = HiveAppManager.GetUserInformation();
-                var contentBasePath = HiveAppManager.GetLocalContentRootFolder();
-                var processId = UWPDataAccess.ProcessId;
-
-                foreach (var cfi in cfis.Where(fi => fi != null))
-                {
-                    var syncItem = new FileSyncObject();
-                    syncItem.CreateSynchronizeObject(publishedItem, contentBasePath, cfi, userInfo, processId);
-                    var sn = syncItem.GetSyncIndexWithProcessID();
-                    // Several files can map to the same local path, so each path is added only
-                    // once.
-                    if (!fullPaths.Contains(sn.LocalPath))
-                        fullPaths.Add(sn.LocalPath);
-                }
-
                 return fullPaths;
-            });
+
+            foreach (var version in content.ContentFiles.Select(contentFile => contentFile.Version).Distinct()) {
+                var path = await _contentOpener.GetContentActualPathAsync(content, version);
+                if (!string.IsNullOrEmpty(path) && !fullPaths.Contains(path))
+                    fullPaths.Add(path);
+            }
+
+            return fullPaths;
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's Revit executables, carousel categories, learning paths and content types (CenterPanelViewModel, MemberContentTypes).
         /// <summary>
         /// Extracts the revit executable path and gets the file specific target location.
         /// </summary>
@@ -843,6 +682,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // content do not match.
             return SearchedContentItems.FirstOrDefault(contentItem => contentItem.ContentData.Any(x => x.ContentGuid == content.ContentGuid && x.VersionNumber == content.VersionNumber));
         }
+#endif
 
         #endregion
     }

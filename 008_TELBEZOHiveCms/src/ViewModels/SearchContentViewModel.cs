@@ -22,6 +22,7 @@ using TELBEZO.Revit.FamilyPreviewGeneratorData;
 using TELBEZO.Revit.PreviewGenerator;
 using TELBEZO.Util.AsyncTools;
 using TELBEZO.Util.WindowTools;
+using TELBEZO.Hive.Cms.SharedProps.Acad.Controls;
 
 namespace TELBEZO.Hive.Cms.ViewModels {
     /// <summary>
@@ -32,7 +33,9 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE FIELDS
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's loaded-status highlighting.
         private Dictionary<string, List<ContentLoadedStatusItem>> _contentLoadedStatus;
+#endif
         private Guid? _savedSearchId;
         private Guid _searchPageId;
         private Guid _searchId;
@@ -109,7 +112,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// </summary>
         public ViewLayout ActiveViewLayout {
             get { return _activeViewLayout; }
-            set { _activeViewLayout = value; }
+            set { _activeViewLayout = value; OnPropertyChanged(); }
         }
 
         /// <summary>
@@ -181,6 +184,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             set { _searchTotal = value; }
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the data-card grid height of the other product (SearchManager, _searchContentTrack).
         /// <summary>
         /// Force Page-Grid of Search-Content to calculate and re-format preview grid if needed.
         /// </summary>
@@ -200,6 +204,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             this.ResultDataCards1PageSize = ds1PageHeight;
             this.ResultDataCards4PageSize = ds4PageHeight;
         }
+#endif
 
         /// <summary>
         /// Gets or sets the current page we are on.
@@ -305,9 +310,11 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                     _previewImageSize = value;
                     // The image size properties are refreshed before the settings are saved and
                     // the card rows recomputed, so both of those see the new size.
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's image-size settings and data-card grid.
                     UpdateImageSizeProperties(); //NOTE: Keep this code so the SearchResultItems are updated properly.
                     UpdateAppSettings();
                     CalculateSearchHeight(); //Recalculate preview rows to fit screen
+#endif
                 }
 
             }
@@ -336,8 +343,10 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 // here, because the hover size does not change row layout.
                 if (value != _previewImageSizeOnMouseHover) {
                     _previewImageSizeOnMouseHover = value;
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's image-size settings.
                     UpdateImageSizeProperties(); //NOTE: Keep this code so the SearchResultItems are updated properly.
                     UpdateAppSettings();
+#endif
                 }
             }
         }
@@ -443,22 +452,22 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// <summary>
         /// Gets the selected content item.
         /// </summary>
-        public ContentItem SelectedContentItem { get; }
+        public ContentItem SelectedContentItem => IsSingleItemSelected ? _selectedContentItems[0] : null;
 
         /// <summary>
         /// Gets the selected content.
         /// </summary>
-        public Content SelectedContent { get; }
+        public Content SelectedContent => SelectedContentItem?.Data;
 
         /// <summary>
         /// Gets the selected content items.
         /// </summary>
-        public IEnumerable<ContentItem> SelectedContentItems { get; }
+        public IEnumerable<ContentItem> SelectedContentItems => _selectedContentItems;
 
         /// <summary>
         /// Gets the selected contents.
         /// </summary>
-        public IEnumerable<Content> SelectedContents { get; }
+        public IEnumerable<Content> SelectedContents => _selectedContentItems.Select(item => item.Data);
 
         /// <summary>
         /// Gets the show content details pane command.
@@ -500,6 +509,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// </summary>
         public ICommand ColorOverlayRevitContentCommand => _colorOverlayRevitContentCommand;
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the colour overlay of Revit previews, the loaded-status highlighting, the hover preview size, the download and the block rename of the other product's OFC content (OFCContent, SearchManager, ModalPopupWindowManager, ApplicationManager, Header are not in this product).
         /// <summary>
         /// Color Overlay Revit Contents - (2010 and 2011 preview images)
         /// </summary>
@@ -755,43 +765,25 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 }
             }
         }
+#endif
 
         /// <summary>
         /// Open the selected content.
         /// </summary>
         private async void OpenContent() {
+            // The other product cloned its OFC content and resolved its design application version here; this product's
+            // content opener resolves the file and the design application (Revit/AutoCAD) of the content itself.
             if (IsSingleItemSelected) {
-                IReadOnlyList<IOFCContent> contents;
-                var selectedOfcContent = SelectedContent as OFCContent;
-                if (selectedOfcContent != null) {
-                    var selectedContent = (OFCContent)selectedOfcContent.Clone();
-
-                    //Clone the object so that the designapp dependency didnt break when we download a new version of the content.
-                    // Only update application Id, if file path do not contain: ".pfp" or ".flf"
-                    if (!selectedContent.FilePath.Contains(".pfp") && !selectedContent.FilePath.Contains(".flf")) {
-                        var content = await _hiveCmsClient.GetOFCContentByIdAsync(selectedContent.Id);
-                        var allContents = new List<Content> { content };
-                        // Only update application id, if selected contents are visible in the application
-                        if (selectedContent.IsVisible)
-                            selectedContent.ApplicationId = await _designApplicationManager.GetCurrentDesignApplicationIdForContentAsync(selectedContent, allContents);
-                    }
-
-                    // If versionId is empty, set it to parent versionId
-                    if (selectedContent.ApplicationId == Guid.Empty && Header.Instance.CurrentDesignApplication != "Misc")
-                        selectedContent.ApplicationId = Header.Instance.CurrentDesignApplicationId;
-
-                    //Have the selected content passed directly into the IView
-                    contents = new[] { selectedContent };
+                try {
+                    await this._contentOpener.OpenAsync(SelectedContent, false, false, _searchPageId);
                 }
-                else { //Then this is custom content.
-                    //So instead we grab all contents to open for inner children contents...
-                    contents = this.SelectedContents.ToArray();
+                catch (Exception ex) {
+                    ExceptionHandler?.Handle(ex, "opening the content");
                 }
-
-                await this._contentOpener.Open(contents);
             }
         }
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the design application refresh and the viewport-snapshot preview image of the other product (Header, ViewportCaptureManager, MainPage).
         /// <summary>
         /// Tells IView to refresh the current designapp so all contents are up to date.
         /// </summary>
@@ -874,6 +866,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 await LoadContentsAsync(selectedContents, true);
             }
         }
+#endif
 
         /// <summary>
         /// Assigns the current Library so they are easier to find in the search results page.
@@ -882,18 +875,14 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             if (!this._loadingSearchContent) {
                 this._loadingSearchContent = true;
                 try {
-                    // A selected Library is assigned on its own. Otherwise every selected
-                    // non-library item is assigned, and any libraries in the selection are
-                    // skipped.
-                    var contents = SelectedContent is Library ? SelectedContent.Yield() : SelectedContents.Where(x => !(x is Library)); //If only libraries are selected then just assign those to libraries. Otherwise, only assign non-libraries.
-                    // FirstOrDefault returns null when no filter named as the library filter
-                    // exists. In that case AssignTags receives no selector.
-                    var librarySelector = _filterContentViewModel.CommonBucketFilters.FirstOrDefault(filterViewModel => filterViewModel.Name.Equals(FilterConstants.LibraryFilterName, StringComparison.OrdinalIgnoreCase));
-                    await AssignTags(contents, librarySelector);
-                    // The saved search reruns only when SelectedContent is null, which covers
-                    // multiple selections. A single selection keeps the current results.
-                    if (SelectedContent == null) //This can be null after modifying items, however we dont need to pass in a value. As its only needed for multiple.
-                        _contentFoundOnInitialSearch = await ExecuteSavedSearchAndSetContents(ContentSearchOperations.LoadContent); //Reload search from where we last was...
+                    // The libraries are the ones checked in the filter pane's library picker (the other product took its library
+                    // filter bucket; its library-as-content branch is not in this product).
+                    foreach (var content in SelectedContents.ToList())
+                        await Contents.AddLibrariesAsync(content.ContentId, _filterContentViewModel.LibrarySelectorViewModel.CheckedDataItems.Select(library => library.Id).ToList());
+                    await SearchContentAsync(); //Reload search from where we last was...
+                }
+                catch (Exception ex) {
+                    ExceptionHandler?.Handle(ex, "assigning the libraries");
                 }
                 finally {
                     this._loadingSearchContent = false;
@@ -908,14 +897,14 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             if (!this._loadingSearchContent) {
                 this._loadingSearchContent = true;
                 try {
-                    // With no single selection, all non-library items are used. With a single
-                    // non-library item, only that item is used. With a single library, null is
-                    // passed to RemoveTags.
-                    var contents =  SelectedContent == null ? SelectedContents.Where(x => x.ContentType != ContentTypes.Library) : SelectedContent != null && SelectedContent.ContentType != ContentTypes.Library ? SelectedContent.Yield() : null;
-                    var librarySelector = _filterContentViewModel.CommonBucketFilters.FirstOrDefault(filterViewModel => filterViewModel.Name.Equals(FilterConstants.LibraryFilterName, StringComparison.OrdinalIgnoreCase));
-                    await RemoveTags(contents, librarySelector);
-                    if (SelectedContent == null) //This can be null after modifying items, however we dont need to pass in a value. As its only needed for multiple.
-                        _contentFoundOnInitialSearch = await ExecuteSavedSearchAndSetContents(ContentSearchOperations.LoadContent);
+                    // The libraries are the ones checked in the filter pane's library picker (the other product took its library
+                    // filter bucket; its library-as-content branch is not in this product).
+                    foreach (var content in SelectedContents.ToList())
+                        await Contents.RemoveLibrariesAsync(content.ContentId, _filterContentViewModel.LibrarySelectorViewModel.CheckedDataItems.Select(library => library.Id).ToList());
+                    await SearchContentAsync(); //Reload search from where we last was...
+                }
+                catch (Exception ex) {
+                    ExceptionHandler?.Handle(ex, "removing the libraries");
                 }
                 finally {
                     this._loadingSearchContent = false;
@@ -930,10 +919,13 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             if (!this._loadingSearchContent) {
                 this._loadingSearchContent = true;
                 try {
-                    // Unlike the library commands, the saved search is always rerun here, even for
-                    // a single selection.
-                    await AssignTags(SelectedContents, null);
-                    _contentFoundOnInitialSearch = await ExecuteSavedSearchAndSetContents(ContentSearchOperations.LoadContent); //Reload search from where we last was...
+                    // The tags are the ones checked in the filter pane's tag picker.
+                    foreach (var content in SelectedContents.ToList())
+                        await Contents.AddTagsAsync(content.ContentId, _filterContentViewModel.TagSelectorViewModel.CheckedDataItems.Select(t => t.Id).ToList());
+                    await SearchContentAsync(); //Reload search from where we last was...
+                }
+                catch (Exception ex) {
+                    ExceptionHandler?.Handle(ex, "assigning the tags");
                 }
                 finally {
                     this._loadingSearchContent = false;
@@ -948,8 +940,13 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             if (!this._loadingSearchContent) {
                 this._loadingSearchContent = true;
                 try {
-                    await RemoveTags(SelectedContents, null);
-                    _contentFoundOnInitialSearch = await ExecuteSavedSearchAndSetContents(ContentSearchOperations.LoadContent); //Reload search from where we last was...
+                    // The tags are the ones checked in the filter pane's tag picker.
+                    foreach (var content in SelectedContents.ToList())
+                        await Contents.RemoveTagsAsync(content.ContentId, _filterContentViewModel.TagSelectorViewModel.CheckedDataItems.Select(t => t.Id).ToList());
+                    await SearchContentAsync(); //Reload search from where we last was...
+                }
+                catch (Exception ex) {
+                    ExceptionHandler?.Handle(ex, "removing the tags");
                 }
                 finally {
                     this._loadingSearchContent = false;
@@ -969,9 +966,9 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             // order.
             this._savedSearchId = savedSearch.SavedSearchId;
             //Make sure we zero out where we are currently at in the paging so we get some new results in return.
-            const int existingPage = 0;
-            _filterContentViewModel.UpdatePagePosition(existingPage);
-            await _filterContentViewModel.ApplySavedSearchToFilters(savedSearch, false, ApplicationManager.Instance.DesignApplicationManager);
+            this._currentPage = 0;
+            // Applying the saved search to the filters (ApplySavedSearchToFilters) is the other product's filter framework
+            // (issue 17: left out); the search runs with the filters set in the pane.
             await SearchContentAsync();
         }
 
@@ -979,57 +976,10 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// Initializes the view model when its brought up.
         /// </summary>
         public override async Task InitializeViewModelAsync() {
-            // The default is a search without loading content. Only the preloaded layout 9
-            // switches to SearchAndLoad.
-            var searchOperation = ContentSearchOperations.Search; //Don't Load Content by default (e.g. No LINQ In App StartUp)
-            var executeSavedSearch = true;
-            this._savedSearchCache.CreateFavoritesLibrary();
-            this._savedSearchCache.FormSavedSearches();
-            this._filterContentViewModel.CreateCommonBucketFilters();
-
             //Call the base InitializeViewModelAsync so the filters can be built.
             await _filterContentViewModel.InitializeViewModelAsync();
-
-            //Converted controls will be switches to Table View mode
-            if (Header.Instance.ActivePage.PageLayout >= 5)
-                _contentsTrackManagerManager.SearchState.IsTableView = true;
-
-            //Access an area for tracking the content - if flag for TrackAccess is set to true from UpdateDataOnNavigationComplete()
-            // track access for intial search - cleanup tracklist to start fresh - save empty tracking IDs
-            if (_contentsTrackManagerManager.TrackIntialPageAccess)
-                _contentsTrackManagerManager.ResetTrackAccessSearchArray();
-
-            //Level 9 Page Saved Search Preloaded
-            if (Header.Instance.ActivePage.PageLayout == 9) {
-                //Return if Preloaded page was already loaded once
-                if (this._isSearchPerformedAtLeastOne) return;
-
-                //Set Search Body to non collapsed when using preloaded searches
-                _isSearchPerformedAtLeastOne = true;
-                searchOperation = ContentSearchOperations.SearchAndLoad; //NOTE: 0 = Don't Load Content by default (e.g. No LINQ In App StartUp) | 1 = Load Content
-                // For layout 9, the saved search is not executed inside the shared call, so the
-                // preloaded data is what appears.
-                executeSavedSearch = false; //Have to execute it here with specific data so the ui doesnt get the search we wanted to show.
-            }
-
-            //Search Content (clean GRID is needed for Workflow buttons - for pagelayout 5 and above)
-            if (Header.Instance.ActivePage.PageLayout == 5)
-                this._filterContentViewModel.SearchResultItems.Clear();
-
-            // The third argument is true, so data cards are updated on every initialisation.
-            await ExecuteSavedSearchAndSetContents(searchOperation, executeSavedSearch, true); //NOTE: 1 = Load Content
-
-            //Track Access - Content Search First Screen Search View
-            this.LogSearchPageAccess(this.ContentItems.Select(x => x.Id));
-
-            //Data Card Height
-            CalculateSearchHeight();
-
-            //Track Search-Content navigation element and selection track
-            if (searchOperation == ContentSearchOperations.Search) {
-                _contentsTrackManagerManager.TrackIntialPageAccess = false;
-                _contentsTrackManagerManager.TrackInitialSubscriptions();
-            }
+            // The other product's saved-search caches, page layouts (Header.Instance.ActivePage), access tracking and
+            // data cards are not in this product (issue 17: left out).
         }
 
         //IMPORTANT: Any new properties need to be added to the ISearchContentViewModel.
@@ -1037,6 +987,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE METHODS
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the version filters of the other product's design applications (Acad20xx/Revit20xx/Inventor20xx DesignAppFilter).
         /// <summary>
         /// Sets the version filter based on the current design app.
         /// </summary>
@@ -1155,11 +1106,13 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             else if (String.Equals(designApplicationName, DesignApplicationTypes.Inventor2025.ToString(), StringComparison.OrdinalIgnoreCase))
                 this.FilterContentViewModel.Inventor2025DesignAppFilter.IsSelected = true;
         }
+#endif
 
         /// <summary>
         /// Saves the current search to the Hive so it could be referenced in the future.
         /// </summary>
         public void SaveSearch() {
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's saved-search cache (download page position); saving a search is SaveSearchViewModel's.
             // If the current search ID has no saved search, nothing is saved.
             var existingSavedSearch = this.SavedSearchCache.GetSavedSearch(this.SearchId);
             if (existingSavedSearch != null) {
@@ -1169,6 +1122,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 // updated.
                 existingSavedSearch.UpdateDownloadPagePosition();
             }
+#endif
         }
 
         /// <summary>
@@ -1181,37 +1135,14 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             //Set the search has peformed flag so that load more content can be re-selected
             IsSearchPerformedAtLeastOne = true;
 
-            //Clear the old results + Collapse the search body (5 is set by default on NoAppStartup.xml)
-            var imageResultsPerPage = 5;
-            // The search always runs as refined, which toggles implied and masked filters.
-            const bool isRefinedSearch = true;
-            var applicationType = await this._designApplicationScanner.GetCurrentDesignApplicationTypeAsync();
-            var contentPath = this._contentFileProvider.ContentPath;
-            // First call, with false, before the search. The second call, with true, comes after
-            // it so the existing view items are not wiped. Keep this order.
-            _filterContentViewModel.CollapseSearchBody(false, imageResultsPerPage, 0, DesignApplicationExtensions.ConvertToIntNullableBasedOnDesignApp(applicationType).Value, GetPathExtensions(applicationType).ToList(), contentPath, _contentsTrackManagerManager.SearchColumns);
+            // The search text of the search bar, narrowed by the filters of the filter pane (the other product's
+            // CollapseSearchBody/ExecuteSearchAndLoadViewModel/search columns are its own framework).
+            var contents = await this._filterContentViewModel.SearchAsync(_searchQuery);
+            this._contentItems.Reset(contents.Select(content => new ContentItem(content, this)));
+            this.SearchTotal = contents.Count;
+            this.ContentFoundOnInitialSearch = contents.Count > 0;
 
-
-            //3 = Search And Load View Model
-            await this._filterContentViewModel.ExecuteSearchAndLoadViewModel(isRefinedSearch, ContentSearchOperations.SearchAndLoad); //True = Refined Search (Some Filters Like Implied/Masked Will Be Turn Off/On)
-
-
-            //Set Search Columns back to the order the filters were originally saved in.
-            _filterContentViewModel.SetSearchColumnsBackToOriginalOrderSavedInSavedSearch(_savedSearchId);
-
-            //Re-Call this method so the collapse is clicked before the search so we dont wipe out the existing items in the view.
-            _filterContentViewModel.CollapseSearchBody(true, imageResultsPerPage, 0, DesignApplicationExtensions.ConvertToIntNullableBasedOnDesignApp(applicationType).Value, GetPathExtensions(applicationType).ToList(), contentPath, _contentsTrackManagerManager.SearchColumns);
-
-            // The page is reset after the search finishes, so the next LoadContents call starts
-            // paging from page 0.
             this._currentPage = 0; //Always reset to page 0 for new searches.
-
-            //For all new 4 search page refinement changes we dont need to worry about the selection of contents on navigate because were not feeding anything back into IView.
-            //We still need implementations of ISearchContentViewModel.UpdateSelectedContentsOnNavigate to get us through the process.
-            UpdateSelectedContentsOnNavigate = false;
-
-            //Track Search-Content search page change of search filters
-            _contentsTrackManagerManager.LogSearchContentChanges();
         }
 
         /// <summary>
@@ -1220,7 +1151,6 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         public async Task UpdateSelectionAsync(IReadOnlyCollection<ContentItem> selectedContentItems) {
             try {
                 this._updateSelectionContentInProgress = true;
-                UserInterfaceTools.ShowBusyIndicator("Updating selected content...");
 
                 // With an empty selection, both the multiple and single flags are false.
                 this.IsMultipleItemsSelected = selectedContentItems.Count > 1;
@@ -1229,48 +1159,36 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
                 this.IsSingleItemSelected = this._selectedContentItems.Count == 1;
 
-                // The && stops before index 0 when the selection is not exactly one item, so an
-                // empty selection never indexes the list.
-                this.IsSingleAcadItemSelected = this.IsSingleItemSelected && (this._selectedContentItems[0].Type == ((ContentTypes)Revit.FamilyPreviewGeneratorData.ContentTypes.FullBlock).ToString() || this._selectedContentItems[0].Type == ((ContentTypes)Revit.FamilyPreviewGeneratorData.ContentTypes.PrototypicalDetail).ToString());
-
-                var updatingPreviewImage = GetUpdatingPreviewImage();
-                // A null preview status string disables revert. Revert is allowed only for the
-                // rename-cases-and-spaces or colour-overlay preview texts.
-                this.CanRevertPreviewImage = updatingPreviewImage != null &&
-                    (updatingPreviewImage.Contains(AppConstants.RenameCasesAndSpacesPreviewImageText) || updatingPreviewImage.Contains(AppConstants.ColorOverlayPreviewImageText));
-
-                await ExecuteSelectedItemsAsync(_selectedContentItems);
+                // The details pane shows the selected content (the other product's block/preview states are left out).
+                await this._contentDetailsViewModel.SetSelectedContentIdsAsync(this._selectedContentItems.Select(item => item.Data.ContentId).ToList());
             }
             catch (Exception ex) {
-                _logger.Error(ex);
+                ExceptionHandler?.Log(ex, "updating the selected content");
             }
             finally {
                 _updateSelectionContentInProgress = false;
-                UserInterfaceTools.HideBusyIndicator();
-                this.UpdateContextMenu();
             }
-
-            // Completion is signalled after the finally block, so the in-progress flag is already
-            // cleared and the busy indicator hidden.
-            NotifyLoadingSearchContentComplete();
         }
 
         /// <summary>
         /// Method used to update the context menu items.
         /// </summary>
         public void UpdateContextMenu() {
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's ancestor selection (IDesignApplicationScanner.IsAncestorSelected).
             // CanExecuteChanged is raised only when the ancestor state actually changes, to avoid
             // needless command requery.
             if (this._isAncestorSelected != this._designApplicationScanner.IsAncestorSelected) {
                 this._isAncestorSelected = this._designApplicationScanner.IsAncestorSelected;
                 this.NotifyLoadingSearchContentCompleteCommand.RaiseCanExecuteChanged();
             }
+#endif
         }
 
         #endregion
 
         #region PRIVATE METHODS
 
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's paging through data cards, reload and click tracking (ApplicationManager, SearchResultItems, ClickedContentDetailsEvent).
         /// <summary>
         /// Loads more contents onto the end of the list and navigate to the next page.
         /// </summary>
@@ -1387,6 +1305,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             // The reload always runs, including when contents are null or empty.
             await _filterContentViewModel.ReloadSelectedContents(contents, reload, selectedType);
         }
+#endif
         #endregion
     }
 }

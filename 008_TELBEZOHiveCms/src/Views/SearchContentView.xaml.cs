@@ -11,6 +11,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using TELBEZO.Hive.Cms.Models;
+using TELBEZO.Hive.Cms.SharedProps.Acad.Controls;
 
 namespace TELBEZO.Hive.Cms.Views
 {
@@ -47,14 +49,14 @@ namespace TELBEZO.Hive.Cms.Views
         /// </summary>
         /// <param name="sender">The object which raised this event.</param>
         /// <param name="e">The event arguments for this event.</param>
-        public delegate void UpdateItemsHandler(object sender, UpdateItemsEventArgs e);
+        public delegate void UpdateItemsHandler(object sender, UpdateItemEventArgs e);
 
         /// <summary>
         /// Delegate type for the <see cref="CopyItem"/> event.
         /// </summary>
         /// <param name="sender">The object which raised this event.</param>
         /// <param name="e">The event arguments for this event.</param>
-        public delegate void CopyItemsHandler(object sender, CopyItemsEventArgs e);
+        public delegate void CopyItemsHandler(object sender, CopyItemEventArgs e);
 
         /// <summary>
         /// Flag indicating whether or not to update the search in the ViewModel.
@@ -109,7 +111,9 @@ namespace TELBEZO.Hive.Cms.Views
 
                 // The old view model is awaited to close before the new one is attached, so its
                 // close work finishes while it is still the current _viewModel.
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's awaitable view-model close (this one's Close ends a dialog).
                 await _viewModel.Close();
+#endif
             }
 
             if (e.NewValue != null)
@@ -123,7 +127,7 @@ namespace TELBEZO.Hive.Cms.Views
         }
 
         /// <summary>
-        /// Shows the result control that matches [SearchContentViewModel.ViewLayoutSearchResult] when it is updated.
+        /// Shows the result control that matches [SearchContentViewModel.ActiveViewLayout] when it is updated.
         /// </summary>
         /// <param name="sender">The object which raised this event.</param>
         /// <param name="e">The event arguments for this event.</param>
@@ -131,9 +135,9 @@ namespace TELBEZO.Hive.Cms.Views
         {
             // Only layout changes matter here. Other property notifications are ignored so the
             // visible results control is not reset on every change.
-            if (e.PropertyName.Equals(nameof(SearchContentViewModel.ViewLayoutSearchResult)))
+            if (e.PropertyName.Equals(nameof(SearchContentViewModel.ActiveViewLayout)))
             {
-                switch (_viewModel.ViewLayoutSearchResult)
+                switch (_viewModel.ActiveViewLayout)
                 {
                     case ViewLayout.List:
                         SearchContentsListBox.Visibility = Visibility.Hidden;
@@ -187,7 +191,9 @@ namespace TELBEZO.Hive.Cms.Views
 
             // The details are loaded before the pane is shown, so the pane does not appear with
             // the previous item's data.
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
             await ContentDetailsView.LoadItemDetails(ContentDetailsView.HarvestContent);
+#endif
 
             ContentDetailsView.Visibility = Visibility.Visible;
         }
@@ -308,27 +314,11 @@ namespace TELBEZO.Hive.Cms.Views
 
             var data = new List<string>();
 
-            // The dragged files come from CopyList, not from the element under the mouse.
-            // CurrentDragItem only supplies the drag source element.
-            foreach (Content content in _viewModel.CopyList)
+            // The dragged files are the local files of the chosen contents (the other product's CopyList and its
+            // user's target folder are not in this product). CurrentDragItem only supplies the drag source element.
+            foreach (Content content in _viewModel.SelectedContents.ToList())
             {
-                if (content.IsOffline == true)
-                {
-                    // Offline items are added only when the file already exists in TargetFolder. A
-                    // missing file is left out of the drag instead of failing the drop.
-                    if (File.Exists(_viewModel.HiveUser.TargetFolder + @"\" + content.Filename))
-                    {
-                        data.Add(_viewModel.HiveUser.TargetFolder + @"\" + content.Filename);
-                    }
-                }
-                else
-                {
-                    // For items that are not offline, the path is built with no existence check.
-                    // For example, TargetFolder C:\lib, AcadId 12, Name Chair and FileType dwg
-                    // give C:\lib\ACAD_12Chair.dwg.
-                    data.Add(_viewModel.HiveUser.TargetFolder + @"\" + "ACAD_" + content.AcadId +
-                             content.Name + "." + content.FileType);
-                }
+                data.AddRange(await _viewModel.GetContentActualPath(content));
             }
 
             // DoDragDrop blocks until the drop ends, and only a copy effect is offered.
@@ -385,8 +375,10 @@ namespace TELBEZO.Hive.Cms.Views
         /// <summary>
         /// Gets called when the selection in the search results changes.
         /// </summary>
-        private void Contents_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        private async void Contents_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // The view model takes the chosen contents and loads the details of one.
+            await _viewModel.UpdateSelectionAsync(((ListBox)sender).SelectedItems.Cast<ContentItem>().ToList());
         }
 
         private void ContentListBoxList_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -563,7 +555,7 @@ namespace TELBEZO.Hive.Cms.Views
             var temp = new List<string>();
             // Values are read by reflection, using the property name from the header. Every value
             // becomes a string so text and numeric columns go through the same list.
-            foreach (Content content in _viewModel.SearchContentsList)
+            foreach (Content content in _viewModel.ContentItems.Select(item => item.Data))
             {
                 // If the property does not exist, the loop stops at the first item and temp stays
                 // empty, so no sort happens and the direction is not toggled.
@@ -626,21 +618,21 @@ namespace TELBEZO.Hive.Cms.Views
                 }
 
                 //Reorder the results into a temp list
-                List<Content> reorderedResults = new List<Content>();
+                List<ContentItem> reorderedResults = new List<ContentItem>();
                 // The rows are copied out in the new order before the list is cleared, because
                 // newOrderIndexes refers to positions in the original list.
                 foreach (var index in newOrderIndexes)
                 {
-                    reorderedResults.Add(_viewModel.SearchContentsList[index]);
+                    reorderedResults.Add(_viewModel.ContentItems[index]);
                 }
 
                 //Clear and update the orginal item source with correctly ordered rows
-                _viewModel.SearchContentsList.Clear();
+                _viewModel.ContentItems.Clear();
                 // The same collection is cleared and refilled instead of being replaced, so
                 // bindings to SearchContentsList stay attached and see the new order.
                 for (int i = 0; i < newOrderIndexes.Length; i++)
                 {
-                    _viewModel.SearchContentsList.Add(reorderedResults[i]);
+                    _viewModel.ContentItems.Add(reorderedResults[i]);
                 }
 
                 // The stored direction is flipped from its own current value, not from the
@@ -666,15 +658,8 @@ namespace TELBEZO.Hive.Cms.Views
         {
             // Each layout checks its own selection, so a double-click with nothing selected in the
             // active layout does nothing.
-            if (_viewModel.ViewLayoutSearchResult == ViewLayout.Tile && _viewModel.SelectedTile is null)
-            {
-                return;
-            }
-            if (_viewModel.ViewLayoutSearchResult == ViewLayout.List && _viewModel.SelectedList is null)
-            {
-                return;
-            }
-            if (_viewModel.ViewLayoutSearchResult == ViewLayout.Table && _viewModel.SelectedTable is null)
+            // Nothing chosen in the results: nothing to show.
+            if (!_viewModel.SelectedContentItems.Any())
             {
                 return;
             }
@@ -687,7 +672,9 @@ namespace TELBEZO.Hive.Cms.Views
                 // explicit load below then covers the case where the pane was already open.
                 if (ContentDetailsToggleButton.IsChecked is false)
                 { ContentDetailsToggleButton.IsChecked = true; }
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
                 await ContentDetailsView.LoadItemDetails(ContentDetailsView.HarvestContent);
+#endif
             }
             catch (Exception)
             {
@@ -719,21 +706,21 @@ namespace TELBEZO.Hive.Cms.Views
                 SearchContentsListBox.Visibility = Visibility.Visible;
                 SearchContentsListBox2.Visibility = Visibility.Hidden;
                 SearchResultsTable.Visibility = Visibility.Hidden;
-                _viewModel.ViewLayoutSearchResult = ViewLayout.Tile;
+                _viewModel.ActiveViewLayout = ViewLayout.Tile;
             }
             if (ToggleButtonList.IsChecked == true)
             {
                 SearchContentsListBox.Visibility = Visibility.Hidden;
                 SearchContentsListBox2.Visibility = Visibility.Visible;
                 SearchResultsTable.Visibility = Visibility.Hidden;
-                _viewModel.ViewLayoutSearchResult = ViewLayout.List;
+                _viewModel.ActiveViewLayout = ViewLayout.List;
             }
             if (ToggleButtonTable.IsChecked == true)
             {
                 SearchContentsListBox.Visibility = Visibility.Hidden;
                 SearchContentsListBox2.Visibility = Visibility.Hidden;
                 SearchResultsTable.Visibility = Visibility.Visible;
-                _viewModel.ViewLayoutSearchResult = ViewLayout.Table; 
+                _viewModel.ActiveViewLayout = ViewLayout.Table; 
             }
         }
 
@@ -748,11 +735,11 @@ namespace TELBEZO.Hive.Cms.Views
                 // When the tile button is checked, the layout is set to None. Otherwise it is set
                 // to Tile. Both values show the tile list through the default branch of the layout
                 // switch.
-                _viewModel.ViewLayoutSearchResult = ViewLayout.None;
+                _viewModel.ActiveViewLayout = ViewLayout.None;
             }
             else
             {
-                _viewModel.ViewLayoutSearchResult = ViewLayout.Tile;
+                _viewModel.ActiveViewLayout = ViewLayout.Tile;
             }
         }
 
@@ -793,7 +780,9 @@ namespace TELBEZO.Hive.Cms.Views
             // The column limit is set once on load, because SizeChanged may not fire before the
             // first layout.
             SetContentDetailsColumnMinMaxWidth();
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
             await ContentDetailsView.LoadItemDetails(_viewModel.ActiveContent);
+#endif
         }
     }
 }
