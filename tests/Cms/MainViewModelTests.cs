@@ -115,7 +115,8 @@ namespace Program.Tests.Cms
                 Recorder<IDesignApplicationWindowFocusTracker>(),
                 Recorder<IHomeViewModel>(c => c.MethodName == "InitializeViewModelAsync" ? Task.FromResult(0) : null),
                 savedSearches ?? SavedSearches(),
-                Recorder<IAddContentViewModel>(c => c.MethodName == "InitializeViewModelAsync" ? Task.FromResult(0) : null));
+                Recorder<IAddContentViewModel>(c => c.MethodName == "InitializeViewModelAsync" ? Task.FromResult(0) : null),
+                Recorder<ISearchContentViewModel>());
             vm.App = App();
             vm.Client = _client;
             vm.Cache = Fake<ICacheManager>.Create(c => c.MethodName == "get_SavedSearches" ? _savedSearchCache : null);

@@ -14,9 +14,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         ICommand SendFeedbackCommand { get; }
         ICommand ShowOrganizationSettingsCommand { get; }
         IAddContentViewModel AddContentViewModel { get; }
-#if SEARCH_CONTENT
         ISearchContentViewModel SearchContentViewModel { get; }
-#endif
         IHomeViewModel HomeViewModel { get; }
         bool IsUserMenuVisible { get; set; }
         /// <summary>

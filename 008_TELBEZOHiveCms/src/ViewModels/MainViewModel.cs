@@ -24,8 +24,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// does that work (IHiveCmsClient, IApplicationState, IAuthenticationTools, the design-application manager and
     /// monitors, the saved-search cache, the event hub, DialogPresenter); the steps no service of this program does
     /// are left out with a note where they stood. The search-content and add-content tabs (ISearchContentViewModel,
-    /// IAddContentViewModel) come from other slices: the search-content members are kept under #if SEARCH_CONTENT
-    /// until that screen is built.
+    /// IAddContentViewModel) come from other slices.
     /// </remarks>
     public class MainViewModel : ViewModelBase, IMainViewModel
     {
@@ -57,9 +56,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private readonly SavedSearchesViewModel _savedSearchesViewModel;
         private readonly ICollectionView _savedSearchItems;
         private readonly ICommand _saveSearchCommand;
-#if SEARCH_CONTENT
         private readonly ISearchContentViewModel _searchContentViewModel;
-#endif
         // Favourite content is read by another product's UserClient.GetUserFavoriteDetailsAsync, which this
         // program's clients do not have: the command is not created (left out).
         private readonly ICommand _searchFavoriteContentCommand;
@@ -78,8 +75,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public MainViewModel(IAppUpdater appUpdater, IAuthenticationTools authenticationTools,
             IDesignApplicationManager designApplicationManager, IDesignApplicationMonitor designApplicationMonitor,
             IDesignApplicationWindowFocusTracker designApplicationWindowFocusTracker,
-            IHomeViewModel homeViewModel, SavedSearchesViewModel savedSearchesViewModel, IAddContentViewModel addContentViewModel)
+            IHomeViewModel homeViewModel, SavedSearchesViewModel savedSearchesViewModel, IAddContentViewModel addContentViewModel,
+            ISearchContentViewModel searchContentViewModel)
         {
+            _searchContentViewModel = searchContentViewModel;
             _addContentViewModel = addContentViewModel;
             _addContentViewModel.ExecuteShowAddContentTab += AddContentViewModel_ExecuteShowAddContentTab;
             _appUpdater = appUpdater;
@@ -164,9 +163,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         public ICommand SaveSearchCommand => _saveSearchCommand;
 
-#if SEARCH_CONTENT
         public ISearchContentViewModel SearchContentViewModel => _searchContentViewModel;
-#endif
 
         public ICommand SearchFavoriteContentCommand => _searchFavoriteContentCommand;
 
