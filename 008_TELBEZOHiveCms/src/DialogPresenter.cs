@@ -106,6 +106,7 @@ namespace TELBEZO.Hive.Cms
             { typeof(SelectLispElementViewModel), (viewModel, owner) => new Views.SelectLispElementDialog((SelectLispElementViewModel)viewModel, owner) },
             { typeof(AcadContentTypeSelectorViewModel), (viewModel, owner) => new Views.AcadContentTypeSelectorDialog(viewModel, owner) },
             { typeof(WelcomeViewModel), (viewModel, owner) => new Views.WelcomeWindow((IWelcomeViewModel)viewModel, owner) },
+            { typeof(RevitFamilyTypesSelectorViewModel), (viewModel, owner) => new Views.RevitFamilyTypesSelectorDialog((RevitFamilyTypesSelectorViewModel)viewModel, owner) },
         };
 
         /// <summary>

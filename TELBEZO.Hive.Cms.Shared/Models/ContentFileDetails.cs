@@ -11,5 +11,8 @@ namespace TELBEZO.Hive.Cms.Shared.Models
 
         /// <summary>The AutoCAD properties of this version; null for other content.</summary>
         public AcadVersionModel VersionProperties { get; set; }
+
+        /// <summary>The design application (Revit) version the file is saved in, as text (from <see cref="VersionProperties"/>); null when unknown.</summary>
+        public string RevitVer => VersionProperties?.RevitApiVersion.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }

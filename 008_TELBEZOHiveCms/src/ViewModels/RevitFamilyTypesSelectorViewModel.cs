@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using TELBEZO.Hive.Cms.Models;
-using TELBEZO.Hive.Cms.Proxy.Services.Instances;
-using TELBEZO.Hive.Cms.Services;
 using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.ViewModels
@@ -50,6 +48,36 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private string _familyTypeFilter;
         private int _totalRevitTypes;
 
+        /// <summary>How many type names one request for a page asks for.</summary>
+        private const int PageSize = 50;
+
+        /// <summary>
+        /// The versions of a family (its details) saved for the given Revit version, the first one chosen; the commands
+        /// list the types of the chosen version (one page, or all of them).
+        /// </summary>
+        public RevitFamilyTypesSelectorViewModel(IApplicationState app, ContentDetails family, int revitVersion)
+        {
+            _app = app;
+            _family = family;
+            _revitVersion = revitVersion;
+            _revitFamilyTypes = new ObservableRangeCollection<SelectableNamedItem>();
+            _versions = new ObservableRangeCollection<ContentFileDetails>(GetCompatibleVersions(_family, _revitVersion));
+            SelectedVersion = _versions.FirstOrDefault();
+            _loadSelectedRevitFamilyTypes = new RelayCommand(LoadSelectedRevitFamilyTypes);
+            _loadAllRevitFamilyTypes = new RelayCommand(LoadRevitFamilyAllTypes);
+        }
+
+        /// <summary>The types listed: those of the chosen version whose name holds <see cref="FamilyTypeFilter"/> (the server filters them).</summary>
+        public ObservableRangeCollection<SelectableNamedItem> FilteredRevitFamilyTypes => _revitFamilyTypes;
+
+        /// <summary>Ends the dialog accepted with the ticked types, when at least one is ticked.</summary>
+        public Task CloseTaskDialog()
+        {
+            if (CanLoadRevitFamilyTypes())
+                Close(false);
+            return Task.CompletedTask;
+        }
+
         public bool LoadSpecificRevitFamilyTypes
         {
             get { return _loadSpecificRevitFamilyTypes; }
@@ -90,15 +118,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void RefreshFamilyTypes(ContentFileDetails version)
         {
-            var model = await FamilyProxyCms.Instance.GetContentAfter(_family.ResourceId, _family.LastModifiedDateTime, version.Revit, 0, 50);
+            var model = await Contents.GetContentFileComponentNamesAsync(_family.Id, version.FileVersion.GetValueOrDefault(), _familyTypeFilter, 1, PageSize);
 
             if (null != model)
             { 
                 // The list is cleared only when a result arrived, so a null reply keeps the types
                 // already shown.
                 _revitFamilyTypes.Clear();
+                TotalRevitTypes = model.TotalCount;
             	foreach (var m in model)
-            	    _revitFamilyTypes.Add(new SelectableNamedItem(m.Name, m.Id));
+            	    _revitFamilyTypes.Add(new SelectableNamedItem(m.Name));
             }
         }
 
@@ -109,15 +138,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
             LoadSpecificRevitFamilyTypes = false;
             if (null != SelectedVersion)
             {
-                var model = await FamilyProxyCms.Instance.GetContentAfter(_family.ResourceId, _family.LastModifiedDateTime, SelectedVersion.Revit, 0, 50);
+                var model = await Contents.GetContentFileComponentNamesAsync(_family.Id, SelectedVersion.FileVersion.GetValueOrDefault(), _familyTypeFilter, 1, PageSize);
 
                 // Unlike RefreshFamilyTypes, this clears even when model is null, leaving an empty
                 // list.
                 if (_revitFamilyTypes.Count > 0)
                     _revitFamilyTypes.Clear();
                 if (null != model)
+                    TotalRevitTypes = model.TotalCount;
+                if (null != model)
                     foreach (var m in model)
-                        _revitFamilyTypes.Add(new SelectableNamedItem(m.Name, m.Id));
+                        _revitFamilyTypes.Add(new SelectableNamedItem(m.Name));
             }
          }
 
@@ -125,11 +156,11 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             if (null != SelectedVersion)
             {
-                var page = FamilyProxyCms.Instance.PageSize;
+                var page = PageSize;
                 var ps = TotalRevitTypes;
                 // Page index comes from the count already loaded. With page = 50 and 50 items
                 // loaded, (50 + 1) / 50 = 1, so the second page is requested.
-                var model = await FamilyProxyCms.Instance.GetContentAfter(_family.ResourceId, _family.LastModifiedDateTime, SelectedVersion.Revit,(_revitFamilyTypes.Count + 1) / page, page);
+                var model = await Contents.GetContentFileComponentNamesAsync(_family.Id, SelectedVersion.FileVersion.GetValueOrDefault(), _familyTypeFilter, (_revitFamilyTypes.Count + 1) / page + 1, page);
 
                 // An empty list adds nothing here; LoadFamilyTypes must fill the first page before
                 // more can be appended.
@@ -147,7 +178,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                                 // Stops growing once the list reaches TotalRevitTypes; if that is
                                 // 0 or below, nothing new is ever added.
                                 if (_revitFamilyTypes.Count >= ps) continue;
-                                _revitFamilyTypes.Add(new SelectableNamedItem(m.Name, m.Id));
+                                _revitFamilyTypes.Add(new SelectableNamedItem(m.Name));
                             }
                         }
                     }
@@ -160,7 +191,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Entries with a blank RevitVer are dropped first, so the later parse only sees
             // non-blank text. A non-numeric RevitVer makes Convert.ToInt32 throw. Since every kept
             // entry equals revitVersion, the descending sort does not reorder them.
-            return family.Content.Metadata.Where(f => !string.IsNullOrEmpty(f.RevitVer?.Trim())).Select(v => v).Where(
+            return family.ContentFileDetails.Where(f => !string.IsNullOrEmpty(f.RevitVer?.Trim())).Select(v => v).Where(
                     (v) => revitVersion == Convert.ToInt32(v.RevitVer.Trim())).OrderByDescending(
                     (v) => string.IsNullOrEmpty(v.RevitVer.Trim()) ? 0 : Convert.ToInt32(v.RevitVer.Trim())).ToList();
         }
@@ -169,14 +200,22 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // SelectedVersion is used without a null check, so this must run only after a version
             // is chosen.
-            var revitFamilyTypes = await _family.LoadRevitResultAsync(SelectedVersion.Revit);
-            if (revitFamilyTypes.Success)
+            if (SelectedVersion == null)
+                return;
+            // Every page of the chosen version's types (with the name filter) is read before the list is replaced.
+            var revitFamilyTypes = new List<SelectableNamedItem>();
+            for (var p = 1; ; p++)
             {
-                _revitFamilyTypes.Clear();
-                // Each entry's Value is parsed as an int id; a non-numeric value makes Int32.Parse
-                // throw.
-                _revitFamilyTypes.AddRange(revitFamilyTypes.Content.FamilyTypes.Select(item => new SelectableNamedItem(item.Key, Int32.Parse(item.Value))));
+                var model = await Contents.GetContentFileComponentNamesAsync(_family.Id, SelectedVersion.FileVersion.GetValueOrDefault(), _familyTypeFilter, p, PageSize);
+                if (model == null)
+                    return;
+                revitFamilyTypes.AddRange(model.Select(item => new SelectableNamedItem(item.Name)));
+                if (model.Count == 0 || revitFamilyTypes.Count >= model.TotalCount)
+                    break;
             }
+            _revitFamilyTypes.Clear();
+            _revitFamilyTypes.AddRange(revitFamilyTypes);
+            TotalRevitTypes = revitFamilyTypes.Count;
         }
 
         private bool CanLoadRevitFamilyTypes()
@@ -191,22 +230,19 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             if (null != SelectedVersion)
             {
-                // The result of this call is discarded; only its completion is awaited before the
-                // page request.
-                await _family.LoadRevitFileContentIdResultAsync(SelectedVersion.Revit);
-
                 var page = 0;
-                var model = await FamilyProxyCms.Instance.GetContentAfter(_family.ResourceId, _family.LastModifiedDateTime, SelectedVersion.Revit,page, FamilyProxyCms.DefaultPageSize);
+                var model = await Contents.GetContentFileComponentNamesAsync(_family.Id, SelectedVersion.FileVersion.GetValueOrDefault(), _familyTypeFilter, page + 1, PageSize);
 
                 if (null != model)
                 { 
                     // Set only when a page arrived, so a null reply leaves the mode off and the
                     // current list in place.
                     LoadSpecificRevitFamilyTypes = true;
+                    TotalRevitTypes = model.TotalCount;
 
                     _revitFamilyTypes.Clear();
                     foreach (var m in model)
-                        _revitFamilyTypes.Add(new SelectableNamedItem(m.Name, m.Id));
+                        _revitFamilyTypes.Add(new SelectableNamedItem(m.Name));
                 }
             }
                 

@@ -66,7 +66,7 @@ namespace TELBEZO.Hive.Cms.Views
 			{
 				// The next batch is requested each time the scroll event fires past the threshold,
 				// so it can run more than once during one scroll.
-				await _viewModel.LoadFamilyTypes();
+				await _viewModel.LoadMoreFamilyTypes();
 			}
 		}
 
