@@ -7,8 +7,10 @@ using TELBEZO.Hive.Cms.ViewRoutes;
 using TELBEZO.Hive.Cms.Views;
 using TELBEZO.Util.LoggingTools;
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -30,6 +32,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         private readonly IAcadCategoryCache _acadCategoryCache;
         private readonly ISavedSearchCache _savedSearchCache;
         private readonly ITagCache _tagCache;
+        private readonly IAddContentViewModel _addContentViewModel;
         private string _homeSubTileFilterText;
         private HomeScreen _activeScreen;
         private string _filterPlaceholder;
@@ -44,10 +47,12 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         /// <summary>
         /// The home screen over the program's caches (home tiles, libraries, Revit/AutoCAD categories, saved searches,
-        /// tags); the home tile client saves the tiles' order (configure home).
+        /// tags); the home tile client saves the tiles' order (configure home); files dropped on it go to the
+        /// add-content screen.
         /// </summary>
-        public HomeViewModel(ICacheManager cacheManager, IHomeTileClient homeTileClient)
+        public HomeViewModel(ICacheManager cacheManager, IHomeTileClient homeTileClient, IAddContentViewModel addContentViewModel)
         {
+            _addContentViewModel = addContentViewModel;
             Cache = cacheManager;
             _homeTileCache = cacheManager.HomeTiles;
             _libraryCache = cacheManager.Libraries;
@@ -229,6 +234,20 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 Log.Error(ex);
                 AddMessage(Shared.Localization.Notifications.Message_Error_Planned);
             }
+        }
+
+        /// <summary>
+        /// The files dropped on the home screen go to the add-content screen: lists them there (as AutoCAD blocks
+        /// when a drawing is among them, as its add-files dialog does) and shows that screen; a drop without files
+        /// changes nothing.
+        /// </summary>
+        public void AnalyzeFiles(IEnumerable<string> filePaths)
+        {
+            var paths = filePaths?.ToList();
+            if (paths == null)
+                return;
+            _addContentViewModel.AddFiles(paths, paths.Any(f => string.Equals(Path.GetExtension(f), ".dwg", StringComparison.OrdinalIgnoreCase)));
+            App.ActiveView = ActiveView.AddContents;
         }
 
         /// <summary>

@@ -17,5 +17,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
         HomeScreen ActiveScreen { get; set; }
         string Header { get; set; }
         void ConfigureHome();
+        /// <summary>
+        /// Hands the files dropped on the home screen to the add-content screen (HomeView reads them from the drop).
+        /// </summary>
+        void AnalyzeFiles(System.Collections.Generic.IEnumerable<string> filePaths);
     }
 }
