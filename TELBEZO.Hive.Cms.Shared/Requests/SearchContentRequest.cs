@@ -58,5 +58,11 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
         public TELBEZO.Hive.Cms.Shared.Models.SortContentBy SortBy { get; set; }
 
         public TELBEZO.Hive.Cms.Shared.Models.SortDirection SortDirection { get; set; }
+
+        /// <summary>The page of the results asked for (from 1) and how many a page holds (issue 17: the search
+        /// screen pages its results); 0 asks for all.</summary>
+        public int Page { get; set; }
+
+        public int PageSize { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
@@ -24,11 +25,13 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The search results screen of HIVE CMS (issue 17, slice Search, jobs 7, 9, 10, 14, 15) through
+    /// The search results screen of HIVE CMS (issue 17, slices Search and SearchCommands, jobs 7, 9, 10, 14, 15) through
     /// SearchContentViewModel as the program joins it: the search bar's search and the home screen's sub tiles run the
     /// search of the filter pane (FilterContentViewModel) over the content client, whose CMS server is a TestServer;
     /// the selection loads the details pane (ContentDetailsViewModel); its commands open content (the content opener),
-    /// mark/remove favourites, assign/remove libraries and tags and delete content. The search bar, the event hub, the
+    /// mark/remove favourites, assign/remove libraries and tags and delete content; its results are paged (load more,
+    /// reload), the chosen contents' files downloaded (the program's content file provider), a preview image reverted and
+    /// the details pane shown. The search bar, the event hub, the
     /// content opener and the exception handler are stand-ins that record what they are handed; the pane's pickers and
     /// the details pane are made as their constructors leave them (those constructors build WPF collection views,
     /// which cannot run under Mono).
@@ -48,6 +51,7 @@ namespace Program.Tests.Cms
         private EventHandler<HomeSubTile> _onSubTile;
         private readonly List<string> _opened = new List<string>();
         private readonly List<string> _handled = new List<string>();
+        private readonly List<string> _shown = new List<string>();
         private Exception _openFails;
 
         public SearchViewModelTests()
@@ -81,7 +85,10 @@ namespace Program.Tests.Cms
             });
             var bar = Fake<ISearchBarViewModel>.Create(c => { if (c.MethodName == "add_OnSearch") _onSearch = (EventHandler<string>)c.Args[0]; return null; });
             var hub = Fake<IEventHub>.Create(c => { if (c.MethodName == "add_HomeSubTileSelectionChanged") _onSubTile = (EventHandler<HomeSubTile>)c.Args[0]; return null; });
-            var vm = new SearchContentViewModel(opener, null, Pane(), Details(), bar, hub)
+            // The content file provider of the program, on an application state whose repository is the content client.
+            var app = Fake<IApplicationState>.Create(c => c.MethodName == "get_RepositoryApi" ? new RepositoryApi(_client)
+                : c.MethodName == "get_MessageService" ? (object)Fake<IMessageService>.Create(m => { _shown.Add(m.Args[0] + ": " + m.Args[1]); return null; }) : null);
+            var vm = new SearchContentViewModel(opener, null, Pane(), Details(), bar, hub, new ContentFileProvider(app))
             {
                 Client = _client,
                 ExceptionHandler = Fake<IExceptionHandler>.Create(c => { _handled.Add(c.MethodName + " " + c.Args[1]); return null; })
@@ -367,6 +374,188 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { "DELETE /cms/api/v3/content/" + _door }, Sent());
             Assert.Equal(new[] { "Window" }, vm.ContentItems.Select(i => i.Data.Name));
             Assert.Null(vm.SelectedContent);
+        }
+
+        /// <summary>A page of the door search: the contents named (ids made here), and the server's total.</summary>
+        private static string Page(int total, params string[] names)
+            => "{\"Contents\":[" + string.Join(",", names.Select(n => "{\"Id\":\"" + Guid.NewGuid() + "\",\"Name\":\"" + n + "\"}")) + "],\"TotalCount\":" + total + "}";
+
+        private static JObject Body(TestServer.Request request) => JObject.Parse(request.Body);
+
+        [Fact]
+        public async Task Load_more_adds_the_next_page_of_the_search_after_the_results_until_the_total_is_held()
+        {
+            var vm = Screen();
+            vm.ContentItems.PageSize = 2;
+            _cms.Reply(Page(3, "Steel door", "Window"));
+            _onSearch(null, "door");
+            await Until(() => vm.CurrentSearchTask != null && vm.CurrentSearchTask.IsCompleted);
+            Assert.Equal(1, (int)Body(_cms.Requests.Single())["Page"]);
+            Assert.Equal(2, (int)Body(_cms.Requests.Single())["PageSize"]);
+            Assert.Equal(3, vm.SearchTotal);
+            Assert.True(vm.CanLoadMoreContent);
+
+            _cms.Requests.Clear();
+            _cms.Reply(Page(3, "Shelf"));
+            vm.LoadMoreContentCommand.Execute(null);
+            await Until(() => vm.ContentItems.Count == 3);
+            Assert.Equal(new[] { "Steel door", "Window", "Shelf" }, vm.ContentItems.Select(i => i.Data.Name));
+            var sent = _cms.Requests.Single();
+            Assert.Equal("POST /cms/api/v3/content/search", sent.Method + " " + sent.PathAndQuery);
+            Assert.Equal(2, (int)Body(sent)["Page"]);
+            Assert.Equal("door", (string)Body(sent)["Name"]);
+            Assert.Equal(1, vm.CurrentPage);
+            Assert.False(vm.CanLoadMoreContent);
+
+            // All held: loading contents (the same command) asks for nothing more.
+            Assert.Same(vm.LoadMoreContentCommand, vm.LoadContentsCommand);
+            _cms.Requests.Clear();
+            vm.LoadContentsCommand.Execute(null);
+            await Task.Delay(200);
+            Assert.Empty(_cms.Requests);
+        }
+
+        [Fact]
+        public async Task A_failed_page_is_reported_and_keeps_the_results_and_a_server_without_a_total_gives_no_more()
+        {
+            var vm = Screen();
+            vm.ContentItems.PageSize = 2;
+            _cms.Reply(Page(5, "Steel door", "Window"));
+            _onSearch(null, "door");
+            await Until(() => vm.CurrentSearchTask != null && vm.CurrentSearchTask.IsCompleted);
+
+            _cms.Reply("{}", 500);
+            vm.LoadMoreContentCommand.Execute(null);
+            await Until(() => _handled.Count == 1);
+            Assert.Equal("Handle loading more content", _handled.Single());
+            Assert.Equal(2, vm.ContentItems.Count);
+            Assert.Equal(0, vm.CurrentPage);
+
+            // The next try asks for the same page again (not left blocked).
+            _cms.Requests.Clear();
+            _cms.Reply(Page(5, "Shelf", "Table"));
+            vm.LoadMoreContentCommand.Execute(null);
+            await Until(() => vm.ContentItems.Count == 4);
+            Assert.Equal(2, (int)Body(_cms.Requests.Single())["Page"]);
+            Assert.True(vm.CanLoadMoreContent);
+
+            // A server that gives no total: what it answered is the whole search.
+            vm = await Searched();
+            Assert.Equal(2, vm.SearchTotal);
+            Assert.False(vm.CanLoadMoreContent);
+        }
+
+        [Fact]
+        public async Task Reload_runs_the_search_again_from_its_first_page()
+        {
+            var vm = Screen();
+            vm.ContentItems.PageSize = 2;
+            _cms.Reply(Page(4, "Steel door", "Window"));
+            _onSearch(null, "door");
+            await Until(() => vm.CurrentSearchTask != null && vm.CurrentSearchTask.IsCompleted);
+            _cms.Reply(Page(4, "Shelf", "Table"));
+            vm.LoadMoreContentCommand.Execute(null);
+            await Until(() => vm.ContentItems.Count == 4);
+
+            _cms.Requests.Clear();
+            _cms.Reply(Page(3, "Steel door", "Glass door"));
+            vm.ReloadContentsCommand.Execute(null);
+            await Until(() => vm.ContentItems.Count == 2);
+            Assert.Equal(new[] { "Steel door", "Glass door" }, vm.ContentItems.Select(i => i.Data.Name));
+            Assert.Equal(1, (int)Body(_cms.Requests.Single())["Page"]);
+            Assert.Equal("door", (string)Body(_cms.Requests.Single())["Name"]);
+            Assert.Equal(0, vm.CurrentPage);
+            Assert.Equal(3, vm.SearchTotal);
+            Assert.True(vm.CanLoadMoreContent);
+
+            _cms.Reply("{}", 500);
+            vm.ReloadContentsCommand.Execute(null);
+            await Until(() => _handled.Count == 1);
+            Assert.Equal("Handle reloading the content", _handled.Single());
+            Assert.Equal(2, vm.ContentItems.Count);
+        }
+
+        [Fact]
+        public async Task Download_fetches_the_file_of_each_chosen_content_from_the_CMS_and_writes_it()
+        {
+            var vm = Screen();
+            Guid doorFile = Guid.NewGuid(), windowFile = Guid.NewGuid();
+            string doorName = "Door" + Guid.NewGuid().ToString("N") + ".dwg", windowName = "Window" + Guid.NewGuid().ToString("N") + ".dwg";
+            _cms.Reply("{\"Contents\":[{\"Id\":\"" + _door + "\",\"Name\":\"Steel door\",\"ContentFiles\":[{\"FileId\":\"" + doorFile + "\",\"FileName\":\"" + doorName + "\"}]},"
+                + "{\"Id\":\"" + _window + "\",\"Name\":\"Window\",\"ContentFiles\":[{\"FileId\":\"" + windowFile + "\",\"FileName\":\"" + windowName + "\"}]}]}");
+            _onSearch(null, "door");
+            await Until(() => vm.CurrentSearchTask != null && vm.CurrentSearchTask.IsCompleted);
+            await vm.UpdateSelectionAsync(vm.ContentItems.ToList());
+            _cms.Requests.Clear();
+            _cms.Reply("DWG bytes", 200, "application/octet-stream");
+            string doorPath = Path.Combine(Path.GetTempPath(), doorName), windowPath = Path.Combine(Path.GetTempPath(), windowName);
+            try
+            {
+                vm.DownloadContentCommand.Execute(null);
+                await Until(() => File.Exists(windowPath));
+                await Until(() => vm.ContentItems[1].Data.ContentFiles[0].AbsolutePath == windowPath);
+
+                Assert.Equal(new[] { "GET /cms/api/v3/content/file/" + doorFile, "GET /cms/api/v3/content/file/" + windowFile }, Sent());
+                Assert.Equal("DWG bytes", File.ReadAllText(doorPath));
+                Assert.Equal("DWG bytes", File.ReadAllText(windowPath));
+                Assert.Equal(doorPath, vm.ContentItems[0].Data.ContentFiles[0].AbsolutePath);
+
+                // The CMS refusing the file: the file provider tells the user, nothing is written.
+                File.Delete(doorPath);
+                await vm.UpdateSelectionAsync(new[] { vm.ContentItems[0] });
+                _handled.Clear(); // (the details pane read the file's bytes as details: logged)
+                _cms.Reply("{}", 404);
+                vm.DownloadContentCommand.Execute(null);
+                await Until(() => _shown.Count == 1);
+                Assert.StartsWith("File Path Error: Unable to get server file path " + doorFile, _shown.Single());
+                Assert.False(File.Exists(doorPath));
+                Assert.Empty(_handled);
+            }
+            finally
+            {
+                File.Delete(doorPath);
+                File.Delete(windowPath);
+            }
+        }
+
+        [Fact]
+        public async Task Revert_gives_the_chosen_content_its_original_preview_image_and_searches_again()
+        {
+            var vm = await Searched();
+            await vm.UpdateSelectionAsync(new[] { vm.ContentItems[0] });
+            _cms.Requests.Clear();
+
+            vm.RevertPreviewImageCommand.Execute(null);
+            await Until(() => _cms.Requests.Count == 2);
+            Assert.Equal(new[] { "DELETE /cms/api/v3/content/" + _door + "/preview", "POST /cms/api/v3/content/search" }, Sent());
+
+            // Several chosen: nothing is reverted; the server refusing is reported.
+            await vm.UpdateSelectionAsync(vm.ContentItems.ToList());
+            _cms.Requests.Clear();
+            vm.RevertPreviewImageCommand.Execute(null);
+            await Task.Delay(200);
+            Assert.Empty(_cms.Requests);
+            await vm.UpdateSelectionAsync(new[] { vm.ContentItems[1] });
+            _cms.Reply("{}", 500);
+            vm.RevertPreviewImageCommand.Execute(null);
+            await Until(() => _handled.Count == 1);
+            Assert.Equal("Handle reverting the preview image", _handled.Single());
+        }
+
+        [Fact]
+        public async Task The_details_pane_command_shows_the_pane_of_the_chosen_content()
+        {
+            var vm = await Searched();
+            _cms.Reply("{\"Id\":\"" + _window + "\",\"Name\":\"Window\"}");
+            await vm.UpdateSelectionAsync(new[] { vm.ContentItems[1] });
+            var changed = new List<string>();
+            vm.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            vm.ShowContentDetailsPaneCommand.Execute(null);
+
+            Assert.True(vm.IsContentDetailsPaneVisible);
+            Assert.Equal(new[] { nameof(SearchContentViewModel.IsContentDetailsPaneVisible) }, changed);
+            Assert.Equal("Window", vm.ContentDetailsViewModel.Content.Name);
         }
 
         /// <summary>The delete dialog on a copy of the content, as the screen makes it (constructor cannot run under Mono).</summary>

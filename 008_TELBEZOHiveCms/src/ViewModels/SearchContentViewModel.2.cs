@@ -333,7 +333,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             IsMultipleItemsSelected = false;
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's statistics paging (GetStatistics).
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's statistics paging (GetStatistics); this product's is LoadNextPageAsync (SearchContentViewModel.Search.cs).
         /// <summary>
         /// Loads more(Previous) content items into the UI.
         /// </summary>

@@ -1,6 +1,7 @@
-// The third piece of SearchContentViewModel (issue 17, slice Search): its constructor (the services and commands its
-// two first-commit pieces use), the selection, the search text of the search bar, and the deletion of one content's
-// versions chosen in the delete dialog.
+// The third piece of SearchContentViewModel (issue 17, slices Search and SearchCommands): its constructor (the services
+// and commands its two first-commit pieces use), the selection, the search text of the search bar, the deletion of one
+// content's versions chosen in the delete dialog, and the results paged from the content client's search, the download of
+// the chosen contents' files, the revert of a preview image and the details pane shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,13 +18,14 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         public SearchContentViewModel(IContentOpener contentOpener, IDesignApplicationManager designApplicationManager,
             IFilterContentViewModel filterContentViewModel, ContentDetailsViewModel contentDetailsViewModel,
-            ISearchBarViewModel searchBarViewModel, IEventHub eventHub) {
+            ISearchBarViewModel searchBarViewModel, IEventHub eventHub, IContentFileProvider contentFileProvider) {
             _contentOpener = contentOpener;
             _designApplicationManager = designApplicationManager;
             _filterContentViewModel = filterContentViewModel;
             _contentDetailsViewModel = contentDetailsViewModel;
             _searchPageId = Guid.NewGuid();
-            _contentItems = new ObservableRangeCollection<ContentItem>();
+            _contentFileProvider = contentFileProvider;
+            _contentItems = new ObservableRangeCollection<ContentItem> { PageSize = Properties.Settings.Default.ItemsToDisplayPerPage };
             _contentSuggestions = new ObservableRangeCollection<SearchSuggestionItem>();
 
             _openContentCommand = new RelayCommand(OpenContent);
@@ -39,6 +41,14 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 else DeleteContents();
             });
             _changeViewLayoutCommand = new RelayCommand<ViewLayout>(layout => ActiveViewLayout = layout);
+            // Every page comes from the server here, so loading contents is loading the next page (the other product
+            // first paged through the data cards it held). Assigning a preview image stays out: it was a snapshot of the
+            // other product's viewport (ViewportCaptureManager, MainPage) and AssignPreviewImageRequest carries no image.
+            _loadMoreContentCommand = _loadContentsCommand = new RelayCommand(() => RunLoading(LoadNextPageAsync, "loading more content"));
+            _reloadContentsCommand = new RelayCommand(() => RunLoading(SearchContentAsync, "reloading the content"));
+            _downloadContentCommand = new RelayCommand(() => RunLoading(DownloadContentsAsync, "downloading the content"));
+            _revertPreviewImageCommand = new RelayCommand(() => RunLoading(RevertPreviewImageAsync, "reverting the preview image"));
+            _showContentDetailsPaneCommand = new RelayCommand(() => IsContentDetailsPaneVisible = true);
 
             if (searchBarViewModel != null) searchBarViewModel.OnSearch += SearchBarViewModel_OnSearch;
             if (eventHub != null) eventHub.HomeSubTileSelectionChanged += EventHub_HomeSubTileSelectionChanged;
@@ -63,6 +73,78 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// The state of the running search: the signed-in user.
         /// </summary>
         public SearchingData SearchingData => new SearchingData { CurrentUserId = App?.ActiveUser?.Id };
+
+        /// <summary>
+        /// Whether the details pane of the chosen content is shown (the view's details toggle).
+        /// </summary>
+        public bool IsContentDetailsPaneVisible {
+            get => _isContentDetailsPaneVisible;
+            set => SetField(ref _isContentDetailsPaneVisible, value);
+        }
+
+        private bool _isContentDetailsPaneVisible;
+
+        /// <summary>
+        /// A page (from 0) of the search text with the filter pane's filters, through the content client's search: the
+        /// first replaces the results, a later one is added after them. The search's total is the server's (or, when
+        /// it gives none, the results held); more can be loaded while fewer are held.
+        /// </summary>
+        private async Task<List<Content>> SearchPageAsync(int page, bool reset) {
+            var request = _filterContentViewModel.CreateSearchRequest(_searchQuery);
+            request.Page = page + 1;
+            request.PageSize = _contentItems.PageSize;
+            var response = await Contents.SearchAsync(request);
+            var contents = response?.Contents ?? new List<Content>();
+            if (reset) _contentItems.Reset(contents.Select(content => new ContentItem(content, this)));
+            else _contentItems.AddRange(contents.Select(content => new ContentItem(content, this)));
+            SearchTotal = response?.TotalCount ?? _contentItems.Count;
+            CanLoadMoreContent = _contentItems.Count < SearchTotal;
+            return contents;
+        }
+
+        /// <summary>
+        /// Adds the next page of the search to the results, when the search found more.
+        /// </summary>
+        private async Task LoadNextPageAsync() {
+            if (!CanLoadMoreContent) return;
+            await SearchPageAsync(_currentPage + 1, false);
+            _currentPage++;
+        }
+
+        /// <summary>
+        /// Fetches the file of each chosen content from the CMS and writes it on this computer (the content file
+        /// provider; the path is kept on the content's file, where opening and dragging the content look first).
+        /// </summary>
+        private async Task DownloadContentsAsync() {
+            foreach (var content in SelectedContents.ToList())
+                await _contentFileProvider.GetContentAbsolutePathAsync(content);
+        }
+
+        /// <summary>
+        /// Gives the chosen content its original preview image back and searches again.
+        /// </summary>
+        private async Task RevertPreviewImageAsync() {
+            if (!IsSingleItemSelected) return;
+            await Contents.RevertToOriginalPreviewImageAsync(SelectedContent.ContentId);
+            await SearchContentAsync(); //Reload search from where we last was...
+        }
+
+        /// <summary>
+        /// Runs a load of the results unless one runs or the selection is being updated; a failure is reported.
+        /// </summary>
+        private async void RunLoading(Func<Task> load, string what) {
+            if (_updateSelectionContentInProgress || _loadingSearchContent) return;
+            _loadingSearchContent = true;
+            try {
+                await load();
+            }
+            catch (Exception ex) {
+                ExceptionHandler?.Handle(ex, what);
+            }
+            finally {
+                _loadingSearchContent = false;
+            }
+        }
 
         /// <summary>
         /// Deletes what the delete dialog chose of the content: all its versions (the content goes off the results), or

@@ -509,7 +509,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// </summary>
         public ICommand ColorOverlayRevitContentCommand => _colorOverlayRevitContentCommand;
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the colour overlay of Revit previews, the loaded-status highlighting, the hover preview size, the download and the block rename of the other product's OFC content (OFCContent, SearchManager, ModalPopupWindowManager, ApplicationManager, Header are not in this product).
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the colour overlay of Revit previews, the loaded-status highlighting, the hover preview size, the download and the block rename of the other product's OFC content (OFCContent, SearchManager, ModalPopupWindowManager, ApplicationManager, Header are not in this product). The download of the chosen contents' files is DownloadContentsAsync (SearchContentViewModel.Search.cs, through the content file provider).
         /// <summary>
         /// Color Overlay Revit Contents - (2010 and 2011 preview images)
         /// </summary>
@@ -783,7 +783,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the design application refresh and the viewport-snapshot preview image of the other product (Header, ViewportCaptureManager, MainPage).
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the design application refresh and the viewport-snapshot preview image of the other product (Header, ViewportCaptureManager, MainPage). The revert of the preview image is RevertPreviewImageAsync (SearchContentViewModel.Search.cs, the content client's revert); the assign stays out (no snapshot, and AssignPreviewImageRequest carries no image).
         /// <summary>
         /// Tells IView to refresh the current designapp so all contents are up to date.
         /// </summary>
@@ -1135,11 +1135,9 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             //Set the search has peformed flag so that load more content can be re-selected
             IsSearchPerformedAtLeastOne = true;
 
-            // The search text of the search bar, narrowed by the filters of the filter pane (the other product's
-            // CollapseSearchBody/ExecuteSearchAndLoadViewModel/search columns are its own framework).
-            var contents = await this._filterContentViewModel.SearchAsync(_searchQuery);
-            this._contentItems.Reset(contents.Select(content => new ContentItem(content, this)));
-            this.SearchTotal = contents.Count;
+            // The first page of the search text of the search bar, narrowed by the filters of the filter pane (the other
+            // product's CollapseSearchBody/ExecuteSearchAndLoadViewModel/search columns are its own framework).
+            var contents = await SearchPageAsync(0, true);
             this.ContentFoundOnInitialSearch = contents.Count > 0;
 
             this._currentPage = 0; //Always reset to page 0 for new searches.
@@ -1188,7 +1186,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE METHODS
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's paging through data cards, reload and click tracking (ApplicationManager, SearchResultItems, ClickedContentDetailsEvent).
+#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's paging through data cards, reload and click tracking (ApplicationManager, SearchResultItems, ClickedContentDetailsEvent). This product's paging and reload are LoadNextPageAsync and SearchContentAsync over the content client's paged search (SearchContentViewModel.Search.cs).
         /// <summary>
         /// Loads more contents onto the end of the list and navigate to the next page.
         /// </summary>
