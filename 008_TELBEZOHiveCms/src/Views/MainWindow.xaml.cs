@@ -25,6 +25,25 @@ namespace TELBEZO.Hive.Cms.Views
             _viewModel = mainViewModel;
             _viewModel.Window = this;
             DataContext = mainViewModel;
+            if (mainViewModel.App != null)
+                mainViewModel.App.PropertyChanged += App_PropertyChanged;
+        }
+
+        /// <summary>
+        /// The tab shown follows the application state's active view (e.g. files dropped on the home screen open the
+        /// add-content screen); the tabs stand in ActiveView order.
+        /// </summary>
+        private void App_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(IApplicationState.ActiveView))
+                return;
+
+            Dispatcher.Invoke(() =>
+            {
+                _ignoreTabChangedEvent = true;
+                MainMenuTabControl.SelectedIndex = (int)_viewModel.App.ActiveView;
+                _ignoreTabChangedEvent = false;
+            });
         }
 
         private void SearchContentView_UpdateItem(object sender, UpdateItemEventArgs e)
