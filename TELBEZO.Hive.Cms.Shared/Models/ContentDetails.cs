@@ -25,12 +25,12 @@ namespace TELBEZO.Hive.Cms.Shared.Models
         public double RatingExact { get; set; }
 
         /// <summary>The content's file versions with their design-application properties and components.</summary>
-        public System.Collections.Generic.List<ContentFileDetails> ContentFileDetails { get; set; }
+        public System.Collections.Generic.List<ContentFileDetails> ContentFileDetails { get; set; } = new System.Collections.Generic.List<ContentFileDetails>();
 
         /// <summary>The names of the tags the content carries.</summary>
         public System.Collections.Generic.List<string> Tags { get; set; }
 
-        /// <summary>The files of the content, one per version (and design application version).</summary>
-        public System.Collections.Generic.List<ContentFile> ContentFiles { get; set; } = new System.Collections.Generic.List<ContentFile>();
+        /// <summary>The same list as <see cref="ContentFileDetails"/>: the files of the content, one per version (the details view model's callers name it so).</summary>
+        public System.Collections.Generic.List<ContentFileDetails> ContentFiles { get => ContentFileDetails; set => ContentFileDetails = value; }
     }
 }

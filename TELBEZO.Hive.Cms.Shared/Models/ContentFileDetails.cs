@@ -1,14 +1,11 @@
 namespace TELBEZO.Hive.Cms.Shared.Models
 {
     /// <summary>
-    /// One file version of a content as the details route returns it (ContentDetails.ContentFileDetails): its
-    /// revision and, for AutoCAD content, the design-application version it is saved in and its components.
+    /// One file version of a content as the details route returns it (ContentDetails.ContentFileDetails): the file
+    /// (<see cref="ContentFile"/>: its revision, FileVersion) and, for AutoCAD content, the design-application version it is saved in and its components.
     /// </summary>
-    public class ContentFileDetails
+    public class ContentFileDetails : ContentFile
     {
-        /// <summary>The revision of the file.</summary>
-        public int? FileVersion { get; set; }
-
         /// <summary>The AutoCAD properties of this version; null for other content.</summary>
         public AcadVersionModel VersionProperties { get; set; }
 

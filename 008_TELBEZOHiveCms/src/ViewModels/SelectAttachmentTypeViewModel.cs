@@ -11,6 +11,15 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class SelectAttachmentTypeViewModel : ViewModelBase
     {
+        private readonly ContentDetailAttachmentsViewModel _attachments;
+
+        /// <summary>The choice for the attachments screen whose add-files or add-link step it starts.</summary>
+        public SelectAttachmentTypeViewModel(ContentDetailAttachmentsViewModel attachments)
+        {
+            _attachments = attachments;
+            _attachFilesCommand = new RelayCommand(Attach);
+        }
+
         private bool _uploadFiles;
         public bool UploadFiles
         {
@@ -30,18 +39,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         private void Attach()
         {
-            DialogWindow dialog;
-
             // Uploading wins whenever UploadFiles is set, even if LinkFiles is also set.
             if ((UploadFiles && LinkFiles) || (UploadFiles && !LinkFiles))
             {
-                dialog = new UploadAttachmentDialogWindow();
+                _attachments.AddAttachmentsCommand.Execute(null);
             }
             else if (!UploadFiles && LinkFiles)
             {
                 // The link dialog is used only when LinkFiles alone is set; with neither set, no
                 // dialog is created.
-                dialog = new LinkAttachmentDialogWindow();
+                _attachments.AddLinkCommand.Execute(null);
             }
         }
     }
