@@ -64,5 +64,9 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
         public int Page { get; set; }
 
         public int PageSize { get; set; }
+
+        /// <summary>The version of the contents' files searched (the filter pane's file version picker): 1 the current,
+        /// 2 the last checked-in; 0 either.</summary>
+        public int FileVersion { get; set; }
     }
 }

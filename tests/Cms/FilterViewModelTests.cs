@@ -92,7 +92,8 @@ namespace Program.Tests.Cms
                 Picker<RevitFamilyHostSelectorViewModel, RevitFamilyHost>(new RevitFamilyHostCache(null, NoHandler) { new RevitFamilyHost { Id = 7, Name = "Wall" }, new RevitFamilyHost { Id = 8, Name = "Floor" } }),
                 Picker<FileExtensionSelectorViewModel, IntIdName>(new FileExtensionCache(null, NoHandler) { new IntIdName(1) { Name = "RFA Files" }, new IntIdName(2) { Name = "DWG Files" } }),
                 Picker<AcadCategorySelectorViewModel, AcadCategory>(new AcadCategoryCache(null, NoHandler) { new AcadCategory { Id = 3, Name = "Symbols" }, new AcadCategory { Id = 4, Name = "Blocks" } }),
-                Picker<DisplayUnitSelectorViewModel, IntIdName>(null))
+                Picker<DisplayUnitSelectorViewModel, IntIdName>(null),
+                Picker<FileVersionSelectorViewModel, IntIdName>(null))
             {
                 Client = _client
             };
@@ -108,6 +109,7 @@ namespace Program.Tests.Cms
             vm.FileExtensionSelectorViewModel.Select(new[] { "DWG Files" });
             vm.AcadCategorySelectorViewModel.Select(new[] { 3 });
             vm.DisplayUnitSelectorViewModel.Select(new[] { DisplayUnit.Metric });
+            vm.FileVersionSelectorViewModel.SelectedFileVersion = 2;
         }
 
         [Fact]
@@ -143,6 +145,7 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { 2 }, body["FileExtensionIds"].Select(t => (int)t));
             Assert.Equal(new[] { (int)DisplayUnit.Metric }, body["DisplayUnits"].Select(t => (int)t));
             Assert.Equal(new[] { 3 }, body["AcadCategoryIds"].Select(t => (int)t));
+            Assert.Equal(2, (int)body["FileVersion"]);
             Assert.True((bool)body["OnlyRevitContent"]);
             Assert.False((bool)body["OnlyAcadContent"]);
             Assert.Equal(4, (int)body["MinAvgRating"]);
@@ -155,9 +158,9 @@ namespace Program.Tests.Cms
             Assert.Equal("ann", (string)body["UpdatedBy"]);
             Assert.Equal((int)SortContentBy.Rating, (int)body["SortBy"]);
 
-            // What the pane counts as applied: a rating, three dates, one author and one item in each of the five
-            // counted pickers (display units, AutoCAD categories and the toggles are not counted).
-            Assert.Equal(10, vm.GetAppliedFilterCount());
+            // What the pane counts as applied: a rating, three dates, one author, one item in each of the five
+            // counted pickers and the file version (display units, AutoCAD categories and the toggles are not counted).
+            Assert.Equal(11, vm.GetAppliedFilterCount());
         }
 
         [Fact]
@@ -171,6 +174,7 @@ namespace Program.Tests.Cms
             foreach (var list in new[] { "LibraryIds", "TagIds", "RevitCategoryIds", "RevitFamilyHostIds", "FileExtensionIds", "DisplayUnits", "AcadCategoryIds" })
                 Assert.Empty(body[list]);
             Assert.Equal(JTokenType.Null, body["MinAvgRating"].Type);
+            Assert.Equal(0, (int)body["FileVersion"]);
             Assert.False((bool)body["NotTagged"]);
             Assert.Equal(0, vm.GetAppliedFilterCount());
 
@@ -194,6 +198,7 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { "Floor" }, Checked(vm.RevitFamilyHostSelectorViewModel));
             Assert.Empty(Checked(vm.AcadCategorySelectorViewModel));
             Assert.Empty(Checked(vm.FileExtensionSelectorViewModel));
+            Assert.Equal(0, vm.FileVersionSelectorViewModel.SelectedFileVersion);
             Assert.False(vm.FilterContentByNotTagged);
 
             // AutoCAD selected and only its content shown: the AutoCAD categories stay, the Revit ones go.
@@ -208,6 +213,7 @@ namespace Program.Tests.Cms
             Assert.Empty(Checked(vm.RevitCategorySelectorViewModel));
             Assert.Empty(Checked(vm.RevitFamilyHostSelectorViewModel));
             Assert.Empty(Checked(vm.FileExtensionSelectorViewModel));
+            Assert.Equal(0, vm.FileVersionSelectorViewModel.SelectedFileVersion);
 
             // Neither: both sides are cleared; tags and libraries are kept by clearing.
             vm = Pane();
@@ -217,6 +223,31 @@ namespace Program.Tests.Cms
             Assert.Empty(Checked(vm.AcadCategorySelectorViewModel));
             Assert.Equal(new[] { "steel" }, Checked(vm.TagSelectorViewModel));
             Assert.Equal(new[] { "Our doors" }, Checked(vm.LibrarySelectorViewModel));
+        }
+
+        [Fact]
+        public async Task The_file_version_picker_lists_the_two_versions_and_keeps_the_one_chosen()
+        {
+            var vm = Pane();
+            var versions = vm.FileVersionSelectorViewModel;
+            Assert.Equal(new[] { "Current", "Last Checked-In" }, versions.CheckedOrAllDataItems.Select(d => d.Name));
+            Assert.Equal(0, versions.SelectedFileVersion);
+
+            // Choosing a version checks it alone, shows it and keeps it.
+            versions.SelectedFileVersion = 2;
+            Assert.Equal(new[] { "Last Checked-In" }, Checked(versions));
+            Assert.Equal("Last Checked-In", versions.DisplayText);
+            Assert.Equal(2, versions.SelectedFileVersion);
+            versions.SelectedFileVersion = 1;
+            Assert.Equal(new[] { "Current" }, Checked(versions));
+
+            // The version set before the pane opens is chosen when it initializes, and the picker is handed the
+            // extensions the extension picker lists.
+            vm = Pane();
+            vm.PreSelectedFileVersion = 2;
+            await vm.InitializeViewModelAsync();
+            Assert.Equal(2, vm.FileVersionSelectorViewModel.SelectedFileVersion);
+            Assert.Equal(new[] { "RFA Files", "DWG Files" }, vm.FileVersionSelectorViewModel.FileExtensions.Select(e => e.Name));
         }
 
         [Fact]

@@ -106,7 +106,8 @@ namespace Program.Tests.Cms
                 Picker<RevitFamilyHostSelectorViewModel, RevitFamilyHost>(new RevitFamilyHostCache(null, NoHandler)),
                 Picker<FileExtensionSelectorViewModel, IntIdName>(new FileExtensionCache(null, NoHandler)),
                 Picker<AcadCategorySelectorViewModel, AcadCategory>(new AcadCategoryCache(null, NoHandler) { new AcadCategory { Id = 3, Name = "Symbols" } }),
-                Picker<DisplayUnitSelectorViewModel, IntIdName>(null))
+                Picker<DisplayUnitSelectorViewModel, IntIdName>(null),
+                Picker<FileVersionSelectorViewModel, IntIdName>(null))
             {
                 Client = _client
             };

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using TELBEZO.Hive.Cms.Models;
-using Shared;
-using WpfShared;
+using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.ViewModels
 {
@@ -12,63 +10,39 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// </summary>
     public class FileVersionSelectorViewModel : ItemSelectorViewModelBase<CheckableDataItem<IntIdName>, IntIdName>
     {
-        protected override void CreateItem()
+        /// <summary>
+        /// Lists the two versions (ids 1 and 2; 0 is no version chosen).
+        /// </summary>
+        public FileVersionSelectorViewModel()
         {
-            var items = new List<CheckableDataItem<IntIdName>>
-            {
-                new CheckableDataItem<IntIdName>() { Name = "Current" },
-                new CheckableDataItem<IntIdName>() { Name = "Last Checked-In" }
-            };
-
-            CreateItems(items);
+            PopulateItems();
         }
+
+        /// <summary>
+        /// The file extensions the filter pane's extension picker lists, handed over before this picker initializes.
+        /// </summary>
+        public IEnumerable<IntIdName> FileExtensions { get; set; }
+
+        /// <summary>
+        /// The id of the version chosen, 0 for none; setting it checks that version alone.
+        /// </summary>
+        public int SelectedFileVersion
+        {
+            get => CheckedDataItems.FirstOrDefault()?.Id ?? 0;
+            set { CheckedDataItems = Items.Select(i => i.Data).Where(d => d.Id == value); UpdateDisplayText(); }
+        }
+
+        protected override void CreateItem() { }
 
         protected override void PopulateItems()
         {
-            SetIsLoading(true);
-
-            var tsk = new Task(() =>
+            var items = new List<CheckableDataItem<IntIdName>>()
             {
-                var items = new List<CheckableDataItem<IntIdName>>()
-                {
-                    new CheckableDataItem<IntIdName>() { Name = "Current" },
-                    new CheckableDataItem<IntIdName>() { Name = "Last Checked-In" }
-                };
+                new CheckableDataItem<IntIdName>(new IntIdName(1, "Current"), "Current"),
+                new CheckableDataItem<IntIdName>(new IntIdName(2, "Last Checked-In"), "Last Checked-In")
+            };
 
-                // An item stays visible only if an available item has the same name, compared
-                // case-insensitively.
-                items.ForEach(i => i.IsVisible = AvailableItems.CheckFirstIndexMatches(i2 => string.Compare(i2.Name, i.Name, true) == 0));
-
-                lock (Locker)
-                    PendingNewItems = items;
-            });
-
-            // A faulted task and an unhandled outcome both end loading, while a handled outcome
-            // retries later via a one-shot timer.
-            tsk.ContinueWith(t =>
-            {
-                if (t.AssertIsFaulted())
-                {
-                    HandlePopulatedItems();
-                    SetIsLoading(false);
-                }
-                else
-                {
-                    if (t.Assert().IsBeingHandled())
-                    {
-                        var timer = DIConfig.Current.Resolve<Timer>();
-                        timer.IntervalElapsed += Timer_IntervalElapsed;
-                        timer.SingleShot();
-                    }
-                    else
-                    {
-                        HandlePopulatedItems();
-                        SetIsLoading(false);
-                    }
-                }
-            });
-
-            tsk.Start();
+            CreateItems(items);
         }
 
         public void Select(IReadOnlyCollection<int> ids)
@@ -76,7 +50,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // A null or empty id list leaves every check state unchanged, and matching ids are
             // only ever checked, never cleared.
             if (ids?.Count > 0)
-                LinqUtil.ForEach(Items, f => { if (ids.Contains(f.DataItem.Id)) f.IsChecked = true; });
+                Items.ToList().ForEach(f => { if (ids.Contains(f.DataItem.Id)) f.IsChecked = true; });
         }
     }
 }

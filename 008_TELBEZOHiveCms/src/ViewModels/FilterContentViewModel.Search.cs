@@ -20,7 +20,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             IRevitFamilyHostSelectorViewModel revitFamilyHostSelectorViewModel,
             IFileExtensionSelectorViewModel fileExtensionSelectorViewModel,
             IAcadCategorySelectorViewModel acadCategorySelectorViewModel,
-            DisplayUnitSelectorViewModel displayUnitSelectorViewModel)
+            DisplayUnitSelectorViewModel displayUnitSelectorViewModel,
+            FileVersionSelectorViewModel fileVersionSelectorViewModel)
         {
             _designApplicationManager = designApplicationManager;
             this.tagSelectorViewModel = tagSelectorViewModel;
@@ -30,6 +31,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             this.fileExtensionSelectorViewModel = fileExtensionSelectorViewModel;
             this.acadCategorySelectorViewModel = acadCategorySelectorViewModel;
             DisplayUnitSelectorViewModel = displayUnitSelectorViewModel;
+            FileVersionSelectorViewModel = fileVersionSelectorViewModel;
 
             applyFiltersCommand = new RelayCommand(ApplyFilters);
             clearFiltersCommand = new RelayCommand(ClearFilters);
@@ -49,7 +51,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <summary>
         /// The content search for the given text narrowed by the filters set in the pane: the checked items of each
         /// picker (none checked: not narrowed), the Revit/AutoCAD-only toggles, the rating, the dates, the authors and
-        /// the sort. The file version filter is left out (its picker is not in the build).
+        /// the sort, the file version chosen (0: none).
         /// </summary>
         public SearchContentRequest CreateSearchRequest(string query)
         {
@@ -64,6 +66,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 FileExtensionIds = FileExtensionSelectorViewModel.CheckedDataItems.Select(e => e.Id).ToList(),
                 DisplayUnits = DisplayUnitSelectorViewModel.CheckedDataItems.Select(u => (DisplayUnit)u.Id).ToList(),
                 AcadCategoryIds = AcadCategorySelectorViewModel.CheckedDataItems.Select(c => c.Id).ToList(),
+                FileVersion = FileVersionSelectorViewModel.SelectedFileVersion,
                 OnlyRevitContent = OnlyRevitContent,
                 OnlyAcadContent = OnlyAcadContent,
                 MinAvgRating = MinAvgRating,

@@ -118,8 +118,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 return this.fileExtensionSelectorViewModel;
             }
         }
-        // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
-        // public FileVersionSelectorViewModel FileVersionSelectorViewModel { get; }
+        public FileVersionSelectorViewModel FileVersionSelectorViewModel { get; }
 
         public DisplayUnitSelectorViewModel DisplayUnitSelectorViewModel { get; }
 
@@ -416,9 +415,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // Must run after fileExtensionTask has completed, because the file version selector is
             // handed the extension list that the file extension selector loaded, before it
             // initializes itself.
-            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
-            // this.FileVersionSelectorViewModel.FileExtensions = this.FileExtensionSelectorViewModel.FileExtensions;
-            // await this.FileVersionSelectorViewModel.InitializeViewModelAsync();
+            this.FileVersionSelectorViewModel.FileExtensions = this.FileExtensionSelectorViewModel.Cache;
+            await this.FileVersionSelectorViewModel.InitializeViewModelAsync();
 
             // Sort options are built last, so SortByItems stays null until the whole
             // initialization completes; bindings must tolerate a null list until then.
@@ -430,11 +428,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             // PreSelectedFileVersion is applied only when set; a null value leaves the selector's
             // current version untouched.
-            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
-            // if (this._preSelectedFileVersion.HasValue)
-            // {
-            //     this.FileVersionSelectorViewModel.SelectedFileVersion = this._preSelectedFileVersion.Value;
-            // }
+            if (this._preSelectedFileVersion.HasValue)
+            {
+                this.FileVersionSelectorViewModel.SelectedFileVersion = this._preSelectedFileVersion.Value;
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -464,7 +461,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             this.FileExtensionSelectorViewModel.DeselectAll();
             // Zero means no version selected; GetAppliedFilterCount only counts a version above
             // zero.
-            // this.FileVersionSelectorViewModel.SelectedFileVersion = 0; (file version filter left out, see above)
+            this.FileVersionSelectorViewModel.SelectedFileVersion = 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -472,7 +469,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             this.AcadCategorySelectorViewModel.DeselectAll();
             this.FileExtensionSelectorViewModel.DeselectAll();
-            // this.FileVersionSelectorViewModel.SelectedFileVersion = 0; (file version filter left out, see above)
+            this.FileVersionSelectorViewModel.SelectedFileVersion = 0;
 
             // Only the Acad branch resets the not-tagged flag, so with a Revit host and the
             // Revit-only toggle on, the flag still changes here as long as the Acad branch runs.
@@ -535,8 +532,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             filterCount += this.RevitFamilyHostSelectorViewModel.CheckedItems.Count();
             filterCount += this.FileExtensionSelectorViewModel.CheckedItems.Count();
             // Negative versions are not counted either, only strictly positive ones.
-            // File version filter left out (issue 17): FileVersionSelectorViewModel is not in the build (another framework's picker).
-            // if (this.FileVersionSelectorViewModel.SelectedFileVersion > 0) { filterCount++; }
+            if (this.FileVersionSelectorViewModel.SelectedFileVersion > 0) { filterCount++; }
 
             return filterCount;
         }
