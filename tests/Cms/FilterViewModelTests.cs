@@ -287,9 +287,13 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { "Descending", "Ascending" }, vm.SortByItems.Where(i => i.Value == SortContentBy.AddedDate).Select(i => i.Direction.ToString()));
             Assert.Equal(new[] { "Ascending", "Descending" }, vm.SortByItems.Where(i => i.Value == SortContentBy.Name).Select(i => i.Direction.ToString()));
 
-            // The sort picked is what the search sends.
-            vm.SortBy = vm.SortByItems[6].Value;
-            Assert.Equal(SortContentBy.Name, vm.CreateSearchRequest("x").SortBy);
+            // The sort option picked is what the search sends, its direction with it.
+            vm.SelectedSortByItem = vm.SortByItems[1];
+            var request = vm.CreateSearchRequest("x");
+            Assert.Equal(SortContentBy.AddedDate, request.SortBy);
+            Assert.Equal("Ascending", request.SortDirection.ToString());
+            vm.SelectedSortByItem = vm.SortByItems[0];
+            Assert.Equal("Descending", vm.CreateSearchRequest("x").SortDirection.ToString());
 
             vm = Pane(acad: true);
             await vm.InitializeViewModelAsync();

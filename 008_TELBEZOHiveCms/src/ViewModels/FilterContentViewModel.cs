@@ -207,11 +207,28 @@ namespace TELBEZO.Hive.Cms.ViewModels
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                // Always returns the default direction; sort direction is not stored here, so any
-                // direction chosen through SortByItems is not reflected by this property.
-                return default(SortDirection);
+                // The direction of the sort option chosen (SelectedSortByItem); the default one before any is chosen.
+                return this.SelectedSortByItem?.Direction ?? default(SortDirection);
             }
         }
+
+        /// <summary>
+        /// The sort option chosen: its field and its direction (two options share a field).
+        /// </summary>
+        public SortContentByItem SelectedSortByItem
+        {
+            get => this._selectedSortByItem;
+            set
+            {
+                this._selectedSortByItem = value;
+                if (value != null)
+                    this.SortBy = value.Value;
+                this.OnPropertyChanged(nameof(this.SelectedSortByItem));
+                this.OnPropertyChanged(nameof(this.SortDirection));
+            }
+        }
+
+        private SortContentByItem _selectedSortByItem;
         public bool OnlyRevitContent
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
