@@ -165,6 +165,16 @@ namespace Program.Tests.Cms
             Assert.True(done());
         }
 
+        /// <summary>
+        /// Waits until the screen's last command has ended (its finally frees the screen after the last request and
+        /// the handler), so that the next command is not turned away.
+        /// </summary>
+        private static Task Free(SearchContentViewModel vm)
+        {
+            var loading = typeof(SearchContentViewModel).GetField("_loadingSearchContent", BindingFlags.NonPublic | BindingFlags.Instance);
+            return Until(() => !(bool)loading.GetValue(vm));
+        }
+
         private List<string> Sent() => _cms.Requests.Select(r => r.Method + " " + r.PathAndQuery).ToList();
 
         [Fact]
@@ -318,6 +328,7 @@ namespace Program.Tests.Cms
                 }, Sent());
                 Assert.Equal(new[] { c.Id }, JObject.Parse(_cms.Requests[0].Body)[c.List].Select(t => (Guid)t));
                 Assert.Equal("door", (string)JObject.Parse(_cms.Requests[2].Body)["Name"]);
+                await Free(vm);
             }
 
             // A failure is reported and the next command runs again (not left blocked).
@@ -325,6 +336,7 @@ namespace Program.Tests.Cms
             vm.AssignTagsCommand.Execute(null);
             await Until(() => _handled.Count == 1);
             Assert.Equal("Handle assigning the tags", _handled.Single());
+            await Free(vm);
             _cms.Reply(Found);
             _cms.Requests.Clear();
             vm.AssignTagsCommand.Execute(null);
@@ -407,6 +419,7 @@ namespace Program.Tests.Cms
             Assert.Equal("door", (string)Body(sent)["Name"]);
             Assert.Equal(1, vm.CurrentPage);
             Assert.False(vm.CanLoadMoreContent);
+            await Free(vm);
 
             // All held: loading contents (the same command) asks for nothing more.
             Assert.Same(vm.LoadMoreContentCommand, vm.LoadContentsCommand);
@@ -431,6 +444,7 @@ namespace Program.Tests.Cms
             Assert.Equal("Handle loading more content", _handled.Single());
             Assert.Equal(2, vm.ContentItems.Count);
             Assert.Equal(0, vm.CurrentPage);
+            await Free(vm);
 
             // The next try asks for the same page again (not left blocked).
             _cms.Requests.Clear();
@@ -457,6 +471,7 @@ namespace Program.Tests.Cms
             _cms.Reply(Page(4, "Shelf", "Table"));
             vm.LoadMoreContentCommand.Execute(null);
             await Until(() => vm.ContentItems.Count == 4);
+            await Free(vm);
 
             _cms.Requests.Clear();
             _cms.Reply(Page(3, "Steel door", "Glass door"));
