@@ -23,6 +23,10 @@ namespace Program.Tests.Cms
     /// below uses), and the jobs run its own methods: the filter, ResetLog, and GenerateWorkbook and
     /// GetAsTabDelimitedString, which build what SaveLogToCsv saves and CopyLogToClipboard copies.
     /// </summary>
+    // The session log is the program's one static log, which the other tests write to from their threads (no window
+    // thread to hand the rows to here): these tests run alone.
+    [Collection(nameof(EventLogViewModelTests))]
+    [CollectionDefinition(nameof(EventLogViewModelTests), DisableParallelization = true)]
     public class EventLogViewModelTests : IDisposable
     {
         private readonly string _temp = Path.Combine(Path.GetTempPath(), "EventLogTests_" + Guid.NewGuid().ToString("N"));
