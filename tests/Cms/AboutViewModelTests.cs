@@ -164,7 +164,6 @@ namespace Program.Tests.Cms
 
         // ---- Open the help documents (job #4) ----
 
-
         [Fact]
         public void Help_commands_open_the_user_guide_videos_and_release_notes_beside_the_program()
         {
@@ -307,25 +306,6 @@ namespace Program.Tests.Cms
 
             public async Task<Exception> FirstError(TimeSpan wait)
                 => await Task.WhenAny(_error.Task, Task.Delay(wait)) == _error.Task ? _error.Task.Result : null;
-        }
-
-        private sealed class Fake<T> : RealProxy where T : class
-        {
-            private readonly Func<IMethodCallMessage, object> _handler;
-
-            private Fake(Func<IMethodCallMessage, object> handler) : base(typeof(T)) { _handler = handler; }
-
-            public static T Create(Func<IMethodCallMessage, object> handler) => (T)new Fake<T>(handler).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var result = _handler(call);
-                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                if (result == null && returnType.IsValueType && returnType != typeof(void))
-                    result = Activator.CreateInstance(returnType);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

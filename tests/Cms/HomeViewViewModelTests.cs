@@ -93,24 +93,5 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { "Chair:Block" }, addContent.FileItems.Select(i => i.Name + ":" + i.Type).ToArray());
             Assert.Equal(new[] { ActiveView.AddContents }, _views.ToArray());
         }
-
-        private sealed class Fake<T> : RealProxy where T : class
-        {
-            private readonly Func<IMethodCallMessage, object> _handler;
-
-            private Fake(Func<IMethodCallMessage, object> handler) : base(typeof(T)) { _handler = handler; }
-
-            public static T Create(Func<IMethodCallMessage, object> handler) => (T)new Fake<T>(handler).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var result = _handler(call);
-                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                if (result == null && returnType.IsValueType && returnType != typeof(void))
-                    result = Activator.CreateInstance(returnType);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
     }
 }
