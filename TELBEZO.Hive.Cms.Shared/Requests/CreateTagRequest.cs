@@ -3,5 +3,6 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
     /// <summary>Creates a tag.</summary>
     public class CreateTagRequest
     {
+        public string Name { get; set; }
     }
 }

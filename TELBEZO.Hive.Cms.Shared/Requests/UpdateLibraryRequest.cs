@@ -3,5 +3,6 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
     /// <summary>Changes a library.</summary>
     public class UpdateLibraryRequest
     {
+        public string Name { get; set; }
     }
 }

@@ -115,7 +115,7 @@ namespace Program.Tests.Cms
             Assert.Empty(ParameterMappingCollection.Instance);
             // The library is created on the server, and the user's libraries are read again with it.
             Assert.Equal("POST /cms/api/Library/", _cms.Last.Method + " " + _cms.Last.PathAndQuery);
-            Assert.Equal("{}", _cms.Last.Body);
+            Assert.Equal("{\"Name\":null}", _cms.Last.Body);
             Assert.Equal("GET /cms/api/Library/my", _cacheCms.Last.Method + " " + _cacheCms.Last.PathAndQuery);
             Assert.Equal(new[] { "Public", "Library 1" }, cache.Select(l => l.Name));
             Assert.True(welcome.IsLibraryCreated);

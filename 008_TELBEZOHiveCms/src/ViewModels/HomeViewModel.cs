@@ -409,27 +409,25 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private void Manage()
         {
-            // The management windows (ManageTagView, ManageRevitCategoryView, ManageAcadCategoryView,
-            // ManageSavedSearchView, ManageMyLibraryView) exist nowhere, so these branches are left out:
-            //switch (ActiveScreen)
-            //{
-            //    // Home tiles create does not exist. This button disappears when not on a management page.
-            //    case HomeScreen.Tags:
-            //        new ManageTagView().Show();
-            //        break;
-            //    case HomeScreen.RevitCategories:
-            //        new ManageRevitCategoryView().Show();
-            //        break;
-            //    case HomeScreen.AcadCategories:
-            //        new ManageAcadCategoryView().Show();
-            //        break;
-            //    case HomeScreen.SavedSearches:
-            //        new ManageSavedSearchView().Show();
-            //        break;
-            //    case HomeScreen.MyLibraries:
-            //        new ManageMyLibraryView().Show();
-            //        break;
-            //}
+            switch (ActiveScreen)
+            {
+                // Home tiles create does not exist. This button disappears when not on a management page.
+                case HomeScreen.Tags:
+                    new ManageTagView().Show();
+                    break;
+                case HomeScreen.RevitCategories:
+                    new ManageRevitCategoryView().Show();
+                    break;
+                case HomeScreen.AcadCategories:
+                    new ManageAcadCategoryView().Show();
+                    break;
+                case HomeScreen.SavedSearches:
+                    new ManageSavedSearchView().Show();
+                    break;
+                case HomeScreen.MyLibraries:
+                    new ManageMyLibraryView().Show();
+                    break;
+            }
             // Refresh runs right after Show returns, as the manage windows are opened without
             // waiting for them to close. It is async void, so Manage does not wait for it and its
             // errors are handled inside Refresh.
@@ -443,25 +441,24 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             switch (ActiveScreen)
             {
-                // The management windows and the home tile picker exist nowhere, so their branches
-                // are left out; on the home screen the configure-home dialog (ConfigureHomeDialog)
-                // reorders and saves the tiles.
-                //case HomeScreen.MyLibraries:
-                //    new ManageMyLibraryView().Show();
-                //    break;
-                //case HomeScreen.RevitCategories:
-                //    new ManageRevitCategoryView().Show();
-                //    break;
-                //case HomeScreen.AcadCategories:
-                //    new ManageAcadCategoryView().Show();
-                //    break;
-                //case HomeScreen.SavedSearches:
-                //    new ManageSavedSearchView().Show();
-                //    break;
-                //case HomeScreen.Tags:
-                //    new ManageTagView().Show();
-                //    break;
+                case HomeScreen.MyLibraries:
+                    new ManageMyLibraryView().Show();
+                    break;
+                case HomeScreen.RevitCategories:
+                    new ManageRevitCategoryView().Show();
+                    break;
+                case HomeScreen.AcadCategories:
+                    new ManageAcadCategoryView().Show();
+                    break;
+                case HomeScreen.SavedSearches:
+                    new ManageSavedSearchView().Show();
+                    break;
+                case HomeScreen.Tags:
+                    new ManageTagView().Show();
+                    break;
                 case HomeScreen.Home:
+                    // The home tile picker (HomeTilePickerView) exists nowhere; here the configure-home dialog
+                    // (ConfigureHomeViewModel) reorders and saves the tiles.
                     //IHomeTilePickerView homeTilePickerView = new HomeTilePickerView();
                     //// The tile is applied only if the picker closed with a true result. Cancelling
                     //// keeps the current screen unchanged.

@@ -121,6 +121,16 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         }
 
         /// <summary>
+        /// Update (the results' menu): the block of the chosen content's name in the AutoCAD that opens it is
+        /// overwritten with the version the user picks (the version selector).
+        /// </summary>
+        public bool UpdateAcadBlock() {
+            if (!IsSingleItemSelected) return false;
+            var acad = _designApplicationManager.FindCompatibleDesignApplication(SelectedContent.DocumentType) as AcadDesignApplication;
+            return DialogPresenter.ShowDialog(new ContentVersionSelectorViewModel(acad, _contentFileProvider, SelectedContent, "Blocks"), Window);
+        }
+
+        /// <summary>
         /// Gives the chosen content its original preview image back and searches again.
         /// </summary>
         private async Task RevertPreviewImageAsync() {

@@ -257,6 +257,7 @@ namespace TELBEZO.Hive.Cms.Views
         /// <param name="e">The event arguments for this event.</param>
         private void UpdateContent_Click(object sender, RoutedEventArgs e)
         {
+            _viewModel.UpdateAcadBlock();
 
         }
 

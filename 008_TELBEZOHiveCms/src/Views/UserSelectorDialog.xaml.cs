@@ -73,6 +73,16 @@ namespace TELBEZO.Hive.Cms.Views
             _suspendItemSelectionEvent = false;
         }
 
+        /// <summary>
+        /// OK: the view model takes the checked users, and the dialog closes itself as accepted (closing through
+        /// IWindow does nothing).
+        /// </summary>
+        private void AcceptHandler(object sender, RoutedEventArgs e)
+        {
+            _viewModel.OkCommand.Execute(null);
+            DialogResult = true;
+        }
+
         private void SelectItemCheckbox_OnChecked(object sender, RoutedEventArgs e)
         {
             UpdateCheckBox(true);
