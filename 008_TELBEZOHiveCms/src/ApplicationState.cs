@@ -34,6 +34,17 @@ namespace TELBEZO.Hive.Cms
     /// </summary>
     public class ApplicationState : NotifyPropertyChanged, IApplicationState
     {
+        public SignedInUser User { get; } = new SignedInUser();
+
+        public LocalDataProvider LocalDataProvider { get; } = new LocalDataProvider();
+
+        /// <summary>
+        /// The work flow that the sign-in gave the user (SetWorkFlowType).
+        /// </summary>
+        public string WorkFlowType { get; private set; }
+
+        public void SetWorkFlowType(string workFlowType) => WorkFlowType = workFlowType;
+
         private string _apiVersion;
         private readonly ICacheManager _caches;
         private readonly IHiveCmsClient _client;

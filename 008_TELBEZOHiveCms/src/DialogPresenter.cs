@@ -8,7 +8,7 @@ using TELBEZO.Hive.Cms.Abstractions;
 using TELBEZO.Hive.Cms.Properties;
 using TELBEZO.Hive.Cms.Resources;
 using TELBEZO.Hive.Cms.ViewModels;
-using TELBEZO.Hive.Cms.Ui;
+using TELBEZO.Hive.Cms.UI;
 using Microsoft.Win32;
 using TELBEZO.Hive.Cms.Helpers;
 using Unity;

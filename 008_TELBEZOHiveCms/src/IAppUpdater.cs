@@ -39,6 +39,8 @@ namespace TELBEZO.Hive.Cms
     public enum UpdateType
     {
         None,
+        /// <summary>The same as None, under the name the start reads.</summary>
+        NoUpdate = None,
         Optional,
         Mandatory
     }

@@ -34,6 +34,21 @@ namespace TELBEZO.Hive.Cms
 
         Shared.Models.HiveCmsUris Uris { get; }
 
+        /// <summary>
+        /// The profile of the user the start signed in (Bootloader), with the access token of the sign-in.
+        /// </summary>
+        SignedInUser User { get; }
+
+        /// <summary>
+        /// Keeps the last sign-in on this machine.
+        /// </summary>
+        LocalDataProvider LocalDataProvider { get; }
+
+        /// <summary>
+        /// The work flow that the sign-in gave the user.
+        /// </summary>
+        void SetWorkFlowType(string workFlowType);
+
         ISearchBarViewModel SearchBarViewModel { get; set; }
 
         IHiveCmsClient Client { get; }

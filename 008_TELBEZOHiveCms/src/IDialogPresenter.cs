@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TELBEZO.Hive.Cms.Abstractions;
-using TELBEZO.Hive.Cms.Ui;
+using TELBEZO.Hive.Cms.UI;
 using TELBEZO.Hive.Cms.ViewModels;
 using TELBEZO.Util.LoggingTools;
 

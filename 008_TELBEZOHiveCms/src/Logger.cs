@@ -99,6 +99,11 @@ namespace TELBEZO.Hive.Cms
 		public void WriteLine(TELBEZO.Util.DebugTools.LoggingLevel level, string text) => Write(level.ToString().ToUpperInvariant(), text);
 
 		/// <summary>
+		/// The same line, written without a logger (the start writes it before one is made) to the current log file.
+		/// </summary>
+		public static void WriteLine(TELBEZO.Util.DebugTools.LoggingLevel level, object value) => WriteToFile(CurrentLogFilePath, level.ToString().ToUpperInvariant(), null, Convert.ToString(value), true);
+
+		/// <summary>
 		/// Any object, written as its text (anonymous objects show their members).
 		/// </summary>
 		public static void Debug(object value) => WriteToFile(CurrentLogFilePath, "DEBUG", null, Convert.ToString(value), true);

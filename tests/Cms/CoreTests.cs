@@ -86,6 +86,9 @@ namespace Program.Tests.Cms
             public string Name => "HIVE CMS";
             public AppSettings Settings => null;
             public HiveCmsUris Uris => null;
+            public TELBEZO.Hive.Cms.Models.SignedInUser User => null;
+            public TELBEZO.Hive.Cms.Models.LocalDataProvider LocalDataProvider => null;
+            public void SetWorkFlowType(string workFlowType) { }
             public TELBEZO.Hive.Cms.ViewModels.ISearchBarViewModel SearchBarViewModel { get; set; }
             public TELBEZO.Hive.Cms.Clients.IHiveCmsClient Client => null;
             public TELBEZO.Hive.Cms.Cache.ICacheManager Cache => null;

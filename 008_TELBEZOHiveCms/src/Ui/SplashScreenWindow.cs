@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using TELBEZO.Hive.Cms.Abstractions;
 
-namespace TELBEZO.Hive.Cms.Ui
+namespace TELBEZO.Hive.Cms.UI
 {
     /// <summary>
     /// The start-up splash: a borderless window in the middle of the primary screen with the

@@ -11,7 +11,7 @@ using TELBEZO.Accounts.Api.Client;
 using TELBEZO.Accounts.Shared.Models.Authorization;
 using TELBEZO.Analytics;
 using TELBEZO.Analytics.Models;
-using TELBEZO.Hive.Cms.App;
+// using TELBEZO.Hive.Cms.App; -- the other product's namespace; here App is the application class
 using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.DesignApplication;

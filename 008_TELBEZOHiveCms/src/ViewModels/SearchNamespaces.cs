@@ -4,7 +4,6 @@ namespace TELBEZO.Hive.Cms.Framework { }
 namespace TELBEZO.Hive.Cms.Shared.Enum { }
 namespace TELBEZO.Accounts.Shared.Models.Authorization { }
 namespace TELBEZO.Analytics.Models { }
-namespace TELBEZO.Hive.Cms.App { }
 namespace TELBEZO.Revit.PreviewGenerator { }
 namespace TELBEZO.Util.AsyncTools { }
 namespace TELBEZO.Util.WindowTools { }
