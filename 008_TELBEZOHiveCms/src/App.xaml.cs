@@ -1,6 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.Windows;
+using Microsoft.Owin.Hosting;
+using TELBEZO.Hive.Cms.DesignApplication;
 using TELBEZO.Hive.Cms.Properties;
+using TELBEZO.Hive.Cms.UI.Shared;
+using TELBEZO.Hive.Cms.ViewModels;
+using TELBEZO.Hive.Cms.Views;
 using Unity;
 
 namespace TELBEZO.Hive.Cms
@@ -35,6 +41,32 @@ namespace TELBEZO.Hive.Cms
 
             // Load the default resources that can be found in the assembly
             this.LoadResources();
+
+            // The start: the local API that the add-ins register with, at the port of this process as they work
+            // it out; the splash, the update check and the sign-in (Bootloader); the design applications already
+            // running; then the main window, which starts the session. The program ends with the main window
+            // (the splash closes before it opens).
+            ShutdownMode = ShutdownMode.OnExplicitShutdown;
+            WebApiStartup.DesignApplicationManager = unity.Resolve<IDesignApplicationManager>();
+            _localApi = WebApp.Start<WebApiStartup>(LocalApiAddress);
+            await unity.Resolve<Bootloader>().RunAsync();
+            await unity.Resolve<IDesignApplicationScanner>().ScanAsync();
+            MainWindow = new MainWindow(unity.Resolve<IMainViewModel>());
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            MainWindow.Show();
+        }
+
+        private IDisposable _localApi;
+
+        /// <summary>
+        /// Where the local API listens: the port that the add-ins work out from this process's id.
+        /// </summary>
+        public static string LocalApiAddress => $"http://localhost:{HiveCmsServiceHelper.ProcessToPortConverter(Process.GetCurrentProcess().Id)}/";
+
+        protected override void OnExit(ExitEventArgs e)
+        {
+            _localApi?.Dispose();
+            base.OnExit(e);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace TELBEZO.Hive.Cms {
             _app = app;
             _appClient = appClient;
             _installerFilePath = Path.Combine(
-                _app.CurrentUser.TempFolder,
+                _app.CurrentUser?.TempFolder ?? Path.GetTempPath(),
                 "installers",
                 Constants.INSTALL_FILE_NAME + ".msi"
             );

@@ -1,11 +1,18 @@
 namespace TELBEZO.Hive.Cms
 {
-	using Analytics;
+	using Accounts.Api.Client;
 	using Authentication;
-	using Authentication.Data;
+	using Cache;
+	using Clients;
+	using DesignApplication;
+	using Model.Constants;
+	using Properties;
 	using System;
+	using TELBEZO.Revit.DashboardData;
+	using TELBEZO.Revit.FileReader;
 	using Unity;
-	using Unity.Injection;
+	using Unity.Lifetime;
+	using ViewModels;
 
 	internal static class UnityConfig
 	{
@@ -38,17 +45,11 @@ namespace TELBEZO.Hive.Cms
 				var unityContainer =
 			new UnityContainer()
 				.RegisterInstance<IEventHub>(new EventHub())
-				.RegisterInstance<IBackupManager>(new BackupManager())
-				.RegisterInstance<ISearch>(new Search())
-				.RegisterInstance<ISessionState>(new LoggingHelper())
-				.RegisterInstance<IRevitTools>(new RevitTools())
-				.RegisterInstance<IPathTools>(new PathTools())
-				.RegisterInstance<IToolTips>(new ToolTips())
-				.RegisterInstance<IPageResolver>(new PageResolver())
-				.RegisterInstance<INavigationManager>(new NavigationManager())
-				.RegisterInstance<IFormatTools>(new FormatTools())
-				.RegisterInstance<ICollectionTools>(new CollectionTools())
-				.RegisterInstance<IDispatcherTools>(new DispatcherTools());
+				// The program's log, its dialogs and its error handling (the other product's session, search and
+				// navigation tools had stood here).
+				.RegisterInstance<ILogger>(new Logger())
+				.RegisterSingleton<IDialogPresenter, DialogPresenter>()
+				.RegisterSingleton<IExceptionHandler, ExceptionHandler>();
 
 				// Must run before the chain below, which resolves IAccountService for analytics
 				// and support.
@@ -60,7 +61,7 @@ namespace TELBEZO.Hive.Cms
 					.RegisterDashboardDs()
 					.RegisterViewModels()
 					.RegisterAnalytics(unityContainer.Resolve<IAccountService>())
-					.RegisterSupport(unityContainer.Resolve<IAccountService>(), unityContainer.Resolve<IDesignManager>());
+					.RegisterSupport();
 
 				return _container as IUnityContainer;
 			}
@@ -68,101 +69,94 @@ namespace TELBEZO.Hive.Cms
 
 		private static void RegisterTypes(IUnityContainer unityContainer)
 		{
-			// Resolves IEventHub and ISessionState registered earlier, so they need no factory.
+			// The sign-in (a local user's) is the account service too, whose Logout runs at exit; the clients of
+			// the CMS server share one HTTP client on the address of the settings.
+			var authenticationTools = new AuthenticationTools(AuthenticationConstants.AuthenticationServer, Authentication.Enumerations.AuthenticationEnvironment.Production);
 			unityContainer
-				.RegisterInstance<IAccountService>(new Accounts.AccountService(unityContainer.Resolve<IEventHub>()))
-				.RegisterInstance<ITokenManager>(new TokenManager())
-				.RegisterInstance<INetworkTools>(new NetworkTools())
-				.RegisterInstance<IClientWrapper>(new ClientWrapper(unityContainer.Resolve<ISessionState>()))
-				// Also not singletons
-				.RegisterType<PropertyEditorViewModel>()
-				.RegisterType<ImageEditorViewModel>();
+				.RegisterInstance<IAuthenticationTools>(authenticationTools)
+				.RegisterInstance<IAccountService>(authenticationTools)
+				.RegisterInstance<IAccountsClient>(new AccountsClient(authenticationTools, Accounts.Shared.Models.AccountsEnvironment.Accounts))
+				.RegisterInstance(new HiveCmsHttpClient(Settings.Default.HIVE_CMS_SERVER_ADDRESS))
+				.RegisterSingleton<IAppClient, AppClient>()
+				.RegisterSingleton<IHomeTileClient, HomeTileClient>()
+				.RegisterSingleton<IContentClient, ContentClient>()
+				.RegisterSingleton<ILibraryClient, LibraryClient>()
+				.RegisterSingleton<IOrganizationClient, OrganizationClient>()
+				.RegisterSingleton<ISavedSearchClient, SavedSearchClient>()
+				.RegisterSingleton<IFeedbackClient, FeedbackClient>()
+				.RegisterSingleton<ISessionClient, SessionClient>()
+				.RegisterSingleton<ITagClient, TagClient>()
+				.RegisterSingleton<IUserClient, UserClient>()
+				.RegisterSingleton<IRevitFamilyClient, RevitFamilyClient>()
+				.RegisterSingleton<IRevitProjectElementClient, RevitProjectElementClient>()
+				.RegisterSingleton<IRevitProjectClient, RevitProjectClient>()
+				.RegisterSingleton<IAcadContentClient, AcadContentClient>()
+				.RegisterSingleton<IAcadBlockClient, AcadBlockClient>()
+				.RegisterSingleton<IAcadPaletteClient, AcadPaletteClient>()
+				.RegisterSingleton<IRevitCategoryClient, RevitCategoryClient>()
+				.RegisterSingleton<IRevitFamilyHostClient, RevitFamilyHostClient>()
+				.RegisterSingleton<IFileExtensionClient, FileExtensionClient>()
+				.RegisterSingleton<IAcadCategoryClient, AcadCategoryService>()
+				.RegisterSingleton<IHiveCmsClient, HiveCmsClient>()
+				// The caches of the CMS server's lists, and the state of the session.
+				.RegisterSingleton<IHomeTileCache, HomeTileCache>()
+				.RegisterSingleton<ILibraryCache, LibraryCache>()
+				.RegisterSingleton<ITagCache, MyTagCache>()
+				.RegisterSingleton<IRevitCategoryCache, RevitCategoryCache>()
+				.RegisterSingleton<ISavedSearchCache, SavedSearchCache>()
+				.RegisterSingleton<IContentCache, ContentCache>()
+				.RegisterSingleton<IAcadCategoryCache, AcadCategoryCache>()
+				.RegisterSingleton<IRevitFamilyHostCache, RevitFamilyHostCache>()
+				.RegisterSingleton<IFileExtensionCache, FileExtensionCache>()
+				.RegisterSingleton<ICacheManager, CacheManager>()
+				.RegisterSingleton<IApplicationState, ApplicationState>()
+				// The running Revit and AutoCAD, and what opens, uploads and updates.
+				.RegisterSingleton<IDesignApplicationManager, DesignApplicationManager>()
+				.RegisterSingleton<IDesignApplicationMonitor, DesignApplicationMonitor>()
+				.RegisterSingleton<IDesignApplicationWindowFocusTracker, DesignApplicationWindowFocusTracker>()
+				.RegisterSingleton<IDesignApplicationScanner, DesignApplicationScanner>()
+				.RegisterSingleton<IContentFileProvider, ContentFileProvider>()
+				.RegisterSingleton<IContentOpener, ContentOpener>()
+				.RegisterSingleton<IUpsertContentBuilder, UpsertContentBuilder>()
+				.RegisterSingleton<IContentUploader, ContentUploader>()
+				.RegisterSingleton<IAppUpdater, AppUpdater>();
 		}
 
 		/// <summary>
-		/// The factory registration of IDashboardData replaces the plain mapping above. Factories
-		/// have no lifetime manager, so each resolve creates a new data layer.
+		/// The Revit families' data (the content opener's and uploader's) and the reader of Revit files.
 		/// </summary>
 		private static IUnityContainer RegisterDashboardDs(this IUnityContainer unityContainer)
 		{
 			// DASHBOARD
 			unityContainer
-				.RegisterType<IDashboardData, DashboardDataLayer>()
-				.RegisterType<IDashboardData>(
-					new InjectionFactory(
-						dependencyResolutionLambda =>
-							new DashboardDataLayer<IDashboardData>(unityContainer.Resolve<ISessionState>())))
-				.RegisterType<IRevitDashboardData>(
-					"RevitDashboardData",
-					new InjectionFactory(
-						dependencyResolutionLambda =>
-							new DashboardDataLayer<IRevitDashboardData>(unityContainer.Resolve<ISessionState>())))
-
-				// search viewmodel
-				.RegisterInstance(
-					new SearchViewModel(
-						unityContainer.Resolve<IEventHub>(),
-						new DashboardRepository(unityContainer.Resolve<IDashboardData>()),
-						unityContainer.Resolve<IPathTools>(),
-						unityContainer.Resolve<IToolTips>(),
-						unityContainer.Resolve<INavigationManager>(),
-						unityContainer.Resolve<IPageResolver>(),
-						unityContainer.Resolve<ICollectionTools>(),
-						unityContainer.Resolve<IDispatcherTools>(),
-						unityContainer.Resolve<ISessionState>(),
-						null))
-
-				// default skin manager
-				.RegisterInstance(
-					new SkinManager(unityContainer.Resolve<IEventHub>(), unityContainer.Resolve<IToolTips>()));
+				.RegisterInstance(new DashboardDS())
+				.RegisterInstance(new RevitFileReadingFunctions(string.Empty));
 			return unityContainer;
 		}
 
 		private static IUnityContainer RegisterViewModels(this IUnityContainer unityContainer)
 		{
-
-			// View models are built eagerly here, so every dependency they resolve must already be
-			// registered.
+			// The screens are built when first resolved (the main window's view model and what it holds, one
+			// each); the pickers are new for each screen that takes one, so a choice in one stays out of the other.
 			unityContainer
-				// existing user view model
-				.RegisterInstance(
-					new ExistingUserViewModel(
-						unityContainer.Resolve<INetworkTools>(),
-						unityContainer.Resolve<IEventHub>(),
-						unityContainer.Resolve<IAccountService>(),
-						unityContainer.Resolve<ISessionState>()))
-				// login view model
-				.RegisterInstance(
-					new LoginViewModel(
-						unityContainer.Resolve<INetworkTools>(),
-						unityContainer.Resolve<IEventHub>(),
-						unityContainer.Resolve<IAccountService>(),
-						unityContainer.Resolve<ITokenManager>(),
-						unityContainer.Resolve<ISessionState>(),
-						null))
-				
+				.RegisterType<ITagSelectorViewModel, TagSelectorViewModel>()
+				.RegisterType<ILibrarySelectorViewModel, LibrarySelectorViewModel>()
+				.RegisterType<IRevitCategorySelectorViewModel, RevitCategorySelectorViewModel>()
+				.RegisterType<IRevitFamilyHostSelectorViewModel, RevitFamilyHostSelectorViewModel>()
+				.RegisterType<IFileExtensionSelectorViewModel, FileExtensionSelectorViewModel>()
+				.RegisterType<IAcadCategorySelectorViewModel, AcadCategorySelectorViewModel>()
+				.RegisterSingleton<IContentProcessorSettingsViewModel, ContentProcessorSettingsViewModel>()
+				.RegisterSingleton<IContentDetailReviewsViewModel, ContentDetailReviewsViewModel>()
+				.RegisterSingleton<IContentDetailAttachmentsViewModel, ContentDetailAttachmentsViewModel>()
+				.RegisterSingleton<ContentDetailsViewModel>()
+				.RegisterSingleton<IFilterContentViewModel, FilterContentViewModel>()
+				.RegisterSingleton<ISearchBarViewModel, SearchBarViewModel>()
+				.RegisterSingleton<ISearchContentViewModel, SearchContentViewModel>()
+				.RegisterSingleton<IAddContentViewModel, AddContentViewModel>()
+				.RegisterSingleton<IHomeViewModel, HomeViewModel>()
+				.RegisterSingleton<SavedSearchesViewModel>()
 				// Main view model
-				.RegisterInstance(
-					new MainViewModel(
-						unityContainer.Resolve<IEventHub>(),
-						unityContainer.Resolve<IDashboardData>(),
-						unityContainer.Resolve<IPathTools>(),
-						unityContainer.Resolve<ISessionState>(),
-						null))
-				// home view model
-				.RegisterInstance(
-					new HomeViewModel(
-						unityContainer.Resolve<IEventHub>(),
-						unityContainer.Resolve<IDashboardData>(),
-						unityContainer.Resolve<DashboardData.IRevitDashboardData>("RevitDashboardData"),
-						unityContainer.Resolve<IPathTools>(),
-						unityContainer.Resolve<IToolTips>(),
-						unityContainer.Resolve<INavigationManager>(),
-						unityContainer.Resolve<IPageResolver>(),
-						unityContainer.Resolve<IRevitTools>(),
-						unityContainer.Resolve<ICollectionTools>(),
-						unityContainer.Resolve<ISessionState>(),
-						null));
+				.RegisterSingleton<IMainViewModel, MainViewModel>();
 			return unityContainer;
 		}
 
@@ -181,32 +175,16 @@ namespace TELBEZO.Hive.Cms
 					authenticationTools.Logout( false );
 				};
 
-			unityContainer
-				// analytic viewmodel
-				.RegisterInstance(
-					new AnalyticsViewModel(
-						authenticationTools,
-						new EventDataStore()
-						));
 			return unityContainer;
 		 }
 	 
 		 /// <summary>
-		 /// designManager is resolved by the caller before this registration runs.
+		 /// The support centre's client, over the sign-in and the design applications it reports (built when first
+		 /// resolved, as the design-application manager it takes is a WPF collection's owner).
 		 /// </summary>
-		 private static IUnityContainer RegisterSupport(
-			 this IUnityContainer unityContainer,
-			 IAccountService authenticationTools,
-			 IDesignManager designManager
-			 )
-			 {
-				unityContainer
-				.RegisterInstance(
-					new SupportViewModel(
-						designManager,
-						authenticationTools
-						));
-			return unityContainer;
+		 private static IUnityContainer RegisterSupport(this IUnityContainer unityContainer)
+		 {
+			return unityContainer.RegisterSingleton<ISupportClient, SupportClient>();
 		 }
 	}
 }

@@ -158,6 +158,8 @@ namespace Program.Tests.Cms
             Assert.True(_started.IsCmsAdmin);
             Assert.Equal("HIVE CMS v1.0 (test)", vm.Title);
             Assert.True(Called("IHomeViewModel.InitializeViewModelAsync"));
+            Assert.True(Called("IDesignApplicationMonitor.Start"));
+            Assert.True(Called("IDesignApplicationWindowFocusTracker.Start"));
             Assert.False(vm.IsBusy);
         }
 
@@ -178,6 +180,7 @@ namespace Program.Tests.Cms
 
             Assert.Null(_started);
             Assert.False(Called("IHomeViewModel.InitializeViewModelAsync"));
+            Assert.False(Called("IDesignApplicationMonitor.Start"));
             Assert.False(Called("IAppUpdater.IsUpdateAvailableAsync"));
         }
 

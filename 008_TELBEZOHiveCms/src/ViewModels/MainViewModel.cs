@@ -190,6 +190,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
         {
             await StartSessionAsync();
 
+            // The design applications are watched while the session lasts (sign-out stops both).
+            _designApplicationMonitor.Start();
+            _designApplicationWindowFocusTracker.Start();
+
             // (Cloud folders of another product's ResourceDispatcher: left out.)
 
             await _homeViewModel.InitializeViewModelAsync();
