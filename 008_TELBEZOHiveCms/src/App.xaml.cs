@@ -51,6 +51,8 @@ namespace TELBEZO.Hive.Cms
             _localApi = WebApp.Start<WebApiStartup>(LocalApiAddress);
             await unity.Resolve<Bootloader>().RunAsync();
             await unity.Resolve<IDesignApplicationScanner>().ScanAsync();
+            // The search bar that the screens read from the state (the name of a saved search is its query).
+            unity.Resolve<IApplicationState>().SearchBarViewModel = unity.Resolve<ISearchBarViewModel>();
             MainWindow = new MainWindow(unity.Resolve<IMainViewModel>());
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             MainWindow.Show();
