@@ -128,8 +128,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
         public override ICache<SavedSearch> Items => Cache.SavedSearches;
         protected override bool CanRename => true;
         protected override bool CanDelete => true;
-        protected override Task RenameItemAsync(SavedSearch item, string name) => Client.SavedSearches.UpdateAsync(item.SavedSearchId,
-            new UpdateSavedSearchRequest { Name = name, Description = item.Description, Scope = item.Scope, GroupIds = item.GroupIds });
+        protected override Task RenameItemAsync(SavedSearch item, string name) => Cache.SavedSearches.UpdateAsync(item.SavedSearchId,
+            new UpsertSavedSearchRequest { Name = name, Description = item.Description, Scope = item.Scope, GroupIds = item.GroupIds });
         protected override Task DeleteItemAsync(SavedSearch item) => Client.SavedSearches.DeleteAsync(item.SavedSearchId);
     }
 

@@ -124,10 +124,10 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// Update (the results' menu): the block of the chosen content's name in the AutoCAD that opens it is
         /// overwritten with the version the user picks (the version selector).
         /// </summary>
-        public bool UpdateAcadBlock() {
-            if (!IsSingleItemSelected) return false;
+        public void UpdateAcadBlock() {
+            if (!IsSingleItemSelected) return;
             var acad = _designApplicationManager.FindCompatibleDesignApplication(SelectedContent.DocumentType) as AcadDesignApplication;
-            return DialogPresenter.ShowDialog(new ContentVersionSelectorViewModel(acad, _contentFileProvider, SelectedContent, "Blocks"), Window);
+            DialogPresenter.ShowDialog(new ContentVersionSelectorViewModel(acad, _contentFileProvider, SelectedContent, "Blocks"), Window);
         }
 
         /// <summary>
