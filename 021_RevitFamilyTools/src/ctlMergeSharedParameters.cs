@@ -125,19 +125,12 @@ namespace RevitFamilyTools
 
         private void btnMergeAndPreview_Click(object sender, System.EventArgs e)
         {
-            // If there were previous conflicts, rebuild the merged shared params 
-            // collection from the original sources, otherwise the parameters
-            // from the TO file would be included twice...
-            if (m_oParameterConflicts.Count > 0)
-            {
-                // Start from an empty set so the rebuild depends only on the sources and not on
-                // the failed attempt.
-                m_oMergedSharedParams = new SharedParameters();
-                // Reload the FROM text only if the previous merge succeeded, so its contents match
-                // what that merge produced.
-                if (m_oFromDataSuccessfullyMerged)
-                    m_oMergedSharedParams.LoadFromText(m_oFromSharedParams.SerializeToText());
-            }
+            // Rebuild the merged shared params collection from the original
+            // sources, otherwise the parameters from the TO file would be
+            // included twice...
+            // Start from an empty set so the rebuild depends only on the sources and not on
+            // the previous attempt.
+            m_oMergedSharedParams = new SharedParameters();
 
             // Create combined collection...
             m_oMergedSharedParams.LoadFromText(m_oToSharedParams.SerializeToText());
@@ -198,15 +191,13 @@ namespace RevitFamilyTools
             // Save...
             if (m_oParameterConflicts.Count == 0)
             {
-                // Saving is allowed only after a merge with no conflicts. The flag also tells the
-                // next merge to reuse the FROM data.
+                // Saving is allowed only after a merge with no conflicts.
                 btnSave.Enabled = true;
                 m_oFromDataSuccessfullyMerged = true;
             }
             else
             {
-                // While conflicts remain, saving is off, and the next merge rebuilds from the
-                // sources without the FROM data.
+                // While conflicts remain, saving is off.
                 btnSave.Enabled = false;
                 m_oFromDataSuccessfullyMerged = false;
             }
@@ -232,8 +223,7 @@ namespace RevitFamilyTools
 
         private void txtFromSharedParams_TextChanged(object sender, System.EventArgs e)
         {
-            // Any change to the FROM path makes the previous merge stale for the rebuild step in
-            // btnMergeAndPreview_Click.
+            // Any change to the FROM path makes the previous merge stale.
             m_oFromDataSuccessfullyMerged = false;
 
             // Salmon marks an empty path or a file that does not exist. The colour only warns the

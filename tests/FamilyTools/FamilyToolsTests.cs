@@ -171,6 +171,8 @@ namespace Program.Tests.FamilyTools
             Assert.Contains("Fire", Clipboard.GetText());
             Field<Button>(imported, "btnCopyParamsToClipboard").PerformClick();
             Assert.Contains("Fire Rating", Clipboard.GetText());
+            // A second merge starts from the sources again.
+            merge.btnMergeAndPreview.PerformClick();
 
             merge.txtSaveTo.Text = Path.Combine(_folder, "merged.txt");
             Field<CheckBox>(merge, "chkGenerateReport").Checked = true;
