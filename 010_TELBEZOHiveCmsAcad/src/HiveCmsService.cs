@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 namespace TELBEZO.Hive.Cms.Acad
 {
     /// <summary>
-    /// Client for the desktop client's local endpoint. It posts this application's details to
-    /// announce itself or withdraw.
+    /// Client for the local endpoint of HIVE CMS (TELBEZO.CMS.exe, whose process id gives the port). It
+    /// posts this application's details to announce itself or withdraw.
     /// </summary>
     public class HiveCmsService
     {
@@ -19,7 +19,7 @@ namespace TELBEZO.Hive.Cms.Acad
             _DesignApplication = designApplication ?? throw new System.ArgumentNullException(nameof(designApplication));
             // A zero or negative port leaves _HttpClient null, and any later register or
             // unregister call then fails.
-            var port = HiveCmsServiceHelper.ProcessToPortConverter(HiveCmsServiceHelper.FindUserProcessId("ArcGIS3D"));
+            var port = HiveCmsServiceHelper.ProcessToPortConverter(HiveCmsServiceHelper.FindUserProcessId("TELBEZO.CMS"));
             if (port > 0)
                 _HttpClient = new HttpClient() { BaseAddress = new System.Uri($"http://localhost:{port}") };
         }

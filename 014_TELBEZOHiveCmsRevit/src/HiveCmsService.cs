@@ -13,10 +13,10 @@ namespace TELBEZO.Hive.Cms.Revit
             _designApplication = designApplication
                 ?? throw new ArgumentNullException($"{nameof(designApplication)}");
 
-            // The port is worked out from the Revit process ID; a result of zero or less leaves
-            // the client null and switches the service off.
+            // The port is worked out from the process ID of HIVE CMS (TELBEZO.CMS.exe); a result of
+            // zero or less leaves the client null and switches the service off.
             var processId = HiveCmsServiceHelper
-                .ProcessToPortConverter(HiveCmsServiceHelper.FindUserProcessId(processName: "Revit"));
+                .ProcessToPortConverter(HiveCmsServiceHelper.FindUserProcessId(processName: "TELBEZO.CMS"));
 
             if (processId > 0)
             {

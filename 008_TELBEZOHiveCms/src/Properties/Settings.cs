@@ -25,6 +25,13 @@ namespace TELBEZO.Hive.Cms.Properties
         public string HIVE_CMS_SERVER_ADDRESS => (string)this[nameof(HIVE_CMS_SERVER_ADDRESS)];
 
         /// <summary>
+        /// The sign-in (accounts) server's base address; it points at this machine.
+        /// </summary>
+        [System.Configuration.ApplicationScopedSetting]
+        [System.Configuration.DefaultSettingValue("http://127.0.0.1:5316/")]
+        public string AUTHENTICATION_SERVER_ADDRESS => (string)this[nameof(AUTHENTICATION_SERVER_ADDRESS)];
+
+        /// <summary>
         /// The support centre's ticket address, to which the ticket's fields are appended as a query.
         /// </summary>
         [System.Configuration.ApplicationScopedSetting]
