@@ -29,10 +29,10 @@ namespace TELBEZO.Account.ActiveDirectory
             Tables.Add(tableCTCADGroup);
             Tables.Add(tableTELBEZOUser);
             Tables.Add(tableGroupUserLookup);
-            // Relations only, without foreign key constraints: a membership is removed by its own change
-            // flags (ADGroupsAndUsersDSDALFile.Save), not with its group or user.
-            relationCTCADGroup_GroupUserLookup = new DataRelation("CTCADGroup_GroupUserLookup", tableCTCADGroup.IDColumn, tableGroupUserLookup.GroupIDColumn, false);
-            relationTELBEZOUser_GroupUserLookup = new DataRelation("TELBEZOUser_GroupUserLookup", tableTELBEZOUser.IDColumn, tableGroupUserLookup.UserIDColumn, false);
+            // Relations with foreign key constraints, whose delete rule cascades: a membership is deleted
+            // with its group or user.
+            relationCTCADGroup_GroupUserLookup = new DataRelation("CTCADGroup_GroupUserLookup", tableCTCADGroup.IDColumn, tableGroupUserLookup.GroupIDColumn, true);
+            relationTELBEZOUser_GroupUserLookup = new DataRelation("TELBEZOUser_GroupUserLookup", tableTELBEZOUser.IDColumn, tableGroupUserLookup.UserIDColumn, true);
             Relations.Add(relationCTCADGroup_GroupUserLookup);
             Relations.Add(relationTELBEZOUser_GroupUserLookup);
         }

@@ -66,6 +66,12 @@ namespace TELBEZO.Account.ActiveDirectory
 
             foreach (ADGroupsAndUsersDS.GroupUserLookupRow groupUserLookup in adGroupsAndUsersDS.GroupUserLookup)
             {
+                // The memberships of a group deleted above were deleted with it.
+                if (groupUserLookup.RowState == System.Data.DataRowState.Deleted)
+                {
+                    continue;
+                }
+
                 if (groupUserLookup.ChangeStatesEnum.HasFlag(ChangeStates.DeletedFromAD) ||
                     groupUserLookup.ChangeStatesEnum.HasFlag(ChangeStates.DisabledInAD) ||
                     groupUserLookup.ChangeStatesEnum.HasFlag(ChangeStates.DeletedManually))

@@ -202,6 +202,43 @@ namespace Program.Tests.AdSync
         }
 
         [Fact]
+        public void Removing_a_new_group_or_user_or_unlinking_a_new_user_drops_its_memberships_and_the_next_refresh_succeeds()
+        {
+            var ds = new ADGroupsAndUsersDS();
+            var sales = Group(ds, "1100", "SalesTeam", "Sales Team");
+            var managers = ds.CTCADGroup.AddCTCADGroupRow(Guid.NewGuid(), (int)ChangeStates.Added, Corp + "-1101", Corp, "Managers", "Managers", "");
+            var ann = User(ds, "ann", Corp + "-1102", "alee");
+            var cid = User(ds, "cid", Corp + "-1104", "cpoe");
+            var eve = User(ds, "eve", Corp + "-1105", "eray");
+            var bob = User(ds, "bob", Corp + "-1103", "bking");
+            cid.ChangeStatesEnum = eve.ChangeStatesEnum = bob.ChangeStatesEnum = ChangeStates.Added;
+            ds.GroupUserLookup.AddGroupUserLookupRow(sales, ann, Unchanged);
+            ds.GroupUserLookup.AddGroupUserLookupRow(sales, eve, Unchanged);
+            ds.GroupUserLookup.AddGroupUserLookupRow(sales, bob, Unchanged);
+            ds.GroupUserLookup.AddGroupUserLookupRow(managers, ann, Unchanged);
+            ds.GroupUserLookup.AddGroupUserLookupRow(managers, cid, Unchanged);
+            using (var form = new Form())
+            using (var dialogs = new Dialogs(DialogResult.Yes))
+            {
+                var control = Control(form, ds);
+                form.Show(); // the lists' selection needs their window
+                control.lvSelectedGroups.Items.Cast<ListViewItem>().Single(i => i.Tag == managers).Selected = true;
+                Call(control, "btnRemoveGroup_Click", null, EventArgs.Empty);
+                control.lvUsersLinkedToAD.Items.Cast<ListViewItem>().Single(i => i.Text == "eve").Selected = true;
+                Call(control, "btnRemoveUser_Click", null, EventArgs.Empty);
+                control.lvUsersLinkedToAD.Items.Cast<ListViewItem>().Single(i => i.Text == "bob").Selected = true;
+                Call(control, "btnUnlinkUser_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { "ann" }, Texts(control.lvUsersLinkedToAD));
+                Assert.Equal(new[] { Join(sales.ID, ann.ID) }, ds.GroupUserLookup.Select(l => Join(l.GroupID, l.UserID)));
+
+                Assert.Equal(0, control.UpdateFromActiveDirectory(false).GetEventCount(SeverityLevel.Error));
+                Assert.Equal(3, dialogs.Shown.Count); // the three confirmations
+            }
+
+            Assert.Equal(new[] { "Sales Team ann Unchanged", "Sales Team bob Added", "Sales Team dana Added" }, Members(ds));
+        }
+
+        [Fact]
         public void A_groups_members_are_listed_with_those_of_nested_groups_in_any_domain()
         {
             var ds = new ADGroupsAndUsersDS();
