@@ -69,8 +69,11 @@ namespace Program.Tests.AdSync
             public void Run(string[] args) =>
                 AppDomain.CurrentDomain.ExecuteAssembly(typeof(TELBEZOAccountsLink).Assembly.Location, args);
 
-            public string Publish(string snapshotXml)
+            public string Publish(string snapshotXml, string dataFolder)
             {
+                // The kept snapshot goes to the test's folder, not to the program's data folder under /usr/share.
+                Common.DataFolderPath = dataFolder;
+                Common.ConfigFilePath = Path.Combine(dataFolder, "snapshot.xml");
                 Common.GetAuthenticationTools().SignInAsync(AuthenticationMethod.TELBEZOAccounts).Wait();
                 var ds = new ADGroupsAndUsersDS();
                 ds.ReadXml(new StringReader(snapshotXml));
@@ -155,7 +158,7 @@ namespace Program.Tests.AdSync
             ds.WriteXml(writer);
 
             var program = InDomain();
-            string publishLog = program.Publish(writer.ToString());
+            string publishLog = program.Publish(writer.ToString(), Path.Combine(folder, "Data"));
             Assert.True(publishLog == "", publishLog);
 
             lock (server.Lock)
