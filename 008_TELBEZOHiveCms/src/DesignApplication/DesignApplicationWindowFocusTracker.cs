@@ -62,9 +62,9 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 				{
 					if (mainWindowVisibility.Equals(Visibility.Visible))
 					{
-						// A visible window is hidden whenever another process owns the foreground
-						// window, including this library's own process.
-						if (windowProcessId != process.Id)
+						// A visible window is hidden whenever a process other than the design
+						// application or this program itself owns the foreground window.
+						if (windowProcessId != process.Id && windowProcessId != Process.GetCurrentProcess().Id)
 						{
 							Application.Current.Dispatcher.Invoke(() =>
 							{
