@@ -11,5 +11,8 @@ namespace TELBEZO.Hive.Cms.Shared.Models
 
         /// <summary>Whether AutoCAD commands run for the user are logged (only with analytics collection on).</summary>
         public bool LogRunAutoCADCommands { get; set; }
+
+        /// <summary>Whether the user logs in for the first time (the welcome is then shown and the flag cleared).</summary>
+        public bool IsFirstLogin { get; set; }
     }
 }

@@ -39,8 +39,6 @@ namespace Program.Tests.Cms
         private readonly EventHub _eventHub = new EventHub();
         private readonly List<string> _calls = new List<string>();
         private readonly List<Exception> _handled = new List<Exception>();
-        private readonly ActiveUser _appUser = new ActiveUser(Guid.NewGuid(), "me@example.com", "Me", true, false, null, null, new UserPermissions());
-        private readonly UserSettings _userSettings = new UserSettings { LogRunAutoCADCommands = true };
         private ActiveUser _started;
         private object _activeView;
         private bool _updateAvailable;
@@ -53,7 +51,7 @@ namespace Program.Tests.Cms
             _auth.SignInAsync(TELBEZO.Authentication.Enumerations.AuthenticationMethod.TELBEZOAccounts).GetAwaiter().GetResult();
             var savedSearches = new SavedSearchClient(_http, _auth);
             _client = new HiveCmsClient(null, null, null, null, new OrganizationClient(_http, _auth), savedSearches, null,
-                new SessionClient(_http, _auth), null, null, null, null, null, null, null, null, null);
+                new SessionClient(_http, _auth), null, new UserClient(_http, _auth), null, null, null, null, null, null, null);
             _savedSearchCache = new SavedSearchCache(savedSearches, Fake<IExceptionHandler>.Create(c => null));
             _cms.Reply("{}");
             _cms.Requests.Clear();
@@ -76,13 +74,13 @@ namespace Program.Tests.Cms
 
         private bool Called(string call) { lock (_calls) return _calls.Contains(call); }
 
-        /// <summary>The application state: the user it holds (settings, permissions), the event hub, the search bar.</summary>
+        /// <summary>The application state: the user it holds (none until a session starts), the event hub, the search bar.</summary>
         private IApplicationState App() => Recorder<IApplicationState>(c =>
         {
             switch (c.MethodName)
             {
-                case "get_ActiveUser": return _started ?? _appUser;
-                case "get_UserSettings": return _userSettings;
+                case "get_ActiveUser": return _started;
+                case "get_UserSettings": return _started?.Settings;
                 case "get_EventHub": return _eventHub;
                 case "get_Name": return "HIVE CMS v1.0 (test)";
                 case "get_SearchBarViewModel": return Fake<ISearchBarViewModel>.Create(s => s.MethodName == "get_Query" ? "wall" : null);
@@ -137,6 +135,7 @@ namespace Program.Tests.Cms
             var user = _auth.LoggedInUser;
             var vm = Main();
             vm.IsBusy = true;
+            _cms.Reply("{\"IsCmsAdmin\":true,\"Permissions\":{\"Granted\":[\"Libraries\"]},\"Settings\":{\"LogRunAutoCADCommands\":true}}");
 
             await vm.InitializeViewModelAsync();
 
@@ -147,14 +146,15 @@ namespace Program.Tests.Cms
                 "GET /cms/api/v3/organization/" + organization + "/settings",
                 "GET /cms/api/v3/organization/" + organization + "/contentprocessor/settings",
             }, Paths);
-            // The application state holds the signed-in user with the organisation's settings, and keeps the user's
-            // settings and rights.
+            // The application state holds the signed-in user with the organisation's settings, and the user's
+            // settings and rights that the server gave with the session.
             Assert.Equal(user.Id, _started.Id);
             Assert.Equal(user.Email, _started.Email);
             Assert.Equal(user.OrganizationId, _started.Organization.Id);
             Assert.NotNull(_started.Organization.Settings);
             Assert.NotNull(_started.Organization.ContentProcessorSettings);
-            Assert.Same(_userSettings, _started.Settings);
+            Assert.True(_started.Settings.LogRunAutoCADCommands);
+            Assert.Equal(new[] { "Libraries" }, _started.Permissions.Granted);
             Assert.True(_started.IsCmsAdmin);
             Assert.Equal("HIVE CMS v1.0 (test)", vm.Title);
             Assert.True(Called("IHomeViewModel.InitializeViewModelAsync"));
@@ -182,6 +182,27 @@ namespace Program.Tests.Cms
             Assert.False(Called("IHomeViewModel.InitializeViewModelAsync"));
             Assert.False(Called("IDesignApplicationMonitor.Start"));
             Assert.False(Called("IAppUpdater.IsUpdateAvailableAsync"));
+        }
+
+        [Fact]
+        public async Task The_first_login_clears_and_saves_the_first_login_flag_after_the_welcome_and_a_later_login_saves_nothing()
+        {
+            // The welcome itself (DialogPresenter.ShowDialog) cannot be shown under Mono: no dialog presenter can be
+            // made here (IDialogPresenter names WPF's Window).
+            var vm = Main();
+            _cms.Reply("{\"Settings\":{\"IsFirstLogin\":true}}");
+
+            await vm.InitializeViewModelAsync();
+
+            Assert.Equal("POST /cms/api/v3/user/SaveSettings", Paths.Last());
+            var saved = Newtonsoft.Json.Linq.JObject.Parse((string)Newtonsoft.Json.Linq.JObject.Parse(_cms.Requests.Last().Body)["UserSettingsJson"]);
+            Assert.False((bool)saved["IsFirstLogin"]);
+
+            _cms.Requests.Clear();
+            _cms.Reply("{\"Settings\":{\"IsFirstLogin\":false}}");
+            await vm.InitializeViewModelAsync();
+
+            Assert.DoesNotContain("POST /cms/api/v3/user/SaveSettings", Paths);
         }
 
         #endregion

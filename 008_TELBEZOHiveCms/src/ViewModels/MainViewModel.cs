@@ -20,7 +20,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// Issue 17, slice Main: the first-commit code mixed in another product's back end (ApiClientManager,
     /// HiveConfiguration, AppModel/ApplicationModel, MessageHelper, analytics, LessonClient, VaultSettings,
     /// SearchResult_New, the Login window, TelbezoRunTimeWaitingDialog, DataLoggerManager, registry keys, Revit/AutoCAD
-    /// category set-up, the welcome dialog). Each step is joined to this program's own client or service where one
+    /// category set-up). Each step is joined to this program's own client or service where one
     /// does that work (IHiveCmsClient, IApplicationState, IAuthenticationTools, the design-application manager and
     /// monitors, the saved-search cache, the event hub, DialogPresenter); the steps no service of this program does
     /// are left out with a note where they stood. The search-content and add-content tabs (ISearchContentViewModel,
@@ -393,27 +393,33 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 throw new AccessTokenException();
             }
 
-            await Client.Sessions.StartAsync();
+            var session = await Client.Sessions.StartAsync();
 
             // The signed-in user's organisation settings (and its content processor settings) are read from the
             // server and kept in the application state with the user.
             var organizationSettings = await Client.GetOrganizationSettingsAsync(user.OrganizationId);
             var contentProcessorSettings = await Client.GetContentProcessorSettingsAsync();
 
-            // The user's settings and permissions are those the application state holds for the user (this
-            // program's clients have no route that reads them).
-            var current = App.ActiveUser;
-            var activeUser = new ActiveUser(user.Id, user.Email, user.DisplayName, current?.IsCmsAdmin ?? false, current?.IsLibraryManager ?? false,
+            // The user's settings, permissions and roles are those the server gives with the session.
+            var activeUser = new ActiveUser(user.Id, user.Email, user.DisplayName, session.IsCmsAdmin, session.IsLibraryManager,
                 new ActiveOrganization(user.OrganizationId, user.OrganizationName, organizationSettings, contentProcessorSettings),
-                App.UserSettings, current?.Permissions);
+                session.Settings, session.Permissions);
 
             App.StartSession(App.Settings, activeUser, App.Uris);
 
             _appVersion = $"v{App.Version}";
             Title = App.Name;
 
-            // (Another product's data logger, registry key, analytics start event, Revit/AutoCAD category set-up
-            // and first-login welcome dialog: left out.)
+            // (Another product's data logger, registry key, analytics start event and Revit/AutoCAD category
+            // set-up: left out.)
+
+            // The flag is cleared and saved only after the welcome dialog returns, so it shows again if the save fails.
+            if (activeUser.Settings?.IsFirstLogin == true)
+            {
+                DialogPresenter?.ShowDialog(WithServices(new WelcomeViewModel(WithServices(new ContentProcessorSettingsViewModel(Client.Organizations)))), Window);
+                activeUser.Settings.IsFirstLogin = false;
+                await Client.Users.SaveSettingsAsync(activeUser.Settings);
+            }
         }
 
         #endregion
