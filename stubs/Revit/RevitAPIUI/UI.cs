@@ -85,9 +85,10 @@ namespace Autodesk.Revit.UI
         }
 
         /// <summary>
-        /// Runs every raised event once, in the order raised (the host calls this before raising Idling).
+        /// Runs every raised event once, in the order raised (the host calls this before raising Idling); a handler
+        /// that throws is reported and the others go on.
         /// </summary>
-        internal static void RunRaised(UIApplication application)
+        internal static void RunRaised(UIApplication application, Action<string> report)
         {
             ExternalEvent[] raised;
             lock (Raised)
@@ -97,7 +98,14 @@ namespace Autodesk.Revit.UI
             }
             foreach (var externalEvent in raised)
             {
-                externalEvent._handler.Execute(application);
+                try
+                {
+                    externalEvent._handler.Execute(application);
+                }
+                catch (Exception e)
+                {
+                    report("external event " + externalEvent._handler.GetName() + " failed: " + e.Message);
+                }
             }
         }
     }

@@ -114,7 +114,7 @@ namespace RevitHost
         /// </summary>
         public void Idle()
         {
-            ExternalEvent.RunRaised(UIApplication);
+            ExternalEvent.RunRaised(UIApplication, Log.WriteLine);
             UIApplication.RaiseIdling();
             foreach (var type in UIApplication.PlacementRequests) { Log.WriteLine("place an instance of " + type.Name); }
             foreach (var command in UIApplication.PostedCommands) { Log.WriteLine("run command " + command.Id); }
