@@ -25,7 +25,7 @@ namespace Program.Tests.CmsRevit
         /// A project: a drafting view with a line placed on a sheet, a schedule, text, dimension and filled region types,
         /// a fill pattern, a line style and a material.
         /// </summary>
-        private string Project(string name, string attributes = "") => _cms.Saved(name,
+        private string Project(string name, string attributes = "", string elements = "") => _cms.Saved(name,
             "<RevitDocument" + attributes + ">" +
             "<Element id=\"5\" class=\"ViewDrafting\" name=\"Detail A\" category=\"OST_Views\"><Parameter name=\"Scale\" storage=\"Integer\">10</Parameter></Element>" +
             "<Element id=\"6\" class=\"DetailLine\" name=\"Detail Line\" category=\"OST_Lines\" view=\"5\"><Parameter name=\"Start\" storage=\"String\">0,0,0</Parameter><Parameter name=\"End\" storage=\"String\">2,0,0</Parameter></Element>" +
@@ -36,7 +36,7 @@ namespace Program.Tests.CmsRevit
             "<Element id=\"12\" class=\"DimensionType\" name=\"Radius 3mm\"><Parameter name=\"FamilyName\" storage=\"String\">Radial Dimension Style</Parameter></Element>" +
             "<Element id=\"13\" class=\"FillPatternElement\" name=\"Diagonal\" />" +
             "<Element id=\"14\" class=\"GraphicsStyle\" name=\"Thin Lines\" category=\"OST_Lines\" />" +
-            "<Element id=\"30\" class=\"Material\" name=\"Concrete\" category=\"OST_Materials\" />" +
+            "<Element id=\"30\" class=\"Material\" name=\"Concrete\" category=\"OST_Materials\" />" + elements +
             "</RevitDocument>");
 
         [Fact]
@@ -210,12 +210,12 @@ namespace Program.Tests.CmsRevit
 
         /// <summary>
         /// The target holds a viewport type of the same name as the source's: the copy goes on silently with it, leaving
-        /// no warning behind.
+        /// no warning behind. The text note on the sheet comes with its type, which the target lacks.
         /// </summary>
         [Fact]
         public void A_sheet_is_copied_from_another_project_with_its_drafting_view()
         {
-            string source = Project("Source.rvt");
+            string source = Project("Source.rvt", elements: "<Element id=\"20\" class=\"TextNote\" name=\"Note\" category=\"-2000300\" view=\"7\" type=\"11\" />");
             _cms.Run("open " + _cms.Saved("Empty.rvt", "<RevitDocument><Element id=\"3\" class=\"ElementType\" name=\"Title w Line\" category=\"OST_Viewports\"><Parameter name=\"VIEWPORT_ATTR_LABEL_TAG\" storage=\"ElementId\">-1</Parameter></Element></RevitDocument>"));
             var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
             var result = _cms.Post("api/revit/projects/elements/load", new { ElementId = 7, ElementName = "Plans", SourceProjectFilePath = source });
@@ -225,6 +225,8 @@ namespace Program.Tests.CmsRevit
             Assert.Equal("Detail A", target.GetElement(viewport.ViewId).Name);
             Assert.Single(new Autodesk.Revit.DB.FilteredElementCollector(target, viewport.ViewId).OfClass(typeof(Autodesk.Revit.DB.DetailLine)));
             Assert.Equal(3, viewport.GetTypeId().IntegerValue);
+            var note = (Autodesk.Revit.DB.TextNote)new Autodesk.Revit.DB.FilteredElementCollector(target, sheet.Id).OfClass(typeof(Autodesk.Revit.DB.TextNote)).Single();
+            Assert.Equal("3mm Arial", note.TextNoteType?.Name);
             Assert.Empty(target.GetWarnings());
             Assert.Contains((int)sheet.Id.IntegerValue, result["OpenViewIds"].Select(i => (int)i));
             Assert.Single(_cms.Host.UIApplication.Application.Documents);
