@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -74,6 +75,8 @@ namespace Program.Tests.CmsRevit
         public void CloseAll()
         {
             while (Host.UIApplication.ActiveUIDocument != null) { Run("close"); }
+            // Documents opened without a view (the add-in's preview projects) never become the active one.
+            foreach (var document in Host.UIApplication.Application.Documents.ToList()) { document.Close(false); }
         }
 
         /// <summary>
