@@ -114,7 +114,7 @@ namespace RevitHost
         /// </summary>
         public void Idle()
         {
-            ExternalEvent.RunRaised(UIApplication);
+            ExternalEvent.RunRaised(UIApplication, Log.WriteLine);
             UIApplication.RaiseIdling();
             foreach (var type in UIApplication.PlacementRequests) { Log.WriteLine("place an instance of " + type.Name); }
             foreach (var command in UIApplication.PostedCommands) { Log.WriteLine("run command " + command.Id); }
@@ -147,7 +147,7 @@ namespace RevitHost
                     return true;
                 case "close":
                     active?.Close(false);
-                    UIApplication.Activate(UIApplication.Application.Documents.LastOrDefault());
+                    UIApplication.Activate(UIApplication.Application.Documents.LastOrDefault(d => UIApplication.OpenViews.TryGetValue(d, out var views) && views.Any()));
                     Log.WriteLine(active == null ? "no document is open" : "closed " + active.PathName);
                     return true;
                 case "sync":
