@@ -381,7 +381,7 @@ namespace TELBEZO.Hive.Cms.Acad
                             // prompt for rotation and scale. Cancelling returns null without
                             // committing, so disposing the transaction rolls back the new
                             // reference and any definition added in this transaction.
-                            using (var myEntJig = new MyBlockInsertJig(br, insertionData.ScaleFactor, forcePointSelectForRotation, promptForScale))
+                            using (var myEntJig = new MyBlockInsertJig(br, insertionData.ScaleFactor, forcePointSelectForRotation, promptForScale, unitConversionFactor))
                             {
                                 if (!myEntJig.DragMe())
                                 {

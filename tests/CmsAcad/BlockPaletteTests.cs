@@ -66,11 +66,17 @@ namespace Program.Tests.CmsAcad
             using (var acad = new AcadProcess())
             {
                 string valves = MakeValves(acad.Folder);
-                string plan = NewDrawing(acad);
-                var request = new { BlockName = "Valve", BlockFilePath = valves, BlockInsertInstructions = new { ScaleFactor = 2, Rotation = 90 } };
+                // An inch block in a drawing in metres, its scale typed at the prompt.
+                string plan = Path.Combine(acad.Folder, "Plan.dwg");
+                using (var db = new Database(true, true)) { db.Insunits = UnitsValue.Meters; db.SaveAs(plan, DwgVersion.Current); }
+                acad.Type("open " + plan);
+                acad.WaitForOutput("opened ");
+                var request = new { BlockName = "Valve", BlockFilePath = valves, BlockInsertInstructions = new { ScaleFactor = 2, Rotation = 90, PromptForScale = 1, InsertUnits = (int)UnitsValue.Inches } };
                 var insert = Task.Run(() => acad.Post("api/acad/documents/blocks/load", request));
                 acad.WaitForOutput("Block insertion point");
                 acad.Type("10,20");
+                acad.WaitForOutput("scale insertion block");
+                acad.Type("2");
                 var result = insert.Result;
                 Assert.False((bool)result["IsAnnotative"]);
                 acad.Type("saveas " + plan);
@@ -82,7 +88,7 @@ namespace Program.Tests.CmsAcad
                     var reference = (BlockReference)id.GetObject(OpenMode.ForRead);
                     Assert.Equal("Valve", reference.Name);
                     Assert.Equal(new Point3d(10, 20, 0), reference.Position);
-                    Assert.Equal(2.0, reference.ScaleFactors.X);
+                    Assert.Equal(0.0508, reference.ScaleFactors.X, 9);
                     Assert.Equal(Math.PI / 2, reference.Rotation, 6);
                     Assert.Equal(1, reference.AttributeCollection.Count);
                 }

@@ -24,6 +24,7 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
         private double _rotationAngle;
         private AcGe.Point3d _mousePosition;
         private double _scale;
+        private double _unitConversion;
         private int _steps;
         private bool _scaleStep;
         private bool _rotateStep;
@@ -41,7 +42,8 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
             BlockReference ent,
             double sf,
             bool rotate,
-            bool scale
+            bool scale,
+            double unitConversion
         ) : base(ent)
         {
             _count = 1;
@@ -64,6 +66,7 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
             // The supplied scale factor holds only when the scale step is off; with the scale step
             // on it restarts at 1.0 for the user to drag.
             _scale = sf;
+            _unitConversion = unitConversion;
 
             if (scale)
             {
@@ -171,13 +174,13 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
 
         /// <summary>
         /// Applies the sampled input to the BlockReference: the point, and the scale and angle of the steps that
-        /// ask for them.
+        /// ask for them (the scale given times the unit conversion of the insertion).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool Update()
         {
             Entity.Position = _mousePosition.TransformBy(UCS);
-            if (_scaleStep) { Entity.ScaleFactors = new Scale3d(_scale); }
+            if (_scaleStep) { Entity.ScaleFactors = new Scale3d(_scale * _unitConversion); }
             if (_rotateStep) { Entity.Rotation = _angleRotation; }
             return true;
         }
