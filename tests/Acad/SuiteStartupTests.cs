@@ -50,6 +50,20 @@ namespace Program.Tests.Acad
             Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
         }
 
+        /// <summary>
+        /// An AutoCAD add-in whose Initialize and command "PackCommand" write to a file beside it.
+        /// </summary>
+        private static void CompilePack(string dllPath)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(dllPath));
+            var parameters = new CompilerParameters(new[] { typeof(Autodesk.AutoCAD.Runtime.IExtensionApplication).Assembly.Location }, dllPath);
+            string write = "System.IO.File.AppendAllText(@\"" + dllPath + ".log\", ";
+            string source = "public class Pack : Autodesk.AutoCAD.Runtime.IExtensionApplication { public void Initialize() { " + write + "\"Initialize \"); }" +
+                " public void Terminate() { } [Autodesk.AutoCAD.Runtime.CommandMethod(\"PackCommand\")] public void Run() { " + write + "\"PackCommand\"); } }";
+            var results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, source);
+            Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
+        }
+
         private static string WaitFor(string path)
         {
             for (int i = 0; i < 100 && !File.Exists(path); i++) { Thread.Sleep(100); }
@@ -61,7 +75,7 @@ namespace Program.Tests.Acad
         {
             string packs = Path.Combine(TelbezoFolder, "PackDLLs");
             string pack = "Pack" + Guid.NewGuid().ToString("N"), year = "Year" + Guid.NewGuid().ToString("N");
-            AddInFolders.Compile(Path.Combine(packs, "Tools", pack + ".dll"));
+            CompilePack(Path.Combine(packs, "Tools", pack + ".dll"));
             AddInFolders.Compile(Path.Combine(packs, "YEAR_2021", year + ".dll"));
             Directory.CreateDirectory(packs);
             File.WriteAllText(Path.Combine(packs, "Broken.dll"), "not an assembly");
@@ -71,6 +85,8 @@ namespace Program.Tests.Acad
             LoadAddIn();
 
             Assert.True(AddInFolders.IsLoaded(pack));
+            _host.Execute("PackCommand");
+            Assert.Equal("Initialize PackCommand", File.ReadAllText(Path.Combine(packs, "Tools", pack + ".dll.log")));
             Assert.True(AddInFolders.IsLoaded(year));
             Assert.Contains("Couldn't load DLLs root folder", File.ReadAllText(log));
             Assert.Contains(Path.Combine(packs, "Broken.dll"), File.ReadAllText(log).Replace('\\', '/'));

@@ -1,6 +1,8 @@
+using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Program.Tests.CmsAcad
@@ -45,7 +47,7 @@ namespace Program.Tests.CmsAcad
         }
 
         /// <summary>
-        /// The core file and the LISP routine reach the command line; trusted paths, a drawing template and a sheet
+        /// The core files (a drawing, a .NET add-in) and the LISP routine reach the command line; trusted paths, a drawing template and a sheet
         /// set's description go through AutoCAD's settings and files.
         /// </summary>
         [Fact]
@@ -60,6 +62,12 @@ namespace Program.Tests.CmsAcad
                 acad.WaitForOutput("saved " + template);
                 acad.Post("api/acad/core/load", new { FilePath = drawing, CommandString = "_open" });
                 acad.WaitForOutput("opened " + drawing);
+                string addIn = Path.Combine(acad.Folder, "Tool.dll");
+                var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(new CompilerParameters(new[] { typeof(Autodesk.AutoCAD.Runtime.IExtensionApplication).Assembly.Location }, addIn),
+                    "public class Tool : Autodesk.AutoCAD.Runtime.IExtensionApplication { public void Initialize() { } public void Terminate() { } }");
+                Assert.False(compiled.Errors.HasErrors);
+                acad.Post("api/acad/core/load", new { FilePath = addIn, CommandString = "_NETLOAD" });
+                acad.WaitForOutput("Initialize Tool: done");
                 File.WriteAllText(Path.Combine(acad.Folder, "tools.lsp"), "(defun c:tools () (princ))");
                 acad.Post("api/acad/core/loadlisproutine", new { FilePath = Path.Combine(acad.Folder, "tools.lsp"), CommandString = "(load", FunctionName = "tools" });
                 acad.WaitForOutput("Unknown command \"TOOLS\".");

@@ -19,7 +19,21 @@ namespace AcadHost
         private readonly List<IExtensionApplication> _addIns = new List<IExtensionApplication>();
         private readonly Dictionary<string, MethodInfo> _commands = new Dictionary<string, MethodInfo>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<Type, object> _commandObjects = new Dictionary<Type, object>();
+        private readonly HashSet<Assembly> _loaded = new HashSet<Assembly>();
         private TextWriter _log = TextWriter.Null;
+
+        /// <summary>
+        /// As in AutoCAD, an add-in that is loaded into the process later (by another add-in) is loaded as NETLOAD does.
+        /// </summary>
+        public Host()
+        {
+            AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
+        }
+
+        private void OnAssemblyLoad(object sender, AssemblyLoadEventArgs e)
+        {
+            if (e.LoadedAssembly.GetReferencedAssemblies().Any(a => a.Name == typeof(IExtensionApplication).Assembly.GetName().Name)) { Load(e.LoadedAssembly); }
+        }
 
         /// <summary>
         /// Where the session's output goes: the command line, messages and the host's own notes.
@@ -43,9 +57,11 @@ namespace AcadHost
         /// Loads an add-in dll as NETLOAD does: its commands are registered and Initialize is called on each of its
         /// IExtensionApplication classes (one that throws is reported, and the others go on).
         /// </summary>
-        public void Load(string path)
+        public void Load(string path) => Load(Assembly.LoadFrom(Path.GetFullPath(path)));
+
+        private void Load(Assembly assembly)
         {
-            var assembly = Assembly.LoadFrom(Path.GetFullPath(path));
+            if (!_loaded.Add(assembly)) { return; }
             Type[] types;
             try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
             foreach (var method in types.SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)))
@@ -89,8 +105,9 @@ namespace AcadHost
         }
 
         /// <summary>
-        /// Runs one typed line: new [template], open &lt;file&gt;, save, saveas &lt;file&gt;, close, quit, or a command of
-        /// a loaded add-in (a command name may have AutoCAD's '_' and '.' prefixes). Returns false on quit.
+        /// Runs one typed line: new [template], open &lt;file&gt;, save, saveas &lt;file&gt;, close, netload [dll] (without
+        /// the dll, the next line answers its prompt), quit, or a command of a loaded add-in (a command name may have
+        /// AutoCAD's '_' and '.' prefixes). Returns false on quit.
         /// </summary>
         public bool Execute(string line)
         {
@@ -123,6 +140,10 @@ namespace AcadHost
                     documents.Close(active);
                     Log.WriteLine("closed " + active.Name);
                     return true;
+                case "netload":
+                    if (argument == null) { Log.Write("\nAssembly file name: "); argument = ReadAnswer?.Invoke()?.Trim().Trim('"'); }
+                    if (!string.IsNullOrEmpty(argument)) { Load(argument); }
+                    return true;
                 case "quit":
                     Shutdown();
                     return false;
@@ -153,6 +174,7 @@ namespace AcadHost
         /// </summary>
         public void Shutdown()
         {
+            AppDomain.CurrentDomain.AssemblyLoad -= OnAssemblyLoad;
             AcadApplication.RaiseBeginQuit();
             foreach (Document document in AcadApplication.DocumentManager)
             {
