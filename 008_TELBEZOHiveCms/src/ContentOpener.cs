@@ -185,13 +185,13 @@ namespace TELBEZO.Hive.Cms
                     return null;
                 }
 
-                // The file picked by version can be missing locally. In that case the provider is
-                // asked to fetch the content, and the load stops only if the provider's path still
-                // does not exist afterwards. The load itself always uses the version-matched path.
+                // The file picked by version can be missing locally. In that case the provider
+                // fetches that file (setting its path), and the load stops only if the fetched path
+                // does not exist. The load itself always uses the version-matched path.
                 if (File.Exists(contentFile.AbsolutePath) == false)
                 {
                     //Download the appropriate content file
-                    var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
+                    var contentActualPath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                     if (File.Exists(contentActualPath) == false)
                     {
                         MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
@@ -377,7 +377,7 @@ namespace TELBEZO.Hive.Cms
                 if (File.Exists(contentFile.AbsolutePath) == false)
                 {
                         //Download the appropriate content file
-                        var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
+                        var contentActualPath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
@@ -423,7 +423,7 @@ namespace TELBEZO.Hive.Cms
                 if (File.Exists(contentFile.AbsolutePath) == false)
                 {
                         //Download the appropriate content file
-                        var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
+                        var contentActualPath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
@@ -490,7 +490,7 @@ namespace TELBEZO.Hive.Cms
                 if (File.Exists(contentFile.AbsolutePath) == false)
                 {
                         //Download the appropriate content file
-                        var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
+                        var contentActualPath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
@@ -533,7 +533,7 @@ namespace TELBEZO.Hive.Cms
                 if (File.Exists(contentFile.AbsolutePath) == false)
                 {
                         //Download the appropriate content file
-                        var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
+                        var contentActualPath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                         if (File.Exists(contentActualPath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
@@ -633,8 +633,8 @@ namespace TELBEZO.Hive.Cms
                 if (File.Exists(revitElementFilePath) == false)
                 {
                         //Download the appropriate content file
-                        var contentActualPath = await _contentFileProvider.GetContentAbsolutePathAsync(content);
-                        if (File.Exists(contentActualPath) == false)
+                        revitElementFilePath = await _contentFileProvider.GetContentFilePathAsync(contentFile);
+                        if (File.Exists(revitElementFilePath) == false)
                         {
                             MessageDistributor.Publish(new NotificationMessage("Error Opening Content", "Unable to Open Content",
                                 content.ReportingFullName + "Unable to download the chosen file for design.", "", DialogResult.OK));

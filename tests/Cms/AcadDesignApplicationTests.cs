@@ -65,11 +65,14 @@ namespace Program.Tests.Cms
             {
                 string name = "Valve" + Guid.NewGuid().ToString("N"), valves = MakeBlockDrawing(acad.Folder, name);
                 NewDrawing(acad);
+                // AutoCAD 2020 takes the content's 2018 file, listed after its 2016 file.
                 var content = NewContent(ContentType.Block, name + ".dwg");
+                content.ContentFiles.Insert(0, new ContentFile { FileId = Guid.NewGuid(), FileName = name + "-2016.dwg", ProductVersion = 2016, Version = 1 });
                 _cms.Reply(File.ReadAllText(valves), 200, "application/octet-stream");
 
                 var open = Open(content, Proxy(acad));
                 acad.WaitForOutput("Block insertion point");
+                Assert.Equal("GET /cms/api/v3/content/file/" + content.ContentFiles[1].FileId, _cms.Last.Method + " " + _cms.Last.PathAndQuery);
                 acad.Type("10,20");
                 var opened = await open;
 
