@@ -535,6 +535,32 @@ namespace Program.Tests.Cms
         }
 
         [Fact]
+        public async Task Dragging_a_content_gives_the_local_files_the_file_provider_fetches_for_it()
+        {
+            var vm = Screen();
+            Guid drawing = Guid.NewGuid(), sheet = Guid.NewGuid();
+            string drawingName = "Door" + Guid.NewGuid().ToString("N") + ".dwg", sheetName = "Door" + Guid.NewGuid().ToString("N") + ".pdf";
+            _cms.Reply("{\"Contents\":[{\"Id\":\"" + _door + "\",\"Name\":\"Steel door\",\"ContentFiles\":[{\"FileId\":\"" + drawing + "\",\"FileName\":\"" + drawingName + "\"},"
+                + "{\"FileId\":\"" + sheet + "\",\"FileName\":\"" + sheetName + "\"}]}]}");
+            _onSearch(null, "door");
+            await Until(() => vm.CurrentSearchTask != null && vm.CurrentSearchTask.IsCompleted);
+            _cms.Requests.Clear();
+            _cms.Reply("file bytes", 200, "application/octet-stream");
+            string drawingPath = Path.Combine(Path.GetTempPath(), drawingName), sheetPath = Path.Combine(Path.GetTempPath(), sheetName);
+            try
+            {
+                Assert.Equal(new[] { drawingPath, sheetPath }, await vm.GetContentActualPath(vm.ContentItems[0].Data));
+                Assert.Equal(new[] { "GET /cms/api/v3/content/file/" + drawing, "GET /cms/api/v3/content/file/" + sheet }, Sent());
+                Assert.Equal("file bytes", File.ReadAllText(sheetPath));
+            }
+            finally
+            {
+                File.Delete(drawingPath);
+                File.Delete(sheetPath);
+            }
+        }
+
+        [Fact]
         public async Task Revert_gives_the_chosen_content_its_original_preview_image_and_searches_again()
         {
             var vm = await Searched();

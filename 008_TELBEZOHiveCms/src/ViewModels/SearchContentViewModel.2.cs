@@ -566,14 +566,14 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// <returns>Task&lt;List&lt;System.String&gt;&gt;.</returns>
         public async Task<List<string>> GetContentActualPath(Content content)
         {
-            // The local path of each version of the content's files, each path once (the content opener resolves them;
-            // the other product built them from its sync objects).
+            // The local path of each of the content's files, fetched by the content file provider, each path once
+            // (the other product built them from its sync objects).
             var fullPaths = new List<string>();
             if (content?.ContentFiles == null)
                 return fullPaths;
 
-            foreach (var version in content.ContentFiles.Select(contentFile => contentFile.Version).Distinct()) {
-                var path = await _contentOpener.GetContentActualPathAsync(content, version);
+            foreach (var contentFile in content.ContentFiles.Where(contentFile => contentFile != null)) {
+                var path = await _contentFileProvider.GetContentFilePathAsync(contentFile);
                 if (!string.IsNullOrEmpty(path) && !fullPaths.Contains(path))
                     fullPaths.Add(path);
             }
