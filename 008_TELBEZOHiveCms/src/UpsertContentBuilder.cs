@@ -56,8 +56,8 @@ namespace TELBEZO.Hive.Cms
         public IUpsertContentBuilder WithIncrementRevision(bool incrementRevision) { _incrementRevision = incrementRevision; return this; }
 
         /// <summary>
-        /// Builds the content's properties (and bytes) from its file and sends them to the CMS
-        /// server. A server that returns nothing gives NoResponse; a failure, UnexpectedFailure.
+        /// Builds the content's properties (its file's, then its own) and bytes from its file and
+        /// sends them to the CMS server. A server that returns nothing gives NoResponse; a failure, UnexpectedFailure.
         /// </summary>
         public async System.Threading.Tasks.Task<UpsertContentBuilderResult> WithUpsertAsync(
             Guid organizationId,
@@ -79,7 +79,7 @@ namespace TELBEZO.Hive.Cms
                     TagIds = tagIds?.ToList() ?? new List<Guid>(),
                     RevisionNote = revisionNote,
                     Name = _content.Name,
-                    Properties = upsertContent.Properties,
+                    Properties = upsertContent.Properties.Concat(_content.ContentProperties ?? new ContentProperty[0]).ToList(),
                     // The file's bytes and the preview go as the request's stream parts.
                     File = upsertContent.Content == null ? null : new UploadFile(System.IO.Path.GetFileName(_content.FilePath), new System.IO.MemoryStream(upsertContent.Content)),
                     Thumbnail = _uploadPreview && _content.PreviewImageBytes != null ? new UploadFile("preview.png", new System.IO.MemoryStream(_content.PreviewImageBytes)) : null,

@@ -246,11 +246,12 @@ namespace TELBEZO.Hive.Cms.Clients
 
         /// <summary>
         /// POSTs a file stream with its request as one multipart/form-data body: the part "json" holds the
-        /// request as JSON (Stream members left out), the part "file" the stream from its current position.
+        /// request as JSON (Stream members left out), the part "file" the stream from its current position,
+        /// named fileName (or the file stream's own name).
         /// The JSON reply is read as T; a failed status throws.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        protected async Task<T> PostAsStreamAsync<T>(string uri, Stream stream, object request)
+        protected async Task<T> PostAsStreamAsync<T>(string uri, Stream stream, object request, string fileName = null)
         {
             await AuthenticateAsync();
 
@@ -259,7 +260,7 @@ namespace TELBEZO.Hive.Cms.Clients
                 content.Add(new StringContent(_serializer.Serialize(request), Encoding.UTF8, "application/json"), "json");
                 var fileContent = new StreamContent(new NonClosingStream(stream));
                 fileContent.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                var fileName = (stream as FileStream)?.Name;
+                fileName = fileName ?? (stream as FileStream)?.Name;
                 if (fileName != null)
                     content.Add(fileContent, "file", Path.GetFileName(fileName));
                 else

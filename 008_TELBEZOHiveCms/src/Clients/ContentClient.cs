@@ -160,7 +160,7 @@ namespace TELBEZO.Hive.Cms.Clients
                 // Stream path: the main file is posted first so the server returns the created
                 // Content with its ContentFileIds. The extra files and the thumbnail can only be
                 // sent after that, one PUT each.
-                var content = await PostAsStreamAsync<Content>("api/v3/content", request.File.Stream, request);
+                var content = await PostAsStreamAsync<Content>("api/v3/content", request.File.Stream, request, request.File.FileName);
 
                 foreach (var file in request.ContentFiles)
                 {
