@@ -510,6 +510,8 @@ namespace TELBEZO.Hive.Cms
          }
          #endregion
 
+         // The log the upload was handed is shown when an error was logged to it.
+         _app.DialogPresenter.ShowEventLogDialog(eventLogger, "Upload Content");
 
          return responseMessages;
       }

@@ -116,21 +116,23 @@ namespace TELBEZO.Hive.Cms
         /// <param name="title">The title.</param>
         public void ShowEventLogDialog(Util.LoggingTools.EventLoggingDSFunctions eventLoggingDSFunctions, string title = null, bool anErrorEventIsRequired = true)
         {
-            // The event log view is not part of the core: the events are shown as a message, one
-            // line per event. With anErrorEventIsRequired nothing is shown unless an error was logged.
-            var events = eventLoggingDSFunctions?.EventLoggingDS?.Event;
-            if (events == null || events.Rows.Count == 0)
+            this.ShowEventLogDialog(new EventLogViewModel(UnitySingleton.Instance.Resolve<ILogger>(), eventLoggingDSFunctions, title), anErrorEventIsRequired);
+        }
+
+        /// <summary>
+        /// Shows the event log dialog.
+        /// </summary>
+        /// <param name="eventLogViewModel">The event log view model.</param>
+        /// <param name="anErrorEventIsRequired">if set to <c>true</c> [an error event is required].</param>
+        private void ShowEventLogDialog(EventLogViewModel eventLogViewModel, bool anErrorEventIsRequired = true)
+        {
+            // With anErrorEventIsRequired nothing is shown unless the log holds an error (or exception) event.
+            if (anErrorEventIsRequired && eventLogViewModel.ErrorMessageCount == 0)
                 return;
 
-            if (anErrorEventIsRequired
-                && eventLoggingDSFunctions.EventLoggingDS.GetEventCount(Util.LoggingTools.SeverityLevel.Error) == 0
-                && eventLoggingDSFunctions.EventLoggingDS.GetEventCount(Util.LoggingTools.SeverityLevel.Exception) == 0)
-                return;
-
-            var lines = events.Rows.Cast<System.Data.DataRow>()
-                .Where(r => r.RowState != System.Data.DataRowState.Deleted)
-                .Select(r => $"{r["Severity"]}: {r["Description"]}");
-            this.ShowMessageDialog(string.Join(Environment.NewLine, lines), title ?? "Event Log");
+            var dialog = new Views.EventLogDialog(eventLogViewModel, System.Windows.Application.Current?.MainWindow);
+            DialogShown?.Invoke(this, EventArgs.Empty);
+            dialog.ShowDialog();
         }
 
         /// <summary>

@@ -110,16 +110,17 @@ namespace TELBEZO.Hive.Cms.ViewModels
      /// Property setters run before the view exists; the null-conditional Refresh in each setter is
      /// what lets them be called here.
      /// </summary>
-     public EventLogViewModel(ILogger logger)
+     /// <param name="eventLog">The log shown; the logger's session log (LogWriter) when null.</param>
+     public EventLogViewModel(ILogger logger, EventLoggingDSFunctions eventLog = null, string title = null)
      {
         Logger = logger;
         _logItems = new ObservableRangeCollection<EventLogItem>();
         _eventLoggingDS = new SessionEventLog(_logItems)
         {
-           Logger = Logger.LogWriter
+           Logger = eventLog ?? Logger.LogWriter
         };
 
-        _title = "Event Log";
+        _title = title ?? "Event Log";
         LogItemFilterText = "";
         ShowInfoMessages = true;
         ShowErrorMessages = true;
