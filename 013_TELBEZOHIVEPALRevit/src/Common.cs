@@ -378,7 +378,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The process name comparison is exact and case-sensitive, and it has no ".exe"
             // suffix.
             Process[] processes = Array.FindAll(Process.GetProcesses(),
-                                                delegate (Process p) { return p.ProcessName == "TELBEZOBackupWatcher"; });
+                                                delegate (Process p) { try { return p.ProcessName == "TELBEZOBackupWatcher"; } catch (InvalidOperationException) { return false; } });
 
             int processCount = 0;
             foreach (Process p in processes)

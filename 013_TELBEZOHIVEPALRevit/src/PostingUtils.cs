@@ -58,7 +58,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static void IsOwnAnalytics()
         {
             // Exact match on process name, which excludes the ".exe" extension.
-            Process[] processes = Array.FindAll(Process.GetProcesses(), p => p.ProcessName == "TELBEZO-Analytics");
+            Process[] processes = Array.FindAll(Process.GetProcesses(), p => { try { return p.ProcessName == "TELBEZO-Analytics"; } catch (InvalidOperationException) { return false; } });
             if (processes.Length < 1)
             {
                 StartAnalyticsProcess();

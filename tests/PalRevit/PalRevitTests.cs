@@ -242,7 +242,11 @@ namespace Program.Tests.PalRevit
         {
             using (var pal = new PalAddIn())
             {
+                // Processes end while the add-in looks for the user's analytics helper among them.
+                var churn = Process.Start("sh", "-c \"end=$(($(date +%s)+3)); for k in 1 2 3 4; do (while [ $(date +%s) -lt $end ]; do sleep 0.005 & sleep 0.003; done; wait) & done; wait\"");
+                System.Threading.Thread.Sleep(500);
                 pal.Host.Initialize();
+                churn.WaitForExit();
                 string guidFile = Path.Combine(pal.Settings.QueueDirectory, "LocalGuid_" + Common.GetCurrentUserGuid() + ".txt");
                 Assert.Equal(Common.LocalGuid.ToString(), File.ReadAllLines(guidFile).Single());
 
