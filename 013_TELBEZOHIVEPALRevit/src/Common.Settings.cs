@@ -129,16 +129,23 @@ namespace TELBEZO.HIVE.PAL.Revit
         }
 
         /// <summary>
-        /// Whether the model was opened with an audit: the journal records the Audit box checked in the open dialog.
+        /// Whether the model was opened with an audit: the journal records the Audit box of the open dialog after the
+        /// file name of each open; the last open that names the model's file tells.
         /// </summary>
-        internal static bool GetIsAudit()
+        internal static bool GetIsAudit(string shortFileName)
         {
             try
             {
                 string journal = TheUIApplication?.Application.RecordingJournalFilename;
                 using (var reader = new StreamReader(new FileStream(journal, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
-                    return reader.ReadToEnd().Split('\n').Any(l => l.Contains("Control_Revit_Audit") && l.TrimEnd().EndsWith("True"));
+                    bool thisModel = false, audit = false;
+                    foreach (string l in reader.ReadToEnd().Split('\n'))
+                    {
+                        if (l.Contains("\"File Name\"")) { thisModel = l.IndexOf(shortFileName, StringComparison.OrdinalIgnoreCase) >= 0; audit &= !thisModel; }
+                        else if (thisModel && l.Contains("Control_Revit_Audit")) { audit = l.TrimEnd().EndsWith("True"); }
+                    }
+                    return audit;
                 }
             }
             catch (Exception)

@@ -95,7 +95,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             exportData.SurveyPoint = sInternalPoint;
             exportData.SiteLatLong = sSite;
 
-            exportData.IsAudit = Common.GetIsAudit();
+            exportData.IsAudit = Common.GetIsAudit(exportData.ShortFileName);
             exportData.Status = true;
             var workshareString = string.Empty;
 

@@ -289,13 +289,16 @@ namespace Program.Tests.PalRevit
         {
             string journal = "' Journal of the session\n" +
                 " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Tower.rvt\"\n" +
+                " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Harbour.rvt\"\n" +
                 " Jrn.CheckBox \"Modal , Open , Dialog_Revit_OpenDocument\" , \"Audit, Control_Revit_Audit\" , True\n";
             using (var pal = new PalAddIn(journal))
             {
+                Open(pal, pal.Model("Harbour"));
                 Open(pal, pal.Model());
 
                 Assert.EndsWith("model \"C:\\cache\\Tower.rvt\"", Common.JournalLogInformation);
-                Assert.True((bool)pal.Posted("LogDocSession/SaveDocSessionExpanded").Single()["IsAudit"]);
+                var sessions = pal.Posted("LogDocSession/SaveDocSessionExpanded", 2);
+                Assert.Equal(new[] { "Harbour.rvt True", "Tower.rvt False" }, sessions.Select(s => s["ShortFileName"] + " " + s["IsAudit"]).OrderBy(s => s));
             }
         }
 
