@@ -35,11 +35,11 @@ namespace Program.Tests.Pal
             Run("chmod", "+x", revit);
 
             // Processes end while the monitor looks for Revit. The monitor lists them by pid and stops at Revit, so they
-            // take pids below Revit's: a new process takes the first free pid after ns_last_pid, which root may set.
-            Run("sh", "-c", "echo 20000 > /proc/sys/kernel/ns_last_pid");
+            // are started before it (a new process takes a higher pid) and one ends every 10 ms for the next seconds.
+            var churn = Process.Start(new ProcessStartInfo("sh", "-c \"for t in $(seq 3 0.01 9); do sleep $t & done; echo started; wait\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            churn.StandardOutput.ReadLine();
             var fakeRevit = Process.Start(revit, "30");
             var monitor = Start(folder, programData, "journal.0001.txt", "CloudServerHost");
-            var churn = Process.Start("sh", "-c \"end=$(($(date +%s)+7)); for k in 1 2 3 4; do (while [ $(date +%s) -lt $end ]; do echo 300 > /proc/sys/kernel/ns_last_pid; sleep 0.005 & sleep 0.003; done; wait) & done; wait\"");
             string nud = Path.Combine(crashWatch, "Dog_Crash_Monitor_Classic_CS.nud");
             try
             {
