@@ -242,7 +242,11 @@ namespace Program.Tests.PalRevit
         {
             using (var pal = new PalAddIn())
             {
+                // Processes end while the add-in looks for the user's analytics helper among them.
+                var churn = Process.Start("sh", "-c \"end=$(($(date +%s)+3)); for k in 1 2 3 4; do (while [ $(date +%s) -lt $end ]; do sleep 0.005 & sleep 0.003; done; wait) & done; wait\"");
+                System.Threading.Thread.Sleep(500);
                 pal.Host.Initialize();
+                churn.WaitForExit();
                 string guidFile = Path.Combine(pal.Settings.QueueDirectory, "LocalGuid_" + Common.GetCurrentUserGuid() + ".txt");
                 Assert.Equal(Common.LocalGuid.ToString(), File.ReadAllLines(guidFile).Single());
 
@@ -285,13 +289,16 @@ namespace Program.Tests.PalRevit
         {
             string journal = "' Journal of the session\n" +
                 " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Tower.rvt\"\n" +
+                " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Harbour.rvt\"\n" +
                 " Jrn.CheckBox \"Modal , Open , Dialog_Revit_OpenDocument\" , \"Audit, Control_Revit_Audit\" , True\n";
             using (var pal = new PalAddIn(journal))
             {
+                Open(pal, pal.Model("Harbour"));
                 Open(pal, pal.Model());
 
                 Assert.EndsWith("model \"C:\\cache\\Tower.rvt\"", Common.JournalLogInformation);
-                Assert.True((bool)pal.Posted("LogDocSession/SaveDocSessionExpanded").Single()["IsAudit"]);
+                var sessions = pal.Posted("LogDocSession/SaveDocSessionExpanded", 2);
+                Assert.Equal(new[] { "Harbour.rvt True", "Tower.rvt False" }, sessions.Select(s => s["ShortFileName"] + " " + s["IsAudit"]).OrderBy(s => s));
             }
         }
 
