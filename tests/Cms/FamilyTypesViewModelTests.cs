@@ -126,7 +126,7 @@ namespace Program.Tests.Cms
             _cms.Reply(Page(1, 2, new[] { "900x2100", "1200x2100" }));
 
             vm.LoadSelectedRevitFamilyTypesCommand.Execute(null);
-            await Settle(() => vm.LoadSpecificRevitFamilyTypes);
+            await Settle(() => vm.LoadSpecificRevitFamilyTypes && vm.FilteredRevitFamilyTypes.Count == 2);
 
             Assert.Equal(new[] { Route(2, "", 1) }, Paths());
             Assert.Equal(new[] { "900x2100", "1200x2100" }, vm.FilteredRevitFamilyTypes.Select(t => t.Name));
@@ -135,7 +135,7 @@ namespace Program.Tests.Cms
             _cms.Requests.Clear();
             _cms.Reply(Page(1, 4, new[] { "A", "B" }));
             vm.LoadAllRevitFamilyTypesCommand.Execute(null);
-            await Settle(() => vm.TotalRevitTypes == 4);
+            await Settle(() => vm.TotalRevitTypes == 4 && vm.FilteredRevitFamilyTypes.Count == 4);
 
             Assert.Equal(new[] { Route(2, "", 1), Route(2, "", 2) }, Paths());
             Assert.Equal(new[] { "A", "B", "A", "B" }, vm.FilteredRevitFamilyTypes.Select(t => t.Name));
