@@ -114,7 +114,9 @@ namespace Program.Tests.Cms
 
         private static async Task Until(Func<bool> done)
         {
-            for (int i = 0; i < 200 && !done(); i++)
+            // The commands fill the reviews on another thread: a look that meets a change half way is taken again.
+            Func<bool> settled = () => { try { return done(); } catch (ArgumentException) { return false; } catch (InvalidOperationException) { return false; } };
+            for (int i = 0; i < 200 && !settled(); i++)
                 await Task.Delay(25);
             Assert.True(done(), "the command did not finish");
         }
