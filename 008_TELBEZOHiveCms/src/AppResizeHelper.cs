@@ -6,8 +6,7 @@ using TELBEZO.Hive.Cms.Shared.Utils;
 namespace TELBEZO.Hive.Cms
 {
     /// <summary>
-    /// Brings a user-picked image to the size of HIVE's preview images (issue 17, slice AcadElements: the command
-    /// macro's preview).
+    /// Brings a user-picked image to the size of HIVE's preview images (the command macro's preview).
     /// </summary>
     public static class AppResizeHelper
     {

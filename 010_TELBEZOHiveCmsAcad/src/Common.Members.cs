@@ -8,7 +8,7 @@ namespace TELBEZO.Hive.Cms.Acad
 {
     /// <summary>
     /// The members of Common that the add-in calls and Common.cs does not hold. Its texts, like the ones Common.cs
-    /// reads from its hidden table, are not in the first commit: each is a neutral placeholder, its own name.
+    /// reads from its hidden table, are not in the sources: each is a neutral placeholder, its own name.
     /// </summary>
     internal static partial class Common
     {

@@ -9,7 +9,7 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
         /// <summary>The libraries searched; none searches all the user's libraries.</summary>
         public System.Collections.Generic.List<System.Guid> LibraryIds { get; set; }
 
-        // The filters of the search (issue 17: the filter pane of HIVE CMS builds them); a filter left null, empty or
+        // The filters of the search (the filter pane of HIVE CMS builds them); a filter left null, empty or
         // false does not narrow the search.
 
         /// <summary>The tags the contents carry.</summary>
@@ -59,8 +59,8 @@ namespace TELBEZO.Hive.Cms.Shared.Requests
 
         public TELBEZO.Hive.Cms.Shared.Models.SortDirection SortDirection { get; set; }
 
-        /// <summary>The page of the results asked for (from 1) and how many a page holds (issue 17: the search
-        /// screen pages its results); 0 asks for all.</summary>
+        /// <summary>The page of the results asked for (from 1) and how many a page holds (the search screen
+        /// pages its results); 0 asks for all.</summary>
         public int Page { get; set; }
 
         public int PageSize { get; set; }

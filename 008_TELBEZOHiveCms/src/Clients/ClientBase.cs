@@ -56,7 +56,7 @@ namespace TELBEZO.Hive.Cms.Clients
             // Every request signs in first, so each call pays the authentication round trip.
             await AuthenticateAsync();
             var response = await _client.DeleteAsync(BuildUri(uri, parameters));
-            // A delete the server refused is not taken for done (issue 17: the search screen took such content off its results).
+            // A delete the server refused is not taken for done: it throws, and the search screen keeps the content in its results.
             response.EnsureSuccessStatusCode();
         }
 

@@ -5,8 +5,7 @@ using TELBEZO.Hive.Cms.UI.Shared.Acad.Models;
 namespace TELBEZO.Hive.Cms.DesignApplication
 {
     /// <summary>
-    /// The elements of a drawing file as the AutoCAD add-in reads them (issue 17, slice AcadElements: the drawing
-    /// elements to upload).
+    /// The elements of a drawing file as the AutoCAD add-in reads them (the drawing elements to upload).
     /// </summary>
     public partial class AcadDesignApplication
     {

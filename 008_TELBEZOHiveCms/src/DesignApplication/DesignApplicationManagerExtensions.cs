@@ -6,7 +6,7 @@ using TELBEZO.Hive.Cms.Models;
 namespace TELBEZO.Hive.Cms.DesignApplication
 {
     /// <summary>
-    /// What the drawing-element selector (issue 17, slice AcadElements) asks of the running design applications.
+    /// What the drawing-element selector asks of the running design applications.
     /// </summary>
     public static class DesignApplicationManagerExtensions
     {

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 namespace TELBEZO.Hive.Cms
 {
     /// <summary>
-    /// Checks of text the user types (issue 17, slice AcadElements: the command macro's name).
+    /// Checks of text the user types (the command macro's name).
     /// </summary>
     public static class StringValidationExtensions
     {

@@ -1,4 +1,4 @@
-// Where a content's network path is available, as the content details' network menu offers it (issue 17, slice Details).
+// Where a content's network path is available, as the content details' network menu offers it.
 namespace TELBEZO.Hive.Cms.Models
 {
     public enum NetworkPath

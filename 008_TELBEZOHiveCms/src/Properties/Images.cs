@@ -1,8 +1,7 @@
 namespace TELBEZO.Hive.Cms.Properties
 {
     /// <summary>
-    /// The program's built-in images (issue 17, slice AcadElements), as PNG bytes in the form the resource designer
-    /// gives them.
+    /// The program's built-in images, as PNG bytes in the form the resource designer gives them.
     /// </summary>
     internal static class Images
     {

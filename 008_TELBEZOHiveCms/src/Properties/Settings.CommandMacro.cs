@@ -1,7 +1,7 @@
 namespace TELBEZO.Hive.Cms.Properties
 {
     /// <summary>
-    /// The user's last AutoCAD command macro (issue 17, slice AcadElements): its name, description and command
+    /// The user's last AutoCAD command macro: its name, description and command
     /// string, as the macro screen keeps them.
     /// </summary>
     internal sealed partial class Settings

@@ -1,4 +1,4 @@
-// The add-content view's view model (issue 17, slice WelcomeAddContent): the files to upload as the bulk metadata
+// The add-content view's view model: the files to upload as the bulk metadata
 // grid lists them (one row a file, checked or not, with its library), the bulk library setter, removing rows, and
 // the upload through the program's content uploader. (AddContentViewModel.cs, the AutoCAD block insert of another
 // generation, stays out of the build.)

@@ -1,5 +1,5 @@
 // An action the content details offer to their view (show all of a family type, back to all the content's types):
-// the command that does it (issue 17, slice Details).
+// the command that does it.
 using System.Windows.Input;
 
 namespace TELBEZO.Hive.Cms.ViewModels

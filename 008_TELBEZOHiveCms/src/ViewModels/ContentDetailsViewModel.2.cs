@@ -1,4 +1,4 @@
-// The other half of the content details view model (issue 17, slice Details): its constructor, loading the chosen
+// The other half of the content details view model: its constructor, loading the chosen
 // content's details (content client: api/v3/content/{id}/details) and handing it to the reviews and attachments
 // panels, the version buttons, and the components of the chosen file version (Revit family types, AutoCAD
 // components: .../file/{version}/components/names, paged) with the properties of the chosen one

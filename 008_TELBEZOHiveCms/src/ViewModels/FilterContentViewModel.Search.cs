@@ -1,4 +1,4 @@
-// The other half of FilterContentViewModel (issue 17, slice Filter): its constructor, the design application it
+// The other half of FilterContentViewModel: its constructor, the design application it
 // reads on initialization, and the content search built from its filters and sent through the content client
 // (what the search screen asks the filter pane for).
 using System.Collections.Generic;

@@ -407,7 +407,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // this reduces to IsCurrentDesignApplicationAcad; the DesignApplicationType checks
             // never change the result. Backing fields are written directly here, so no change
             // notification is raised for either flag.
-            this._onlyAcadContent = this.IsCurrentDesignApplicationAcad; // (issue 17) the checks of another product's AutoCAD versions (DesignApplicationType.Acad2011_32bit, ...) dropped: they never changed the result
+            this._onlyAcadContent = this.IsCurrentDesignApplicationAcad; // without the bracketed clause (the DesignApplicationType.Acad2011_32bit, ... checks), which never changes the result
 
             // set the select file version
             this.SetSelectedFileVersion();

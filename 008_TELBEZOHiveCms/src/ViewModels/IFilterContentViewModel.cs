@@ -66,8 +66,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
         bool FilterContentByNotTagged { get; set; }
 
         /// <summary>
-        /// The content search for the given text narrowed by the pane's filters (issue 17: what the search screen
-        /// sends).
+        /// The content search for the given text narrowed by the pane's filters (what the search screen sends).
         /// </summary>
         SearchContentRequest CreateSearchRequest(string query);
 

@@ -1,4 +1,4 @@
-// An option of the click-to-pick ItemSelectorDialog (issue 17, slice Pickers): clicking it runs its ApplyCommand
+// An option of the click-to-pick ItemSelectorDialog: clicking it runs its ApplyCommand
 // with the option itself.
 using System.Windows.Input;
 

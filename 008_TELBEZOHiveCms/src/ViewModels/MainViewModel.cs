@@ -17,14 +17,13 @@ namespace TELBEZO.Hive.Cms.ViewModels
     /// the menu commands for searches, feedback, settings and sign-out.
     /// </summary>
     /// <remarks>
-    /// Issue 17, slice Main: the first-commit code mixed in another product's back end (ApiClientManager,
-    /// HiveConfiguration, AppModel/ApplicationModel, MessageHelper, analytics, LessonClient, VaultSettings,
-    /// SearchResult_New, the Login window, TelbezoRunTimeWaitingDialog, DataLoggerManager, registry keys, Revit/AutoCAD
-    /// category set-up). Each step is joined to this program's own client or service where one
-    /// does that work (IHiveCmsClient, IApplicationState, IAuthenticationTools, the design-application manager and
-    /// monitors, the saved-search cache, the event hub, DialogPresenter); the steps no service of this program does
-    /// are left out with a note where they stood. The search-content and add-content tabs (ISearchContentViewModel,
-    /// IAddContentViewModel) come from other slices.
+    /// The steps that another product's back end took (ApiClientManager, HiveConfiguration, AppModel/ApplicationModel,
+    /// MessageHelper, analytics, LessonClient, VaultSettings, SearchResult_New, the Login window,
+    /// TelbezoRunTimeWaitingDialog, DataLoggerManager, registry keys, Revit/AutoCAD category set-up) are each done
+    /// through this program's own client or service where one does that work (IHiveCmsClient, IApplicationState,
+    /// IAuthenticationTools, the design-application manager and monitors, the saved-search cache, the event hub,
+    /// DialogPresenter); the steps no service of this program does are left out, a note in their place. The
+    /// search-content and add-content tabs (ISearchContentViewModel, IAddContentViewModel) are view models of their own.
     /// </remarks>
     public class MainViewModel : ViewModelBase, IMainViewModel
     {
@@ -207,8 +206,8 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // (The exit hook flushing another product's DataLoggerManager, and the crash dialogs of its
             // TelbezoRunTimeWaitingDialog gated by its HiveConfiguration.EnableErrorAnalytics: left out.)
 
-            // Not awaited, as the first commit queued it after the main screen rendered, so the update check
-            // does not hold up initialisation.
+            // Not awaited: the update check runs on while the main screen renders, so it does not hold up
+            // initialisation.
             _ = CheckForUpdateAsync();
         }
 

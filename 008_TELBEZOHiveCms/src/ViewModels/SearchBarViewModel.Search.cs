@@ -1,4 +1,4 @@
-// The other half of SearchBarViewModel (issue 17, slice Pickers): its constructor and the members its view
+// The other half of SearchBarViewModel: its constructor and the members its view
 // (SearchBarView) calls: clear the query, suggestions while typing, take the highlighted suggestion, search.
 using System;
 using System.Threading.Tasks;

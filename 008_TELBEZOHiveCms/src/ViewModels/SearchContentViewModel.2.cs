@@ -27,7 +27,7 @@ using TELBEZO.Hive.Cms.Shared.Enum;
 using TELBEZO.Hive.Cms.UI.Shared.Models;
 using TELBEZO.Util.DebugTools;
 using TELBEZO.Util.LoggingTools;
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's search response.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's search response.
 using SearchContentResponse = TELBEZO.Hive.Cms.UI.Shared.Models.SearchContentResponse;
 #endif
 
@@ -40,7 +40,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
     {
         #region Private Methods
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's sheet-set and palette-block downloads, comparison side bar, learning paths and sign-in hook (HiveAppManager, Resilio sync, ComparisonSideBar, MemberContentTypes).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's sheet-set and palette-block downloads, comparison side bar, learning paths and sign-in hook (HiveAppManager, Resilio sync, ComparisonSideBar, MemberContentTypes).
         private async Task<bool> DownloadSheetSetFiles(IEnumerable<Content> sheetSetContents, EventLoggingDSFunctions eventLogger)
         {
             // Download all sheet set files together
@@ -182,7 +182,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             // product).
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's local source folders and Resilio sync.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's local source folders and Resilio sync.
         private void DeleteContentFilesFromSource(IEnumerable<ContentFile> contentFiles, List<IntIdName> versions, EventLoggingDSFunctions eventLogger)
         {
             // Get FileResults
@@ -267,7 +267,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's home tiles (statistics categories), its filter panel and its paging (HiveAppManager, DetailFilterPanel, MemberContentTypes).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's home tiles (statistics categories), its filter panel and its paging (HiveAppManager, DetailFilterPanel, MemberContentTypes).
         /// <summary>
         /// Handles the HomeTileSelectionChanged event of the EventHub CenterPanel control.
         /// </summary>
@@ -333,7 +333,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             IsMultipleItemsSelected = false;
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's statistics paging (GetStatistics); this product's is LoadNextPageAsync (SearchContentViewModel.Search.cs).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's statistics paging (GetStatistics); this product's is LoadNextPageAsync (SearchContentViewModel.Search.cs).
         /// <summary>
         /// Loads more(Previous) content items into the UI.
         /// </summary>
@@ -372,7 +372,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's application side bar filters.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's application side bar filters.
         private async void DesignApplicationManager_OnSelectionChanged(object sender, string e)
         {
             if (HiveAppManager.UserSettings.DesignApplicationType == DesignApplicationType.Revit)
@@ -409,7 +409,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's suggestion loading, statistics search, filter counts and Revit details (HiveAppManager, MemberContentTypes, SearchedContentItems).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's suggestion loading, statistics search, filter counts and Revit details (HiveAppManager, MemberContentTypes, SearchedContentItems).
         private async void SearchBarViewModel_SearchSuggestedItemSelected(object sender, SearchSuggestionItem searchSuggestionItem)
         {
             try
@@ -581,7 +581,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
             return fullPaths;
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's Revit executables, carousel categories, learning paths and content types (CenterPanelViewModel, MemberContentTypes).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's Revit executables, carousel categories, learning paths and content types (CenterPanelViewModel, MemberContentTypes).
         /// <summary>
         /// Extracts the revit executable path and gets the file specific target location.
         /// </summary>

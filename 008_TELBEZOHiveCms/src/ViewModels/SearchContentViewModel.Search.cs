@@ -1,7 +1,7 @@
-// The third piece of SearchContentViewModel (issue 17, slices Search and SearchCommands): its constructor (the services
-// and commands its two first-commit pieces use), the selection, the search text of the search bar, the deletion of one
-// content's versions chosen in the delete dialog, and the results paged from the content client's search, the download of
-// the chosen contents' files, the revert of a preview image and the details pane shown.
+// The third part of SearchContentViewModel: its constructor (the services and commands its other two parts use), the
+// selection, the search text of the search bar, the deletion of one content's versions chosen in the delete dialog,
+// and the results paged from the content client's search, the download of the chosen contents' files, the revert of a
+// preview image and the details pane shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;

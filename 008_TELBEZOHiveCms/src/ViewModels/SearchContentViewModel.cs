@@ -33,7 +33,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE FIELDS
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's loaded-status highlighting.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's loaded-status highlighting.
         private Dictionary<string, List<ContentLoadedStatusItem>> _contentLoadedStatus;
 #endif
         private Guid? _savedSearchId;
@@ -184,7 +184,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             set { _searchTotal = value; }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the data-card grid height of the other product (SearchManager, _searchContentTrack).
+#if SEARCH_OTHER_PRODUCT // Not built: the data-card grid height of the other product (SearchManager, _searchContentTrack).
         /// <summary>
         /// Force Page-Grid of Search-Content to calculate and re-format preview grid if needed.
         /// </summary>
@@ -310,7 +310,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                     _previewImageSize = value;
                     // The image size properties are refreshed before the settings are saved and
                     // the card rows recomputed, so both of those see the new size.
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's image-size settings and data-card grid.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's image-size settings and data-card grid.
                     UpdateImageSizeProperties(); //NOTE: Keep this code so the SearchResultItems are updated properly.
                     UpdateAppSettings();
                     CalculateSearchHeight(); //Recalculate preview rows to fit screen
@@ -343,7 +343,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 // here, because the hover size does not change row layout.
                 if (value != _previewImageSizeOnMouseHover) {
                     _previewImageSizeOnMouseHover = value;
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's image-size settings.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's image-size settings.
                     UpdateImageSizeProperties(); //NOTE: Keep this code so the SearchResultItems are updated properly.
                     UpdateAppSettings();
 #endif
@@ -509,7 +509,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// </summary>
         public ICommand ColorOverlayRevitContentCommand => _colorOverlayRevitContentCommand;
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the colour overlay of Revit previews, the loaded-status highlighting, the hover preview size, the download and the block rename of the other product's OFC content (OFCContent, SearchManager, ModalPopupWindowManager, ApplicationManager, Header are not in this product). The download of the chosen contents' files is DownloadContentsAsync (SearchContentViewModel.Search.cs, through the content file provider).
+#if SEARCH_OTHER_PRODUCT // Not built: the colour overlay of Revit previews, the loaded-status highlighting, the hover preview size, the download and the block rename of the other product's OFC content (OFCContent, SearchManager, ModalPopupWindowManager, ApplicationManager, Header are not in this product). The download of the chosen contents' files is DownloadContentsAsync (SearchContentViewModel.Search.cs, through the content file provider).
         /// <summary>
         /// Color Overlay Revit Contents - (2010 and 2011 preview images)
         /// </summary>
@@ -783,7 +783,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             }
         }
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the design application refresh and the viewport-snapshot preview image of the other product (Header, ViewportCaptureManager, MainPage). The revert of the preview image is RevertPreviewImageAsync (SearchContentViewModel.Search.cs, the content client's revert); the assign stays out (no snapshot, and AssignPreviewImageRequest carries no image).
+#if SEARCH_OTHER_PRODUCT // Not built: the design application refresh and the viewport-snapshot preview image of the other product (Header, ViewportCaptureManager, MainPage). The revert of the preview image is RevertPreviewImageAsync (SearchContentViewModel.Search.cs, the content client's revert); the assign stays out (no snapshot, and AssignPreviewImageRequest carries no image).
         /// <summary>
         /// Tells IView to refresh the current designapp so all contents are up to date.
         /// </summary>
@@ -967,8 +967,8 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             this._savedSearchId = savedSearch.SavedSearchId;
             //Make sure we zero out where we are currently at in the paging so we get some new results in return.
             this._currentPage = 0;
-            // Applying the saved search to the filters (ApplySavedSearchToFilters) is the other product's filter framework
-            // (issue 17: left out); the search runs with the filters set in the pane.
+            // Applying the saved search to the filters (ApplySavedSearchToFilters) is the other product's filter framework,
+            // not built; the search runs with the filters set in the pane.
             await SearchContentAsync();
         }
 
@@ -979,7 +979,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             //Call the base InitializeViewModelAsync so the filters can be built.
             await _filterContentViewModel.InitializeViewModelAsync();
             // The other product's saved-search caches, page layouts (Header.Instance.ActivePage), access tracking and
-            // data cards are not in this product (issue 17: left out).
+            // data cards are not in this product.
         }
 
         //IMPORTANT: Any new properties need to be added to the ISearchContentViewModel.
@@ -987,7 +987,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE METHODS
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the version filters of the other product's design applications (Acad20xx/Revit20xx/Inventor20xx DesignAppFilter).
+#if SEARCH_OTHER_PRODUCT // Not built: the version filters of the other product's design applications (Acad20xx/Revit20xx/Inventor20xx DesignAppFilter).
         /// <summary>
         /// Sets the version filter based on the current design app.
         /// </summary>
@@ -1112,7 +1112,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// Saves the current search to the Hive so it could be referenced in the future.
         /// </summary>
         public void SaveSearch() {
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's saved-search cache (download page position); saving a search is SaveSearchViewModel's.
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's saved-search cache (download page position); saving a search is SaveSearchViewModel's.
             // If the current search ID has no saved search, nothing is saved.
             var existingSavedSearch = this.SavedSearchCache.GetSavedSearch(this.SearchId);
             if (existingSavedSearch != null) {
@@ -1172,7 +1172,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
         /// Method used to update the context menu items.
         /// </summary>
         public void UpdateContextMenu() {
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's ancestor selection (IDesignApplicationScanner.IsAncestorSelected).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's ancestor selection (IDesignApplicationScanner.IsAncestorSelected).
             // CanExecuteChanged is raised only when the ancestor state actually changes, to avoid
             // needless command requery.
             if (this._isAncestorSelected != this._designApplicationScanner.IsAncestorSelected) {
@@ -1186,7 +1186,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
 
         #region PRIVATE METHODS
 
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's paging through data cards, reload and click tracking (ApplicationManager, SearchResultItems, ClickedContentDetailsEvent). This product's paging and reload are LoadNextPageAsync and SearchContentAsync over the content client's paged search (SearchContentViewModel.Search.cs).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's paging through data cards, reload and click tracking (ApplicationManager, SearchResultItems, ClickedContentDetailsEvent). This product's paging and reload are LoadNextPageAsync and SearchContentAsync over the content client's paged search (SearchContentViewModel.Search.cs).
         /// <summary>
         /// Loads more contents onto the end of the list and navigate to the next page.
         /// </summary>

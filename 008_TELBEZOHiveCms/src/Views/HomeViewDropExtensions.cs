@@ -1,4 +1,4 @@
-// The home screen's drop (issue 17, slice HomeView): reads the file list of the data dropped on HomeView and hands it
+// The home screen's drop: reads the file list of the data dropped on HomeView and hands it
 // to the home view model. Kept out of the view model because it names WPF's IDataObject.
 namespace TELBEZO.Hive.Cms.Views
 {

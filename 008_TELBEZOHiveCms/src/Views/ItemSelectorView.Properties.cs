@@ -1,4 +1,4 @@
-// The drop-down picker's own dependency properties (issue 17, slice Pickers): the paths of the value and of the
+// The drop-down picker's own dependency properties: the paths of the value and of the
 // text of its items, as AddContentView.xaml sets them (ItemsSource, SelectedItem and SelectionChanged are the
 // ComboBox's own).
 using System.Windows;

@@ -1,4 +1,4 @@
-// The handler of the content details view's LoadItem event (issue 17, slice Details).
+// The handler of the content details view's LoadItem event.
 namespace TELBEZO.Hive.Cms.Views
 {
     public delegate void LoadItemHandler(object sender, LoadItemEventArgs e);

@@ -56,8 +56,8 @@ namespace TELBEZO.Hive.Cms.Views
 
         private void MainViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // (Another product's tab model (ViewTabs, EnumUtil) and the SearchContentView element, which the
-            // SearchContent slice brings in: left out; the handler is never subscribed.)
+            // (Another product's tab model (ViewTabs, EnumUtil) and its SearchContentView element are not built;
+            // the handler is never subscribed.)
             // if (e.PropertyName == EnumUtil<ViewTabs>.GetName(nameof(ViewTabs.SearchTab)))
             // {
             //     SearchContentView.NavigateToStartingPage();

@@ -111,7 +111,7 @@ namespace TELBEZO.Hive.Cms.Views
 
                 // The old view model is awaited to close before the new one is attached, so its
                 // close work finishes while it is still the current _viewModel.
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the other product's awaitable view-model close (this one's Close ends a dialog).
+#if SEARCH_OTHER_PRODUCT // Not built: the other product's awaitable view-model close (this one's Close ends a dialog).
                 await _viewModel.Close();
 #endif
             }
@@ -191,7 +191,7 @@ namespace TELBEZO.Hive.Cms.Views
 
             // The details are loaded before the pane is shown, so the pane does not appear with
             // the previous item's data.
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
+#if SEARCH_OTHER_PRODUCT // Not built: the details pane is loaded from the selection (Contents_OnSelectionChanged).
             await ContentDetailsView.LoadItemDetails(ContentDetailsView.HarvestContent);
 #endif
 
@@ -673,7 +673,7 @@ namespace TELBEZO.Hive.Cms.Views
                 // explicit load below then covers the case where the pane was already open.
                 if (ContentDetailsToggleButton.IsChecked is false)
                 { ContentDetailsToggleButton.IsChecked = true; }
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
+#if SEARCH_OTHER_PRODUCT // Not built: the details pane is loaded from the selection (Contents_OnSelectionChanged).
                 await ContentDetailsView.LoadItemDetails(ContentDetailsView.HarvestContent);
 #endif
             }
@@ -781,7 +781,7 @@ namespace TELBEZO.Hive.Cms.Views
             // The column limit is set once on load, because SizeChanged may not fire before the
             // first layout.
             SetContentDetailsColumnMinMaxWidth();
-#if SEARCH_OTHER_PRODUCT // Issue 17, left out: the details pane is loaded from the selection (Contents_OnSelectionChanged).
+#if SEARCH_OTHER_PRODUCT // Not built: the details pane is loaded from the selection (Contents_OnSelectionChanged).
             await ContentDetailsView.LoadItemDetails(_viewModel.ActiveContent);
 #endif
         }

@@ -1,4 +1,4 @@
-// The results list and the row a drag of the search results starts from (issue 17, slice Search: SearchContentView).
+// The results list and the row a drag of the search results starts from (SearchContentView).
 using System.Windows.Controls;
 
 namespace TELBEZO.Hive.Cms.Views

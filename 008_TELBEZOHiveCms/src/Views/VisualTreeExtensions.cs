@@ -1,4 +1,4 @@
-// The visual-tree helpers of the search results view (issue 17, slice Search: SearchContentView): the first visual
+// The visual-tree helpers of the search results view (SearchContentView): the first visual
 // child of a type (the list's scroll viewer) and the horizontal scroll of a wide list by the mouse wheel.
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,4 @@
-// The images of the Civil 3D style kinds, which the first commit names but does not ship: blank placeholders in the
+// The images of the Civil 3D style kinds, which the code names but the sources do not hold: blank placeholders in the
 // Images folder beside the add-in. Each value is the path of the image file.
 using System.IO;
 using System.Reflection;

@@ -1,5 +1,5 @@
-// The icons drawn onto block previews, which the first commit names but does not ship: blank placeholders embedded
-// from the Images folder.
+// The icons drawn onto block previews, which the code names but the sources do not hold: blank placeholders
+// embedded from the Images folder.
 namespace TELBEZO.Hive.Cms.Acad.Properties
 {
     internal partial class Resources

@@ -1,5 +1,5 @@
-// Stand-in for the obfuscator's runtime that the first commit calls but does not ship: its string tables are not
-// recovered here; every lookup answers the neutral placeholder "s<id>", and its start-up call does nothing.
+// Stand-in for the obfuscator's runtime that the code calls but the sources do not hold: its string tables are not
+// known here; every lookup answers the neutral placeholder "s<id>", and its start-up call does nothing.
 namespace XI7o9RRkw1I6Plj98o
 {
     internal static class aiaawKLbNOQOxRpMCf

@@ -1,4 +1,4 @@
-// Placeholders for resource strings the first commit did not ship: each property returns its own id.
+// Placeholders for resource strings that are not shipped with the sources: each property returns its own id.
 namespace TELBEZO.Hive.Cms.Revit.Properties {
     internal partial class Resources {
         internal static string AHAECJLEBHNDKCEJENNFOBKAGBMNJKMIJDMJ => "AHAECJLEBHNDKCEJENNFOBKAGBMNJKMIJDMJ";

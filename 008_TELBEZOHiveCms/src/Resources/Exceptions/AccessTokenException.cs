@@ -3,7 +3,7 @@ using System;
 namespace TELBEZO.Hive.Cms.Resources.Exceptions.AccessToken
 {
     /// <summary>
-    /// Issue 17, slice Main: thrown when a session is started while no user is signed in (the sign-in gate of
+    /// Thrown when a session is started while no user is signed in (the sign-in gate of
     /// MainViewModel.StartSessionAsync).
     /// </summary>
     public class AccessTokenException : Exception

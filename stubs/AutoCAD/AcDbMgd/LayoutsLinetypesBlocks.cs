@@ -1,6 +1,6 @@
-// Stand-in for AutoCAD's database API (AcDbMgd.dll), written for this project: the members that the HIVE CMS AutoCAD
-// add-in's drawing service and common utilities call besides the others (TILEMODE, the paper space viewport, loading
-// linetypes from a .lin file, a block's preview icon, the dynamic block of a reference).
+// Stand-in for AutoCAD's database API (AcDbMgd.dll), written for this project: the layout, linetype and block members
+// that the HIVE CMS AutoCAD add-in's drawing service and common utilities call (TILEMODE, the paper space viewport,
+// loading linetypes from a .lin file, a block's preview icon, the dynamic block of a reference).
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

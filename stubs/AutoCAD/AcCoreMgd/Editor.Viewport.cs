@@ -1,5 +1,5 @@
-// Stand-in for AutoCAD's editor (AcCoreMgd.dll), written for this project: the member that the HIVE CMS AutoCAD
-// add-in's common utilities call besides the others (the current viewport).
+// Stand-in for AutoCAD's editor (AcCoreMgd.dll), written for this project: the current viewport, which the HIVE CMS
+// AutoCAD add-in's common utilities read.
 using Autodesk.AutoCAD.DatabaseServices;
 
 namespace Autodesk.AutoCAD.EditorInput

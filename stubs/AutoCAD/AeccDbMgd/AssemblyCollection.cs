@@ -1,5 +1,5 @@
-// Stand-in for Civil 3D's assemblies (AeccDbMgd.dll), written for this project: what the HIVE CMS AutoCAD add-in's
-// drawing service calls besides the rest (listing the assemblies of a drawing).
+// Stand-in for Civil 3D's assemblies (AeccDbMgd.dll), written for this project: listing the assemblies of a drawing,
+// as the HIVE CMS AutoCAD add-in's drawing service does.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
