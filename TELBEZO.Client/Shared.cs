@@ -117,10 +117,6 @@ namespace TELBEZO.Client.Shared.Collections
         int TotalCount { get; }
 
         int PageCount { get; }
-
-        bool HasPreviousPage { get; }
-
-        bool HasNextPage { get; }
     }
 
     /// <summary>
@@ -151,10 +147,6 @@ namespace TELBEZO.Client.Shared.Collections
         public int TotalCount { get; set; }
 
         public int PageCount => PageSize <= 0 ? (TotalCount > 0 ? 1 : 0) : (TotalCount + PageSize - 1) / PageSize;
-
-        public bool HasPreviousPage => Page > 1;
-
-        public bool HasNextPage => Page < PageCount;
 
         public int Count => Items.Count;
 

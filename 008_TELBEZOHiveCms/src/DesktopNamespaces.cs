@@ -6,6 +6,8 @@ namespace TELBEZO.Hive.Cms.Network { }
 namespace TELBEZO.Hive.Cms.DataOperations { }
 namespace TELBEZO.Hive.Cms.Features.Cad.Views { }
 namespace TELBEZO.Hive.Cms.Shared.Constants.Enums { }
+namespace TELBEZO.Hive.Cms.Shared.Enums { }
+namespace TELBEZO.Hive.Cms.Shared.Extensions { }
 namespace TELBEZO.Hive.Cms.Shared.Identifiers { }
 namespace TELBEZO.Hive.Cms.Shared.Factories { }
 namespace TELBEZO.Hive.Cms.Shared.Interfaces { }

@@ -3,12 +3,6 @@ namespace TELBEZO.Hive.Cms.Shared.Analytics
     /// <summary>What an analytics event reports.</summary>
     public enum EventType
     {
-        ApplicationStarted,
-        SignedIn,
-        SignedOut,
-        ContentUploaded,
-        ContentDownloaded,
-        ContentLoaded,
-        ContentSearched
+        ContentUploaded
     }
 }

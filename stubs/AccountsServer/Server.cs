@@ -11,7 +11,7 @@
 //                                a company administrator. s652 and s666 are the hidden route segments as the client's
 //                                string stand-in (007 ConstantStrings) names them.
 //   POST .../users/import        an xlsx workbook (Import.cs), with the importing user's id in the UserId header
-//   GET  .../users/, .../groups/, .../imports/   what the imports kept
+//   GET  .../users/, .../groups/   what the imports kept
 // Errors are answered as the client reads them: 404 for an unknown route or file, else a JSON
 // TELBEZOAccountErrorMessage.
 using System;
@@ -182,10 +182,6 @@ namespace AccountsServer
             else if (method == "GET" && EndsWith(s, "groups"))
             {
                 Json(context, State.Groups);
-            }
-            else if (method == "GET" && EndsWith(s, "imports"))
-            {
-                Json(context, State.Imports);
             }
             else
             {

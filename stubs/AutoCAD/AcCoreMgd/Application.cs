@@ -152,11 +152,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>
         /// Opens a drawing file as a document and makes it active (a drawing already open is made active).
         /// </summary>
-        public Document Open(string fileName) => Open(fileName, false);
-
-        public Document Open(string fileName, bool forReadOnly) => Open(fileName, forReadOnly, null);
-
-        public Document Open(string fileName, bool forReadOnly, string password)
+        public Document Open(string fileName)
         {
             var open = _documents.FirstOrDefault(d => d.IsNamedDrawing && string.Equals(Path.GetFullPath(d.Name), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase));
             if (open != null) { Activate(open); return open; }
@@ -235,8 +231,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public string Name { get; internal set; }
 
         public bool IsNamedDrawing { get; internal set; }
-
-        public bool IsReadOnly => false;
 
         public DatabaseServices.TransactionManager TransactionManager => Database.TransactionManager;
 

@@ -96,11 +96,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool IsErased { get; internal set; }
 
-        public bool IsNewObject => ObjectId.IsNull;
-
         public bool IsWriteEnabled { get; internal set; } = true;
-
-        public bool IsReadEnabled => true;
 
         public void UpgradeOpen() => IsWriteEnabled = true;
 
@@ -226,8 +222,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal Transaction Top { get; set; }
 
         public Transaction StartTransaction() => Top = new Transaction(_database, Top);
-
-        public Transaction TopTransaction => Top;
     }
 
     /// <summary>

@@ -284,8 +284,6 @@ namespace Autodesk.Revit.DB
             return this;
         }
 
-        public Element FirstElement() => _elements.FirstOrDefault();
-
         public IList<Element> ToElements() => _elements.ToList();
 
         public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
@@ -333,11 +331,7 @@ namespace Autodesk.Revit.DB
 
         public string GetName() => _name;
 
-        public TransactionStatus GetStatus() => _status;
-
         public bool HasStarted() => _status == TransactionStatus.Started;
-
-        public bool HasEnded() => _status == TransactionStatus.Committed || _status == TransactionStatus.RolledBack;
 
         public FailureHandlingOptions GetFailureHandlingOptions() => _failureHandlingOptions;
 

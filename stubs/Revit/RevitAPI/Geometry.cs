@@ -153,8 +153,6 @@ namespace Autodesk.Revit.DB
     public class Transform
     {
         public static Transform Identity => new Transform();
-
-        public bool IsIdentity => true;
     }
 
     public class Color

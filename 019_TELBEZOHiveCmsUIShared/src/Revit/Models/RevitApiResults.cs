@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net.Http;
-using TELBEZO.Hive.Cms.Shared.Models;
 
 namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
 {
@@ -17,26 +16,6 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Revit.Models
         Legend = 2,
         Schedule = 3,
         Sheet = 4
-    }
-
-    /// <summary>
-    /// The answer of the add-in to "which units does this file use".
-    /// </summary>
-    public class RevitUnitsResult
-    {
-        public string FilePath { get; set; }
-
-        public DisplayUnit DisplayUnit { get; set; }
-    }
-
-    /// <summary>
-    /// The elements of the active Revit document, as the add-in lists them.
-    /// </summary>
-    public class RevitActiveDocumentElements
-    {
-        public string FilePath { get; set; }
-
-        public List<RevitElementData> Elements { get; set; } = new List<RevitElementData>();
     }
 
     /// <summary>
