@@ -29,6 +29,8 @@ namespace TELBEZO.Hive.Cms.Shared.Commands { }
 namespace TELBEZO.Hive.Cms.Shared.Constants.Enums { }
 namespace TELBEZO.Hive.Cms.Shared.Dto { }
 namespace TELBEZO.Hive.Cms.Shared.Enum { }
+namespace TELBEZO.Hive.Cms.Shared.Enums { }
+namespace TELBEZO.Hive.Cms.Shared.Extensions { }
 namespace TELBEZO.Hive.Cms.Shared.Factories { }
 namespace TELBEZO.Hive.Cms.Shared.Identifiers { }
 namespace TELBEZO.Hive.Cms.Shared.Interfaces { }
