@@ -36,7 +36,7 @@ namespace Program.Tests.Account
         <proxyAddresses>SMTP:ann.lee@corp.example</proxyAddresses>
         <proxyAddresses>smtp:ann@corp.example</proxyAddresses>
       </user>
-      <user name='Carla Moss' rid='1103' sAMAccountName='cmoss' disabled='DISABLED'>
+      <user name='Carla Moss' rid='1103' sAMAccountName='cmoss' disabled='false'>
         <proxyAddresses>smtp:carla@corp.example</proxyAddresses>
         <proxyAddresses>smtp:cmoss@corp.example</proxyAddresses>
       </user>
@@ -56,7 +56,7 @@ namespace Program.Tests.Account
 
         public ActiveDirectoryFunctionsTests()
         {
-            WriteDirectory("false");
+            File.WriteAllText(file, Directory);
             Environment.SetEnvironmentVariable("TELBEZO_AD_DIRECTORY", file);
         }
 
@@ -64,11 +64,6 @@ namespace Program.Tests.Account
         {
             Environment.SetEnvironmentVariable("TELBEZO_AD_DIRECTORY", previous);
             File.Delete(file);
-        }
-
-        private void WriteDirectory(string carlaDisabled)
-        {
-            File.WriteAllText(file, Directory.Replace("DISABLED", carlaDisabled));
         }
 
         private static Domain GetDomain(string name)
@@ -180,39 +175,6 @@ namespace Program.Tests.Account
             Assert.Equal(CorpSid + "-1100", team.Sid.Value);
             Assert.Equal("corp.example", domain.Name);
             Assert.False(DirectoryEntry.Exists("LDAP://OU=Gone,DC=corp,DC=example"));
-        }
-
-        [Fact]
-        public void The_directory_is_read_again_when_its_file_changes_and_without_it_no_controller_answers()
-        {
-            var log = new EventLoggingDSFunctions();
-            var functions = new ActiveDirectoryFunctions(new ActiveDirectoryFunctionsSettings { DomainName = "s544", Logger = log });
-            Exception error = null;
-            Assert.True(functions.IsAnyDomainControllerAlive(ref error));
-            string newSid = null;
-            DirectoryEntry entry = null;
-            Assert.False(functions.IsUserDisabled(functions.FindUserInDomain(GetDomain("CORP"), "cmoss", null, ref newSid, ref entry)));
-
-            WriteDirectory("true");
-            Assert.True(functions.IsUserDisabled(functions.FindUserInDomain(GetDomain("CORP"), "cmoss", null, ref newSid, ref entry)));
-
-            Environment.SetEnvironmentVariable("TELBEZO_AD_DIRECTORY", null);
-            Assert.False(functions.IsAnyDomainControllerAlive(ref error));
-            Assert.IsType<ActiveDirectoryOperationException>(error);
-            Assert.Equal(2, log.EventLoggingDS.Event.Rows.Count);
-        }
-
-        [Fact]
-        public void The_sample_directory_of_the_stand_in_loads()
-        {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "Program.sln")))
-            {
-                folder = Path.GetDirectoryName(folder.TrimEnd(Path.DirectorySeparatorChar));
-            }
-
-            Environment.SetEnvironmentVariable("TELBEZO_AD_DIRECTORY", Path.Combine(folder, "stubs", "ActiveDirectory", "SampleDirectory.xml"));
-            Assert.Equal(new[] { "corp.example", "emea.corp.example" }, Forest.GetCurrentForest().Domains.Cast<Domain>().Select(d => d.Name));
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using ClosedXML.Excel;
 using TELBEZO.Account.ActiveDirectory;
 using TELBEZO.Account.ActiveDirectory.Synchronizer;
@@ -44,11 +42,7 @@ namespace Program.Tests.AdSync
             Environment.SetEnvironmentVariable("TELBEZO_AD_DIRECTORY", Path.Combine(repo, "stubs", "ActiveDirectory", "SampleDirectory.xml"));
             string state = Path.Combine(folder, "state.json");
             File.Copy(Path.Combine(repo, "stubs", "AccountsServer", "accounts.json"), state);
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            server = new AccountsServer.Server(port, state);
+            server = new AccountsServer.Server(Account.TestServer.FreePort(), state);
             server.Start();
 
             string config = Path.Combine(folder, "Synchronizer.config");

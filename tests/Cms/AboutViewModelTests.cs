@@ -20,7 +20,7 @@ using Settings = TELBEZO.Hive.Cms.Properties.Settings;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Issue 17, slice "About": the About screen's update check (AboutViewModel on the program's AppUpdater and
+    /// The About screen's update check (AboutViewModel on the program's AppUpdater and
     /// AppClient, against the CMS server stood in by a TestServer) and help documents, and the local user settings
     /// (UserSettingsViewModel: clear the cache, open the cache folder, save the settings). The documents are opened
     /// by the shell (Process.Start); Mono here has no desktop opener, but it runs a document that is executable, so
@@ -118,7 +118,7 @@ namespace Program.Tests.Cms
             return await context.FirstError(TimeSpan.FromSeconds(20));
         }
 
-        // ---- Check for an update (job #3, from the About screen) ----
+        // ---- Check for an update from the About screen ----
 
         [Fact]
         public async Task Update_command_asks_the_cms_server_for_the_latest_version_and_marks_the_newer_one()
@@ -162,7 +162,7 @@ namespace Program.Tests.Cms
             Assert.False(current.IsUpdateAvailable);
         }
 
-        // ---- Open the help documents (job #4) ----
+        // ---- Open the help documents ----
 
         [Fact]
         public void Help_commands_open_the_user_guide_videos_and_release_notes_beside_the_program()
@@ -192,7 +192,7 @@ namespace Program.Tests.Cms
             Assert.Empty(Opened(1));
         }
 
-        // ---- Local user settings (job #24) ----
+        // ---- Local user settings ----
 
         private static string CacheFolder() => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO", "HIVE CMS", "Cache");
 
@@ -283,29 +283,6 @@ namespace Program.Tests.Cms
                 }
                 Settings.Default.Save();
             }
-        }
-
-        private sealed class PostRecorder : SynchronizationContext
-        {
-            private readonly TaskCompletionSource<Exception> _error = new TaskCompletionSource<Exception>();
-
-            public Task Run(Func<Task> start)
-            {
-                var previous = Current;
-                SetSynchronizationContext(this);
-                try { return start(); }
-                finally { SetSynchronizationContext(previous); }
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
-            {
-                SetSynchronizationContext(this);
-                try { d(state); }
-                catch (Exception e) { _error.TrySetResult(e); }
-            });
-
-            public async Task<Exception> FirstError(TimeSpan wait)
-                => await Task.WhenAny(_error.Task, Task.Delay(wait)) == _error.Task ? _error.Task.Result : null;
         }
     }
 }

@@ -29,7 +29,7 @@ using DesignApplicationType = TELBEZO.Hive.Cms.UI.Shared.Models.DesignApplicatio
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The AutoCAD element screens of HIVE CMS (issue 17, slice AcadElements): a command macro made for a drawing block
+    /// The AutoCAD element screens of HIVE CMS: a command macro made for a drawing block
     /// (name, command string, preview image picked and scaled) kept in its insert data for the uploader; the LISP
     /// functions and the drawing elements (read from the drawings by the real AutoCAD add-in, 010, in the AutoCAD
     /// stand-in host) checked and added; the component of an AutoCAD content version (from the details the CMS server,
@@ -54,7 +54,7 @@ namespace Program.Tests.Cms
             Directory.Delete(_folder, true);
         }
 
-        #region Create an AutoCAD command macro (job #19)
+        #region Create an AutoCAD command macro
 
         /// <summary>
         /// The macro screen with its image picker answering the given file (null: the user cancels).
@@ -173,7 +173,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Choose LISP elements to add (job #22)
+        #region Choose LISP elements to add
 
         private static SelectLispElementViewModel Lisp(params LispElementItem[] items)
         {
@@ -221,7 +221,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Choose AutoCAD drawing elements to upload (job #22)
+        #region Choose AutoCAD drawing elements to upload
 
         private static SelectAcadElementsViewModel Drawing(IDesignApplicationManager manager, params FileItem[] files)
         {
@@ -321,7 +321,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Choose the component of an AutoCAD content version (job #22)
+        #region Choose the component of an AutoCAD content version
 
         private const string Details = "{\"Id\":\"8c4c5cf4-0b43-4a55-9d8e-0f2f7a1b2c3d\",\"Name\":\"Doors\",\"ContentFileDetails\":[" +
             "{\"FileVersion\":1,\"VersionProperties\":{\"RevitApiVersion\":2020,\"ContentFileComponents\":[{\"Id\":\"11111111-1111-1111-1111-111111111111\",\"Name\":\"Single\"},null,{\"Name\":\"Double\"}]}}," +

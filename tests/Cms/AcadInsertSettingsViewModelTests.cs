@@ -23,7 +23,7 @@ using DesignApplicationType = TELBEZO.Hive.Cms.UI.Shared.Models.DesignApplicatio
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The AutoCAD block-insert settings of HIVE CMS (issue 17, slice AcadInsertSettings) through the content
+    /// The AutoCAD block-insert settings of HIVE CMS through the content
     /// processor's view model: the layers, linetypes, lineweights and colours read from the block's drawing by the real
     /// AutoCAD add-in (010, in the AutoCAD stand-in host) through the program's AutoCAD proxy, or from the saved
     /// settings; the settings changed and saved (a JSON file a block in the settings folder, here a folder of the test).

@@ -22,7 +22,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// A content's attachments (issue 17, slice Attachments) through ContentDetailAttachmentsViewModel, on the content
+    /// A content's attachments through ContentDetailAttachmentsViewModel, on the content
     /// client built as the program builds it (on a HiveCmsHttpClient addressing a CMS server stood in by a TestServer):
     /// list, add files, add a link, open, download and remove. The view model's constructor cannot run under Mono (it
     /// makes its list view with WPF's CollectionViewSource), so it is made as the constructor leaves it (the list and

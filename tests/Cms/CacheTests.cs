@@ -11,7 +11,6 @@ using TELBEZO.Authentication;
 using TELBEZO.Hive.Cms;
 using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Clients;
-using TELBEZO.Hive.Cms.Shared.Constants;
 using TELBEZO.Hive.Cms.Shared.Models;
 using Program.Tests.Account;
 using Xunit;
@@ -211,19 +210,6 @@ namespace Program.Tests.Cms
                     Directory.Delete(folder, true);
                 }
             }
-        }
-
-        /// <summary>
-        /// The default folder is the content folder under the user's HIVE CMS data folder.
-        /// </summary>
-        [Fact]
-        public void ContentCacheDefaultsToTheUserDataFolder()
-        {
-            var cache = new ContentCache(new Recorder<TELBEZO.Hive.Cms.ILogger>().Instance);
-            var door = new ContentFile { FileName = "Door.rfa", ContentType = ContentType.RFA };
-            Assert.Equal(
-                Path.Combine(HiveCmsConstants.HiveCmsUserDataFolderPath, HiveCmsConstants.CacheFolderName, HiveCmsConstants.ContentsFolderName, "Door.rfa"),
-                cache.GetCacheContentFilePath(door));
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The content dialogs of HIVE CMS (issue 17, slice ContentDialogs) through their view models, on clients built as
+    /// The content dialogs of HIVE CMS through their view models, on clients built as
     /// the program builds them (on a HiveCmsHttpClient addressing a CMS server stood in by a TestServer): the
     /// organisation's content-processor settings, delete content (all versions or the chosen ones) and enter a content
     /// name (unique in its folder).
@@ -63,7 +63,7 @@ namespace Program.Tests.Cms
 
         private string Path(int i) => _cms.Requests[i].Method + " " + _cms.Requests[i].PathAndQuery;
 
-        #region Organisation content-processor settings (job 18)
+        #region Organisation content-processor settings
 
         private ContentProcessorSettingsViewModel SettingsViewModel(Guid? organizationId, FamilyPreviewGeneratorSettingsViewModel preview = null)
             => new ContentProcessorSettingsViewModel(_organizations) { App = App(organizationId), PreviewGeneratorSettingsViewModel = preview };
@@ -115,7 +115,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Delete content (job 15)
+        #region Delete content
 
         /// <summary>
         /// The view model of a content with the given file versions. Its constructor cannot run under Mono (the
@@ -192,7 +192,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Enter a content name (job 16)
+        #region Enter a content name
 
         private EnterContentNameViewModel NameViewModel(string folder, string name)
             => new EnterContentNameViewModel(_client, App(_organizationId)) { Title = folder, ContentName = name };

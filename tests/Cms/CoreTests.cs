@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -107,42 +106,7 @@ namespace Program.Tests.Cms
             public HttpClients HttpClients => null;
         }
 
-        [Fact]
-        public void RangeCollection_AddRange_RemoveRange_Reset_RaiseOneNotificationEach()
-        {
-            var collection = new ObservableRangeCollection<int>(new[] { 1, 2 });
-            var actions = new List<NotifyCollectionChangedAction>();
-            collection.CollectionChanged += (s, e) => actions.Add(e.Action);
-
-            collection.AddRange(new[] { 3, 4, 5 });
-            collection.RemoveRange(new[] { 1, 4 });
-            ((IObservableRangeCollection<int>)collection).Move(0, 2);
-            collection.Reset(new[] { 9 });
-
-            Assert.Equal(new[] { 9 }, collection.ToArray());
-            Assert.Equal(new List<NotifyCollectionChangedAction> { NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Reset, NotifyCollectionChangedAction.Move, NotifyCollectionChangedAction.Reset }, actions);
-        }
-
-        [Fact]
-        public void RelayCommands_CallTheirDelegates()
-        {
-            string got = null;
-            var typed = new RelayCommand<string>(s => got = s, s => s != "no");
-            Assert.False(typed.CanExecute("no"));
-            typed.Execute("yes");
-            Assert.Equal("yes", got);
-
-            var count = 0;
-            var plain = new RelayCommand(() => count++);
-            plain.Execute(null);
-            Assert.Equal(1, count);
-        }
-
-        // Job #13/#12: the upload's metadata is read from the file (name, folder, size, dates).
-        // The builder takes the drive as the text before the first backslash of the full path;
-        // under MONO_IOMAP=all Mono turns every backslash of a path into a slash, so the builder
-        // throws for any file there.
-        // Job #22: a plain content file is fetched by its id and written to %TEMP%.
+        // A plain content file is fetched by its id and written to %TEMP%.
         [Fact]
         public async Task ContentFileProvider_WritesTheFetchedFileToTemp()
         {

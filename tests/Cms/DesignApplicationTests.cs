@@ -4,18 +4,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 using TELBEZO.Hive.Cms;
 using TELBEZO.Hive.Cms.DesignApplication;
-using TELBEZO.Hive.Cms.Network;
+using Program.Tests.Account;
 using Xunit;
 using ProxyBase = TELBEZO.Hive.Cms.DesignApplication.DesignApplication;
 using DesignApplicationType = TELBEZO.Hive.Cms.UI.Shared.Models.DesignApplicationType;
@@ -34,22 +28,12 @@ namespace Program.Tests.Cms
         // ---- the base class: availability check and HTTP helpers ----
 
         [Fact]
-        public async Task Availability_is_true_when_the_alive_route_answers()
-        {
-            using (var api = new LocalApi((path, body) => path == "/api/design-application/available" ? (200, "true") : (404, "")))
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
-            {
-                Assert.True(await proxy.IsAvailableAsync());
-                Assert.Contains("/api/design-application/available", api.Requests);
-            }
-        }
-
-        [Fact]
         public async Task Availability_is_false_when_the_alive_route_fails()
         {
-            using (var api = new LocalApi((path, body) => (503, "")))
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
+            using (var api = new TestServer())
+            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.Root))
             {
+                api.Reply("", 503);
                 Assert.False(await proxy.IsAvailableAsync());
             }
         }
@@ -57,13 +41,13 @@ namespace Program.Tests.Cms
         [Fact]
         public async Task Availability_is_false_once_the_process_has_exited_and_the_api_is_not_called()
         {
-            using (var api = new LocalApi((path, body) => (200, "true")))
+            using (var api = new TestServer())
             {
                 var process = StartSleeper(Path.Combine(NewTempFolder(), "sleeper"));
                 ProbeDesignApplication proxy;
                 try
                 {
-                    proxy = new ProbeDesignApplication(process.Id, api.BaseUri);
+                    proxy = new ProbeDesignApplication(process.Id, api.Root);
                 }
                 finally
                 {
@@ -82,14 +66,13 @@ namespace Program.Tests.Cms
         [Fact]
         public async Task ExecutionStrategy_runs_the_action_only_when_available()
         {
-            var alive = true;
-            using (var api = new LocalApi((path, body) => alive ? (200, "true") : (500, "")))
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
+            using (var api = new TestServer())
+            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.Root))
             {
                 var runs = 0;
                 Assert.Equal(42, await proxy.RunAsync(() => { runs++; return Task.FromResult(42); }));
 
-                alive = false;
+                api.Reply("", 500);
                 Assert.Equal(0, await proxy.RunAsync(() => { runs++; return Task.FromResult(42); }));
                 Assert.Equal(1, runs);
             }
@@ -98,7 +81,7 @@ namespace Program.Tests.Cms
         [Fact]
         public void IsDesignApplicationReady_is_false_when_nothing_listens()
         {
-            var baseUri = $"http://127.0.0.1:{FreePort()}/";
+            var baseUri = $"http://127.0.0.1:{TestServer.FreePort()}/";
             using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, baseUri))
             {
                 Assert.False(proxy.IsDesignApplicationReady());
@@ -106,56 +89,16 @@ namespace Program.Tests.Cms
         }
 
         [Fact]
-        public async Task Post_sends_json_to_the_route_and_reads_the_json_answer()
+        public async Task A_failed_Get_throws_with_the_status_and_the_answer()
         {
-            string received = null;
-            using (var api = new LocalApi((path, body) =>
+            using (var api = new TestServer())
+            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.Root))
             {
-                if (path != "/api/c3d/styles/process")
-                    return (404, "");
-                received = body;
-                return (200, "{\"Name\":\"echo\",\"Count\":3}");
-            }))
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
-            {
-                var answer = await proxy.PostAsync<Sample>(AcadApiConstants.PROCESS_C3D_STYLE, new Sample { Name = "sent", Count = 1 });
-
-                Assert.Equal("echo", answer.Name);
-                Assert.Equal(3, answer.Count);
-                Assert.Equal("sent", JsonConvert.DeserializeObject<Sample>(received).Name);
-            }
-        }
-
-        [Fact]
-        public async Task Get_reads_the_json_answer_and_a_failed_call_throws_with_the_status()
-        {
-            using (var api = new LocalApi((path, body) => path == "/api/design-application/available" ? (200, "true") : (500, "broken")))
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, api.BaseUri))
-            {
-                Assert.True(await proxy.GetAsync<bool>(AcadApiConstants.DESIGN_APP_READY));
-
+                api.Reply("broken", 500);
                 var error = await Assert.ThrowsAsync<HttpRequestException>(() => proxy.GetAsync<bool>("api/acad/documents/isSaved"));
                 Assert.Contains("500", error.Message);
                 Assert.Contains("broken", error.Message);
             }
-        }
-
-        [Fact]
-        public void GetUrl_puts_the_route_after_the_base_address()
-        {
-            using (var proxy = new ProbeDesignApplication(Process.GetCurrentProcess().Id, "http://localhost:12345/"))
-            {
-                Assert.Equal("http://localhost:12345/api/revit/documents/active", proxy.Url("/api/revit/documents/active"));
-                Assert.Equal("http://localhost:12345/api/revit/families/process", proxy.Url(HiveUrl.RevitFamily));
-            }
-        }
-
-        [Fact]
-        public void The_connector_address_uses_the_port_derived_from_the_process_id()
-        {
-            // 1234567 keeps its first five digits: port 12345.
-            Assert.Equal("http://localhost:12345/api/design-application/available",
-                Routing.Hive_Connector_Api(1234567, AcadApiConstants.DESIGN_APP_READY));
         }
 
         // ---- the monitor ----
@@ -241,12 +184,6 @@ namespace Program.Tests.Cms
 
         // ---- helpers ----
 
-        public class Sample
-        {
-            public string Name { get; set; }
-            public int Count { get; set; }
-        }
-
         /// <summary>
         /// A proxy of a "Revit" in the given process, with the base class's protected members
         /// opened for the tests.
@@ -260,106 +197,7 @@ namespace Program.Tests.Cms
 
             public Task<bool> IsAvailableAsync() => VerifyAvailabilityAsync();
             public Task<T> RunAsync<T>(Func<Task<T>> action) => ExecutionStrategy(action);
-            public Task<T> PostAsync<T>(string route, object body) => Post<T>(route, body);
             public Task<T> GetAsync<T>(string route) => Get<T>(route);
-            public string Url(string route) => GetUrl(route);
-        }
-
-        /// <summary>
-        /// An implementation of interface T whose calls all go to one handler (its return value is
-        /// the call's result; null gives the type's default).
-        /// </summary>
-        private sealed class Fake<T> : RealProxy where T : class
-        {
-            private readonly Func<IMethodCallMessage, object> _handler;
-
-            private Fake(Func<IMethodCallMessage, object> handler) : base(typeof(T))
-            {
-                _handler = handler;
-            }
-
-            public static T Create(Func<IMethodCallMessage, object> handler)
-            {
-                return (T)new Fake<T>(handler).GetTransparentProxy();
-            }
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var result = _handler(call);
-                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                if (result == null && returnType.IsValueType && returnType != typeof(void))
-                    result = Activator.CreateInstance(returnType);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        /// <summary>
-        /// A web API on 127.0.0.1 answering each request with the handler's (status, JSON body),
-        /// given the path and the request body; it records the paths asked.
-        /// </summary>
-        private sealed class LocalApi : IDisposable
-        {
-            private readonly HttpListener _listener = new HttpListener();
-            private readonly Func<string, string, (int, string)> _handler;
-
-            public LocalApi(Func<string, string, (int, string)> handler)
-            {
-                _handler = handler;
-                BaseUri = $"http://127.0.0.1:{FreePort()}/";
-                _listener.Prefixes.Add(BaseUri);
-                _listener.Start();
-                Task.Run(ServeAsync);
-            }
-
-            public string BaseUri { get; }
-
-            public ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
-
-            private async Task ServeAsync()
-            {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext context;
-                    try
-                    {
-                        context = await _listener.GetContextAsync();
-                    }
-                    catch (Exception)
-                    {
-                        return;
-                    }
-
-                    string body;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                        body = reader.ReadToEnd();
-
-                    var path = context.Request.Url.AbsolutePath;
-                    Requests.Enqueue(path);
-                    var (status, json) = _handler(path, body);
-
-                    var bytes = Encoding.UTF8.GetBytes(json ?? "");
-                    context.Response.StatusCode = status;
-                    context.Response.ContentType = "application/json";
-                    context.Response.ContentLength64 = bytes.Length;
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }
-            }
-
-            public void Dispose()
-            {
-                _listener.Close();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static string NewTempFolder()

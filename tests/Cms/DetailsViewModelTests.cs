@@ -18,12 +18,13 @@ using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.ViewModels;
+using Program.Tests.Account;
 using Xunit;
 
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The details of a content (issue 17, slice Details, job 11) through ContentDetailsViewModel, on the content client
+    /// The details of a content through ContentDetailsViewModel, on the content client
     /// built as the program builds it (a HiveCmsHttpClient) against a small CMS server on 127.0.0.1 that answers each
     /// route with its own reply and records the requests: choosing a content (its details, its tags checked against
     /// the organization's tags, the reviews and attachments panels handed the content, the family types of its newest
@@ -32,7 +33,7 @@ namespace Program.Tests.Cms
     /// </summary>
     public class DetailsViewModelTests : IDisposable
     {
-        private readonly RouteServer _cms = new RouteServer();
+        private readonly TestServer _cms = new TestServer();
         private readonly HiveCmsHttpClient _http;
         private readonly HiveCmsClient _client;
         private readonly Guid _contentId = Guid.NewGuid();
@@ -44,6 +45,7 @@ namespace Program.Tests.Cms
 
         public DetailsViewModelTests()
         {
+            _cms.Reply("{}");
             _http = new HiveCmsHttpClient(_cms.Root + "cms");
             var auth = new AuthenticationTools(_cms.Root, TELBEZO.Authentication.Enumerations.AuthenticationEnvironment.Production);
             auth.SignInAsync(TELBEZO.Authentication.Enumerations.AuthenticationMethod.TELBEZOAccounts).GetAwaiter().GetResult();

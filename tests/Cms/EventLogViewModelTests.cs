@@ -41,7 +41,7 @@ namespace Program.Tests.Cms
             Directory.Delete(_temp, true);
         }
 
-        #region Session event log (job #25)
+        #region Session event log
 
         [Fact]
         public void TheWindowShowsTheSessionsEventsFromTheProgramLogger()
@@ -166,7 +166,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Error display (job #26)
+        #region Error display
 
         [Fact]
         public void ShowingAnErrorLogsItsMessageToTheSessionLog()

@@ -12,7 +12,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Choosing the Revit family types to load (issue 17, slice FamilyTypes, job 21) through
+    /// Choosing the Revit family types to load through
     /// RevitFamilyTypesSelectorViewModel, on the content client built as the program builds it (a HiveCmsHttpClient)
     /// against a TestServer standing in for the CMS server: the family's versions saved for the running Revit version,
     /// the types of the chosen version (.../file/{version}/components/names, a page at a time, more on scroll, or all of

@@ -25,7 +25,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The filter pane of HIVE CMS (issue 17, slice Filter, part of job 7) through its view model, with its pickers on
+    /// The filter pane of HIVE CMS through its view model, with its pickers on
     /// the program's caches and the content client over a CMS server stood in by a TestServer: the filters building
     /// the search request, the search sent and its contents returned, clearing the filters, the sort. The pickers'
     /// constructors cannot run under Mono (the picker base builds its list view with WPF's CollectionViewSource), so

@@ -19,13 +19,14 @@ using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.ViewModels;
+using Program.Tests.Account;
 using Xunit;
 using Permissions = TELBEZO.Hive.Cms.Shared.Client.Constants;
 
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The home screen (issue 17, slice Home, job 6) through its view models, on the program's caches built as the
+    /// The home screen through its view models, on the program's caches built as the
     /// program builds them (each over its client on a HiveCmsHttpClient) against a small CMS server on 127.0.0.1 that
     /// answers each route with its own reply and records the requests: the tiles and caches loaded per permission,
     /// a tile's sub-view, a sub tile handed to the search screen, refresh, the management portal, and the
@@ -33,7 +34,7 @@ namespace Program.Tests.Cms
     /// </summary>
     public class HomeViewModelTests : IDisposable
     {
-        private readonly RouteServer _cms = new RouteServer();
+        private readonly TestServer _cms = new TestServer();
         private readonly HiveCmsHttpClient _http;
         private readonly CacheManager _caches;
         private readonly HomeTileClient _homeTileClient;
@@ -44,6 +45,7 @@ namespace Program.Tests.Cms
 
         public HomeViewModelTests()
         {
+            _cms.Reply("{}");
             _http = new HiveCmsHttpClient(_cms.Root + "cms");
             var auth = new AuthenticationTools(_cms.Root, TELBEZO.Authentication.Enumerations.AuthenticationEnvironment.Production);
             auth.SignInAsync(TELBEZO.Authentication.Enumerations.AuthenticationMethod.TELBEZOAccounts).GetAwaiter().GetResult();

@@ -15,7 +15,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Files dropped on the home screen (issue 17, slice HomeView) through the home view model as the program joins
+    /// Files dropped on the home screen through the home view model as the program joins
     /// it: the drop's file list goes to the add-content view model (the program's own, listing the files) and the
     /// application state is switched to the add-content screen. (The drop handler's reading of the WPF IDataObject,
     /// HomeViewDropExtensions.AnalyzeFiles(IDataObject), names a WPF type and cannot run under Mono: the file list it reads is

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
@@ -30,7 +29,7 @@ namespace Program.Tests.Cms
             var manager = new RecordingManager();
             var previous = WebApiStartup.DesignApplicationManager;
             WebApiStartup.DesignApplicationManager = manager.Proxy;
-            var port = FreePort();
+            var port = TestServer.FreePort();
             // The registering program: this process, whose add-in API is a test server (it answers the alive check).
             var pid = System.Diagnostics.Process.GetCurrentProcess().Id;
             try
@@ -80,15 +79,6 @@ namespace Program.Tests.Cms
             {
                 WebApiStartup.DesignApplicationManager = previous;
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>

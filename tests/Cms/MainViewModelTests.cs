@@ -22,7 +22,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The main window of HIVE CMS (issue 17, slice Main) through its view model, on the program's CMS clients
+    /// The main window of HIVE CMS through its view model, on the program's CMS clients
     /// (session, organisation, saved searches) addressing a CMS server stood in by a TestServer, the program's sign-in
     /// (AuthenticationTools), its saved-search cache and event hub: start a signed-in session and its refusal, sign out,
     /// the update check, save and run a saved search. The application state, home screen, updater and design-application
@@ -127,7 +127,7 @@ namespace Program.Tests.Cms
             return vm;
         }
 
-        #region Start a signed-in session (job 1)
+        #region Start a signed-in session
 
         [Fact]
         public async Task A_signed_in_session_starts_on_the_server_loads_the_organisation_settings_and_initialises_the_home_screen()
@@ -207,7 +207,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Sign out (job 2)
+        #region Sign out
 
         [Fact]
         public async Task Sign_out_closes_the_design_apps_stops_the_monitors_ends_the_session_and_a_new_session_is_then_refused()
@@ -251,7 +251,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Update check (job 3)
+        #region Update check
 
         [Fact]
         public async Task After_the_session_starts_an_offered_update_is_installed_and_none_is_installed_when_none_is_offered()
@@ -271,7 +271,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Save and run a saved search (job 8)
+        #region Save and run a saved search
 
         [Fact]
         public async Task Save_search_saves_the_query_as_a_private_search_on_the_server_and_lists_it()

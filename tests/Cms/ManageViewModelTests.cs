@@ -7,18 +7,19 @@ using TELBEZO.Hive.Cms;
 using TELBEZO.Hive.Cms.Cache;
 using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.ViewModels;
+using Program.Tests.Account;
 using Xunit;
 
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The home screen's Manage windows (issue 17, job 6) through their view models, given the program's client and
+    /// The home screen's Manage windows through their view models, given the program's client and
     /// caches (the windows take them from the container) over a small CMS server on 127.0.0.1: a change goes to its
     /// route with the name typed and the list is reloaded; a change the server does not serve is disabled.
     /// </summary>
     public class ManageViewModelTests : IDisposable
     {
-        private readonly RouteServer _cms = new RouteServer();
+        private readonly TestServer _cms = new TestServer();
         private readonly HiveCmsHttpClient _http;
         private readonly HiveCmsClient _client;
         private readonly CacheManager _caches;
@@ -29,6 +30,7 @@ namespace Program.Tests.Cms
 
         public ManageViewModelTests()
         {
+            _cms.Reply("{}");
             _http = new HiveCmsHttpClient(_cms.Root + "cms");
             var auth = new AuthenticationTools(_cms.Root, TELBEZO.Authentication.Enumerations.AuthenticationEnvironment.Production);
             auth.SignInAsync(TELBEZO.Authentication.Enumerations.AuthenticationMethod.TELBEZOAccounts).GetAwaiter().GetResult();

@@ -23,7 +23,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The search bar and the filter pickers of HIVE CMS (issue 17, slice Pickers) through their view models, on the
+    /// The search bar and the filter pickers of HIVE CMS through their view models, on the
     /// program's caches and clients over a CMS server stood in by a TestServer: suggestions while typing (the content
     /// client's suggest) and the recent searches; each picker listing its items from its cache and keeping the
     /// user's checks. The view models' constructors cannot run under Mono (the picker base builds its list view with

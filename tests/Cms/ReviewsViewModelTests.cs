@@ -19,12 +19,13 @@ using TELBEZO.Hive.Cms.Clients;
 using TELBEZO.Hive.Cms.Models;
 using TELBEZO.Hive.Cms.Shared.Models;
 using TELBEZO.Hive.Cms.ViewModels;
+using Program.Tests.Account;
 using Xunit;
 
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The reviews and ratings of a content (issue 17, slice Reviews, job 13) through their view models, on the
+    /// The reviews and ratings of a content through their view models, on the
     /// content client built as the program builds it (a HiveCmsHttpClient) against a small CMS server on 127.0.0.1
     /// that answers each route with its own reply and records the requests: the reviews panel of the details
     /// (list with the average rating, delete my review or a selected one, show more), the review dialog (post a
@@ -32,7 +33,7 @@ namespace Program.Tests.Cms
     /// </summary>
     public class ReviewsViewModelTests : IDisposable
     {
-        private readonly RouteServer _cms = new RouteServer();
+        private readonly TestServer _cms = new TestServer();
         private readonly HiveCmsHttpClient _http;
         private readonly HiveCmsClient _client;
         private readonly Guid _contentId = Guid.NewGuid();
@@ -43,6 +44,7 @@ namespace Program.Tests.Cms
 
         public ReviewsViewModelTests()
         {
+            _cms.Reply("{}");
             _http = new HiveCmsHttpClient(_cms.Root + "cms");
             var auth = new AuthenticationTools(_cms.Root, TELBEZO.Authentication.Enumerations.AuthenticationEnvironment.Production);
             auth.SignInAsync(TELBEZO.Authentication.Enumerations.AuthenticationMethod.TELBEZOAccounts).GetAwaiter().GetResult();

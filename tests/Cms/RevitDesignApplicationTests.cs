@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms;
@@ -162,34 +160,6 @@ namespace Program.Tests.Cms
             }
 
             public Task<bool> IsAliveAsync() => VerifyAvailabilityAsync();
-        }
-
-        /// <summary>
-        /// An implementation of interface T whose calls all go to one handler.
-        /// </summary>
-        private sealed class Fake<T> : RealProxy where T : class
-        {
-            private readonly Func<IMethodCallMessage, object> _handler;
-
-            private Fake(Func<IMethodCallMessage, object> handler) : base(typeof(T))
-            {
-                _handler = handler;
-            }
-
-            public static T Create(Func<IMethodCallMessage, object> handler)
-            {
-                return (T)new Fake<T>(handler).GetTransparentProxy();
-            }
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                var result = _handler(call);
-                var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                if (result == null && returnType.IsValueType && returnType != typeof(void))
-                    result = Activator.CreateInstance(returnType);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

@@ -19,7 +19,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The Revit loading options of HIVE CMS (issue 17, slice RevitSelectors) through their view models: the sheet views
+    /// The Revit loading options of HIVE CMS through their view models: the sheet views
     /// to load (names read by the sheets file reader of the application state), the project elements to load (read from
     /// the Revit add-in's web API, stood in by a TestServer, through the Revit proxy), and the options for opening an RVT
     /// (sent to the add-in's api/revit/projects/open). Picking one element (RevitProjectElementSelectorViewModel) is

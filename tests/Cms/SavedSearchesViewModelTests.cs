@@ -27,7 +27,7 @@ using SaveSearchDialogState = TELBEZO.Hive.Cms.UI.SaveSearch.SaveSearchDialog;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Saved searches of HIVE CMS (issue 17, slice SavedSearches) through their view models, on clients built as the
+    /// Saved searches of HIVE CMS through their view models, on clients built as the
     /// program builds them: the saved-search list (refresh from the saved-search cache, run, edit, delete), the save
     /// dialog (new or overwrite, shared with groups) on a CMS server stood in by a TestServer, and the group and user
     /// pickers on the accounts client (AccountsClient) addressing an accounts service stood in by another TestServer.
@@ -81,7 +81,7 @@ namespace Program.Tests.Cms
 
         private string Path(TestServer server, int i) => server.Requests[i].Method + " " + server.Requests[i].PathAndQuery;
 
-        #region Saved-search list: list and refresh, run, edit, delete (job 8)
+        #region Saved-search list: list and refresh, run, edit, delete
 
         [Fact]
         public async Task Refresh_lists_the_users_saved_searches_from_the_server()
@@ -196,7 +196,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Save a search, new or overwrite, shared with groups (job 8)
+        #region Save a search, new or overwrite, shared with groups
 
         [Fact]
         public async Task Save_as_new_posts_the_named_search_shared_with_the_chosen_groups_and_remembers_it()
@@ -352,7 +352,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region Group search (job 23)
+        #region Group search
 
         private const string GroupsJson =
             "[{\"Id\":\"11111111-1111-1111-1111-111111111111\",\"Name\":\"Structural Engineers\"}," +
@@ -414,7 +414,7 @@ namespace Program.Tests.Cms
 
         #endregion
 
-        #region User search (job 23)
+        #region User search
 
         private const string UsersJson =
             "[{\"Id\":\"aaaaaaaa-aaaa-aaaa-aaaa-aaaaaaaaaaaa\",\"Email\":\"ann@example.com\",\"FirstName\":\"Ann\",\"LastName\":\"Lee\"}," +

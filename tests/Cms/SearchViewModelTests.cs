@@ -25,7 +25,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The search results screen of HIVE CMS (issue 17, slices Search and SearchCommands, jobs 7, 9, 10, 14, 15) through
+    /// The search results screen of HIVE CMS through
     /// SearchContentViewModel as the program joins it: the search bar's search and the home screen's sub tiles run the
     /// search of the filter pane (FilterContentViewModel) over the content client, whose CMS server is a TestServer;
     /// the selection loads the details pane (ContentDetailsViewModel); its commands open content (the content opener),

@@ -17,7 +17,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The program's start (issue 18) as far as it runs without WPF: the container that App.OnStartup reads first
+    /// The program's start as far as it runs without WPF: the container that App.OnStartup reads first
     /// (UnitySingleton, built by UnityConfig), and the Bootloader's sign-in. Mono cannot load the dialog presenter
     /// (its members name WPF's Window), nor build the design-application manager (a WPF collection view): the
     /// services built here have the exception handler (which shows dialogs) and the manager stood in, and the

@@ -3,9 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Threading;
 using System.Threading.Tasks;
 using TELBEZO.Authentication;
 using TELBEZO.Hive.Cms;
@@ -22,7 +19,7 @@ using Settings = TELBEZO.Hive.Cms.Properties.Settings;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Job #3 (self-update: AppUpdater on its AppClient) and job #26 (support ticket: SupportBuilder's bundle,
+    /// The self-update (AppUpdater on its AppClient) and the support ticket (SupportBuilder's bundle,
     /// SupportClient's POST) run through the program's code against HTTP servers on 127.0.0.1: the CMS server at
     /// "/cms", the installer's download host, and the support centre (SUPPORT_CENTER_ADDRESS). The installed
     /// version is the settings' default, 21.0.0.
@@ -51,16 +48,16 @@ namespace Program.Tests.Cms
             try { Directory.Delete(_temp, true); } catch (IOException) { }
         }
 
-        // ---- Job #3: self-update ----
+        // ---- Self-update ----
 
         private string Installer => Path.Combine(_temp, "installers", Constants.INSTALL_FILE_NAME + ".msi");
 
         /// <summary>
         /// The updater as the program joins it: the signed-in user's temp folder, the CMS server's address, the AppClient.
         /// </summary>
-        private AppUpdater Updater() => new AppUpdater(Fake<IApplicationState>.Create(name =>
-            name == "get_CurrentUser" ? (object)new ActiveUser(Guid.NewGuid(), "a@b.example", "A", false, false, null, null, null) { TempFolder = _temp }
-            : name == "get_CloudToolRootPath" || name == "get_ToolRootPath" ? _root + "cms" : null), new AppClient(_http, _auth));
+        private AppUpdater Updater() => new AppUpdater(Fake<IApplicationState>.Create(call =>
+            call.MethodName == "get_CurrentUser" ? (object)new ActiveUser(Guid.NewGuid(), "a@b.example", "A", false, false, null, null, null) { TempFolder = _temp }
+            : call.MethodName == "get_CloudToolRootPath" || call.MethodName == "get_ToolRootPath" ? _root + "cms" : null), new AppClient(_http, _auth));
 
         /// <summary>
         /// Start-up's sequence (Bootloader): check, version check, prepare, install. The installer is run from the
@@ -135,11 +132,11 @@ namespace Program.Tests.Cms
             }
         }
 
-        // ---- Job #26: support ticket ----
+        // ---- Support ticket ----
 
         private async Task<Account.TestServer.Request> Submit(TELBEZO.Hive.Cms.Shared.Requests.SubmitSupportRequest request, DesignApplicationType? application)
         {
-            var manager = Fake<IDesignApplicationManager>.Create(name => application);
+            var manager = Fake<IDesignApplicationManager>.Create(call => application);
             var old = Settings.Default.SUPPORT_CENTER_ADDRESS;
             Settings.Default["SUPPORT_CENTER_ADDRESS"] = _root + "submitfeedback.aspx?";
             try { await new SupportClient(_auth, manager).SubmitAsync(request); }
@@ -155,7 +152,7 @@ namespace Program.Tests.Cms
             var logs = Directory.CreateDirectory(Path.Combine(_temp, "logs")).FullName;
             var log = Path.Combine(logs, "cms.log");
             File.WriteAllText(log, "started");
-            var logger = Fake<ILogTools>.Create(name => name == "get_LogFileDirectoryPath" ? (object)logs : new[] { new FileInfo(log) });
+            var logger = Fake<ILogTools>.Create(call => call.MethodName == "get_LogFileDirectoryPath" ? (object)logs : new[] { new FileInfo(log) });
             var folder = LogFilesFactory.LogFolderPath;
             LogFilesFactory.LogFolderPath = logs;
             TELBEZO.Hive.Cms.Shared.Requests.SubmitSupportRequest request;
@@ -200,54 +197,10 @@ namespace Program.Tests.Cms
                 + "&GeneralSupport=0&FunctionalityIssue=0&FeatureRequest=1" + UserQuery + "&PhoneNumber=&Subject=Sync"
                 + "&MasterFormat=1&ProductState=Open&ProductVersion=2024&SubmitFeedback=Submit&p15=1", sent.PathAndQuery);
 
-            var logger = Fake<ILogTools>.Create(name => name == "get_LogFileDirectoryPath" ? (object)_temp : new FileInfo[0]);
+            var logger = Fake<ILogTools>.Create(call => call.MethodName == "get_LogFileDirectoryPath" ? (object)_temp : new FileInfo[0]);
             var report = SupportBuilder.BuildBugReport("Unhandled", "HIVE CMS", "21.0.0.0", logger);
             Assert.EndsWith(Environment.NewLine + Environment.NewLine + "***THIS WAS AN AUTO GENERATED MESSAGE***", report.FeedbackNotes);
             Assert.Equal("Unhandled", report.Subject);
-        }
-
-        /// <summary>
-        /// A UI-like context: posted work runs on the pool with this context current; what it throws is kept.
-        /// </summary>
-        private sealed class PostRecorder : SynchronizationContext
-        {
-            private readonly TaskCompletionSource<Exception> _error = new TaskCompletionSource<Exception>();
-
-            public Task Run(Func<Task> start)
-            {
-                var previous = Current;
-                SetSynchronizationContext(this);
-                try { return start(); }
-                finally { SetSynchronizationContext(previous); }
-            }
-
-            public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ =>
-            {
-                SetSynchronizationContext(this);
-                try { d(state); }
-                catch (Exception e) { _error.TrySetResult(e); }
-            });
-
-            public async Task<Exception> FirstError(TimeSpan wait)
-                => await Task.WhenAny(_error.Task, Task.Delay(wait)) == _error.Task ? _error.Task.Result : null;
-        }
-
-        /// <summary>
-        /// An interface whose members answer by name (property getters as "get_Name").
-        /// </summary>
-        private sealed class Fake<T> : RealProxy where T : class
-        {
-            private readonly Func<string, object> _answer;
-
-            private Fake(Func<string, object> answer) : base(typeof(T)) { _answer = answer; }
-
-            public static T Create(Func<string, object> answer) => (T)new Fake<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(_answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }

@@ -21,13 +21,13 @@ using DesignApplicationType = TELBEZO.Hive.Cms.UI.Shared.Models.DesignApplicatio
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// Slice VersionsFeedback (issue 17): overwrite a block in AutoCAD's active drawing with a chosen version of a
-    /// content (job 20), through ContentVersionSelectorViewModel as the program builds it: the content file provider
-    /// fetching the version's file from a CMS server (a TestServer) and the AutoCAD proxy addressing the add-in's web
-    /// API (another TestServer). The view model's select command cannot run under Mono (its SelectContentFile names
-    /// WPF's MessageBox), so the tests run the overwrite it hands on to. Sending feedback (job 5) has no test here:
-    /// FeedbackViewModel holds a WPF BitmapImage (its Screenshot), so Mono cannot load the type, and the feedback
-    /// builder's Build names WPF's JpegBitmapEncoder.
+    /// Overwrite a block in AutoCAD's active drawing with a chosen version of a content, through
+    /// ContentVersionSelectorViewModel as the program builds it: the content file provider fetching the version's file
+    /// from a CMS server (a TestServer) and the AutoCAD proxy addressing the add-in's web API (another TestServer). The
+    /// view model's select command cannot run under Mono (its SelectContentFile names WPF's MessageBox), so the tests
+    /// run the overwrite it hands on to. Sending feedback is tested at its client (ClientsTests): FeedbackViewModel
+    /// holds a WPF BitmapImage (its Screenshot), so Mono cannot load the type, and the feedback builder's Build names
+    /// WPF's JpegBitmapEncoder.
     /// </summary>
     public class VersionsFeedbackViewModelTests : IDisposable
     {

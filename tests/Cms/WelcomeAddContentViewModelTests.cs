@@ -21,7 +21,7 @@ using Xunit;
 namespace Program.Tests.Cms
 {
     /// <summary>
-    /// The welcome screen of HIVE CMS (issue 17, slice WelcomeAddContent) through its view model, on the program's
+    /// The welcome screen of HIVE CMS through its view model, on the program's
     /// library client and library cache over CMS servers stood in by TestServers (one answers the library client,
     /// one the cache's reload): creating the first library and moving on to add content. The cache folder is a
     /// temporary one (XDG_CONFIG_HOME), so these run in the About tests' collection, which sets it too. And the
@@ -95,7 +95,7 @@ namespace Program.Tests.Cms
 
         private static string CacheFolder() => TELBEZO.Hive.Cms.Core.Configuration.CacheFolderPath;
 
-        // ---- Welcome / first library (job #27) ----
+        // ---- Welcome / first library ----
 
         [Fact]
         public async Task Create_library_empties_the_cache_creates_the_library_on_the_server_and_add_content_moves_on()
@@ -156,7 +156,7 @@ namespace Program.Tests.Cms
             Assert.Single(_shown);
         }
 
-        // ---- Add / upload content (job #16) ----
+        // ---- Add / upload content ----
 
         private sealed class Upload
         {

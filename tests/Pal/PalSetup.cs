@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using TELBEZO.PAL.CommonSettings;
 
@@ -24,11 +22,7 @@ namespace Program.Tests.Pal
         {
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, "config"));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
+            Url = "http://127.0.0.1:" + Account.TestServer.FreePort() + "/";
             string data = Path.Combine(Folder, "organizations.json");
             File.WriteAllText(data, new JObject(new JProperty("organizations", new JArray(new JObject(
                 new JProperty("id", OrganizationId), new JProperty("name", "Test Org"), new JProperty("functionKey", Key),

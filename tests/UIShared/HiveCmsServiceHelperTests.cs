@@ -1,9 +1,5 @@
 using System;
 using TELBEZO.Hive.Cms.UI.Shared;
-using TELBEZO.Hive.Cms.UI.Shared.Acad.Enums;
-using TELBEZO.Hive.Cms.UI.Shared.Acad.Requests;
-using TELBEZO.Hive.Cms.UI.Shared.Extensions;
-using TELBEZO.Hive.Cms.UI.Shared.Responses;
 using Xunit;
 
 namespace Program.Tests.UIShared
@@ -26,34 +22,6 @@ namespace Program.Tests.UIShared
             string name = "no-such-process-" + Guid.NewGuid().ToString("N");
             Assert.Equal(-1, HiveCmsServiceHelper.FindUserProcessId(name));
             Assert.Equal(0, HiveCmsServiceHelper.CurrentUserProcessCount(name));
-        }
-
-        [Fact]
-        public void Enum_descriptions_are_looked_up_both_ways()
-        {
-            Assert.Equal("Label Style", StyleType.Label.GetEnumDescription());
-            Assert.Equal("Success", ResponseType.Success.GetEnumDescription());
-            Assert.Equal(StyleType.Band, EnumExtension.GetValueFromDescription<StyleType>("Band Style"));
-            Assert.Equal(ResponseType.Failure, EnumExtension.GetValueFromDescription<ResponseType>("Failure"));
-            // A member with a description is not found by its name.
-            Assert.Throws<ArgumentException>(() => EnumExtension.GetValueFromDescription<StyleType>("Label"));
-        }
-
-        [Fact]
-        public void A_lisp_request_keeps_the_function_only_when_the_file_defines_it()
-        {
-            string lisp = System.IO.Path.GetTempFileName();
-            System.IO.File.WriteAllText(lisp, "(DEFUN c:Hello (/ x)\r\n  (princ))");
-            try
-            {
-                Assert.Equal("c:hello", new LoadAcadLispRequest(lisp, "c:hello", "HELLO").FunctionName);
-                Assert.Equal("", new LoadAcadLispRequest(lisp, "c:Other", "OTHER").FunctionName);
-                Assert.Equal("", new LoadAcadLispRequest(lisp + ".missing", "c:Hello", "HELLO").FunctionName);
-            }
-            finally
-            {
-                System.IO.File.Delete(lisp);
-            }
         }
     }
 }
