@@ -130,7 +130,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
         /// <summary>
         /// Whether the model was opened with an audit: the journal records the Audit box of the open dialog after the
-        /// file name of each open; the last open that names the model's file tells.
+        /// file name of each open; the last open whose file name is the model's tells.
         /// </summary>
         internal static bool GetIsAudit(string shortFileName)
         {
@@ -142,7 +142,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     bool thisModel = false, audit = false;
                     foreach (string l in reader.ReadToEnd().Split('\n'))
                     {
-                        if (l.Contains("\"File Name\"")) { thisModel = l.IndexOf(shortFileName, StringComparison.OrdinalIgnoreCase) >= 0; audit &= !thisModel; }
+                        if (l.Contains("\"File Name\"")) { thisModel = string.Equals(l.TrimEnd().TrimEnd('"').Split('"', '\\', '/').Last(), shortFileName, StringComparison.OrdinalIgnoreCase); audit &= !thisModel; }
                         else if (thisModel && l.Contains("Control_Revit_Audit")) { audit = l.TrimEnd().EndsWith("True"); }
                     }
                     return audit;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace TELBEZO.HIVE.PAL.Revit
@@ -17,7 +18,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         }
 
         /// <summary>
-        /// The last quoted path in the journal that names the model's file, with its quotes (e.g. "C:\cache\a.rvt");
+        /// The last quoted path in the journal whose file name is the model's, with its quotes (e.g. "C:\cache\a.rvt");
         /// empty when there is none or the journal cannot be read.
         /// </summary>
         public static string FindPreviousFileView(string file, string shortFileName)
@@ -36,7 +37,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     {
                         foreach (Match quoted in Regex.Matches(line, "\"[^\"]*\""))
                         {
-                            if (quoted.Value.IndexOf(shortFileName, StringComparison.OrdinalIgnoreCase) >= 0 && quoted.Value.IndexOfAny(new[] { '\\', '/' }) >= 0)
+                            if (quoted.Value.IndexOfAny(new[] { '\\', '/' }) >= 0 && string.Equals(quoted.Value.Trim('"').Split('\\', '/').Last(), shortFileName, StringComparison.OrdinalIgnoreCase))
                             {
                                 found = quoted.Value;
                             }

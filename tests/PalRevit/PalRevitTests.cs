@@ -289,6 +289,8 @@ namespace Program.Tests.PalRevit
         {
             string journal = "' Journal of the session\n" +
                 " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Tower.rvt\"\n" +
+                " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\OldTower.rvt\"\n" +
+                " Jrn.CheckBox \"Modal , Open , Dialog_Revit_OpenDocument\" , \"Audit, Control_Revit_Audit\" , True\n" +
                 " Jrn.Data \"File Name\" , \"IDOK\" , \"C:\\cache\\Harbour.rvt\"\n" +
                 " Jrn.CheckBox \"Modal , Open , Dialog_Revit_OpenDocument\" , \"Audit, Control_Revit_Audit\" , True\n";
             using (var pal = new PalAddIn(journal))

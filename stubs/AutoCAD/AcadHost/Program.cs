@@ -31,17 +31,14 @@ namespace AcadHost
 
             while (true)
             {
-                host.Idle();
-                if (lines.TryTake(out var line, 100))
+                try
                 {
-                    try
-                    {
-                        if (!host.Execute(line)) { return 0; }
-                    }
-                    catch (Exception e)
-                    {
-                        Console.WriteLine("error: " + e.Message);
-                    }
+                    host.Idle();
+                    if (lines.TryTake(out var line, 100) && !host.Execute(line)) { return 0; }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
                 }
             }
         }

@@ -113,6 +113,8 @@ namespace Autodesk.Revit.UI
     public class UIApplication
     {
         internal readonly Dictionary<Document, List<ElementId>> OpenViews = new Dictionary<Document, List<ElementId>>();
+        // The documents that were active in the UI, the last active last.
+        internal readonly List<Document> ActivatedDocuments = new List<Document>();
         internal readonly List<ElementType> PlacementRequests = new List<ElementType>();
         internal readonly List<RevitCommandId> PostedCommands = new List<RevitCommandId>();
         internal readonly List<IExternalApplication> LoadedApplications = new List<IExternalApplication>();
@@ -122,7 +124,7 @@ namespace Autodesk.Revit.UI
         internal UIApplication(Application application)
         {
             Application = application;
-            Application.Closed += (sender, e) => OpenViews.Remove(e.Document);
+            Application.Closed += (sender, e) => { OpenViews.Remove(e.Document); ActivatedDocuments.Remove(e.Document); };
             // A document that Revit opens for the user is the active one by the time DocumentOpened is raised.
             Application.DocumentOpened += (sender, e) => { if (e.Document.PathName == _opening) { Activate(e.Document); } };
         }
@@ -183,6 +185,8 @@ namespace Autodesk.Revit.UI
             {
                 OpenViews[document] = new FilteredElementCollector(document).OfClass(typeof(View)).Cast<View>().Where(v => !v.IsTemplate).Take(1).Select(v => v.Id).ToList();
             }
+            ActivatedDocuments.Remove(document);
+            if (document != null) { ActivatedDocuments.Add(document); }
             ActiveUIDocument = document == null ? null : new UIDocument(document, this);
             return ActiveUIDocument;
         }

@@ -147,7 +147,7 @@ namespace RevitHost
                     return true;
                 case "close":
                     active?.Close(false);
-                    UIApplication.Activate(UIApplication.Application.Documents.LastOrDefault(d => UIApplication.OpenViews.TryGetValue(d, out var views) && views.Any()));
+                    UIApplication.Activate(UIApplication.ActivatedDocuments.LastOrDefault());
                     Log.WriteLine(active == null ? "no document is open" : "closed " + active.PathName);
                     return true;
                 case "sync":
