@@ -1,7 +1,5 @@
 // Stand-in for AutoCAD's runtime types (AcDbMgd.dll), written for this project.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace Autodesk.AutoCAD.Runtime
@@ -133,34 +131,14 @@ namespace Autodesk.AutoCAD.Runtime
     /// </summary>
     public static class ExtensionLoader
     {
-        private static readonly HashSet<string> Initialized = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-
-        /// <summary>
-        /// How the host loads a module (registering its commands, initializing it); without one the module is loaded
-        /// and its IExtensionApplication classes are initialized.
-        /// </summary>
-        internal static Func<string, Assembly> Loader { get; set; }
-
         /// <summary>
         /// Loads the module (a full path, or a file found as AutoCAD finds support files); null when there is no such file.
+        /// The host initializes a module once, as it is loaded into the process.
         /// </summary>
         public static Assembly Load(string fileName)
         {
             var path = DatabaseServices.HostApplicationServices.Current.Find(fileName, null);
-            if (path == null) { return null; }
-            if (Loader != null) { return Loader(path); }
-            var assembly = Assembly.LoadFrom(path);
-            lock (Initialized)
-            {
-                if (!Initialized.Add(assembly.Location)) { return assembly; }
-            }
-            Type[] types;
-            try { types = assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
-            foreach (var type in types.Where(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface))
-            {
-                ((IExtensionApplication)Activator.CreateInstance(type)).Initialize();
-            }
-            return assembly;
+            return path == null ? null : Assembly.LoadFrom(path);
         }
     }
 

@@ -28,7 +28,6 @@ namespace AcadHost
         public Host()
         {
             AppDomain.CurrentDomain.AssemblyLoad += OnAssemblyLoad;
-            ExtensionLoader.Loader = path => { var assembly = Assembly.LoadFrom(path); Load(assembly); return assembly; };
         }
 
         private void OnAssemblyLoad(object sender, AssemblyLoadEventArgs e)
