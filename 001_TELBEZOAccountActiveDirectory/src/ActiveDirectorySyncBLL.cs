@@ -692,11 +692,10 @@ namespace TELBEZO.Account.ActiveDirectory
 
                                         Common.WriteToLog(SeverityLevel.Informational, winFormsMessage, callingMethodName, debugLogger);
 
-                                        // The loop variable is typed UserPrincipal, so foreach
-                                        // casts each member. A member that is not a UserPrincipal,
-                                        // such as a computer, throws InvalidCastException, which
-                                        // the outer catch handles.
-                                        foreach (UserPrincipal adUser in membersInAD)
+                                        // Only members that are UserPrincipal objects are
+                                        // synchronized. Other members, such as computers, are
+                                        // skipped.
+                                        foreach (UserPrincipal adUser in membersInAD.OfType<UserPrincipal>())
                                         {
                                             bool userRowAlreadyExisted = false;
                                             // SyncUserRow returns null when the directory user has
@@ -1450,6 +1449,7 @@ namespace TELBEZO.Account.ActiveDirectory
                 Common.WriteToLog(SeverityLevel.Informational, @"ABOUT TO LOOP THROUGH AND SYNCH ""groupsToAdd"": ALL GROUPS FROM ACTIVE DIRECTORY...", c_CallingMethodName, debugLogger);
                 this.WinFormsProgressDialogParentWindow = winFormsProgressDialogParentWindow;
                 this.m_CancelSync = false;
+                this.m_ShouldAbortSync = false;
                 // This is created whether or not dialogs are shown, so ShouldAbortSync has an
                 // object to write into if m_CancelSync is turned on.
                 this._eventArgs = new ResynchProgressEventArgs();
@@ -1954,14 +1954,22 @@ namespace TELBEZO.Account.ActiveDirectory
                         userPrincipal = this.m_ADFunctions.FindUserInDomainByEmailAddress(domain, userRow.EmailAddress, ref userPrincipalDirectoryEntry);
                         if (userPrincipal != null)
                         {
-                            // A match by email records the principal's SID, but the search goes on
-                            // through the other domains. A later domain can replace this result.
+                            // A match by email stores the principal's SID on the row and ends
+                            // the search.
                             newADSystemIDFound = userPrincipal.Sid.ToString();
                             if (this.m_SyncSettings.LogDetailLevel == LogDetailLevel.High)
                             {
                                 statusMessage = string.Format(@"THE USER ""{0}"" WAS FOUND IN THE LOCAL DOMAIN BY EMAIL ADDRESS ""{1}"".", userRow.DisplayName, userRow.EmailAddress);
                                 Common.WriteToLog(SeverityLevel.Warning, statusMessage, callingMethodName, userLogger);
                             }
+
+                            if (userRow.ADSystemID != newADSystemIDFound)
+                            {
+                                userRow.ADSystemID = newADSystemIDFound;
+                                userRow.ChangeState = (int)ChangeStates.Modified | userRow.ChangeState;
+                            }
+
+                            return userPrincipal;
                         }
                     }
                 }
@@ -2019,6 +2027,14 @@ namespace TELBEZO.Account.ActiveDirectory
                                     statusMessage = string.Format(@"THE USER ""{0}"" WAS FOUND IN THE LOCAL DOMAIN BY EMAIL ADDRESS ""{1}"".", userRow.DisplayName, userRow.EmailAddress);
                                     Common.WriteToLog(SeverityLevel.Warning, statusMessage, callingMethodName, userLogger);
                                 }
+
+                                if (userRow.ADSystemID != newADSystemIDFound)
+                                {
+                                    userRow.ADSystemID = newADSystemIDFound;
+                                    userRow.ChangeState = (int)ChangeStates.Modified | userRow.ChangeState;
+                                }
+
+                                return userPrincipal;
                             }
                         }
                     }
@@ -2578,9 +2594,13 @@ namespace TELBEZO.Account.ActiveDirectory
                         }
                     }
 
-                    statusMessage = string.Format(@"ABOUT TO GET DOMAIN SID FOR SYSTEM DOMAIN: ""{0}""...", systemDomain.Name);
-                    Common.WriteToLog(SeverityLevel.Informational, statusMessage, c_CallingMethodName, debugLogger);
-                    string adDomainSystemID = m_ADFunctions.GetDomainSystemID(systemDomain).ToString();
+                    string adDomainSystemID = string.Empty;
+                    if (systemDomain != null)
+                    {
+                        statusMessage = string.Format(@"ABOUT TO GET DOMAIN SID FOR SYSTEM DOMAIN: ""{0}""...", systemDomain.Name);
+                        Common.WriteToLog(SeverityLevel.Informational, statusMessage, c_CallingMethodName, debugLogger);
+                        adDomainSystemID = m_ADFunctions.GetDomainSystemID(systemDomain).ToString();
+                    }
                     // The enabled column is the inverse of the directory's disabled flag. The row
                     // starts as Added with the directory's SID and account name, so it is linked
                     // from the start.
