@@ -159,6 +159,7 @@ namespace TELBEZO.Account.ActiveDirectory
                             Cursor.Show();
 
                             MessageBox.Show(this, strMessageToShow, "TELBEZO Active Directory Synchronizer - Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            return;
                         }
                     }
                     catch (Exception ex)
@@ -170,6 +171,7 @@ namespace TELBEZO.Account.ActiveDirectory
                         Cursor.Show();
 
                         MessageBox.Show(this, strMessageToShow, "TELBEZO Active Directory Synchronizer - Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return;
                     }
                     finally
                     {
