@@ -135,6 +135,17 @@ namespace TELBEZO.Account.ActiveDirectory {
             return escaped.ToString();
         }
 
+        /// <summary>
+        /// Returns the DN without its first RDN, honouring escaped characters.
+        /// </summary>
+        private static string GetParentDn(string dn) {
+            for (int i = 0; i < dn.Length; i++) {
+                if (dn[i] == '\\') { i++; continue; }
+                if (dn[i] == ',') return dn.Substring(i + 1);
+            }
+            return dn;
+        }
+
         #region Event Handlers
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ViewGroupMembers(ListViewItem group) {
@@ -224,16 +235,18 @@ namespace TELBEZO.Account.ActiveDirectory {
                         }
 
                         // The label is built from two flags. A group is marked if its underlying
-                        // entry has any groupType value or if IsSecurityGroup is false. When
-                        // IsSecurityGroup is null, only the groupType check applies.
+                        // entry's groupType has the system-created bit set, and a group whose
+                        // IsSecurityGroup is false is never marked. When IsSecurityGroup is null,
+                        // only the groupType check applies.
                         bool isBuiltIn = false;
                         bool? isSecurityGroup = null;
-                        if (((DirectoryEntry)group.GetUnderlyingObject()).Properties["groupType"].Value != null) {
+                        object groupTypeValue = ((DirectoryEntry)group.GetUnderlyingObject()).Properties["groupType"].Value;
+                        if (groupTypeValue != null && (Convert.ToInt32(groupTypeValue) & 0x1) != 0) {
                             isBuiltIn = true;
                         }
                         isSecurityGroup = group.IsSecurityGroup;
                         if (isSecurityGroup.HasValue && (isSecurityGroup.Value == false)) {
-                            isBuiltIn = true;
+                            isBuiltIn = false;
                         }
 
                         // The resulting labels are "Distribution", "   (Build-In Group)", "
@@ -253,7 +266,7 @@ namespace TELBEZO.Account.ActiveDirectory {
                         if (res != null) {
                             try {
                                 groupDn = res.Properties["distinguishedName"][0].ToString();
-                                groupDn = Path.GetDirectoryName(groupDn);
+                                groupDn = GetParentDn(groupDn);
                                 // This turns each escaped comma ("\,") into a plain ",". For
                                 // example, "CN=Smith\, J" becomes "CN=Smith, J".
                                 groupDn = groupDn.Replace(@"\,", ","); // multiple, separated by "\," become ","
