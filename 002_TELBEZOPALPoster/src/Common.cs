@@ -87,8 +87,7 @@ namespace TELBEZO.PAL.Poster
 
         /// <summary>
         /// True when another process named "TELBEZO.PAL.Poster" is owned by the current Windows
-        /// user. The calling process matches its own name too, so an owner match is possible for
-        /// this very process.
+        /// user (DOMAIN\user, as WMI gives the owner). The calling process is skipped.
         /// </summary>
         public static bool IsPosterAlreadyRunningByMe()
         {
@@ -112,8 +111,11 @@ namespace TELBEZO.PAL.Poster
                 {
                     foreach (System.Diagnostics.Process p in posterProcesses)
                     {
+                        if (p.Id == System.Diagnostics.Process.GetCurrentProcess().Id)
+                            continue;
+
                         string processUser = GetProcessOwner(p.Id);
-                        if (String.Equals(processUser, currentWindowsUser, StringComparison.InvariantCultureIgnoreCase))
+                        if (String.Equals(processUser, Environment.UserDomainName + "\\" + currentWindowsUser, StringComparison.InvariantCultureIgnoreCase))
                         {
                             isPosterRunningForMe = true;
                             break;
