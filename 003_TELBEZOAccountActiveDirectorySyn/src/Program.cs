@@ -297,10 +297,10 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer {
                 adSyncSettings.ShowPromptToSelectEmailFromMultiple = false;
                 adSyncSettings.ShowProgressDialogs = false;
                 adSyncSettings.UIShowProcessingLogs = false;
-                ADGroupsAndUsersDS ADData = null;
+                ADGroupsAndUsersDS ADData = new ADGroupsAndUsersDS();
                 try {
-                    // If the config file is missing, ADData stays null and is passed to
-                    // UpdateFromActiveDirectory and StartImportUsers as null.
+                    // If the config file is missing, ADData stays an empty data set and is passed
+                    // to UpdateFromActiveDirectory and StartImportUsers as such.
                     if (File.Exists(Common.ConfigFilePath)) {
                         ADData = new ADGroupsAndUsersDS();
                         ADData.ReadXml(Common.ConfigFilePath);
