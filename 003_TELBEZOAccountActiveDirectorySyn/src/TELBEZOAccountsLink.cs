@@ -89,9 +89,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 
         /// <summary>
-        /// Being async void, an exception rethrown here after the first await cannot be caught by
-        /// the caller; in headless mode the upload is waited on synchronously, so a failure
-        /// surfaces before the method returns.
+        /// Being async void, a failure here cannot be caught by the caller; it is logged, and is
+        /// rethrown only when a synchronization context is present to receive it.
         /// </summary>
         internal static async void StartImportUsers(Guid telbezoUserId, ADGroupsAndUsersDS dataWithUpdates, EventLoggingDSFunctions logger, bool headless)
         {
@@ -135,7 +134,10 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
             {
                 string message = String.Format("There was an error syncronizing the accounts. Error is: {0}", ex.Message);
                 Common.LogEvent(SeverityLevel.Error, message, FUNCTION, logger);
-                throw;
+                if (System.Threading.SynchronizationContext.Current != null)
+                {
+                    throw;
+                }
             }
             finally
             {
