@@ -39,6 +39,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		private ActiveDirectorySyncSettings mActiveDirectorySyncSettings;
 		private Guid mTELBEZOUserID = Guid.Empty;
 		private string mTELBEZOUserEmail = "";
+		private bool mClosedByUpdateCheck = false;
 
 		//------------------------------------------------------------------------
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Performance", "CA1823:Avoid unused private fields", Justification = "<Pending>")]
@@ -171,7 +172,9 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 				sMessage = sMessage + Environment.NewLine + Environment.NewLine + StringResolver.GetString(2600);
 				MessageBox.Show(this, sMessage, StringResolver.GetString(2668), MessageBoxButtons.OK, MessageBoxIcon.Error);
 
+				mClosedByUpdateCheck = true;
 				Close();
+				return;
 			}
 
 			bool bUpdate = false;
@@ -186,6 +189,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 					{
 						MessageBox.Show(this, StringResolver.GetString(2792), StringResolver.GetString(2950), MessageBoxButtons.OK,
 							MessageBoxIcon.Error);
+						mClosedByUpdateCheck = true;
 						Close();
 					}
 					else
@@ -216,6 +220,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 						{
 							MessageBox.Show(this, StringResolver.GetString(2792), StringResolver.GetString(2950), MessageBoxButtons.OK,
 								MessageBoxIcon.Error);
+							mClosedByUpdateCheck = true;
 							Close();
 						}
 					}
@@ -224,6 +229,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 						MessageBox.Show(this, StringResolver.GetString(3026), StringResolver.GetString(3196), MessageBoxButtons.OK, MessageBoxIcon.Information);
 
 						Process.Start(f.localFilePath);
+						mClosedByUpdateCheck = true;
 						Close();
 					}
 				}
@@ -245,7 +251,13 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 							x.Cancel = true;
 							break;
 						case DialogResult.Yes:
-							PublishChangesToTELBEZOAccounts(mOldSyncDS, mTELBEZOUserID);
+							EventLoggingDS pel = PublishChangesToTELBEZOAccounts(mOldSyncDS, mTELBEZOUserID);
+							if (pel != null && (pel.GetEventCount(SeverityLevel.Exception) > 0 || pel.GetEventCount(SeverityLevel.Error) > 0))
+							{
+								frmEventLoggingDSReport frm_pub = new frmEventLoggingDSReport(Common.GetEventLogSourceName(), pel, null, true, null, null);
+								frm_pub.ShowDialog(this);
+								x.Cancel = true;
+							}
 							break;
 						case DialogResult.No:
 							break;
@@ -295,11 +307,16 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 					Common.ShowExceptionDialog(si_ex, StringResolver.GetString(14696), this);
 					
 					Close();
+					return;
 				}
 
 				Common.LogEvent(SeverityLevel.Startup, StringResolver.GetString(14722), sMethod, el);
 
 				CheckForUpdates(el);
+				if (mClosedByUpdateCheck)
+				{
+					return;
+				}
 
 				bool bLoggedIn = false;
 
