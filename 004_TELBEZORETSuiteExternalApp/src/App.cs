@@ -36,7 +36,7 @@ namespace TELBEZO.RET.SuiteExternalApp
 
             string AppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "UnloadDependentAssemblies");
             StringBuilder sb = new StringBuilder();
-            // The scan of the top folder is recursive, so it also reaches the version subfolders.
+            // The scan of the top folder is recursive, but it skips the "Revit" version subfolders.
             // In that pass, files whose immediate folder name starts with "1.0.0" are skipped.
             LoadUnloadedRuntimeAssemblies(AppDataPath, sb, true);
 
@@ -116,8 +116,9 @@ namespace TELBEZO.RET.SuiteExternalApp
         }
 
         /// <summary>
-        /// This loads every .dll under the folder and its subfolders. A missing folder is a no-op,
-        /// and each failed load is only logged, so one bad file never stops the rest.
+        /// This loads every .dll under the folder and its subfolders, but for the top folder's version
+        /// subfolders ("Revit" and a number). A missing folder is a no-op, and each failed load is
+        /// only logged, so one bad file never stops the rest.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadUnloadedRuntimeAssemblies(string filePath, StringBuilder sb, bool topLevelFolder = false)
@@ -128,6 +129,17 @@ namespace TELBEZO.RET.SuiteExternalApp
                 {
 
                     string upperString = s.ToUpperInvariant();
+
+                    if (topLevelFolder)
+                    {
+                        string relativeDir = Path.GetDirectoryName(s).Substring(filePath.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                        string firstFolder = relativeDir.Split(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)[0];
+                        int revitFolderVersion;
+                        if (firstFolder.StartsWith("Revit", StringComparison.InvariantCultureIgnoreCase) && int.TryParse(firstFolder.Substring(5), out revitFolderVersion))
+                        {
+                            continue;
+                        }
+                    }
 
                     // Only for the 2020 and 2021 folders, files whose path contains "COMMUNITY"
                     // anywhere, including in folder names, are skipped.
