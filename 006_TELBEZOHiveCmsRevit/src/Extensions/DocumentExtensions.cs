@@ -368,7 +368,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                     var cSet = app.Create.NewCategorySet();
                     cSet.Insert(spCategory);
 
-                    ForgeTypeId groupTypeId = null;
+                    ForgeTypeId groupTypeId = new ForgeTypeId("");
                     try
                     {
                         groupTypeId = sharedParameterDefinition.GetDefinition().GetGroupTypeId();
