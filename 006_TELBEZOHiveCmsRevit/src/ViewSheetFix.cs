@@ -71,7 +71,8 @@ namespace TELBEZO.Hive.Cms.Revit
                         var titleParameter = viewportType.GetParameter(ParameterTypeId.ViewportAttrLabelTag);
 
                         // The title text is kept as the lookup key for the sheet-based restores,
-                        // which match on name and title together.
+                        // which match on name and title together; a title tag set below replaces
+                        // it with the new tag's text, which those restores then find.
                         var title = titleParameter.AsValueString();
 
                         viewportFix.Title = title;
@@ -86,6 +87,7 @@ namespace TELBEZO.Hive.Cms.Revit
                                 // back while still flagging the type as changed.
                                 titleParameter.Set(titleTagId);
                                 viewportFix.TitleChanged = true;
+                                viewportFix.Title = titleParameter.AsValueString();
                             }
                         }
 
@@ -164,9 +166,8 @@ namespace TELBEZO.Hive.Cms.Revit
                             var viewportType = document.GetElement(typeId);
                             var titleParameter = viewportType.GetParameter(ParameterTypeId.ViewportAttrLabelTag);
                             var title = titleParameter.AsValueString();
-                            // Types are matched by name and current title text, so a type whose
-                            // title was changed by the fix now shows the new tag's text and finds
-                            // no match unless the recorded title equals it.
+                            // Types are matched by name and current title text; a type whose
+                            // title was changed by the fix was recorded with the new tag's text.
                             var viewportFix = viewportFixes.Where(fix => fix.Name == viewportType.Name && fix.Title == title).FirstOrDefault();
 
                             if (viewportFix == null)
