@@ -40,15 +40,11 @@ namespace Program.Tests.Account
                 server.AssertLast("GET", "/api/" + _id + "/UserGroups/", _userId);
                 Assert.Single(await proxy.GetUserGroupsAsync(_id));
                 server.AssertLast("GET", "/api/" + _id + "/UserGroups/", _userId);
-            }
 
-            // GetAll is relative, so it goes to the client's own base address.
-            using (var server = new TestServer(53701))
-            {
+                // GetAll goes to the proxy's own service address, as the other routes do.
                 server.Reply("[{\"Email\":\"info@acme.example\"}]");
-                var proxy = new CompanyAccountProxy("NTLM", "http://127.0.0.1:1/elsewhere", _userId);
                 Assert.Single(await proxy.GetAllAsync());
-                server.AssertLast("GET", "/GetAll", _userId);
+                server.AssertLast("GET", "/api/GetAll/", _userId);
             }
         }
 

@@ -58,8 +58,10 @@ namespace TELBEZO.Account.WebAPI.Client.Proxies
 
 		public async Task<List<CompanyAccount>> GetAllAsync()
 		{
-			// GetAll is a relative URI, so it resolves against the client's base address.
-			var response = await AccountClient.CreateHttpClient( Key, UserId ).GetAsync( "GetAll" ); 
+			// GetAll is built into a full request URI the same way as the other routes.
+			var uriParts = new List<string> { "GetAll" };
+			var requestUri = UriBuilder.BuildRequestUri( uriParts );
+			var response = await AccountClient.CreateHttpClient( Key, UserId ).GetAsync( requestUri ); 
 			ValidateSuccessStatus( response );
 			return await response.Content.ReadAsAsync<List<CompanyAccount>>(); 
 		}
