@@ -30,19 +30,20 @@ namespace TELBEZO.Hive.Cms.Cache
         }
 
         /// <summary>
-        /// Swaps Order between the moved item and the one at the target index, then moves, so Order
+        /// Shifts Order along the items between the two indices, then moves, so Order
         /// keeps step with position.
         /// </summary>
         void IObservableRangeCollection<RevitFamilyHost>.Move(int oldIndex, int newIndex)
         {
             var oldItem = this[oldIndex];
             var newItem = this[newIndex];
-            var oldOldIndex = oldItem.Order;
             var newOldIndex = newItem.Order;
 
-            // Swap order
+            // Shift order of the items between the two indices
+            var step = oldIndex < newIndex ? -1 : 1;
+            for (var j = newIndex; j != oldIndex; j += step)
+                this[j].Order = this[j + step].Order;
             oldItem.Order = newOldIndex;
-            newItem.Order = oldOldIndex;
 
             Move(oldIndex, newIndex);
         }
