@@ -179,9 +179,12 @@ namespace TELBEZO.Hive.Cms.Clients
                                 Parameters = { new NameValueHeaderValue("name", file.File.FileName) }
                             };
                             httpContent.Headers.ContentType = new MediaTypeHeaderValue("multipart/form-data");
-                            // The result of this PUT is not checked, so a failed file upload does
-                            // not stop the loop or change the returned content.
-                            await HttpClient.PutAsync($"api/v3/content/{content.ContentId}/file/{cf.ContentFileId}", httpContent);
+                            // The result of this PUT is checked, so a failed file upload throws
+                            // and stops the loop.
+                            using (var response = await HttpClient.PutAsync($"api/v3/content/{content.ContentId}/file/{cf.ContentFileId}", httpContent))
+                            {
+                                response.EnsureSuccessStatusCode();
+                            }
                         }
                     }
                 }
@@ -197,7 +200,7 @@ namespace TELBEZO.Hive.Cms.Clients
                             Parameters = { new NameValueHeaderValue("name", request.Thumbnail.FileName) }
                         };
                         httpContent.Headers.ContentType = new MediaTypeHeaderValue("multipart/form-data");
-                        // As with the file PUTs, the thumbnail PUT's status is ignored, and the
+                        // The thumbnail PUT's status is ignored, and the
                         // content from the first POST is returned either way.
                         await HttpClient.PutAsync($"api/v3/content/{content.ContentId}/preview", httpContent);
                     }
