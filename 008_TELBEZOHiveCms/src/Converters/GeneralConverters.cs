@@ -59,7 +59,7 @@ namespace TELBEZO.Hive.Cms.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value == "Block Name" ? "Block Name / Version" : "Block Names / Versions";
+            return value as string == "Block Name" ? "Block Name / Version" : "Block Names / Versions";
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace TELBEZO.Hive.Cms.Converters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value == "Block Name / Version" ? "Block Name" : "Block Names";
+            return value as string == "Block Name / Version" ? "Block Name" : "Block Names";
         }
     }
 
@@ -177,7 +177,7 @@ namespace TELBEZO.Hive.Cms.Converters
     /// <summary>
     /// convert a varying color into False, anything else into True
     /// </summary>
-    public class InverseAcadColorVariesToBoolConverter
+    public class InverseAcadColorVariesToBoolConverter : IValueConverter
     {
         /// <summary>
         /// Convert
@@ -252,7 +252,7 @@ namespace TELBEZO.Hive.Cms.Converters
             string desc = ((System.Enum)value)?.GetType().GetMember(((System.Enum)value).ToString())[0].GetCustomAttribute<DescriptionAttribute>()?.Description;
 
             // Returns false for a null value and for a member with no description.
-            if (value == null || desc == null || GetDescription((System.Enum)value) == desc)
+            if (value == null || desc == null || ((System.Enum)value).ToString() == parameter as string)
                 return false;
 
             return true;
@@ -268,6 +268,9 @@ namespace TELBEZO.Hive.Cms.Converters
             // False or null selects null, and true selects the converter parameter as the enum
             // member name.
             var result = value == null || (bool)value == false ? null : parameter;
+
+            if (result == null)
+                return Binding.DoNothing;
 
             // Enum.Parse reads the selected name as a member of the binding's target enum type.
             return Enum.Parse(targetType, (String)result);
