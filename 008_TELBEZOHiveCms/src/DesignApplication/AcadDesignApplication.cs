@@ -953,7 +953,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
             TELBEZO.Client.Shared.Logger.Log("TEST_FILENAME: " + subObjectName);
 
-            retVal.DesignPath = retVal.DesignPath + "TWO1234567890";
+            retVal.DesignPath = retVal.DesignPath + subObjectName;
 
             return retVal;
         }
@@ -1434,11 +1434,11 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 
                     var v = CMSConfigs.ActiveSession.DirectDataAccess.Execute("SELECT InsertBlockValues FROM Attachment WHERE AttachmentId = @attachmentId", new { attachmentId = fileInfo.Name.Replace("|", "_") });
                     var dr = v.Read();
-                    if (!dr.HasRows) existsInDB = false;
+                    existsInDB = dr.HasRows;
 
-                    v = CMSConfigs.ActiveSession.DirectDataAccess.Execute("SELECT InsertBlockValues FROM Attachment WHERE AttachmentId = @attachmentId", new { attachmentId = assemblyNameFinal });
-                    dr = v.Read();
-                    if (!dr.HasRows) existsAssemblyinDB = false;
+                    var va = CMSConfigs.ActiveSession.DirectDataAccess.Execute("SELECT InsertBlockValues FROM Attachment WHERE AttachmentId = @attachmentId", new { attachmentId = assemblyNameFinal });
+                    var dra = va.Read();
+                    existsAssemblyinDB = dra.HasRows;
 
                     dynamic drow = null;
                     if (dr.HasRows)
@@ -1593,19 +1593,19 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 string fileName = Path.GetFileNameWithoutExtension(subassemblyPath) + ".dwg";
                 string assemblyName = fileName.Replace(".dwg", cmsAssemblyFileExtension);
                 Console.WriteLine(assemblyName);
+                string thumbnailPath = Directory.GetFiles(
+                            Path.Combine(
+                                Path.GetDirectoryName(pktFolderPath),
+                                $"{Path.GetFileNameWithoutExtension(pktFolderPath)}{catalogFileExtension}"),
+                            $"{Path.GetFileNameWithoutExtension(subasseblies[counter].FilePath)}.{System.Drawing.Imaging.ImageFormat.Png.ToString().ToLower()}")
+                           .FirstOrDefault();
                 files.Add(new FileItem
                 {
                     Name = assemblyName,
                     Path = subassemblyPath,
                     Description = "Automatically added by HIVE.",
                     Properties = GetProperties(subassemblyPath),
-                    Thumbnail = new Uri(
-                        Directory.GetFiles(
-                            Path.Combine(
-                                Path.GetDirectoryName(pktFolderPath),
-                                $"{Path.GetFileNameWithoutExtension(pktFolderPath)}{catalogFileExtension}"),
-                            $"{Path.GetFileNameWithoutExtension(subasseblies[counter].FilePath)}.{System.Drawing.Imaging.ImageFormat.Png.ToString().ToLower()}")
-                           .FirstOrDefault())
+                    Thumbnail = thumbnailPath == null ? null : new Uri(thumbnailPath)
                         .LocalPath
                 });
                 counter++;
