@@ -197,8 +197,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
                 return result;
             });
 
-            // The status code is not checked here. A failed call still reaches deserialization,
-            // which then gets whatever body the server returned.
+            // The status code is checked before the body is read, so a failed call does not
+            // reach deserialization.
+            ValidateResponseSuccess(image);
+
             var contentJson = await image.Content.ReadAsStringAsync();
             revitProjectElement = Util.JsonConvertWrapper.DeserializeObject<RevitProjectElementData>(contentJson);
             return revitProjectElement;
