@@ -667,7 +667,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // AcadLayers is always replaced with a copy that has the new-layer entry appended
                 // at the end. When no layer list exists yet, an empty list is assigned.
                 AcadLayers = (le != null)
-                  ? new ObservableCollection<string>(le)
+                  ? new ObservableCollection<string>(le.Where(a => a != CmsAcadConstants.AcadTypeNewLayer))
                   {
                     CmsAcadConstants.AcadTypeNewLayer
                   }
