@@ -141,6 +141,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                             throw;
                         }
                     }
+                    this.OnPropertyChanged("Content");
                 }
             }
         }
