@@ -48,6 +48,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
             set
             {
                 SetField(ref this._revitParametersToInclude, value, "RevitParametersToInclude");
+                if (this._settings != null)
+                {
+                    this._settings.RevitParametersToInclude = value;
+                }
 
                 // The preview generator view model is set from outside and may still be null;
                 // until then only this view model holds the value.
