@@ -170,8 +170,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void LoadMoreGroups()
         {
-            // Search next page.
-            await this.SearchAsync(newSearch: false);
+            try
+            {
+                // Search next page.
+                await this.SearchAsync(newSearch: false);
+            }
+            catch (Exception ex)
+            {
+                // The search failed; the groups loaded so far stay as they are.
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
         }
 
         /// <summary>
@@ -179,8 +187,16 @@ namespace TELBEZO.Hive.Cms.ViewModels
         /// </summary>
         private async void SearchGroups()
         {
-            // Search new set of Groups based on Search critaeria.
-            await SearchAsync(newSearch: true);
+            try
+            {
+                // Search new set of Groups based on Search critaeria.
+                await SearchAsync(newSearch: true);
+            }
+            catch (Exception ex)
+            {
+                // The search failed; the previous results stay as they are.
+                System.Diagnostics.Debug.WriteLine(ex);
+            }
         }
 
         /// <summary>
