@@ -656,10 +656,9 @@ namespace TELBEZO.Hive.Cms.ViewModels {
             var contentItem = SelectedContentItem;
             var item = SelectedContent as OFCContent;
             if (item != null) {
-                var contentPath = _contentFileProvider.ContentPath;
                 // This updates IsDownloaded as a side effect. The return value depends only on
                 // whether the content is Active, not on whether the file exists.
-                var file = new FileInfo(contentItem.FilePath.Replace(contentPath, ""));
+                var file = new FileInfo(contentItem.FilePath);
                 contentItem.IsDownloaded = file.Exists;
                 return item.ContentState == ContentState.Active;
             }
@@ -1233,6 +1232,7 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                 // The flag is set before re-authentication, so other loads stay blocked during the
                 // sign-in check. It is cleared at the end even when not authorised.
                 _loadingSearchContent = true;
+                try {
                 //Check TimeOut - ExpireDate - reload search  (this will sign back in if token timed out)
                 await ApplicationManager.Instance.ReloadSearch();
 
@@ -1273,8 +1273,11 @@ namespace TELBEZO.Hive.Cms.ViewModels {
                     }
                 }
 
+                }
+                finally {
                 //Notify Loading Complete
                 _loadingSearchContent = false;
+                }
             }
         }
 
