@@ -62,7 +62,7 @@ namespace TELBEZO.Hive.Cms.Views
 
 			// Divide between datagrid height and total, result is the dynamic percentage height.
 			var dynamicPercentage = scrollViewer.ViewportHeight / scrollViewer.ExtentHeight;
-			if(scrollViewer.VerticalOffset + dynamicPercentage >= 1)
+			if(scrollViewer.VerticalOffset / scrollViewer.ExtentHeight + dynamicPercentage >= 1)
 			{
 				// The next batch is requested each time the scroll event fires past the threshold,
 				// so it can run more than once during one scroll.
