@@ -505,7 +505,10 @@ namespace TELBEZO.Hive.Cms.Views
             };
 
             // Ensure item is selected before starting the drop operation
-            SearchContentsListBox.SelectedItem = CurrentDragItem.ListBoxItem;
+            if (CurrentDragItem.ListBoxItem != null)
+            {
+                Selector.SetIsSelected(CurrentDragItem.ListBoxItem, true);
+            }
 
             await MyDoDragAndDrop();
             
@@ -574,7 +577,7 @@ namespace TELBEZO.Hive.Cms.Views
                 int[] newOrderIndexes = null;
 
                 //If temp is not full of numbers (aka a numeric column to sort such as file size), do alpha numeric sort
-                if (temp.All(x => float.TryParse(x, out _)) == false)
+                if (temp.All(x => string.IsNullOrEmpty(x) || float.TryParse(x, out _)) == false)
                 {
                     //Sequence holding the old indexes in order
                     var oldIndexes = Enumerable.Range(0, temp.Count()); // 0, 1, 2, 3, 4, etc.
@@ -636,10 +639,9 @@ namespace TELBEZO.Hive.Cms.Views
                     _viewModel.ContentItems.Add(reorderedResults[i]);
                 }
 
-                // The stored direction is flipped from its own current value, not from the
-                // direction passed in. The next header click on the same column reads this flipped
-                // value.
-                if (_viewModel.ListSortDirection == ListSortDirection.Ascending)
+                // The stored direction is set to the opposite of the direction passed in. The next
+                // header click on the same column reads this flipped value.
+                if (direction == ListSortDirection.Ascending)
                 {
                     _viewModel.ListSortDirection = ListSortDirection.Descending;
                 }
