@@ -353,7 +353,14 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
             System.Threading.Thread.Sleep(500);
 
             // Specify what is done when a file is changed, created, or deleted.
-            Read_CrashData(e.FullPath);
+            try
+            {
+                Read_CrashData(e.FullPath);
+            }
+            catch (Exception ex)
+            {
+                m_ErrorLogger.Write_ErrorLog($"{ex.GetType()}: {ex}");
+            }
         }
 
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
