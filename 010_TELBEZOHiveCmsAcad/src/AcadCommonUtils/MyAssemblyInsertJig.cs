@@ -92,6 +92,11 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
         {
             if (!_disposed)
             {
+                if (disposing)
+                {
+                    Ed.PointMonitor -= new PointMonitorEventHandler(OnPointMonitor);
+                    Ed.TurnForcedPickOff();
+                }
                 _disposed = true;
             }
         }
