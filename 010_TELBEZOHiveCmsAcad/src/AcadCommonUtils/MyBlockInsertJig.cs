@@ -272,6 +272,11 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
         {
             if (!_disposed)
             {
+                if (disposing)
+                {
+                    CurEditor.PointMonitor -= Editor_PointMonitor;
+                    CurEditor.TurnForcedPickOff();
+                }
                 _disposed = true;
             }
         }
