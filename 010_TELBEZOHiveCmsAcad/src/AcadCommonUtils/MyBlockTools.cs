@@ -29,13 +29,19 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
         public List<string> GetBlockNames()
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
-            List<BlockReference> blockRefs = GetBlockRefs();
             List<string> names = new List<string>();
 
-            foreach (BlockReference br in blockRefs)
+            using (Transaction transaction = doc.Database.TransactionManager.StartTransaction())
             {
-                names.Add(br.Name);
+                List<BlockReference> blockRefs = GetBlockRefs();
 
+                foreach (BlockReference br in blockRefs)
+                {
+                    names.Add(br.Name);
+
+                }
+
+                transaction.Commit();
             }
 
 
@@ -180,8 +186,7 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
 
         /// <summary>
         /// This follows the same rules as SetColor but returns the colour instead of setting it.
-        /// One difference: it has no numeric TryParse, so a digit string such as "3" does not
-        /// become ACI 3. It goes to the RGB or name lookup instead.
+        /// A digit string such as "3" becomes ACI 3 here as well.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
         public Autodesk.AutoCAD.Colors.Color GetColor(Database db, MD.BlockInsertData data)
@@ -217,6 +222,12 @@ namespace TELBEZO.Hive.Cms.Acad.AcadCommonUtils
                 else
                 {
                     NewColor = colorString;
+                }
+
+                short colorByte;
+                if (short.TryParse(NewColor, out colorByte))
+                {
+                    colorIndex = colorByte;
                 }
 
                 if (colorIndex >= 0)
