@@ -54,11 +54,29 @@ namespace TELBEZO.Hive.Cms.Acad
         {
           Directory.CreateDirectory(catalogBasePath);
         }
-        File.Copy(paletteArchiveDownloadPath, request.PaletteInstructions.CatalogPath);
+        File.Copy(paletteArchiveDownloadPath, request.PaletteInstructions.CatalogPath, true);
 
         // 3. Load the palette archive contents
 
-        ZipFile.ExtractToDirectory(request.PaletteInstructions.CatalogPath, catalogBasePath);
+        var extractBasePath = Path.GetFullPath(catalogBasePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+        using (var archive = ZipFile.OpenRead(request.PaletteInstructions.CatalogPath))
+        {
+          foreach (var entry in archive.Entries)
+          {
+            var entryPath = Path.GetFullPath(Path.Combine(extractBasePath, entry.FullName));
+            if (!entryPath.StartsWith(extractBasePath, StringComparison.OrdinalIgnoreCase))
+            {
+              throw new IOException($"Archive entry {entry.FullName} is outside the target directory.");
+            }
+            if (string.IsNullOrEmpty(entry.Name))
+            {
+              Directory.CreateDirectory(entryPath);
+              continue;
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
+            entry.ExtractToFile(entryPath, true);
+          }
+        }
         editor.WriteMessage($"\nSuccessfully loaded palette {request.PaletteName} to {catalogBasePath}\n");
 
         DeleteFileIfExists(request.PaletteInstructions.CatalogPath);
@@ -71,6 +89,7 @@ namespace TELBEZO.Hive.Cms.Acad
       catch (System.Exception ex)
       {
         editor.WriteMessage($"\nError validating palette archive.  {ex.Message}\n");
+        DeleteFileIfExists(request.PaletteInstructions.CatalogPath);
       }
       finally
       {
