@@ -45,7 +45,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                             dbsource.ReadDwgFile(request.AssemblyInsertInstructions.SourceFile, FileOpenMode.OpenForReadAndAllShare, true, "");
                             editObjId = cdoc.AssemblyCollection.ImportAssembly(name, dbsource, request.AssemblyInsertInstructions.Name, origin);
                         }
-                        Autodesk.Civil.DatabaseServices.Assembly edit = (Autodesk.Civil.DatabaseServices.Assembly)trans.GetObject(editObjId, OpenMode.ForRead);
+                        Autodesk.Civil.DatabaseServices.Assembly edit = (Autodesk.Civil.DatabaseServices.Assembly)trans.GetObject(editObjId, OpenMode.ForWrite);
                         // The import call may return an assembly under a different name, so the
                         // unique name is applied again.
                         if (!edit.Name.Equals(name))
