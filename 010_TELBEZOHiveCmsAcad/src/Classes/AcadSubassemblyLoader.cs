@@ -50,6 +50,14 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                     dwgFile = Directory.GetFiles(tempFolder, FileUtils.DotDWG + "*.wpf", SearchOption.AllDirectories).FirstOrDefault();
                     InsertSubassembly(subassemblyInsertInstructions, dwgFile);
                 }
+                else
+                {
+                    return new Response
+                    {
+                        Type = ResponseType.Error,
+                        Message = "The subassembly package could not be unzipped.",
+                    };
+                }
             }
             catch (Exception ex)
             {
@@ -225,9 +233,10 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
             }
             pickedSubassembly = null;
             isMonitoring = true;
-            // Returning here leaves isMonitoring true.
+            // Returning here clears isMonitoring first.
             if (e.Context == null)
             {
+                isMonitoring = false;
                 return;
             }
             if (e.Context.GetPickedEntities().Length != 0)
