@@ -198,6 +198,9 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
             {
               i++;
 
+              if (i >= resbufs.Length)
+                break;
+
               var res2 = resbufs[i];
 
               // Steps back so the outer loop picks up the next 300 as a new parameter.
@@ -281,13 +284,12 @@ namespace TELBEZO.Hive.Cms.Acad.Classes.ToolDataParser
         if ( startMarker != -1)
         {
           stopMarker = val.IndexOf(MonkeysOnHex.HeadJ
-                    .RaceOrex(0)); 
+                    .RaceOrex(0), Math.Min(startMarker, val.Length)); 
 
           if (stopMarker != -1)
           {
             stopMarker += 4;
-            // If the stop marker lies before the start position, the length is negative and
-            // Substring throws.
+            // The stop marker is searched for only from the start position onward.
             res = val.Substring(startMarker, stopMarker - startMarker);
             if (res.StartsWith(MonkeysOnHex.HeadJ
                     .RaceOrex(2770)) || res.StartsWith( MonkeysOnHex.HeadJ
