@@ -306,7 +306,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 			{
 				if (string.IsNullOrWhiteSpace(filePath))
 				{
-					using (AcadDb.Database db = AcadAPCore.Application.DocumentManager.MdiActiveDocument.Database)
+					AcadDb.Database db = AcadAPCore.Application.DocumentManager.MdiActiveDocument.Database;
 					{
 						docVersion = db.OriginalFileVersion.ToString();
 
@@ -388,7 +388,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 					return (int)AcadDb.MeasurementValue.English;
 				}
 
-				using (AcadDb.Database db = acadDoc.Database)
+				AcadDb.Database db = acadDoc.Database;
 				{
 					if (db.Measurement == AcadDb.MeasurementValue.English)
 					{
@@ -1177,7 +1177,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 				AcadAP.Document acadDoc = AcadAPCore.Application.DocumentManager.MdiActiveDocument;
 				if (acadDoc != null)
 				{
-					using (AcadDb.Database db = acadDoc.Database)
+					AcadDb.Database db = acadDoc.Database;
 					{
 						// Undefined units are left at 0 rather than returned as the enum value.
 						// Without a document, the Undefined value is returned directly.
@@ -1223,7 +1223,8 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 				AcadAPCore.Application.DocumentManager.DocumentActivationEnabled = _isDocActive = true;
 			}
 
-			// Open doc and make active
+			// Open doc and make active; a drawing that was not open yet is closed again at the end
+			int openDocuments = AcadAPCore.Application.DocumentManager.Count;
 			AcadAP.Document document = AcadAPCore.Application.DocumentManager.Open(filePath);
 			if (AcadAPCore.Application.DocumentManager.MdiActiveDocument != document)
 			{
@@ -1234,7 +1235,7 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 				document.Editor.ZoomExtents();
 			}
 
-			using (AcadDb.Database acadDatabase = document.Database)
+			AcadDb.Database acadDatabase = document.Database;
 			{
 				_ = acadDatabase.UpdateThumbnail;
 				using (Bitmap acadThumbnail = acadDatabase.ThumbnailBitmap)
@@ -1245,6 +1246,10 @@ namespace TELBEZO.Hive.Cms.Acad.Extensions
 						_previewImage = _memoryStream.ToArray();
 					}
 				}
+			}
+			if (AcadAPCore.Application.DocumentManager.Count > openDocuments)
+			{
+				AcadAP.DocumentExtension.CloseAndDiscard(document);
 			}
 
 			if (_isDocActive)
