@@ -18,7 +18,7 @@ namespace TELBEZO.Hive.Cms.Acad
         {
             _DesignApplication = designApplication ?? throw new System.ArgumentNullException(nameof(designApplication));
             // A zero or negative port leaves _HttpClient null, and any later register or
-            // unregister call then fails.
+            // unregister call then does nothing.
             var port = HiveCmsServiceHelper.ProcessToPortConverter(HiveCmsServiceHelper.FindUserProcessId("TELBEZO.CMS"));
             if (port > 0)
                 _HttpClient = new HttpClient() { BaseAddress = new System.Uri($"http://localhost:{port}") };
@@ -26,12 +26,16 @@ namespace TELBEZO.Hive.Cms.Acad
 
         public async Task RegisterAsync()
         {
+            if (_HttpClient == null)
+                return;
             // The response status is not checked, so a refused registration goes unnoticed.
             var response = await _HttpClient.PostAsJsonAsync("Register", _DesignApplication);
         }
 
         public async Task UnRegisterAsync()
         {
+            if (_HttpClient == null)
+                return;
             var response = await _HttpClient.PostAsJsonAsync("UnRegister", _DesignApplication);
         }
     }
