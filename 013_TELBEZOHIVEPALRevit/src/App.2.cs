@@ -306,7 +306,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
             {
-                if (args.CurrentActiveView.Document.IsFamilyDocument)
+                if (args.CurrentActiveView == null || args.CurrentActiveView.Document.IsFamilyDocument)
                 {
                     return;
                 }
