@@ -524,16 +524,15 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The summary uses the number of open UI documents at close time and the current time
             // as the action date.
             LogSummaryObj logSummaryObj = BuildSummaryLog(doc, centralFileName, docId, UIDocuments.Count, DateTime.Now, isWorkshared, out views);
-            List<EffectiveDateRange> dateRanges = await GePALClocksAsync(new LogMachineObj
-            {
-                ClockId = logSummaryObj.ClockId.Value
-            });
-
-            if (logSummaryObj == null)
+            if (logSummaryObj == null || !logSummaryObj.ClockId.HasValue)
             {
                 MyLogger.PAL_Logger.AddToLog("error", true, true);
                 return;
             }
+            List<EffectiveDateRange> dateRanges = await GePALClocksAsync(new LogMachineObj
+            {
+                ClockId = logSummaryObj.ClockId.Value
+            });
             // A ScrapeId of 0 stops everything that follows, so no event, machine or summary log
             // is sent for this close.
             if (logSummaryObj.ScrapeId == 0)
@@ -613,22 +612,12 @@ namespace TELBEZO.HIVE.PAL.Revit
                 for (int index = 0; index < warnings.Count; index++)
                 {
                     LogWarningObj warning = warnings[index];
-                    // The last warning gets an empty key and has its element id added to the
-                    // current group. The key change then closes the group, so the last warning is
-                    // counted in the summary before it.
-                    if (index != warnings.Count - 1)
+                    // Every warning, the last included, is keyed by its workset and description.
+                    // The group still open after the loop is written out below it.
+                    currentKey = warning.Workset + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1034) + warning.Description;
+                    if (currentKey.Length > 255)
                     {
-                        currentKey = warning.Workset + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1034) + warning.Description;
-                        if (currentKey.Length > 255)
-                        {
-                            currentKey = currentKey.Substring(0, 255);
-                        }
-                    }
-                    else
-                    {
-                        currentKey = string.Empty;
-                        elementIds = elementIds + fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1042) + warning.ElementId.ToString();
-                        warningCt++;
+                        currentKey = currentKey.Substring(0, 255);
                     }
                     // The first warning starts the first group, so it always matches the previous
                     // key.
@@ -639,14 +628,12 @@ namespace TELBEZO.HIVE.PAL.Revit
                     if (currentKey == previousKey)
                     {
                         groupCt++;
-                        // The first warning starts the id list with its own id and a count of 0,
-                        // and each later matching warning adds 1. A group that starts at index 0
-                        // with three warnings therefore has a WarningCt of 2, while later groups
-                        // start at 1.
+                        // The first warning starts the id list with its own id and a count of 1,
+                        // and each later matching warning adds 1, as in later groups.
                         if (index == 0)
                         {
                             elementIds = warning.ElementId.ToString();
-                            warningCt = 0;
+                            warningCt = 1;
                         }
                         else
                         {
@@ -676,6 +663,21 @@ namespace TELBEZO.HIVE.PAL.Revit
                         warningCt = 1;
                     }
                     previousKey = currentKey;
+                }
+                if (warnings.Count > 0)
+                {
+                    var lastSummary = new LogWarningSummaryObj
+                    {
+                        Description = previousKey,
+                        ElementIds = elementIds,
+                    };
+                    lastSummary.LogDate = DateTime.Now;
+                    lastSummary.WarningCt = warningCt;
+                    lastSummary.DocSessionId = warnings[warnings.Count - 1].DocSessionId;
+                    foreach (LogWarningSummaryObj part in SplitWarningSummary(lastSummary))
+                    {
+                        summaries.Add(part);
+                    }
                 }
             }
             catch
