@@ -79,7 +79,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        async void NotifyUserSignedIn (Guid organizationId, Guid userId, string displayName)
+        void NotifyUserSignedIn (Guid organizationId, Guid userId, string displayName)
         {
             OnUserSignedIn(organizationId, userId, displayName);
         }
