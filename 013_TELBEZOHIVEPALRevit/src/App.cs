@@ -292,7 +292,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 				Guid docGUID = GetGuidFromCentralFileFullPath(myLibPath);
 
 				Document docCurrent = e.GetDocument();
-				// ActiveView can be null when no view is active, in which case myView.Name throws.
+				// ActiveView can be null when no view is active, in which case an empty view name is used.
 				View myView = docCurrent.ActiveView;
 				int numChangesAdded = e.GetAddedElementIds().Count;
 				int numChangesDeleted = e.GetDeletedElementIds().Count;
@@ -314,7 +314,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 				}
 				if (numChangesTotal > 0)
 				{
-					WriteLogDocSessionsFrement(docGUID, myView.Name, numChangesTotal);
+					WriteLogDocSessionsFrement(docGUID, myView != null ? myView.Name : "", numChangesTotal);
 				}
 			}
 
