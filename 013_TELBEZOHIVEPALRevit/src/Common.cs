@@ -549,7 +549,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // both cases return an empty string.
             int dashPos = p_StrFileName.IndexOf("-");
             if ((dashPos < p_StrFileName.Length) && (dashPos > 2))
-                sFileNameShort = p_StrFileName.Substring(0, dashPos - 1);
+                sFileNameShort = p_StrFileName.Substring(0, dashPos);
 
             return sFileNameShort;
         }
