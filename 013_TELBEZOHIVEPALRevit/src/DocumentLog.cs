@@ -249,9 +249,8 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
             }
 
-            // Convert.ToInt32 throws OverflowException for files of 2 GiB or more, and this line
-            // sits outside the try.
-            return Convert.ToInt32(lFileSize);
+            // Files of 2 GiB or more are reported as int.MaxValue, since the result is an int.
+            return (int)Math.Min(lFileSize, int.MaxValue);
         }
 
         /// <summary>
