@@ -59,11 +59,11 @@ namespace TELBEZO.HIVE.PAL.Revit
                         string line = sr.ReadLine();
                         if (line.Contains("Jrn.Command"))
                             {
-                            // The key is cut from the last Jrn.Command through five characters
-                            // past ",\"tooltip", so it ends at ",\"to"; GetActualHashKey drops the
+                            // The key is cut from the last Jrn.Command up to ",\"tooltip", so it
+                            // ends with the identifier's closing quote; GetActualHashKey drops the
                             // final character and keeps what follows the last quote.
                             int firstQuote = line.LastIndexOf("Jrn.Command");
-                            int lastQuote = line.LastIndexOf(",\"tooltip") + 5;
+                            int lastQuote = line.LastIndexOf(",\"tooltip");
                             string hashKey = line.Substring(firstQuote, lastQuote - firstQuote);
                             if (GetActualHashKey(hashKey) == addInIdentifier)
                                 {
@@ -83,7 +83,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                                 // The size is whatever follows the last "," quote pair on that
                                 // line, e.g. a trailing "512KB" becomes 524288.
                                 firstQuote = appInformation.LastIndexOf("\",\"");
-                                string sizeText = appInformation.Substring(firstQuote+1).Trim();
+                                string sizeText = appInformation.Substring(firstQuote+3).Trim().TrimEnd('"');
                                 result = GetIntegerFromString(sizeText);
                                 return result;
                                 }
@@ -205,7 +205,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
             try
                 {
-                // Trim off ','
+                // Trim off the closing quote
                 raw = raw.Substring(0, raw.Length - 1);
                 int lastQuote = raw.LastIndexOf("\"");
                 string result = string.Empty;
