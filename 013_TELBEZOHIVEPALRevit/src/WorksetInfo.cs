@@ -158,8 +158,8 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // per byte.
                     if (result.Length == 12)
                     {
-                        string pattern = @"(?<=[0-9a-f]{2})(?=[0-9a-f]{2})";
-                        string replacement = "-$1";
+                        string pattern = @"([0-9A-Fa-f]{2})(?=[0-9A-Fa-f]{2})";
+                        string replacement = "$1-";
                         result = Regex.Replace(result, pattern, replacement);
 
                     }
@@ -266,7 +266,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                         {
 
                            
-                            if (record["AdapterRAM"].ToString().ToLower().Contains("cpu"))
+                            if (record["AdapterRAM"] != null)
                             {
                                 // AdapterRAM is divided by 1024^3 and rounded to 2 decimals, so
                                 // 4294967296 gives "4 GB".
@@ -298,7 +298,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 try
                 {
-                    ManagementObjectSearcher baseboard = new ManagementObjectSearcher(@"SELECT * FROM Win32_BaseBoard","select * from win32_BaseBoardInfoClass");
+                    ManagementObjectSearcher baseboard = new ManagementObjectSearcher(@"SELECT * FROM Win32_BaseBoard");
 
                     string result = string.Empty;
                     foreach (ManagementObject record in baseboard.Get())
@@ -342,7 +342,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 try
                 {
-                    ManagementObjectSearcher baseboard = new ManagementObjectSearcher(@"SELECT * FROM Win32_BaseBoard", "select * from win32_BaseBoardInfoClass");
+                    ManagementObjectSearcher baseboard = new ManagementObjectSearcher(@"SELECT * FROM Win32_BaseBoard");
 
                     string result = string.Empty;
                     foreach (ManagementObject record in baseboard.Get())
@@ -456,7 +456,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                         // MaxCapacity is scaled like the video memory: divided by 1024^3 and
                         // rounded to 2 decimals. A missing value converts to 0, giving "0 GB".
-                        double size1 = Math.Round((double)Convert.ToDouble(record["MaxCapacity"]) / (1024 * 1024 * 1024), 2);
+                        double size1 = Math.Round((double)Convert.ToDouble(record.Properties.Cast<PropertyData>().Where(p => p.Name == "MaxCapacity").Select(p => p.Value).FirstOrDefault()) / (1024 * 1024 * 1024), 2);
                         string size2 = size1.ToString() + " GB";
                         line = string.Format("({0},{1},{2})", record["DeviceID"].ToString().Trim(), size2, record["Status"]);
                         myStringList.Add(line);
