@@ -283,9 +283,10 @@ namespace TELBEZO.Hive.Cms.Revit
 							if (!lstWarnings.Contains(newWarning))
 								lstWarnings.Add(newWarning);
 
-							// Removing each failure lets the transaction proceed without a user
+							// Removing each warning lets the transaction proceed without a user
 							// prompt.
-							failuresAccessor.DeleteWarning(failure);
+							if (failure.GetSeverity() == FailureSeverity.Warning)
+								failuresAccessor.DeleteWarning(failure);
 						}
 					}
 				}
