@@ -19,9 +19,9 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			ThrowIfNullOrDisposed(
 				document
 			);
-			// Detail component types include both family symbols and filled region types. The true
+			// Detail component types include both family symbols and filled region types. The false
 			// flag is the inverted-filter argument of ElementMulticlassFilter, so this passes
-			// elements whose class is neither of the two.
+			// elements whose class is either of the two.
 			ElementCategoryFilter filterCategory = new ElementCategoryFilter(
 				BuiltInCategory.OST_DetailComponents
 			);
@@ -32,7 +32,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 						typeof(FamilySymbol),
 						typeof(FilledRegionType),
 					},
-					true
+					false
 				),
 				filterCategory
 			);
@@ -249,8 +249,8 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			Log(
 				Resources.MBGLPPAGGEIMPGEDKGOJIPACKKPBICFIGAPL + insulationType.Name
 			);
-			// If AddWireType fails, its subtransaction rolls back and it returns null, and wire.Id
-			// at the end throws.
+			// If AddWireType fails, its subtransaction rolls back and it returns null, and an
+			// invalid element id is returned at the end.
 			WireType wire = AddWireType(
 				targetDoc,
 				inputWire,
@@ -300,7 +300,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 			Log(
 				Resources.LMJCFKIGLLDOIDKBCJGDEHNFHCBIEKKDFEDL
 			);
-			return wire.Id;
+			return wire != null ? wire.Id : ElementId.InvalidElementId;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(
@@ -500,7 +500,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 							wireSize,
 							wire.NeutralMultiplier,
 							wire.NeutralRequired,
-							default(NeutralMode),
+							wire.NeutralMode,
 							wireConduitType
 						);
 					Log(Resources.IBIJBOJOKIIEABDINPIJIELMJNNCGHBGONNL + wire.Name);
@@ -645,7 +645,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 						name
 					);
 					foreach (
-						TemperatureRatingType temperatureRatingType in wireMaterialType.TemperatureRatings
+						TemperatureRatingType temperatureRatingType in wireMaterialType.TemperatureRatings.Cast<TemperatureRatingType>().ToList()
 					)
 					{
 						try
@@ -692,9 +692,9 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 								if (flag2)
 								{
 									Log(Resources.MFPBFFHKLMNDJCPECOMCODABJJPFBEIAKKLE + temperatureRatingType.Name);
-									// Removing from TemperatureRatings inside this foreach may
-									// break the enumeration. Any such error is caught per rating
-									// and logged.
+									// The loop walks a copy of TemperatureRatings, so removing
+									// here does not break the enumeration. Any error is caught
+									// per rating and logged.
 									wireMaterialType.RemoveTemperatureRatingType(
 										temperatureRatingType
 									);
