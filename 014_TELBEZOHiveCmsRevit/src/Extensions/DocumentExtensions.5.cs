@@ -129,10 +129,9 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                             // the standards size.
                             foreach (WireSize projectWireSize in projectTemperature.WireSizes)
                             {
-                                retVal = projectWireSize;
-
                                 if (projectWireSize.Size == standardsWireSize.Size)
                                 {
+                                    retVal = projectWireSize;
                                     break;
                                 }
                             }
@@ -179,15 +178,18 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
                         // Go through all GC sizes
                         GroundConductorSizeSetIterator gc = standardsWireMaterial.GroundConductorSizes.ForwardIterator();
-                        // Every ground conductor size from the standards material is added, with
-                        // no check against sizes already in the project.
+                        // Every ground conductor size from the standards material is added, unless
+                        // a size with the same conductor size is already in the project.
                         while (gc.MoveNext())
                         {
                             GroundConductorSize conductor = (GroundConductorSize)gc.Current;
                             Log(string.Format("Adding GC Size: {0}\t\t{1}", conductor.Ampacity, conductor.ConductorSize));
                             // If any add throws, control jumps to the catch below. The rollback
                             // there removes every ground size added earlier in this same loop.
-                            projectWireMaterialType.AddGroundConductorSize(conductor.Ampacity, conductor.ConductorSize);
+                            if (!DoesGroundConductorSizeExist(projectWireMaterialType, conductor.ConductorSize))
+                            {
+                                projectWireMaterialType.AddGroundConductorSize(conductor.Ampacity, conductor.ConductorSize);
+                            }
                         }
 
                         st.Commit();
@@ -204,6 +206,23 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             }
             Log("Ground Conductor Size Finished");
             Log(string.Empty);
+        }
+
+        /// <summary>
+        /// Determines if a ground conductor size exists in a given wire material type
+        /// </summary>
+        private static bool DoesGroundConductorSizeExist(WireMaterialType wireMaterialType, string conductorSize)
+        {
+            GroundConductorSizeSetIterator it = wireMaterialType.GroundConductorSizes.ForwardIterator();
+            while (it.MoveNext())
+            {
+                GroundConductorSize size = (GroundConductorSize)it.Current;
+                if (size != null && size.ConductorSize == conductorSize)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
