@@ -551,15 +551,14 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 // Each record is one tab-separated PARAM line: GUID, name, data type, an empty
                 // data category, group 2, visibility flag, an empty description and the
                 // user-modifiable flag. Every field except the last carries its own trailing tab.
-                var prmParameterId1 = "PARAM";
+                var prmParameterId1 = "PARAM" + "\t";
                 var prmGUID = sharedParameterElement.GuidValue.ToString() + "\t";
                 var prmParamName = sharedParameterElement.Name + "\t";
                 var prmDataType = EncryptHeader(sharedParameterElement.GetDefinition().ParameterType.ToString()) + "\t";
                 var prmDataCategory = "" + "\t";
                 var prmGroup = "2" + "\t";
-                // The visibility flag has no trailing tab of its own; the separator comes from the
-                // description field that follows.
-                var prmVisible = sharedParameterElement.GetDefinition().Visible ? "1" : "0";
+                // The visibility flag carries its own trailing tab, like the other fields.
+                var prmVisible = (sharedParameterElement.GetDefinition().Visible ? "1" : "0") + "\t";
                 var prmDescription = "" + "\t";
                 var prmUserModifiable = "1";
 
@@ -630,15 +629,14 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             var dimensionType = convertedElement as DimensionType;
             if (dimensionType != null)
             {
-                instancesToChange = similarElementsCollector.OfClass(typeof(DimensionType))
+                instancesToChange = similarElementsCollector.OfClass(typeof(Dimension))
                     .WhereElementIsNotElementType()
-                    .Cast<DimensionType>().Where(el => el.LookupParameter("Superscript Mode").AsInteger() == dimensionType.LookupParameter("Superscript Mode").AsInteger() &&
-                                                       el.LookupParameter("Center Dimension Line Between Witness Lines").AsInteger() == dimensionType.LookupParameter("Center Dimension Line Between Witness Lines").AsInteger())
+                    .Where(el => el.GetTypeId() == matchingType.Id)
                     .Cast<Element>();
             }
             else
             {
-                instancesToChange = similarElementsCollector.OfCategoryId(convertedElement.Category.Id).WhereElementIsNotElementType().Where(el => el.GetTypeId() == convertedElementId).Cast<Element>();
+                instancesToChange = similarElementsCollector.OfCategoryId(convertedElement.Category.Id).WhereElementIsNotElementType().Where(el => el.GetTypeId() == matchingType.Id).Cast<Element>();
             }
 
             // Instances are moved onto the copied type before the old type is deleted.
