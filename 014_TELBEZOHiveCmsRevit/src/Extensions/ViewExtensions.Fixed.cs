@@ -198,7 +198,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
         /// <summary>
         /// Collects the elements of the drafting view that have a valid category other than Invisible Lines,
-        /// leaving out the DetailLines returned by GetHiddenLinesIds.
+        /// leaving out the DetailLines returned by GetHiddenLineIds.
         /// </summary>
         /// <returns>The list of element Ids.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -218,7 +218,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
             var visibleElementIds = collector.ToElementIds().ToList();
 
-            var hiddenElementIds = GetHiddenLinesIds(a).ToList();
+            var hiddenElementIds = GetHiddenLineIds(a).ToList();
 
             // Except also removes duplicate ids from the visible list.
             if (hiddenElementIds.Any())
