@@ -64,11 +64,6 @@ namespace TELBEZO.Hive.Cms.Revit
                 throw new FileNotFoundException("Family file not found.", familyFilePath);
             }
 
-            // Simplified Add-In App Events
-            App.IsAddInEvent = true;
-            App.ShowRevitNotificationsDialog = false;
-            App.RevitNotifications.Clear();
-
             ContentType contentType = FileUtils.GetContentType(familyFilePath);
             switch (contentType)
             {
@@ -89,9 +84,14 @@ namespace TELBEZO.Hive.Cms.Revit
                     // always be found in the Documents collection. Only a document that this call
                     // opened itself is closed again.
                     bool needToCloseFamily = IsFamilyFileBeingOpenedForTheFirstTime(familyFilePath);  // Did I have to open the Family in order to get its data?
-                    Document document = this.revitApplication.OpenDocumentFile(familyFilePath);
+                    Document document = null;
+                    // Simplified Add-In App Events
+                    App.IsAddInEvent = true;
+                    App.ShowRevitNotificationsDialog = false;
+                    App.RevitNotifications.Clear();
                     try
                     {
+                        document = this.revitApplication.OpenDocumentFile(familyFilePath);
                         // Preview generation swallows its own failures and yields null, so a
                         // missing image never aborts the build.
                         byte[] previewImageBytes = GenerateOrGetPreviewImage(document, request.GeneratePreviewImage, request.PreviewGeneratorSettings);
@@ -137,6 +137,8 @@ namespace TELBEZO.Hive.Cms.Revit
 
                             throw new HiveCmsException("An error occured during the publish process. " + revitNotifications);
                         }
+
+                        throw;
                     }
                     finally
                     {
