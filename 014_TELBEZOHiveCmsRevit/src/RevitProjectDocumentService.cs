@@ -105,14 +105,14 @@ namespace TELBEZO.Hive.Cms.Revit
                 if (revitElement is FillPatternElement fillPatternElement)
                 {
                     var fillPatttern = fillPatternElement.GetFillPattern();
-                    if (fillPatttern.Target == FillPatternTarget.Drafting)
+                    if (fillPatttern.Target == FillPatternTarget.Model)
                     {
                         category.Id = -6002;
                         var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.FillPatternTypes)
                                             .Replace("Types", "Type").Replace("Pattern", " - ");
                         category.Name = name.Substring(0, name.Length);
                     }
-                    else if (fillPatttern.Target == FillPatternTarget.Model)
+                    else if (fillPatttern.Target == FillPatternTarget.Drafting)
                     {
                         category.Id = -6005;
                         var name = System.Enum.GetName(typeof(SupplementalRevitCategoryEnum), SupplementalRevitCategoryEnum.DraftingFillPatterTypes)
