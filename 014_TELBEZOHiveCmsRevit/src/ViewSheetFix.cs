@@ -81,7 +81,8 @@ namespace TELBEZO.Hive.Cms.Revit
                         Parameter vtypeIdParam = vpType.get_Parameter(BuiltInParameter.VIEWPORT_ATTR_LABEL_TAG);
                         string titleParamValue = vtypeIdParam.AsValueString();
                         // The title text is stored as it was before any change, because the
-                        // name-and-title lookup in restore matches against it.
+                        // name-and-title lookup in restore matches against it; a title filled in
+                        // below is stored instead, as restore then finds that text on the type.
                         v.EstablishPropertiesLOVALT(titleParamValue);
                         // An id of -1 means the type has no title; it gets the first real title
                         // found, and the record is flagged so restore clears it again.
@@ -89,6 +90,7 @@ namespace TELBEZO.Hive.Cms.Revit
                         {
                             vtypeIdParam.Set(defaultVPT);  //use the default title
                             v.VTYPE_ALTERED(true);
+                            v.EstablishPropertiesLOVALT(vtypeIdParam.AsValueString());
                         }
 
                         vpRetains.Add(v);
@@ -141,9 +143,8 @@ namespace TELBEZO.Hive.Cms.Revit
 
         /// <summary>
         /// Restores with no transaction of its own, so the caller must already have one open. Types
-        /// are matched by name and their current title text, which no longer matches the saved text
-        /// for types whose title was filled in, so their flagged revert is not reached through this
-        /// path.
+        /// are matched by name and their current title text, which for types whose title was filled
+        /// in is the filled title that was saved.
         /// </summary>
         internal static void RestoreInProjectViewportTypes(List<ViewportFix> vpRetains, Document doc, ElementId id)
         {
@@ -300,8 +301,8 @@ namespace TELBEZO.Hive.Cms.Revit
         }
     }
     /// <summary>
-    /// Snapshot of one viewport type: its name, id, original show value, original title text, and
-    /// whether the title was filled in.
+    /// Snapshot of one viewport type: its name, id, original show value, title text (the filled one
+    /// where the title was filled in), and whether it was.
     /// </summary>
     class ViewportFix
     {
