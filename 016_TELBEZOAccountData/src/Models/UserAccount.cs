@@ -59,9 +59,9 @@ namespace TELBEZO.Account.Data.Models
         }
 
         /// <summary>
-        /// Every role id other than 1 counts here, including the 0 set by the constructor.
+        /// Only role id 1 counts here; the 0 set by the constructor does not.
         /// </summary>
-        public bool IsCompanyAdmin { get { return RoleID != 1; } }
+        public bool IsCompanyAdmin { get { return RoleID == 1; } }
         public CompanyAccountInfo CompanyInfo {get;set; }
 
         [StringLength(50, ErrorMessage = "The first name must be less than 50 characters long")]
