@@ -11,14 +11,15 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
     {
         public int SourceProjectElementId { get; set; }
         public int ContainerProjectElementId { get; set; }
+        public DisplayUnit DisplayUnit { get; set; }
 
         /// <summary>
         /// Leaves both ids at 0.
         /// </summary>
         public AcadDrawingElementData() { }
         /// <summary>
-        /// The file fields go to ContentData. The source and container ids are then stored as
-        /// given.
+        /// The file fields go to ContentData. The display unit and the source and container ids
+        /// are then stored as given.
         /// </summary>
         public AcadDrawingElementData(
            string name,
@@ -39,6 +40,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad.Models
                fileBytes,
                previewImageBytes)
         {
+            DisplayUnit = displayUnit;
             SourceProjectElementId = sourceProjectElementId;
             ContainerProjectElementId = containerProjectElementId;
         }
