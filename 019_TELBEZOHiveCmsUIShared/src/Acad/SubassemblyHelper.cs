@@ -472,8 +472,8 @@ namespace TELBEZO.Hive.Cms.UI.Shared.Acad
             foreach (var property in contentFileComponentProperties)
             {
                 // Properties are matched to parameters by display name, with a case-sensitive
-                // comparison. A parameter with no DisplayName makes this throw.
-                var param = subassemblyParams.Where(s => s.DisplayName.Equals(property.Name)).FirstOrDefault();
+                // comparison. A parameter with no DisplayName is never matched.
+                var param = subassemblyParams.Where(s => s.DisplayName != null && s.DisplayName.Equals(property.Name)).FirstOrDefault();
                 if (param != null)
                 {
                     // The matching parameter objects are changed in place. Because the full input
