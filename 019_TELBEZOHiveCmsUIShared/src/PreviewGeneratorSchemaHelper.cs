@@ -36,7 +36,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared
                 // already present is never overwritten.
                 if ( node.Name == "Mode3d" )
                 {
-                    var viewOrientationNode = node.SelectSingleNode( "CoordinateOrientation" , nsmgr );
+                    var viewOrientationNode = node.SelectSingleNode( "sub:CoordinateOrientation | CoordinateOrientation" , nsmgr );
 
                     if ( viewOrientationNode == null )
                     {
@@ -47,15 +47,15 @@ namespace TELBEZO.Hive.Cms.UI.Shared
                         node.AppendChild( ViewOrientationEle );
                         changeDone = true;
                     }
-                    if ( node.SelectSingleNode( "RoomColorFillScheme" , nsmgr ) == null )
+                    if ( node.SelectSingleNode( "sub:RoomColorFillScheme | RoomColorFillScheme" , nsmgr ) == null )
                     {
                         var roomColorEle = doc.CreateElement( "RoomColorFillScheme" , "http://www.taskset-schema.example/Taskset" );
                         roomColorEle.InnerText = "Occupancy";
                         node.AppendChild( roomColorEle );
                         changeDone = true;
                     }
-                    var sketchModeNode = node.SelectSingleNode( "SketchMode" , nsmgr );
-                    var shadingModeNode = node.SelectSingleNode( "ShadingMode" , nsmgr );
+                    var sketchModeNode = node.SelectSingleNode( "sub:SketchMode | SketchMode" , nsmgr );
+                    var shadingModeNode = node.SelectSingleNode( "sub:ShadingMode | ShadingMode" , nsmgr );
 
                     if ( sketchModeNode == null )
                     {
@@ -76,8 +76,8 @@ namespace TELBEZO.Hive.Cms.UI.Shared
                 }
                 else if ( node.Name == "Mode2d3d" )
                 {
-                    var sketchModeNode = node.SelectSingleNode( "SketchMode" , nsmgr );
-                    var shadingModeNode = node.SelectSingleNode( "ShadingMode" , nsmgr );
+                    var sketchModeNode = node.SelectSingleNode( "sub:SketchMode | SketchMode" , nsmgr );
+                    var shadingModeNode = node.SelectSingleNode( "sub:ShadingMode | ShadingMode" , nsmgr );
 
                     if ( sketchModeNode == null )
                     {
@@ -93,7 +93,7 @@ namespace TELBEZO.Hive.Cms.UI.Shared
                         node.AppendChild( shadingElement );
                         changeDone = true;
                     }
-                    if ( node.SelectSingleNode( "RoomColorFillScheme" , nsmgr ) == null )
+                    if ( node.SelectSingleNode( "sub:RoomColorFillScheme | RoomColorFillScheme" , nsmgr ) == null )
                     {
                         var roomColorEle = doc.CreateElement( "RoomColorFillScheme" , "http://www.taskset-schema.example/Taskset" );
                         roomColorEle.InnerText = "Occupancy";
@@ -104,14 +104,14 @@ namespace TELBEZO.Hive.Cms.UI.Shared
                 }
                 else if ( node.Name == "Mode2d" )
                 {
-                    if ( node.SelectSingleNode( "ResolveXrefs" , nsmgr ) == null )
+                    if ( node.SelectSingleNode( "sub:ResolveXrefs | ResolveXrefs" , nsmgr ) == null )
                     {
                         var resolveXrafEle = doc.CreateElement( "ResolveXrefs" , "http://www.taskset-schema.example/Taskset" );
                         resolveXrafEle.InnerText = "true";
                         node.AppendChild( resolveXrafEle );
                         changeDone = true;
                     }
-                    if ( node.SelectSingleNode( "RoomColorFillScheme" , nsmgr ) == null )
+                    if ( node.SelectSingleNode( "sub:RoomColorFillScheme | RoomColorFillScheme" , nsmgr ) == null )
                     {
                         var roomColorEle = doc.CreateElement( "RoomColorFillScheme" , "http://www.taskset-schema.example/Taskset" );
                         roomColorEle.InnerText = "Occupancy";
