@@ -256,6 +256,10 @@ namespace TELBEZO.PAL.PosterConfig
                         MessageBox.Show(WmxTranslations.MSG_SAVED, WmxTranslations.MSG_SAVED_TITLE, MessageBoxButtons.OK);
                     }
                 }
+                else
+                {
+                    MessageBox.Show(message, WmxTranslations.TEST_RESULTS_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
 
                 // Rebinds the logger to the saved log folder even when the path checks failed.
                 m_Logger = new PALLogger(m_Settings.LogDirectory);
@@ -423,7 +427,7 @@ namespace TELBEZO.PAL.PosterConfig
                 : $" --lz78 --keys OnePosterKey";
                 
 
-            var result = process.FileName;
+            var result = "";
 
             // Nothing is launched without an organisation id. The user is sent to validate or
             // install through Regedit_Launch instead.
@@ -432,7 +436,7 @@ namespace TELBEZO.PAL.PosterConfig
                 result += argStub;
                 if (port != "")
                 {
-                    result += port + @"\";
+                    result += port;
                 }
 
                 if (folder != "")
@@ -540,10 +544,8 @@ namespace TELBEZO.PAL.PosterConfig
         private void RadCloud_CheckedChanged(object sender, EventArgs e)
         {
             string host = m_Settings.DatabaseServer;
-            // Cloud stays selected only if the stored server looks like a cloud host or a URL. Any
-            // other value, including null, forces Local. Setting Checked here raises these change
-            // events again.
-            RadCloud.Checked = host != null && (host.Contains("hivecloud.example") || host.Contains("http"));
+            // The user's choice of Cloud is kept and Local is set to the opposite. Setting Checked
+            // here can raise these change events again.
             RadLocal.Checked = !RadCloud.Checked;
 
             if (RadCloud.Checked)
@@ -607,7 +609,7 @@ namespace TELBEZO.PAL.PosterConfig
                 process.CreateNoWindow = true;
                 process.FileName = posterPath;
 
-                string result = process.FileName;
+                string result = "";
 
                 var argStub = RadCloud.Checked
                     ? $" --org {_OrganizationId}"
@@ -648,7 +650,7 @@ namespace TELBEZO.PAL.PosterConfig
                 var postMode = RadCloud.Checked ? "Cloud" : "Local";
                 string messageTestService;
 
-                if (!TestService(postMode, out messageTestService))
+                if (!TestService(RadCloud.Checked ? "MODE CLOUD" : "MODE LOCAL", out messageTestService))
                 {
                     ok = false;
 
@@ -683,6 +685,7 @@ namespace TELBEZO.PAL.PosterConfig
                                 }
                                 else if (response.StatusCode == HttpStatusCode.NotFound)
                                 {
+                                    ok = false;
                                     message = WmxTranslations.MSG_TEST_HOST_FAILED_404 + response.ReasonPhrase;
                                 }
                             }
@@ -705,6 +708,7 @@ namespace TELBEZO.PAL.PosterConfig
                         if (m_Settings.PerformanceLevel > HiveSettingsPlus.PerformanceLevel.BASIC)
                             m_Logger.Log(PALLogEventType.WARNING, $"Endpoint when web service not already running::{we.Message}", we);
 
+                        ok = false;
                         message = $"{WmxTranslations.MSG_TEST_HOST_FAILED_NOTFOUND} {we.Message}";
                     }
                     catch (HttpRequestException re)
@@ -712,6 +716,7 @@ namespace TELBEZO.PAL.PosterConfig
                         if (m_Settings.PerformanceLevel > HiveSettingsPlus.PerformanceLevel.BASIC)
                             m_Logger.Log(PALLogEventType.WARNING, $"Endpoint when web service not already running::{re.Message}", re);
 
+                        ok = false;
                         message = $"{WmxTranslations.MSG_TEST_HOST_FAILED_NOTFOUND} {re.Message}";
                     }
                     catch (ArgumentException ae)
