@@ -88,7 +88,7 @@ namespace RevitFamilyTools
                     Cursor.Current = Cursors.WaitCursor;
 
                     // Convert bytes to megabytes (minimum 1 MB)
-                    int iTotalMegabytes = (int)(1 + lf.Sum(f => new FileInfo(f).Length) / (1024 * 1024));
+                    int iTotalMegabytes = (int)(1 + lf.Select(f => new FileInfo(f)).Where(fi => fi.Exists).Sum(fi => fi.Length) / (1024 * 1024));
 
                     TELBEZO.CommonDialogs.PleaseWait.Activate("Removing Selected File(s)...");
                     int iPWTracker = 0;
@@ -103,8 +103,17 @@ namespace RevitFamilyTools
                         FileInfo oFile = new FileInfo(s);
 
                         // Delete if file exists
-                        if (oFile.Exists)
-                            File.Delete(s);
+                        try
+                        {
+                            if (oFile.Exists)
+                                File.Delete(s);
+                        }
+                        catch (IOException)
+                        {
+                        }
+                        catch (UnauthorizedAccessException)
+                        {
+                        }
                     }
 
                     TELBEZO.CommonDialogs.PleaseWait.End();
