@@ -11,6 +11,7 @@ namespace RevitFamilyTools
     internal partial class ctlFileVersionDetector : UserControl
     {
         private bool m_bInitialized;
+        private bool m_bDetecting;
 
         //-----------------------------------------------------------------------
         //-----------------------------------------------------------------------
@@ -52,6 +53,8 @@ namespace RevitFamilyTools
         //-----------------------------------------------------------------------
         private void btnRefresh_Click(object sender, EventArgs e)
         {
+            if (m_bDetecting)
+                return;
             ReloadDetectedFilesList();
         }
 
@@ -59,7 +62,17 @@ namespace RevitFamilyTools
         //-----------------------------------------------------------------------
         private void btnDetectVersions_Click(object sender, EventArgs e)
         {
-            DetectVersionsEngine();
+            if (m_bDetecting)
+                return;
+            m_bDetecting = true;
+            try
+            {
+                DetectVersionsEngine();
+            }
+            finally
+            {
+                m_bDetecting = false;
+            }
         }
 
         //-----------------------------------------------------------------------
@@ -71,7 +84,8 @@ namespace RevitFamilyTools
             // column headers.
             this.dgvRevitFiles.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableAlwaysIncludeHeaderText;
             DataObject dataObj = this.dgvRevitFiles.GetClipboardContent();
-            Clipboard.SetDataObject(dataObj);
+            if (dataObj != null)
+                Clipboard.SetDataObject(dataObj);
             // The selection is cleared after copying so that the grid does not stay fully
             // selected.
             this.dgvRevitFiles.ClearSelection();
