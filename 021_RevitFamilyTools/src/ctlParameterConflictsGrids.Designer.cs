@@ -94,7 +94,7 @@ namespace RevitFamilyTools
             // 
             // MergeFromTooltipText
             // 
-            this.MergeFromTooltipText.DataPropertyName = "TooltipText";
+            this.MergeFromTooltipText.DataPropertyName = "MergeFromTooltipText";
             this.MergeFromTooltipText.HeaderText = "Source Tooltip";
             this.MergeFromTooltipText.Name = "MergeFromTooltipText";
             // 
@@ -108,7 +108,7 @@ namespace RevitFamilyTools
             // 
             // MergeIntoTooltipText
             // 
-            this.MergeIntoTooltipText.DataPropertyName = "TooltipText";
+            this.MergeIntoTooltipText.DataPropertyName = "MergeIntoTooltipText";
             this.MergeIntoTooltipText.HeaderText = "Destination Tooltip";
             this.MergeIntoTooltipText.Name = "MergeIntoTooltipText";
             // 
@@ -154,7 +154,7 @@ namespace RevitFamilyTools
             // 
             // MergeFromUserModifiable
             // 
-            this.MergeFromUserModifiable.DataPropertyName = "UserModifiable";
+            this.MergeFromUserModifiable.DataPropertyName = "MergeFromUserModifiable";
             this.MergeFromUserModifiable.HeaderText = "Source User Modifiable";
             this.MergeFromUserModifiable.Name = "MergeFromUserModifiable";
             // 
@@ -166,7 +166,7 @@ namespace RevitFamilyTools
             // 
             // MergeIntoUserModifiable
             // 
-            this.MergeIntoUserModifiable.DataPropertyName = "UserModifiable";
+            this.MergeIntoUserModifiable.DataPropertyName = "MergeIntoUserModifiable";
             this.MergeIntoUserModifiable.HeaderText = "Destination User Modifiable";
             this.MergeIntoUserModifiable.Name = "MergeIntoUserModifiable";
             // 

@@ -62,11 +62,11 @@ namespace TELBEZO.Revit.SharedParametersFileTools
         public ParameterConflictDS()
         {
             var conflicts = Tables.Add(ParameterConflictDT.TableName);
-            foreach (var column in new[] { "MergeFromName", "MergeIntoName", "ConflictDescription", "MergeFromGUID", "MergeIntoGUID", "MergeFromDataType", "MergeIntoDataType", "TooltipText" })
+            foreach (var column in new[] { "MergeFromName", "MergeIntoName", "ConflictDescription", "MergeFromGUID", "MergeIntoGUID", "MergeFromDataType", "MergeIntoDataType", "MergeFromTooltipText", "MergeIntoTooltipText" })
             {
                 conflicts.Columns.Add(column);
             }
-            foreach (var column in new[] { "MergeFromVisible", "MergeIntoVisible", "UserModifiable" })
+            foreach (var column in new[] { "MergeFromVisible", "MergeIntoVisible", "MergeFromUserModifiable", "MergeIntoUserModifiable" })
             {
                 conflicts.Columns.Add(column, typeof(bool));
             }
@@ -78,7 +78,8 @@ namespace TELBEZO.Revit.SharedParametersFileTools
             foreach (var c in conflicts)
             {
                 table.Rows.Add(c.MergeFrom.Name, c.MergeInto.Name, c.ConflictDescription, c.MergeFrom.GUID.ToString(), c.MergeInto.GUID.ToString(),
-                    c.MergeFrom.DataType, c.MergeInto.DataType, c.MergeFrom.TooltipText, c.MergeFrom.Visible, c.MergeInto.Visible, c.MergeFrom.UserModifiable);
+                    c.MergeFrom.DataType, c.MergeInto.DataType, c.MergeFrom.TooltipText, c.MergeInto.TooltipText, c.MergeFrom.Visible, c.MergeInto.Visible,
+                    c.MergeFrom.UserModifiable, c.MergeInto.UserModifiable);
             }
         }
     }
