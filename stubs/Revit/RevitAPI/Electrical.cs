@@ -316,5 +316,7 @@ namespace Autodesk.Revit.DB.Electrical
         public double NeutralMultiplier => Get<double>(nameof(NeutralMultiplier));
 
         public bool NeutralRequired => Get<bool>(nameof(NeutralRequired));
+
+        public NeutralMode NeutralMode => Get<NeutralMode>(nameof(NeutralMode));
     }
 }

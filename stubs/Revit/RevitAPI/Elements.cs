@@ -478,6 +478,8 @@ namespace Autodesk.Revit.DB
 
     public class DimensionType : ElementType { internal DimensionType() { } }
 
+    public class Dimension : Element { internal Dimension() { } }
+
     public class RoofType : ElementType { internal RoofType() { } }
 
     public class FloorType : ElementType { internal FloorType() { } }
