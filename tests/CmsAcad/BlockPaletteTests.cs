@@ -181,6 +181,27 @@ namespace Program.Tests.CmsAcad
         }
 
         [Fact]
+        public void A_palette_archive_loaded_again_replaces_what_it_unpacked_before()
+        {
+            using (var acad = new AcadProcess())
+            {
+                string archive = Path.Combine(acad.Folder, "Valves.zip");
+                string catalog = Path.Combine(acad.Folder, "Catalogs", "Valves.atc");
+                NewDrawing(acad);
+                foreach (string palette in new[] { "<Palette />", "<Palette Name=\"Valves\" />" })
+                {
+                    File.Delete(archive);
+                    using (var zip = ZipFile.Open(archive, ZipArchiveMode.Create))
+                    using (var writer = new StreamWriter(zip.CreateEntry("Valves.xtp").Open())) { writer.Write(palette); }
+                    acad.Post("api/acad/documents/palettearchive/load", new { PaletteName = "Valves", PalettePath = archive, PaletteInstructions = new { CatalogPath = catalog } });
+                }
+
+                Assert.Equal("<Palette Name=\"Valves\" />", File.ReadAllText(Path.Combine(acad.Folder, "Catalogs", "Valves.xtp")));
+                Assert.False(File.Exists(catalog));
+            }
+        }
+
+        [Fact]
         public void A_command_macro_runs_as_a_command_line()
         {
             using (var acad = new AcadProcess())
