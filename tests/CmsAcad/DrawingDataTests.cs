@@ -101,6 +101,23 @@ namespace Program.Tests.CmsAcad
         }
 
         [Fact]
+        public void A_drawings_thumbnail_closes_the_drawing_only_if_it_was_not_open()
+        {
+            using (var acad = new AcadProcess())
+            {
+                string plan = MakePlan(acad.Folder);
+                string file = "?filename=" + Uri.EscapeDataString(plan);
+                acad.Get(Documents + "AccThumbnail" + file);
+                Assert.Equal(JTokenType.Null, acad.Get(Documents + "active")["FilePath"].Type);
+
+                acad.Type("open " + plan);
+                acad.WaitForOutput("opened " + plan);
+                acad.Get(Documents + "AccThumbnail" + file);
+                Assert.Equal(plan, (string)acad.Get(Documents + "active")["FilePath"]);
+            }
+        }
+
+        [Fact]
         public void Blocks_insert_data_and_dynamic_properties_are_read_from_their_instances()
         {
             using (var acad = new AcadProcess())
