@@ -209,6 +209,19 @@ namespace Program.Tests.CmsAcad
         }
 
         [Fact]
+        public void A_subassembly_package_that_cannot_be_unzipped_is_reported_as_an_error()
+        {
+            using (var acad = new AcadProcess())
+            {
+                Open(acad, new CivilDrawing(Path.Combine(acad.Folder, "Road.dwg")).Save());
+                string package = Path.Combine(acad.Folder, "Curb.pkt");
+                File.WriteAllText(package, "not a package");
+                var request = new { SubassemblyInsertInstructions = new { PKTFilePath = package, SubassemblyName = "Curb" } };
+                Assert.Equal(0, (int)acad.Post("api/acad/documents/subassembly/load", request)["Type"]); // an error
+            }
+        }
+
+        [Fact]
         public void A_style_is_packaged_into_a_drawing_of_its_own_and_imported_into_the_active_drawing()
         {
             using (var acad = new AcadProcess())
