@@ -233,6 +233,17 @@ namespace Program.Tests.CmsRevit
         }
 
         [Fact]
+        public void A_drafting_view_is_copied_from_another_project_with_its_lines()
+        {
+            string source = Project("Drafting.rvt");
+            _cms.Run("open " + _cms.Saved("Blank.rvt", "<RevitDocument />"));
+            var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
+            _cms.Post("api/revit/projects/elements/load", new { ElementId = 5, ElementName = "Detail A", SourceProjectFilePath = source });
+            var view = new Autodesk.Revit.DB.FilteredElementCollector(target).OfClass(typeof(Autodesk.Revit.DB.ViewDrafting)).Single(v => v.Name == "Detail A");
+            Assert.Single(new Autodesk.Revit.DB.FilteredElementCollector(target, view.Id).OfClass(typeof(Autodesk.Revit.DB.DetailLine)));
+        }
+
+        [Fact]
         public void Open_views_other_than_the_listed_and_the_active_one_are_closed()
         {
             _cms.Run("open " + Project("Views.rvt"), "view 5", "view 7");
