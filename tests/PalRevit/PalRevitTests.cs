@@ -132,6 +132,19 @@ namespace Program.Tests.PalRevit
         }
 
         [Fact]
+        public void The_warning_summary_counts_the_elements_of_each_kind_of_warning()
+        {
+            using (var pal = new PalAddIn())
+            {
+                string model = pal.Model();
+                File.WriteAllText(model, File.ReadAllText(model).Replace("<Link", "<Warning severity=\"Warning\" text=\"Room is not enclosed.\" elements=\"30\" /><Link"));
+                Open(pal, model);
+
+                Assert.Equal(new[] { 1, 2 }, pal.Posted("s8314").Single().Select(s => (int)s["WarningCt"]).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
         public void Changes_made_in_a_view_are_counted_and_reported_when_the_view_is_left()
         {
             using (var pal = new PalAddIn())
