@@ -48,5 +48,28 @@ namespace Program.Tests.Revit
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldAppData);
             }
         }
+
+        [Fact]
+        public void The_dependency_dlls_of_another_Revit_version_are_not_preloaded()
+        {
+            string folder = AddInFolders.NewFolder();
+            string appData = Path.Combine(folder, "appdata");
+            AddInFolders.Compile(Path.Combine(appData, "UnloadDependentAssemblies", "Revit2025", "SuiteDependency2025.dll"));
+            string manifest = AddInFolders.CopyPart("004_TELBEZORETSuiteExternalApp", "TELBEZO.RET.SuiteExternalApp", Path.Combine(folder, "suite"));
+
+            string oldAppData = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+            try
+            {
+                var host = new RevitHost.Host("2026");
+                Assert.Equal(Result.Succeeded, Assert.Single(host.Load(manifest)).Result);
+                Assert.False(AddInFolders.IsLoaded("SuiteDependency2025"));
+                host.Shutdown();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldAppData);
+            }
+        }
     }
 }
