@@ -164,6 +164,15 @@ namespace Program.Tests.CmsRevit
         }
 
         [Fact]
+        public void A_file_that_fails_to_be_read_for_upload_answers_an_error()
+        {
+            string project = Project("NotAFamily.rvt");
+            var answer = _cms.Send(HttpMethod.Post, "api/revit/families/process", new { FilePath = project });
+            Assert.NotEqual(200, answer.Status);
+            Assert.Empty(_cms.Host.UIApplication.Application.Documents);
+        }
+
+        [Fact]
         public void A_family_is_loaded_whole_or_by_type_and_offered_for_placement()
         {
             string desk = Family("Desk");
