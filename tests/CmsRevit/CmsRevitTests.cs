@@ -253,6 +253,18 @@ namespace Program.Tests.CmsRevit
         }
 
         [Fact]
+        public void A_dimension_type_copied_over_a_matching_one_takes_over_its_dimensions()
+        {
+            string style = "<Parameter name=\"Superscript Mode\" storage=\"Integer\">0</Parameter><Parameter name=\"Center Dimension Line Between Witness Lines\" storage=\"Integer\">0</Parameter></Element>";
+            string source = _cms.Saved("Styles.rvt", "<RevitDocument><Element id=\"12\" class=\"DimensionType\" name=\"Linear 2mm\">" + style + "</RevitDocument>");
+            _cms.Run("open " + _cms.Saved("Dimensioned.rvt", "<RevitDocument><Element id=\"3\" class=\"DimensionType\" name=\"Linear 3mm\">" + style + "<Element id=\"4\" class=\"Dimension\" name=\"Dimension\" type=\"3\" /></RevitDocument>"));
+            var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
+            _cms.Post("api/revit/projects/elements/load", new { ElementId = 12, ElementName = "Linear 2mm", SourceProjectFilePath = source });
+            var dimension = new Autodesk.Revit.DB.FilteredElementCollector(target).OfClass(typeof(Autodesk.Revit.DB.Dimension)).Single();
+            Assert.Equal("Linear 2mm", target.GetElement(dimension.GetTypeId())?.Name);
+        }
+
+        [Fact]
         public void Open_views_other_than_the_listed_and_the_active_one_are_closed()
         {
             _cms.Run("open " + Project("Views.rvt"), "view 5", "view 7");
