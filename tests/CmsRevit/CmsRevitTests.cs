@@ -264,6 +264,26 @@ namespace Program.Tests.CmsRevit
             Assert.Equal("Linear 2mm", target.GetElement(dimension.GetTypeId())?.Name);
         }
 
+        /// <summary>
+        /// The copy gives a viewport type without a title the first title of the source for the time of the copy: the
+        /// copied type has none again afterwards, and a target's own type of that name keeps its title.
+        /// </summary>
+        [Fact]
+        public void A_copied_sheet_leaves_the_titles_of_the_viewport_types_as_they_were()
+        {
+            string source = Project("Titles.rvt", elements: "<Element id=\"16\" class=\"FamilySymbol\" name=\"Viewport Title\" category=\"OST_ViewportLabel\" />" +
+                "<Element id=\"17\" class=\"ElementType\" name=\"Title Only\" category=\"OST_Viewports\"><Parameter name=\"VIEWPORT_ATTR_LABEL_TAG\" storage=\"ElementId\">16</Parameter></Element>");
+            foreach (var (target, title) in new[] { ("<RevitDocument />", -1), ("<RevitDocument><Element id=\"3\" class=\"FamilySymbol\" name=\"Own Title\" category=\"OST_ViewportLabel\" />" +
+                "<Element id=\"4\" class=\"ElementType\" name=\"Title w Line\" category=\"OST_Viewports\"><Parameter name=\"VIEWPORT_ATTR_LABEL_TAG\" storage=\"ElementId\">3</Parameter><Parameter name=\"VIEWPORT_ATTR_SHOW_LABEL\" storage=\"Integer\">1</Parameter></Element></RevitDocument>", 3) })
+            {
+                _cms.CloseAll();
+                _cms.Run("open " + _cms.Saved("Untitled.rvt", target));
+                _cms.Post("api/revit/projects/elements/load", new { ElementId = 7, ElementName = "Plans", SourceProjectFilePath = source });
+                var type = new Autodesk.Revit.DB.FilteredElementCollector(_cms.Host.UIApplication.ActiveUIDocument.Document).OfClass(typeof(Autodesk.Revit.DB.ElementType)).Single(t => t.Name == "Title w Line");
+                Assert.Equal(title, type.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.VIEWPORT_ATTR_LABEL_TAG).AsElementId().IntegerValue);
+            }
+        }
+
         [Fact]
         public void Open_views_other_than_the_listed_and_the_active_one_are_closed()
         {
