@@ -3,8 +3,8 @@ using Autodesk.Revit.DB;
 namespace TELBEZO.Hive.Cms.Revit
 {
     /// <summary>
-    /// Holds one viewport type's settings as they were before the fix, for use by the restore
-    /// methods.
+    /// Holds one viewport type's settings as they were before the fix (its title as the fix set it,
+    /// where it set one), for use by the restore methods.
     /// </summary>
     internal class ViewportFix
     {
