@@ -54,9 +54,10 @@ namespace RevitFamilyTools
             }
             catch (Exception ex)
             {
-                // The exception is logged only when the debug flag is on; otherwise it is
-                // swallowed and the user sees no message.
+                // The exception is logged only when the debug flag is on; the user is
+                // always shown its message.
                 if (DebugFlags.Component_All)    mf.BlackBox(this.GetType().FullName, ex);
+                MessageBox.Show(this, ex.Message, "Copy to Clipboard", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }
