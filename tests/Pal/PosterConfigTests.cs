@@ -130,6 +130,23 @@ namespace Program.Tests.Pal
         }
 
         [Fact]
+        public void Cloud_can_be_chosen_and_saved_when_the_stored_server_is_local()
+        {
+            using (var pal = new PalSetup())
+            {
+                pal.SaveSettings(s => s.DatabaseServer = "(local)");
+                var form = Open(false);
+                Control<RadioButton>(form, "RadCloud").PerformClick();
+                Control<TextBox>(form, "txtHost").Text = pal.Url + "hivecloud.example";
+                using (new Dialogs(DialogResult.OK))
+                {
+                    Control<Button>(form, "BtnSave").PerformClick();
+                }
+                Assert.Equal(pal.Url + "hivecloud.example", new ServiceSettings().DatabaseServer);
+            }
+        }
+
+        [Fact]
         public void Restart_relaunches_the_poster_only_for_a_known_organisation()
         {
             using (var pal = new PalSetup())
