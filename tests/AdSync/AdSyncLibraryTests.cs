@@ -226,5 +226,26 @@ namespace Program.Tests.AdSync
             Assert.True(settings.UIShowLegendOnStartup);
             Assert.False(settings.SearchAllDomainsInCurrentForest);
         }
+
+        [Fact]
+        public void The_settings_dialog_stays_open_and_applies_nothing_when_the_unattended_login_fails()
+        {
+            var settings = new ActiveDirectorySyncSettings { LogFilesFolder = Path.GetTempPath(), UnattendedLoginUserEmailAddress = "sync@acme.example" };
+            settings.SetUnattendedLoginPassword("wrong");
+            using (var dialog = new frmEditSettings(settings, new Client()))
+            {
+                dialog.Show();
+                Dialogs.Field<CheckBox>(dialog, "cbxUIShowLegendOnStartup").Checked = true;
+                using (var dialogs = new Dialogs(DialogResult.OK))
+                {
+                    Dialogs.Field<Button>(dialog, "okButton").PerformClick();
+                    Assert.Contains("Wrong password", dialogs.Shown.Single());
+                }
+
+                Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+            }
+
+            Assert.False(settings.UIShowLegendOnStartup);
+        }
     }
 }
