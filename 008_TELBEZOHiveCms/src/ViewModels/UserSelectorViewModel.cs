@@ -127,7 +127,18 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 Page = _page,
                 PageSize = 30,
             };
-            var pagedList = await _accountsClient.GetUsers(searchAndFilterCriteria);
+            TELBEZO.Client.Shared.Collections.PagedList<User> pagedList;
+            try
+            {
+                pagedList = await _accountsClient.GetUsers(searchAndFilterCriteria);
+            }
+            catch (Exception ex)
+            {
+                // The search failed; the users loaded so far stay, and the next load asks for the same page.
+                System.Diagnostics.Debug.WriteLine(ex);
+                --_page;
+                return;
+            }
 
             // A null result ends paging rather than failing.
             if (pagedList == null)
