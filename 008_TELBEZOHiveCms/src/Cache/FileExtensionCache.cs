@@ -49,19 +49,20 @@ namespace TELBEZO.Hive.Cms.Cache
         }
 
         /// <summary>
-        /// Swaps the Id values of the two items before moving, so Id follows position: moving index
-        /// 0 to 2 gives the item at 0 the Id of the item at 2.
+        /// Shifts the Id values along the items between the two indices before moving, so Id follows
+        /// position: moving index 0 to 2 gives the item at 0 the Id of the item at 2.
         /// </summary>
         void IObservableRangeCollection<IntIdName>.Move(int oldIndex, int newIndex)
         {
             var oldItem = this[oldIndex];
             var newItem = this[newIndex];
-            var oldOldIndex = oldItem.Id;
             var newOldIndex = newItem.Id;
 
-            // Swap old indexes, then move
+            // Shift the ids of the items between the two indices, then move
+            var step = oldIndex < newIndex ? -1 : 1;
+            for (var j = newIndex; j != oldIndex; j += step)
+                this[j].Id = this[j + step].Id;
             oldItem.Id = newOldIndex;
-            newItem.Id = oldOldIndex;
 
             // Calls the base Move, since this explicit interface method is reachable only through
             // the interface.

@@ -31,19 +31,20 @@ namespace TELBEZO.Hive.Cms.Cache
         }
 
         /// <summary>
-        /// Swaps the two tiles' Order values before moving, so the number saved with each tile
-        /// matches its new place.
+        /// Shifts Order along the tiles between the two indices before moving, so the number saved
+        /// with each tile matches its new place.
         /// </summary>
         void IObservableRangeCollection<HomeTile>.Move(int oldIndex, int newIndex)
         {
             var oldItem = this[oldIndex];
             var newItem = this[newIndex];
-            var oldOldIndex = oldItem.Order;
             var newOldIndex = newItem.Order;
 
-            // Swap order
+            // Shift order of the items between the two indices
+            var step = oldIndex < newIndex ? -1 : 1;
+            for (var j = newIndex; j != oldIndex; j += step)
+                this[j].Order = this[j + step].Order;
             oldItem.Order = newOldIndex;
-            newItem.Order = oldOldIndex;
 
             Move(oldIndex, newIndex);
         }
