@@ -85,6 +85,21 @@ namespace Program.Tests.Cms
         }
 
         [Fact]
+        public async Task An_edit_of_the_revit_parameters_goes_into_the_settings_that_are_saved()
+        {
+            var vm = SettingsViewModel(_organizationId);
+            _cms.Reply("{\"OrganizationId\":\"" + _organizationId + "\",\"RevitParametersToInclude\":\"Width;Height\"}");
+            await vm.RefreshViewModelAsync();
+
+            vm.RevitParametersToInclude = "Width";
+            // The save command's call (the command then shows a WPF message box, which Mono lacks).
+            await _organizations.SaveContentProcessorSettingsAsync(_organizationId, vm.Settings);
+
+            Assert.Equal("PUT /cms/api/v3/organization/" + _organizationId + "/contentprocessor/settings", Path(1));
+            Assert.Equal("Width", (string)JObject.Parse(_cms.Last.Body)["RevitParametersToInclude"]);
+        }
+
+        [Fact]
         public async Task Loading_settings_the_organization_has_not_stored_or_without_an_organization_gives_empty_settings()
         {
             // No stored settings (the server answers null): empty settings stamped with the organization.
