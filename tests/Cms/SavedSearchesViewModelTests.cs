@@ -412,6 +412,28 @@ namespace Program.Tests.Cms
             Assert.Equal(3, vm.GroupList.Count);
         }
 
+        [Fact]
+        public async Task The_search_and_load_more_commands_the_accounts_service_refuses_keep_the_groups_and_users_listed()
+        {
+            var groupSelector = GroupSelector();
+            _accounts.Reply("[" + string.Join(",", Enumerable.Range(1, 60).Select(i => "{\"Id\":\"" + Guid.NewGuid() + "\",\"Name\":\"Group " + i + "\"}")) + "]");
+            await groupSelector.SearchAsync(newSearch: true);
+            var userSelector = UserSelector(new Guid[0]);
+            userSelector.SearchUserCommand.Execute(null);
+            await Until(() => userSelector.UserItems.Count == 30);
+            _accounts.Reply("{\"Message\":\"signed out\"}", 401);
+
+            // The commands run async void: what they throw would end the program.
+            foreach (var command in new[] { groupSelector.SearchGroupsCommand, groupSelector.LoadMoreGroupsCommand, userSelector.LoadMoreUsersCommand })
+            {
+                var context = new PostRecorder();
+                await context.Run(() => { command.Execute(null); return Task.CompletedTask; });
+                Assert.Null(await context.FirstError(TimeSpan.FromSeconds(3)));
+            }
+            Assert.Equal(50, groupSelector.GroupList.Count);
+            Assert.Equal(30, userSelector.UserItems.Count);
+        }
+
         #endregion
 
         #region User search
