@@ -164,6 +164,15 @@ namespace Program.Tests.CmsRevit
         }
 
         [Fact]
+        public void A_file_that_fails_to_be_read_for_upload_answers_an_error()
+        {
+            string project = Project("NotAFamily.rvt");
+            var answer = _cms.Send(HttpMethod.Post, "api/revit/families/process", new { FilePath = project });
+            Assert.NotEqual(200, answer.Status);
+            Assert.Empty(_cms.Host.UIApplication.Application.Documents);
+        }
+
+        [Fact]
         public void A_family_is_loaded_whole_or_by_type_and_offered_for_placement()
         {
             string desk = Family("Desk");
@@ -230,6 +239,49 @@ namespace Program.Tests.CmsRevit
             Assert.Empty(target.GetWarnings());
             Assert.Contains((int)sheet.Id.IntegerValue, result["OpenViewIds"].Select(i => (int)i));
             Assert.Single(_cms.Host.UIApplication.Application.Documents);
+        }
+
+        [Fact]
+        public void A_drafting_view_is_copied_from_another_project_with_its_lines()
+        {
+            string source = Project("Drafting.rvt");
+            _cms.Run("open " + _cms.Saved("Blank.rvt", "<RevitDocument />"));
+            var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
+            _cms.Post("api/revit/projects/elements/load", new { ElementId = 5, ElementName = "Detail A", SourceProjectFilePath = source });
+            var view = new Autodesk.Revit.DB.FilteredElementCollector(target).OfClass(typeof(Autodesk.Revit.DB.ViewDrafting)).Single(v => v.Name == "Detail A");
+            Assert.Single(new Autodesk.Revit.DB.FilteredElementCollector(target, view.Id).OfClass(typeof(Autodesk.Revit.DB.DetailLine)));
+        }
+
+        [Fact]
+        public void A_dimension_type_copied_over_a_matching_one_takes_over_its_dimensions()
+        {
+            string style = "<Parameter name=\"Superscript Mode\" storage=\"Integer\">0</Parameter><Parameter name=\"Center Dimension Line Between Witness Lines\" storage=\"Integer\">0</Parameter></Element>";
+            string source = _cms.Saved("Styles.rvt", "<RevitDocument><Element id=\"12\" class=\"DimensionType\" name=\"Linear 2mm\">" + style + "</RevitDocument>");
+            _cms.Run("open " + _cms.Saved("Dimensioned.rvt", "<RevitDocument><Element id=\"3\" class=\"DimensionType\" name=\"Linear 3mm\">" + style + "<Element id=\"4\" class=\"Dimension\" name=\"Dimension\" type=\"3\" /></RevitDocument>"));
+            var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
+            _cms.Post("api/revit/projects/elements/load", new { ElementId = 12, ElementName = "Linear 2mm", SourceProjectFilePath = source });
+            var dimension = new Autodesk.Revit.DB.FilteredElementCollector(target).OfClass(typeof(Autodesk.Revit.DB.Dimension)).Single();
+            Assert.Equal("Linear 2mm", target.GetElement(dimension.GetTypeId())?.Name);
+        }
+
+        /// <summary>
+        /// The copy gives a viewport type without a title the first title of the source for the time of the copy: the
+        /// copied type has none again afterwards, and a target's own type of that name keeps its title.
+        /// </summary>
+        [Fact]
+        public void A_copied_sheet_leaves_the_titles_of_the_viewport_types_as_they_were()
+        {
+            string source = Project("Titles.rvt", elements: "<Element id=\"16\" class=\"FamilySymbol\" name=\"Viewport Title\" category=\"OST_ViewportLabel\" />" +
+                "<Element id=\"17\" class=\"ElementType\" name=\"Title Only\" category=\"OST_Viewports\"><Parameter name=\"VIEWPORT_ATTR_LABEL_TAG\" storage=\"ElementId\">16</Parameter></Element>");
+            foreach (var (target, title) in new[] { ("<RevitDocument />", -1), ("<RevitDocument><Element id=\"3\" class=\"FamilySymbol\" name=\"Own Title\" category=\"OST_ViewportLabel\" />" +
+                "<Element id=\"4\" class=\"ElementType\" name=\"Title w Line\" category=\"OST_Viewports\"><Parameter name=\"VIEWPORT_ATTR_LABEL_TAG\" storage=\"ElementId\">3</Parameter><Parameter name=\"VIEWPORT_ATTR_SHOW_LABEL\" storage=\"Integer\">1</Parameter></Element></RevitDocument>", 3) })
+            {
+                _cms.CloseAll();
+                _cms.Run("open " + _cms.Saved("Untitled.rvt", target));
+                _cms.Post("api/revit/projects/elements/load", new { ElementId = 7, ElementName = "Plans", SourceProjectFilePath = source });
+                var type = new Autodesk.Revit.DB.FilteredElementCollector(_cms.Host.UIApplication.ActiveUIDocument.Document).OfClass(typeof(Autodesk.Revit.DB.ElementType)).Single(t => t.Name == "Title w Line");
+                Assert.Equal(title, type.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.VIEWPORT_ATTR_LABEL_TAG).AsElementId().IntegerValue);
+            }
         }
 
         [Fact]
