@@ -31,26 +31,26 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // Every handler added here has a matching removal in UnsubscribeEvents. Add new
             // handlers to both, or they stay attached after shutdown.
-            application.ApplicationClosing += AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+            application.ApplicationClosing += Application_ApplicationClosing;
             
-            application.ControlledApplication.ApplicationInitialized += DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+            application.ControlledApplication.ApplicationInitialized += TELBEZOAppd_ApplicationInitialized;
             
             // Change doc event
-            application.ControlledApplication.DocumentChanged += ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+            application.ControlledApplication.DocumentChanged += m_Application_DocumentChanged;
 
             // Doc events
-            application.ControlledApplication.DocumentOpening += OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
-            application.ControlledApplication.DocumentOpened += KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
-            application.ControlledApplication.DocumentClosing += IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentOpening += m_Application_DocumentOpening;
+            application.ControlledApplication.DocumentOpened += m_Application_DocumentOpened;
+            application.ControlledApplication.DocumentClosing += m_Application_DocumentClosing;
             application.ControlledApplication.DocumentSavingAs += OnDocumentSavingAs;
             application.ControlledApplication.DocumentSavedAs += OnDocumentSavedAs;
             application.ControlledApplication.DocumentSaving += OnDocumentSaving;
             application.ControlledApplication.DocumentSaved += OnDocumentSaved;
-            application.ControlledApplication.DocumentSynchronizingWithCentral += KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
-            application.ControlledApplication.DocumentSynchronizedWithCentral += DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+            application.ControlledApplication.DocumentSynchronizingWithCentral += m_Application_DocumentSynchronizingWithCentral;
+            application.ControlledApplication.DocumentSynchronizedWithCentral += m_Application_DocumentSynchronizedWithCentral;
 
             // Doc Printing Events
-            application.ControlledApplication.DocumentPrinting += FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinting += m_Application_DocumentPrinting;
             application.ControlledApplication.DocumentPrinted += OnDocumentPrinted;
 
             // View related events, such as active view change
@@ -66,22 +66,22 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // Removal order does not matter, but the set of handlers must match SubscribeEvents
             // exactly.
-            application.ApplicationClosing -= AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+            application.ApplicationClosing -= Application_ApplicationClosing;
 
-            application.ControlledApplication.ApplicationInitialized -= DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+            application.ControlledApplication.ApplicationInitialized -= TELBEZOAppd_ApplicationInitialized;
 
             // Change doc event
-            application.ControlledApplication.DocumentChanged -= ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+            application.ControlledApplication.DocumentChanged -= m_Application_DocumentChanged;
 
             // Doc events
-            application.ControlledApplication.DocumentOpening -= OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
-            application.ControlledApplication.DocumentOpened -= KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
-            application.ControlledApplication.DocumentClosing -= IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentOpening -= m_Application_DocumentOpening;
+            application.ControlledApplication.DocumentOpened -= m_Application_DocumentOpened;
+            application.ControlledApplication.DocumentClosing -= m_Application_DocumentClosing;
             application.ControlledApplication.DocumentSavingAs -= OnDocumentSavingAs;
             application.ControlledApplication.DocumentSavedAs -= OnDocumentSavedAs;
             application.ControlledApplication.DocumentSaving -= OnDocumentSaving;
-            application.ControlledApplication.DocumentSynchronizingWithCentral -= KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
-            application.ControlledApplication.DocumentSynchronizedWithCentral -= DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+            application.ControlledApplication.DocumentSynchronizingWithCentral -= m_Application_DocumentSynchronizingWithCentral;
+            application.ControlledApplication.DocumentSynchronizedWithCentral -= m_Application_DocumentSynchronizedWithCentral;
             application.ControlledApplication.DocumentSaved -= OnDocumentSaved;
 
             // View related events, such as active view change
@@ -89,7 +89,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             application.ViewActivating -= OnViewActivating;
 
             // Doc Printing Events
-            application.ControlledApplication.DocumentPrinting -= FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinting -= m_Application_DocumentPrinting;
             application.ControlledApplication.DocumentPrinted -= OnDocumentPrinted;
 
         }

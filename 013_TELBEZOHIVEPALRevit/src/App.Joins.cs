@@ -81,17 +81,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static App CalibrationState => Instance;
         internal static App FrameworkCommandData => Instance;
 
-        // The event handlers that SubscribeEvents attaches: the plain copy's handlers of the same events.
-        private void AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF(object sender, ApplicationClosingEventArgs e) => Application_ApplicationClosing(sender, e);
-        private void DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH(object sender, ApplicationInitializedEventArgs e) => TELBEZOAppd_ApplicationInitialized(sender, e);
-        private void ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH(object sender, DocumentChangedEventArgs e) => m_Application_DocumentChanged(sender, e);
-        private void OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL(object sender, DocumentOpeningEventArgs e) => m_Application_DocumentOpening(sender, e);
-        private void KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ(object sender, DocumentOpenedEventArgs e) => m_Application_DocumentOpened(sender, e);
-        private void IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD(object sender, DocumentClosingEventArgs e) => m_Application_DocumentClosing(sender, e);
-        private void KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN(object sender, DocumentSynchronizingWithCentralEventArgs e) => m_Application_DocumentSynchronizingWithCentral(sender, e);
-        private void DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC(object sender, DocumentSynchronizedWithCentralEventArgs e) => m_Application_DocumentSynchronizedWithCentral(sender, e);
-        private void FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM(object sender, DocumentPrintingEventArgs e) => m_Application_DocumentPrinting(sender, e);
-
         // The event dispatcher and what it calls.
         private void KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(int action, Document doc, string viewName, long viewId) => EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(doc, viewName, action, viewId);
         private Guid BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(string centralFileName) => GetDocSessionGuid(centralFileName);
