@@ -161,7 +161,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             bool isCentral;
             // The central flag decides whether anything is recorded, and the returned name is the
             // key for the document session guid.
-            file = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.Document, out isCentral);
+            file = dataService.GetCentralFileName(args.Document, out isCentral);
             if (isCentral)
             {
                 
@@ -195,7 +195,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     // This keeps every record from the first list that is not among the failed
                     // names. When nothing failed, both branches add every record.
-                    foreach (string record in NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN)
+                    foreach (string record in lastPrintedSheetNumberList)
                     {
                         if (PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Count == 0)
                         {
@@ -253,9 +253,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     // The outer catch drops the whole record if any step above throws, so one bad
                     // element loses the entire print entry.
-                    IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, PECFGKIGFONEIICPPJPCFJNCFMOBHMGDHPPE,
+                    IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, sheetPrintCount,
                                                          stringOfViews, stringOfSheets, NumLinesTxt, NumLinesCsv,
-                                                         HGNPLKIKBOAMNFCHCKLKOMBLIIFFAMHLHPFH, DateTime.Now, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+                                                         printingSheetListStart, DateTime.Now, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
                 }
                 catch { }
             }
@@ -267,7 +267,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         private void OnViewActivated(object sender, ViewActivatedEventArgs args)
         {
             // Nothing is recorded while either flag is set, and family documents return early.
-            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            if (!isDocCurrentlyOpening && !isDocCurrentlyClosing)
             {
                 if (args.CurrentActiveView.Document.IsFamilyDocument)
                 {
@@ -275,7 +275,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 }
 
                 bool isCentral;
-                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                dataService.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
                 if (isCentral)
                 {
                     // The document path is stored before the record call so it is available to
@@ -304,7 +304,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
         private void OnViewActivating(object sender, ViewActivatingEventArgs args)
         {
-            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            if (!isDocCurrentlyOpening && !isDocCurrentlyClosing)
             {
                 if (args.CurrentActiveView == null || args.CurrentActiveView.Document.IsFamilyDocument)
                 {
@@ -312,7 +312,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 }
 
                 bool isCentral;
-                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                dataService.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
                 if (isCentral)
                 {
                     MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = args.CurrentActiveView.Document.PathName;
@@ -342,7 +342,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         private void ClearPrintedElementLists()
         {
-            NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN.Clear();
+            lastPrintedSheetNumberList.Clear();
             PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Clear();
             HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Clear();
         }

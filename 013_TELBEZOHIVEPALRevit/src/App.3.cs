@@ -326,7 +326,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             if (isWorkshared)
             {
                 WorksetInfo worksetInfo = new WorksetInfo();
-                worksetInfo = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWorksetStatus(doc);
+                worksetInfo = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.dataService.GetWorksetStatus(doc);
                 printLog.ActiveWorksetName = worksetInfo.ActiveWorksetName;
                 printLog.FamilyWorksetOpenCt = worksetInfo.FamilyWorksetOpenCt;
                 printLog.FamilyWorksetEditCt = worksetInfo.FamilyWorksetEditCt;
@@ -379,7 +379,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // GetSummary fills both the summary (through the out parameter) and the view list.
                 // If it throws, the caller gets the empty summary and view list created above, and
                 // the error is only logged.
-                views = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSummary(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out summary);
+                views = dataService.GetSummary(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out summary);
                 ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypes = views;               
                 // Counts are copied into the cached session only when that session was recorded
                 // when the document was opened.
@@ -447,7 +447,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 if (eventTypeInt == 5 & isWorkshared)
                 {
                     WorksetInfo worksetInfo = new WorksetInfo();
-                    worksetInfo = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWorksetStatus(doc);
+                    worksetInfo = dataService.GetWorksetStatus(doc);
                     eventLog.ActiveWorksetName = worksetInfo.ActiveWorksetName;
                     eventLog.FamilyWorksetOpenCt = new int?(worksetInfo.FamilyWorksetOpenCt);
                     eventLog.FamilyWorksetEditCt = new int?(worksetInfo.FamilyWorksetEditCt);
@@ -501,7 +501,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             LogMachineObj machineLog = new LogMachineObj();
             try
             {
-                machineLog = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetMachinLog(docGuid, centralFileName, isWorkshared);
+                machineLog = dataService.GetMachinLog(docGuid, centralFileName, isWorkshared);
             }
             catch
             {

@@ -154,7 +154,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // ExternalLinks and LinkCt keep their earlier values.
                 if (!logOnly)
                 {
-                    UpdateExternalLinks(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, doc1, pth1, uniqueDoc1);
+                    UpdateExternalLinks(dataService, doc1, pth1, uniqueDoc1);
                 }
 
                 if (logWarnings)
@@ -163,7 +163,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     // The count comes back through the out parameter, apart from the list, and is
                     // shown as text.
-                    Warnings = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWarnings(doc1, uniqueDoc1, pth1, out warningCt1);
+                    Warnings = dataService.GetWarnings(doc1, uniqueDoc1, pth1, out warningCt1);
                     WarningCt = warningCt1.ToString();
                 }
 
@@ -174,13 +174,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                 GetLastStc(uniqueDoc1);
 
-                List<MyItem> levels = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetLevelsAsMyItem(doc1);
+                List<MyItem> levels = dataService.GetLevelsAsMyItem(doc1);
                 LevelAsMyItem = levels;
 
-                List<MyPair> roomsByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetRoomsCount(doc1);
+                List<MyPair> roomsByLevel = dataService.GetRoomsCount(doc1);
                 RoomsByLevel = roomsByLevel;
 
-                List<MyPair> spacesByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSpacesCount(doc1);
+                List<MyPair> spacesByLevel = dataService.GetSpacesCount(doc1);
                 SpacesByLevel = spacesByLevel;
 
                 // Rooms are chosen only when there are strictly more room levels than space
@@ -195,10 +195,10 @@ namespace TELBEZO.HIVE.PAL.Revit
                     RoomOrSpace = 1;
                 }
 
-                List<MyPair> ftByCategory = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetFamilyCategoryCount(doc1);
+                List<MyPair> ftByCategory = dataService.GetFamilyCategoryCount(doc1);
                 FamilyCountsByCat = ftByCategory;
 
-                int sheetCt1 = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSheetCount(doc1);
+                int sheetCt1 = dataService.GetSheetCount(doc1);
                 TotalSheetCt = sheetCt1.ToString();
             }
             catch

@@ -70,8 +70,8 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 // The client is created with whatever userInfo ended up as, so a failed sign-in
                 // lookup still starts a session, just without user details.
-                OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID = new AppAnalyticsClient(AddIn.ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB, appInfo, productInfo, autodeskAppInfo, userInfo);
-                OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID.StartSession();
+                analyticsClient = new AppAnalyticsClient(AddIn.ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB, appInfo, productInfo, autodeskAppInfo, userInfo);
+                analyticsClient.StartSession();
             }
             catch (Exception ex2)
             {
@@ -104,12 +104,12 @@ namespace TELBEZO.HIVE.PAL.Revit
             // without null checks.
             this.GDOOMELDOFJMPGKFEECGKPKHNOFKEGIGICJD = string.Empty;
             // DateTime.MinValue marks a time that has not been set yet.
-            this.IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.MinValue;
-            this.PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO = true;
+            this.docOpeningTime = DateTime.MinValue;
+            this.isDocCurrentlyOpening = true;
             this.MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = string.Empty;
             this.LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = string.Empty;
             this.JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH = new Dictionary<string, DateTime>();
-            this.NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN = new List<string>();
+            this.lastPrintedSheetNumberList = new List<string>();
             this.PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI = new List<string>();
             this.HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC = new List<string>();
             this.MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG = new Dictionary<Guid, EventIdAndTime>();

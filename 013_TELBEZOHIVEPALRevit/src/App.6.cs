@@ -32,7 +32,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			// This first lookup only sets the flag; the returned name is discarded and fetched
 			// again below after doc may have been replaced.
-			DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+			dataService.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 			if (!GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI)
 			{
 				return;
@@ -52,19 +52,19 @@ namespace TELBEZO.HIVE.PAL.Revit
 					}
 					viewName = activeViewName;
 				}
-				int openViewCount = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetOpenViewCount(Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument);
+				int openViewCount = dataService.GetOpenViewCount(Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument);
 				// Dereferenced already at the family check above, so a null doc would throw there
 				// before reaching this fallback.
 				if (doc == null)
 				{
 					doc = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.Document;
 				}
-				string centralFileName = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+				string centralFileName = dataService.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 				// Runs only while no file session is tracked, i.e. before the first file of this
 				// application session is registered.
 				if (DocIds.Count == 0)
 				{
-					PostingUtils.DBGOEFGEHKACKCMMECFJIHEOJONJDJEFHOMJ(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetJournalFile(doc));
+					PostingUtils.DBGOEFGEHKACKCMMECFJIHEOJONJDJEFHOMJ(dataService.GetJournalFile(doc));
 				}
 				// An empty central name skips all logging; only files that yield a name get a
 				// session.
@@ -86,9 +86,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// The open timer starts here unless something earlier already set it; it
 						// is reset to MinValue at the end of this case so the next open measures
 						// afresh.
-						if (IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM == DateTime.MinValue)
+						if (docOpeningTime == DateTime.MinValue)
 						{
-							IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.Now;
+							docOpeningTime = DateTime.Now;
 						}
 						// The session record returned by the document log supplies the session id;
 						// on failure an empty record is returned, so the id may then be whatever a
@@ -116,7 +116,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						{
 							JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(sessionKey, DateTime.Now);
 						}
-						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM), actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 						ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(openEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 						EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(machineLog, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
@@ -124,11 +124,11 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// and writing the add-in log; the posts above are fire-and-forget and are
 						// not awaited.
 						Thread.Sleep(500);
-						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, docSessionId, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, dataService, docSessionId, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 						viewTypes = new List<LogViewTypeObj>();
 						LogSummaryObj openSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, 0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, out viewTypes);
 						PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(openSummary, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, viewTypes);
-						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML);
+						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, dataService);
 						// Warnings are cleared only when the session was registered, before the
 						// call below gathers them for this session.
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
@@ -142,7 +142,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						}
 						// Clearing the open timer means a later open that finds MinValue restarts
 						// timing from its own moment.
-						IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM = DateTime.MinValue;
+						docOpeningTime = DateTime.MinValue;
 						break;
 					case 1:
 						{
@@ -233,7 +233,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							{
 								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
 							}
-							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML);
+							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, dataService);
 							break;
 						}
 					case 6:
@@ -289,7 +289,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			LogDocSessionExpandedObj emptyRecord = new LogDocSessionExpandedObj();
 			try
 			{
-				return await DocumentLog.Write(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, doc, centralFileName, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM), actionDate, isWorkshared);
+				return await DocumentLog.Write(dataService, doc, centralFileName, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, isWorkshared);
 			}
 			catch (Exception ex)
 			{

@@ -20,16 +20,6 @@ namespace TELBEZO.HIVE.PAL.Revit
     /// </summary>
     public partial class App
     {
-        // State that the plain copy's handlers keep and the other copy reads.
-        private bool PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO { get => isDocCurrentlyOpening; set => isDocCurrentlyOpening = value; }
-        private bool ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG { get => isDocCurrentlyClosing; set => isDocCurrentlyClosing = value; }
-        private DateTime IMFFJFOMJCLEMCLFADAFPFDPNFMFKBIEJOFM { get => docOpeningTime; set => docOpeningTime = value; }
-        private List<string> NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN { get => lastPrintedSheetNumberList; set => lastPrintedSheetNumberList = value; }
-        private int PECFGKIGFONEIICPPJPCFJNCFMOBHMGDHPPE => sheetPrintCount;
-        private DateTime HGNPLKIKBOAMNFCHCKLKOMBLIIFFAMHLHPFH => printingSheetListStart;
-        private IRevitDataService DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML => dataService;
-        private IAppAnalyticsClient OKGOJGEMEEGEODBGCCKHIABNCGINNOCMELID { get => analyticsClient; set => analyticsClient = value; }
-
         // The other copy's own state.
         private bool GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI;
         private PropertyChangedEventHandler FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
