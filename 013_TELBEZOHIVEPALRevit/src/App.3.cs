@@ -217,38 +217,38 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 if (session == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.OrganizationName == null || session.OrganizationGuid == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.Scrapes == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.RevitTier == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.Products == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.UserName == null || session.UserCenter == null || session.UserId == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
             }
             // Dictionary.Add throws if this DocSessionId is already cached, and the exception is
             // not caught in this method.
-            ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.Add(Convert.ToGuid(session.DocSessionId), session);
+            Instance.DocSessionRecords.Add(Convert.ToGuid(session.DocSessionId), session);
 
             if (session.Design == null)
             {
@@ -258,9 +258,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             // object that is posted below.
             if (string.IsNullOrWhiteSpace(session.Design.DesignGuid))
             {
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(Convert.ToGuid(session.DocSessionId)))
+                if (Instance.DocSessionRecords.ContainsKey(Convert.ToGuid(session.DocSessionId)))
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[Convert.ToGuid(session.DocSessionId)].Design.DesignGuid = Guid.NewGuid().ToString();
+                    Instance.DocSessionRecords[Convert.ToGuid(session.DocSessionId)].Design.DesignGuid = Guid.NewGuid().ToString();
                 }
             }
             // Missing design fields are replaced with "undefined" before posting, so the posted
@@ -326,7 +326,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             if (isWorkshared)
             {
                 WorksetInfo worksetInfo = new WorksetInfo();
-                worksetInfo = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.dataService.GetWorksetStatus(doc);
+                worksetInfo = Instance.dataService.GetWorksetStatus(doc);
                 printLog.ActiveWorksetName = worksetInfo.ActiveWorksetName;
                 printLog.FamilyWorksetOpenCt = worksetInfo.FamilyWorksetOpenCt;
                 printLog.FamilyWorksetEditCt = worksetInfo.FamilyWorksetEditCt;
@@ -337,7 +337,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 printLog.ViewWorksetOpenCt = worksetInfo.ViewWorksetOpenCt;
                 printLog.ViewWorksetEditCt = worksetInfo.ViewWorksetEditCt;
             }
-            ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(printLog);
+            Instance.GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(printLog);
         }
 
         //////////////////////////////////////////////////////
@@ -346,14 +346,14 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // The summary is posted first. View types are then posted only when there are some and
             // their hash differs from the one last stored for this document session.
-            await ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(log);
+            await Instance.PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(log);
             try
             {
                 // The view type map is created on first use so the steps below never see it as
                 // null.
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypesPAL == null)
+                if (Instance.ViewTypesPAL == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypesPAL = new Dictionary<Guid, string>();
+                    Instance.ViewTypesPAL = new Dictionary<Guid, string>();
                 }
                 if (views.Count > 0)
                 {
@@ -380,10 +380,10 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // If it throws, the caller gets the empty summary and view list created above, and
                 // the error is only logged.
                 views = dataService.GetSummary(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out summary);
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypes = views;               
+                Instance.ViewTypes = views;               
                 // Counts are copied into the cached session only when that session was recorded
                 // when the document was opened.
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.Count > 0 && ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(docGuid))
+                if (Instance.DocSessionRecords.Count > 0 && Instance.DocSessionRecords.ContainsKey(docGuid))
                 {
                     UpdateDocSessionCounts(docGuid, summary);
                 }
@@ -550,7 +550,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The summary is posted only on later passes.
             if (isInitial)
             {
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA();
+                Instance.DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA();
             }
             else
             {
@@ -793,25 +793,25 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void UpdateDocSessionCounts(Guid docSessionId, LogSummaryObj summary)
         {
-            if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(docSessionId))
+            if (Instance.DocSessionRecords.ContainsKey(docSessionId))
             {
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PhaseCt = summary.PhaseCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].DesOptCt = summary.DesOptCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].ViewCt = summary.ViewCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].ViewFilterCt = summary.ViewFilterCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].GroupCt = summary.GroupCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].FamilyCt = summary.FamilyCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].InstanceCt = summary.InstanceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnplacedFamilyCt = summary.UnplacedFamilyCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].InPlaceCt = summary.InPlaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnPlacedRoomCt = summary.UnPlacedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnenclosedRoomCt = summary.UnenclosedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PlacedRoomCt = summary.PlacedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnPlacedSpaceCt = summary.UnPlacedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnenclosedSpaceCt = summary.UnenclosedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PlacedSpaceCt = summary.PlacedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].MaterialCt = summary.MaterialCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].LevelCt = summary.LevelCt;
+                Instance.DocSessionRecords[docSessionId].PhaseCt = summary.PhaseCt;
+                Instance.DocSessionRecords[docSessionId].DesOptCt = summary.DesOptCt;
+                Instance.DocSessionRecords[docSessionId].ViewCt = summary.ViewCt;
+                Instance.DocSessionRecords[docSessionId].ViewFilterCt = summary.ViewFilterCt;
+                Instance.DocSessionRecords[docSessionId].GroupCt = summary.GroupCt;
+                Instance.DocSessionRecords[docSessionId].FamilyCt = summary.FamilyCt;
+                Instance.DocSessionRecords[docSessionId].InstanceCt = summary.InstanceCt;
+                Instance.DocSessionRecords[docSessionId].UnplacedFamilyCt = summary.UnplacedFamilyCt;
+                Instance.DocSessionRecords[docSessionId].InPlaceCt = summary.InPlaceCt;
+                Instance.DocSessionRecords[docSessionId].UnPlacedRoomCt = summary.UnPlacedRoomCt;
+                Instance.DocSessionRecords[docSessionId].UnenclosedRoomCt = summary.UnenclosedRoomCt;
+                Instance.DocSessionRecords[docSessionId].PlacedRoomCt = summary.PlacedRoomCt;
+                Instance.DocSessionRecords[docSessionId].UnPlacedSpaceCt = summary.UnPlacedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].UnenclosedSpaceCt = summary.UnenclosedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].PlacedSpaceCt = summary.PlacedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].MaterialCt = summary.MaterialCt;
+                Instance.DocSessionRecords[docSessionId].LevelCt = summary.LevelCt;
             }
         }
 

@@ -221,10 +221,10 @@ namespace TELBEZO.HIVE.PAL.Revit
             // With no stored sync entry for the document, both the time and the duration get the
             // same fallback text, so the display is never left with the previous document's
             // values.
-            if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs.ContainsKey(doco11))
+            if (Instance.LastSTCs.ContainsKey(doco11))
             {
-                LastSTCDateTime = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Key;
-                LastSTCDuration = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Value;
+                LastSTCDateTime = Instance.LastSTCs[doco11].Key;
+                LastSTCDuration = Instance.LastSTCs[doco11].Value;
             }
             else
             {

@@ -67,7 +67,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// The running add-in, under each of the names its pieces use.
         /// </summary>
         internal static App Instance => myapp;
-        internal static App ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC => Instance;
         internal static App CalibrationState => Instance;
         internal static App FrameworkCommandData => Instance;
 
