@@ -179,17 +179,17 @@ namespace TELBEZO.HIVE.PAL.Revit
                             var viewSheetElem = elem as ViewSheet;
                             if (String.IsNullOrWhiteSpace(viewSheetElem.SheetNumber))
                             {
-                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.Name);
+                                failedPrintViewNames.Add(viewSheetElem.Name);
                             }
                             else
                             {
-                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.SheetNumber);
+                                failedPrintViewNames.Add(viewSheetElem.SheetNumber);
                             }
                         }
                         catch
                         {
                             var viewElem = elem as View;
-                            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewElem.Name);
+                            failedPrintViewNames.Add(viewElem.Name);
                         }
                     }
 
@@ -197,15 +197,15 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // names. When nothing failed, both branches add every record.
                     foreach (string record in lastPrintedSheetNumberList)
                     {
-                        if (PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Count == 0)
+                        if (failedPrintViewNames.Count == 0)
                         {
-                            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                            printedViewNames.Add(record);
                         }
                         else
                         {
-                            if (!PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Contains(record))
+                            if (!failedPrintViewNames.Contains(record))
                             {
-                                HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                                printedViewNames.Add(record);
                             }
                         }
                     }
@@ -214,9 +214,9 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // call.
                     Guid docSessionGuid = GetDocSessionGuid(file);
 
-                    string stringOfViews = String.Join("|", HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC);
+                    string stringOfViews = String.Join("|", printedViewNames);
 
-                    string stringOfSheets = String.Join("|", PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI);
+                    string stringOfSheets = String.Join("|", failedPrintViewNames);
 
                     // Fewer than two joined entries leave no separator. In that case the value is
                     // replaced by a fixed placeholder, so a list of one name is sent the same way
@@ -255,7 +255,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // element loses the entire print entry.
                     IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, sheetPrintCount,
                                                          stringOfViews, stringOfSheets, NumLinesTxt, NumLinesCsv,
-                                                         printingSheetListStart, DateTime.Now, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+                                                         printingSheetListStart, DateTime.Now, isDocWorkshared);
                 }
                 catch { }
             }
@@ -280,7 +280,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 {
                     // The document path is stored before the record call so it is available to
                     // later code even if that call fails.
-                    LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = args.CurrentActiveView.Document.PathName;
+                    viewActivatedDocPath = args.CurrentActiveView.Document.PathName;
                     string aViewName = args.CurrentActiveView.Name;                     // Get View name
                     int anId = args.CurrentActiveView.Id.ConvertedValue();              // and id
                     // Names of 255 characters or more keep their rightmost 255. A 300-character
@@ -315,7 +315,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 dataService.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
                 if (isCentral)
                 {
-                    MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = args.CurrentActiveView.Document.PathName;
+                    viewActivatingDocPath = args.CurrentActiveView.Document.PathName;
                     // This reads the active UI document's current view rather than the event
                     // arguments. While activating, that is the view being left, so the id and name
                     // can differ from those in the activated handler.
@@ -343,8 +343,8 @@ namespace TELBEZO.HIVE.PAL.Revit
         private void ClearPrintedElementLists()
         {
             lastPrintedSheetNumberList.Clear();
-            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Clear();
-            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Clear();
+            failedPrintViewNames.Clear();
+            printedViewNames.Clear();
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Count;
+                return addedElements[docGuid].Count;
             }
             catch
             {
@@ -367,7 +367,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Count;
+                return deletedElements[docGuid].Count;
             }
             catch
             {
@@ -379,7 +379,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Count;
+                return modifiedElements[docGuid].Count;
             }
             catch
             {
@@ -497,16 +497,16 @@ namespace TELBEZO.HIVE.PAL.Revit
             // A failure partway through keeps the ids already added, so counts can be partial.
             try
             {
-                if (!MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.ContainsKey(docGuid))
+                if (!addedElements.ContainsKey(docGuid))
                 {
-                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.Add(docGuid, new List<MyElementInfo>());
+                    addedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
                     // ActionType 0 marks additions, 1 deletions and 2 modifications. Each
                     // collection uses its own value, and every element gets its own timestamp
                     // taken as it is logged.
-                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 0 });
+                    addedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 0 });
                 }
             }
             catch
@@ -522,13 +522,13 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             try
             {
-                if (!EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.ContainsKey(docGuid))
+                if (!deletedElements.ContainsKey(docGuid))
                 {
-                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.Add(docGuid, new List<MyElementInfo>());
+                    deletedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
-                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 1 });
+                    deletedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 1 });
                 }
             }
             catch
@@ -544,13 +544,13 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             try
             {
-                if (!BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.ContainsKey(docGuid))
+                if (!modifiedElements.ContainsKey(docGuid))
                 {
-                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.Add(docGuid, new List<MyElementInfo>());
+                    modifiedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
-                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 2 });
+                    modifiedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 2 });
                 }
             }
             catch
@@ -564,21 +564,21 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         private void IncrementEventCounter(Guid docGuid)
         {
-            if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count == 0)
+            if (syncEventCounters.Count == 0)
             {
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
             }
-            else if (!MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docGuid))
+            else if (!syncEventCounters.ContainsKey(docGuid))
             {
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
             }
             else
             {
                 // A new entry replaces the old one with the count plus one and a fresh time, so
                 // the stored time is always that of the latest event.
-                int x = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+                int x = syncEventCounters[docGuid].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
                 EventIdAndTime y = new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = x, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now };
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid] = y;
+                syncEventCounters[docGuid] = y;
             }
         }
 

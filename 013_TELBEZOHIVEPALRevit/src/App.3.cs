@@ -33,18 +33,18 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // An empty dictionary cannot contain docId, so this branch and the next one both start
             // a new counter at 1 for a document seen for the first time.
-            if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count == 0)
+            if (saveEventCounters.Count == 0)
             {
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Add(docId, new EventIdAndTime
+                saveEventCounters.Add(docId, new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
                 });
                 return;
             }
-            if (!PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docId))
+            if (!saveEventCounters.ContainsKey(docId))
             {
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Add(docId, new EventIdAndTime
+                saveEventCounters.Add(docId, new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
@@ -54,14 +54,14 @@ namespace TELBEZO.HIVE.PAL.Revit
             // An existing document gets a fresh entry with the count plus one and the current
             // time, so after three calls for one docId the count is 3 and the time is that of the
             // third call.
-            int count = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = saveEventCounters[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
                 };
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docId] = eventIdAndTime;
+                saveEventCounters[docId] = eventIdAndTime;
             }
         }
 
@@ -70,32 +70,32 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // This counter follows the same rules as the one above but is kept in a separate
             // dictionary, so the two counts for one document move independently.
-            if (EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Count == 0)
+            if (viewEventCounters.Count == 0)
             {
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Add(docId, new EventIdAndTime
+                viewEventCounters.Add(docId, new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
                 });
                 return;
             }
-            if (!EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.ContainsKey(docId))
+            if (!viewEventCounters.ContainsKey(docId))
             {
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Add(docId, new EventIdAndTime
+                viewEventCounters.Add(docId, new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
                 });
                 return;
             }
-            int count = EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = viewEventCounters[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
                     LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
                     BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
                 };
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docId] = eventIdAndTime;
+                viewEventCounters[docId] = eventIdAndTime;
             }
         }
 
@@ -110,18 +110,18 @@ namespace TELBEZO.HIVE.PAL.Revit
         {           
             try
             {
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0 || !BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (viewActionCounts.Count == 0 || !viewActionCounts.ContainsKey(docId))
                 {
                     var actionCounts = new Dictionary<string, int> { { actionName, count } };
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Add(docId, actionCounts);
+                    viewActionCounts.Add(docId, actionCounts);
                 }
-                else if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count > 0 && !BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].ContainsKey(actionName))
+                else if (viewActionCounts[docId].Count > 0 && !viewActionCounts[docId].ContainsKey(actionName))
                 {
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Add(actionName, count);
+                    viewActionCounts[docId].Add(actionName, count);
                 }
                 else
                 {
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName] += count;
+                    viewActionCounts[docId][actionName] += count;
                 }
             }
             catch
@@ -137,21 +137,21 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetActionCount(Guid docId, string actionName)
         {
-            if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0)
+            if (viewActionCounts.Count == 0)
             {
                 return;
             }
             try
             {
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (!viewActionCounts.ContainsKey(docId))
                 {
                     return;
                 }
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count == 0)
+                if (viewActionCounts[docId].Count == 0)
                 {
                     return;
                 }
-                BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName] = 0;
+                viewActionCounts[docId][actionName] = 0;
             }
             catch
             {
@@ -165,25 +165,25 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetActionCount(Guid docId, string actionName)
         {
-            if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0)
+            if (viewActionCounts.Count == 0)
             {
                 return 0;
             }
             try
             {
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (!viewActionCounts.ContainsKey(docId))
                 {
                     return 0;
                 }
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count == 0)
+                if (viewActionCounts[docId].Count == 0)
                 {
                     return 0;
                 }
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].ContainsKey(actionName))
+                if (!viewActionCounts[docId].ContainsKey(actionName))
                 {
                     return 0;
                 }
-                return BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName];
+                return viewActionCounts[docId][actionName];
             }
             catch
             {

@@ -89,9 +89,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string RefreshType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA; }
+            get { return refreshType; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA = value; FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(value)); }
+            set { refreshType = value; propertyChanged?.Invoke(this, new PropertyChangedEventArgs(value)); }
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 // The add and remove accessors use a compare-and-swap loop so concurrent subscribe
                 // and unsubscribe calls do not overwrite each other's change to the handler chain.
-                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler current = propertyChanged;
                 PropertyChangedEventHandler previous;
                 do
                 {
@@ -113,19 +113,19 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // If another thread replaced the field between the read and this swap, the
                     // returned value differs from previous and the loop retries with the newer
                     // chain.
-                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, combined, previous);
+                    current = Interlocked.CompareExchange(ref propertyChanged, combined, previous);
                 } while (current != previous);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler current = propertyChanged;
                 PropertyChangedEventHandler previous;
                 do
                 {
                     previous = current;
                     PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
-                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, reduced, previous);
+                    current = Interlocked.CompareExchange(ref propertyChanged, reduced, previous);
                 } while (current != previous);
             }
         }
@@ -135,7 +135,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
-            FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>
         /// Update the document properties
@@ -293,9 +293,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyItem> RoomsAsMyItem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK; }
+            get { return roomsAsMyItem; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK = value; }
+            set { roomsAsMyItem = value; }
         }
 
         /// <summary>
@@ -305,9 +305,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyItem> LevelAsMyItem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD; }
+            get { return levelAsMyItem; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD = value; }
+            set { levelAsMyItem = value; }
         }
 
         /// <summary>
@@ -316,9 +316,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> RoomsOrSpacesByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC; }
+            get { return roomsOrSpacesByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC = value; }
+            set { roomsOrSpacesByLevel = value; }
         }
 
         /// <summary>
@@ -327,9 +327,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> RoomsByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF; }
+            get { return roomsByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF = value; }
+            set { roomsByLevel = value; }
         }
 
         /// <summary>
@@ -338,9 +338,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> SpacesByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN; }
+            get { return spacesByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN = value; }
+            set { spacesByLevel = value; }
         }
 
         /// <summary>
@@ -349,9 +349,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public int RoomOrSpace
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH; }
+            get { return roomOrSpace; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH = value; }
+            set { roomOrSpace = value; }
         }
 
         /// <summary>
@@ -360,9 +360,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> FamilyCountsByCat
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN; }
+            get { return familyCountsByCat; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN = value; }
+            set { familyCountsByCat = value; }
         }
 
         /// <summary>
@@ -371,9 +371,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string TotalViewCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC; }
+            get { return totalViewCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC = value; }
+            set { totalViewCt = value; }
         }
 
         /// <summary>
@@ -382,9 +382,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string TotalSheetCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG; }
+            get { return totalSheetCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG = value; }
+            set { totalSheetCt = value; }
         }
 
         /// <summary>
@@ -393,9 +393,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string WarningCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA; }
+            get { return warningCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA = value; }
+            set { warningCt = value; }
         }
 
         /// <summary>
@@ -404,9 +404,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string WarningTypeCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD; }
+            get { return warningTypeCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD = value; }
+            set { warningTypeCt = value; }
         }
 
         /// <summary>
@@ -415,9 +415,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public LogDocSessionExpandedObj DocSession
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN; }
+            get { return docSession; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN = value; }
+            set { docSession = value; }
         }
 
         /// <summary>
@@ -427,9 +427,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<Guid, LogDocSessionExpandedObj> DocSessionRecords
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID; }
+            get { return docSessionRecords; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID = value; }
+            set { docSessionRecords = value; }
         }
 
         /// <summary>
@@ -439,9 +439,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<string, Guid> DocIds
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND; }
+            get { return docIds; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND = value; }
+            set { docIds = value; }
         }
 
         /// <summary>
@@ -451,9 +451,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogViewTypeObj> ViewTypes
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH; }
+            get { return viewTypes; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH = value; }
+            set { viewTypes = value; }
         }
 
         /// <summary>
@@ -463,9 +463,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<Guid, MyPair> LastSTCs
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB; }
+            get { return lastSTCs; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB = value; }
+            set { lastSTCs = value; }
         }
 
         /// <summary>
@@ -475,9 +475,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogWarningObj> Warnings
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK; }
+            get { return warnings; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK = value; }
+            set { warnings = value; }
         }
 
         /// <summary>
@@ -487,9 +487,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<WarningHashObj> DocWarningItemHashes
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE; }
+            get { return docWarningItemHashes; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE = value; }
+            set { docWarningItemHashes = value; }
         }
 
         /// <summary>
@@ -499,9 +499,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogAddInObj> AddIns
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH; }
+            get { return addIns; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH = value; }
+            set { addIns = value; }
         }
 
         /// <summary>
@@ -511,9 +511,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LinkCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA; }
+            get { return linkCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA = value; }
+            set { linkCt = value; }
         }
 
         /// <summary>
@@ -522,9 +522,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public ObservableCollection<LogLinkObj> ExternalLinks
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF; }
+            get { return externalLinks; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF = value; LinkCt = value.Count.ToString(); }
+            set { externalLinks = value; LinkCt = value.Count.ToString(); }
         }
 
         /// <summary>
@@ -533,9 +533,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyVport> Vports
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC; }
+            get { return vports; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC = value; }
+            set { vports = value; }
         }
 
         /// <summary>
@@ -544,9 +544,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LastSTCDateTime
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL; }
+            get { return lastSTCDateTime; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL = value; }
+            set { lastSTCDateTime = value; }
         }
 
         /// <summary>
@@ -555,9 +555,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LastSTCDuration
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN; }
+            get { return lastSTCDuration; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN = value; }
+            set { lastSTCDuration = value; }
         }
 
         /// <summary>

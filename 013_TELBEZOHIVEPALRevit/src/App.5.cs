@@ -102,53 +102,52 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // Every tracking collection is created empty here so later handlers can add to them
             // without null checks.
-            this.GDOOMELDOFJMPGKFEECGKPKHNOFKEGIGICJD = string.Empty;
             // DateTime.MinValue marks a time that has not been set yet.
             this.docOpeningTime = DateTime.MinValue;
             this.isDocCurrentlyOpening = true;
-            this.MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = string.Empty;
-            this.LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = string.Empty;
-            this.JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH = new Dictionary<string, DateTime>();
+            this.viewActivatingDocPath = string.Empty;
+            this.viewActivatedDocPath = string.Empty;
+            this.viewStartTimes = new Dictionary<string, DateTime>();
             this.lastPrintedSheetNumberList = new List<string>();
-            this.PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI = new List<string>();
-            this.HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC = new List<string>();
-            this.MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG = new Dictionary<Guid, EventIdAndTime>();
-            this.PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ = new Dictionary<Guid, EventIdAndTime>();
-            this.EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD = new Dictionary<Guid, EventIdAndTime>();
-            this.BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI = new Dictionary<Guid, Dictionary<string, int>>();
-            this.MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM = new Dictionary<Guid, List<MyElementInfo>>();
-            this.EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA = new Dictionary<Guid, List<MyElementInfo>>();
-            this.BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI = new Dictionary<Guid, List<MyElementInfo>>();
-            this.DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK = new List<MyItem>();
-            this.MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD = new List<MyItem>();
-            this.DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC = new List<MyPair>();
-            this.NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF = new List<MyPair>();
-            this.PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN = new List<MyPair>();
-            this.PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN = new List<MyPair>();
-            this.NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
-            this.JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
-            this.MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
-            this.FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
-            this.ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN = new LogDocSessionExpandedObj();
-            this.BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID = new Dictionary<Guid, LogDocSessionExpandedObj>();
-            this.OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND = new Dictionary<string, Guid>();
-            this.JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH = new List<TELBEZO.PAL.Shared.LogViewTypeObj>();
-            this.PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB = new Dictionary<Guid, MyPair>();
-            this.NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK = new List<LogWarningObj>();
-            this.FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE = new List<WarningHashObj>();
-            this.KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH = new List<LogAddInObj>();
-            this.AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
-            this.OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF = new System.Collections.ObjectModel.ObservableCollection<LogLinkObj>();
-            this.HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC = new List <MyVport>();
-            this.DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
-            this.NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+            this.failedPrintViewNames = new List<string>();
+            this.printedViewNames = new List<string>();
+            this.syncEventCounters = new Dictionary<Guid, EventIdAndTime>();
+            this.saveEventCounters = new Dictionary<Guid, EventIdAndTime>();
+            this.viewEventCounters = new Dictionary<Guid, EventIdAndTime>();
+            this.viewActionCounts = new Dictionary<Guid, Dictionary<string, int>>();
+            this.addedElements = new Dictionary<Guid, List<MyElementInfo>>();
+            this.deletedElements = new Dictionary<Guid, List<MyElementInfo>>();
+            this.modifiedElements = new Dictionary<Guid, List<MyElementInfo>>();
+            this.roomsAsMyItem = new List<MyItem>();
+            this.levelAsMyItem = new List<MyItem>();
+            this.roomsOrSpacesByLevel = new List<MyPair>();
+            this.roomsByLevel = new List<MyPair>();
+            this.spacesByLevel = new List<MyPair>();
+            this.familyCountsByCat = new List<MyPair>();
+            this.totalViewCt = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.totalSheetCt = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.warningCt = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.warningTypeCt = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.docSession = new LogDocSessionExpandedObj();
+            this.docSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();
+            this.docIds = new Dictionary<string, Guid>();
+            this.viewTypes = new List<TELBEZO.PAL.Shared.LogViewTypeObj>();
+            this.lastSTCs = new Dictionary<Guid, MyPair>();
+            this.warnings = new List<LogWarningObj>();
+            this.docWarningItemHashes = new List<WarningHashObj>();
+            this.addIns = new List<LogAddInObj>();
+            this.linkCt = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1142);
+            this.externalLinks = new System.Collections.ObjectModel.ObservableCollection<LogLinkObj>();
+            this.vports = new List <MyVport>();
+            this.lastSTCDateTime = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
+            this.lastSTCDuration = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1054);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async Task PostCommandAndWaitAsync()
         {
             // The command id is kept in a field, so a later call overwrites it.
-            this.DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ = RevitCommandId.LookupPostableCommandId((PostableCommand)33352);
-            Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.PostCommand(this.DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ);
+            this.postedCommandId = RevitCommandId.LookupPostableCommandId((PostableCommand)33352);
+            Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.PostCommand(this.postedCommandId);
             // PostCommand only queues the command; Revit runs it after control returns to the
             // host, so this fixed 3000 ms delay is the wait, with no check that the command
             // actually finished.

@@ -32,8 +32,8 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			// This first lookup only sets the flag; the returned name is discarded and fetched
 			// again below after doc may have been replaced.
-			dataService.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-			if (!GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI)
+			dataService.GetCentralFileName(doc, out isDocWorkshared);
+			if (!isDocWorkshared)
 			{
 				return;
 			}
@@ -59,7 +59,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 				{
 					doc = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.Document;
 				}
-				string centralFileName = dataService.GetCentralFileName(doc, out GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+				string centralFileName = dataService.GetCentralFileName(doc, out isDocWorkshared);
 				// Runs only while no file session is tracked, i.e. before the first file of this
 				// application session is registered.
 				if (DocIds.Count == 0)
@@ -93,7 +93,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// The session record returned by the document log supplies the session id;
 						// on failure an empty record is returned, so the id may then be whatever a
 						// new record holds.
-						LogDocSessionExpandedObj sessionRecord = await FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(doc, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						LogDocSessionExpandedObj sessionRecord = await FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(doc, centralFileName, actionDate, isDocWorkshared);
 						docSessionId = sessionRecord.Id;
 						DocIds.Add(centralFileName, docSessionId);
 						DocSessionRecords.Add(docSessionId, sessionRecord);
@@ -101,44 +101,44 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// Records when the initial view became active, keyed by session id plus
 						// view name, so that leaving the view (action 6) can compute how long it
 						// was shown.
-						if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0)
+						if (viewStartTimes.Count > 0)
 						{
-							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(sessionKey))
+							if (viewStartTimes.Count > 0 && viewStartTimes.ContainsKey(sessionKey))
 							{
-								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[sessionKey] = DateTime.Now;
+								viewStartTimes[sessionKey] = DateTime.Now;
 							}
 							else
 							{
-								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(sessionKey, DateTime.Now);
+								viewStartTimes.Add(sessionKey, DateTime.Now);
 							}
 						}
 						else
 						{
-							JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(sessionKey, DateTime.Now);
+							viewStartTimes.Add(sessionKey, DateTime.Now);
 						}
-						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-						ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(openEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-						EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(machineLog, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, isDocWorkshared);
+						ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(openEvent, isDocWorkshared);
+						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, isDocWorkshared);
+						EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(machineLog, isDocWorkshared);
 						// Pauses the Revit thread half a second between posting the machine log
 						// and writing the add-in log; the posts above are fire-and-forget and are
 						// not awaited.
 						Thread.Sleep(500);
-						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, dataService, docSessionId, centralFileName, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, dataService, docSessionId, centralFileName, actionDate, isDocWorkshared);
 						viewTypes = new List<LogViewTypeObj>();
-						LogSummaryObj openSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, 0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, out viewTypes);
-						PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(openSummary, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, viewTypes);
-						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, dataService);
+						LogSummaryObj openSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, 0, actionDate, isDocWorkshared, out viewTypes);
+						PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(openSummary, isDocWorkshared, viewTypes);
+						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
 						// Warnings are cleared only when the session was registered, before the
 						// call below gathers them for this session.
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 						{
 							Warnings.Clear();
 						}
-						EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, true);
+						EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, isDocWorkshared, true);
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 						{
-							ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
 						}
 						// Clearing the open timer means a later open that finds MinValue restarts
 						// timing from its own moment.
@@ -150,10 +150,10 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// is unregistered below, while the record can still be found.
 							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 							{
-								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, isDocWorkshared);
 							}
-							LogEventObj closeEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(closeEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							LogEventObj closeEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(closeEvent, isDocWorkshared);
 							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
 							// Once the last tracked file is closed, the final posting step runs
 							// for the whole application session.
@@ -169,12 +169,12 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// The counter for this session is updated before its count is read, so
 							// the start event carries the new count.
 							GMPECBAOGPFOLJNKFIBMNIPMADPNPLNOPKAH(docSessionId);
-							if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count > 0 && PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docSessionId))
+							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
-								startCount = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								startCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj startEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(startEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							LogEventObj startEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(startEvent, isDocWorkshared);
 							break;
 						}
 					case 3:
@@ -183,13 +183,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 							double finishDuration = 0.0;
 							// Duration is measured from the start time stored by action 2; with no
 							// entry both count and duration stay 0.
-							if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count > 0 && PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docSessionId))
+							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
-								finishDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
-								finishCount = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								finishDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(saveEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								finishCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj finishEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(finishEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							LogEventObj finishEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, isDocWorkshared);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(finishEvent, isDocWorkshared);
 							break;
 						}
 					case 4:
@@ -198,42 +198,42 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// it back.
 							GOKNBNDNBFNBMCIGGFAMHKACPPPPFMMPHDGG(docSessionId);
 							int beginCount = 0;
-							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
-								beginCount = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								beginCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj beginEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(beginEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							LogEventObj beginEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(beginEvent, isDocWorkshared);
 							break;
 						}
 					case 5:
 						{
 							double endDuration = 0.0;
 							int endCount = 0;
-							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
-								endCount = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
-								endDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								endCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								endDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(syncEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
 							}
-							LogEventObj endEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(endEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+							LogEventObj endEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, isDocWorkshared);
+							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(endEvent, isDocWorkshared);
 							viewTypes = new List<LogViewTypeObj>();
-							LogSummaryObj endSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, endCount, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, out viewTypes);
-							PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(endSummary, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, viewTypes);
+							LogSummaryObj endSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, endCount, actionDate, isDocWorkshared, out viewTypes);
+							PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(endSummary, isDocWorkshared, viewTypes);
 							// These two calls receive the measured duration for the session; the
 							// tracking entry is removed only afterward, below.
 							DLKBJGNOLIHBCFOKELPECKONNLFNEJOJBMEJ(docSessionId, actionDate, endDuration);
 							BKJPBJCALEAMBHIKLBNBHFCACGNCCANHGNOC(docSessionId, actionDate, endDuration);
-							EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, false);
-							if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count > 0 && MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docSessionId))
+							EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, isDocWorkshared, false);
+							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
 								ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(docSessionId);
 							}
 							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 							{
-								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
 							}
-							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI, dataService);
+							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
 							break;
 						}
 					case 6:
@@ -243,13 +243,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// for this session.
 							GDGBILEIEEMNDAGKLCAELMFDLOGDHNDBCALH(docSessionId);
 							string viewKey = docSessionId.ToString() + viewName;
-							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(viewKey))
+							if (viewStartTimes.Count > 0 && viewStartTimes.ContainsKey(viewKey))
 							{
-								DateTime viewStart = JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[viewKey];
+								DateTime viewStart = viewStartTimes[viewKey];
 								double viewDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(viewStart);
 								int viewCount = MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(docSessionId, viewName);
-								LogEventObj viewEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
-								ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(viewEvent, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+								LogEventObj viewEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
+								ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(viewEvent, isDocWorkshared);
 							}
 							// Runs whether or not a start time was found for the view.
 							EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(docSessionId, viewName);
@@ -260,13 +260,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// Entering a view stamps or restamps its start time; re-entering the
 							// same view overwrites rather than adds.
 							string activeViewKey = docSessionId.ToString() + viewName;
-							if (JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Count > 0 && JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.ContainsKey(activeViewKey))
+							if (viewStartTimes.Count > 0 && viewStartTimes.ContainsKey(activeViewKey))
 							{
-								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH[activeViewKey] = DateTime.Now;
+								viewStartTimes[activeViewKey] = DateTime.Now;
 							}
 							else
 							{
-								JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH.Add(activeViewKey, DateTime.Now);
+								viewStartTimes.Add(activeViewKey, DateTime.Now);
 							}
 							break;
 						}

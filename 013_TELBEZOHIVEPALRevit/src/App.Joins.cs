@@ -21,47 +21,46 @@ namespace TELBEZO.HIVE.PAL.Revit
     public partial class App
     {
         // The other copy's own state.
-        private bool GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI;
-        private PropertyChangedEventHandler FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
-        private RevitCommandId DCHHPFCHBKBJAPBHABAHGEAMEKPHCEANGPHJ;
-        private string GDOOMELDOFJMPGKFEECGKPKHNOFKEGIGICJD;
-        private string MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI;
-        private string LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN;
-        private string JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA;
-        private string NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC;
-        private string JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG;
-        private string MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA;
-        private string FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD;
-        private string AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA;
-        private string DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL;
-        private string NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN;
-        private int KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH;
-        private Dictionary<string, DateTime> JFDFDPBEDEGFOMBHCDDOEANPNILMCHIIKIMH;
-        private List<string> PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI;
-        private List<string> HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC;
-        private Dictionary<Guid, EventIdAndTime> MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG;
-        private Dictionary<Guid, EventIdAndTime> PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ;
-        private Dictionary<Guid, EventIdAndTime> EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD;
-        private Dictionary<Guid, Dictionary<string, int>> BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI;
-        private Dictionary<Guid, List<MyElementInfo>> MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM;
-        private Dictionary<Guid, List<MyElementInfo>> EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA;
-        private Dictionary<Guid, List<MyElementInfo>> BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI;
-        private List<MyItem> DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK;
-        private List<MyItem> MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD;
-        private List<MyPair> DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC;
-        private List<MyPair> NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF;
-        private List<MyPair> PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN;
-        private List<MyPair> PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN;
-        private LogDocSessionExpandedObj ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN;
-        private Dictionary<Guid, LogDocSessionExpandedObj> BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID;
-        private Dictionary<string, Guid> OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND;
-        private List<LogViewTypeObj> JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH;
-        private Dictionary<Guid, MyPair> PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB;
-        private List<LogWarningObj> NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK;
-        private List<WarningHashObj> FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE;
-        private List<LogAddInObj> KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH;
-        private ObservableCollection<LogLinkObj> OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF;
-        private List<MyVport> HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC;
+        private bool isDocWorkshared;
+        private PropertyChangedEventHandler propertyChanged;
+        private RevitCommandId postedCommandId;
+        private string viewActivatingDocPath;
+        private string viewActivatedDocPath;
+        private string refreshType;
+        private string totalViewCt;
+        private string totalSheetCt;
+        private string warningCt;
+        private string warningTypeCt;
+        private string linkCt;
+        private string lastSTCDateTime;
+        private string lastSTCDuration;
+        private int roomOrSpace;
+        private Dictionary<string, DateTime> viewStartTimes;
+        private List<string> failedPrintViewNames;
+        private List<string> printedViewNames;
+        private Dictionary<Guid, EventIdAndTime> syncEventCounters;
+        private Dictionary<Guid, EventIdAndTime> saveEventCounters;
+        private Dictionary<Guid, EventIdAndTime> viewEventCounters;
+        private Dictionary<Guid, Dictionary<string, int>> viewActionCounts;
+        private Dictionary<Guid, List<MyElementInfo>> addedElements;
+        private Dictionary<Guid, List<MyElementInfo>> deletedElements;
+        private Dictionary<Guid, List<MyElementInfo>> modifiedElements;
+        private List<MyItem> roomsAsMyItem;
+        private List<MyItem> levelAsMyItem;
+        private List<MyPair> roomsOrSpacesByLevel;
+        private List<MyPair> roomsByLevel;
+        private List<MyPair> spacesByLevel;
+        private List<MyPair> familyCountsByCat;
+        private LogDocSessionExpandedObj docSession;
+        private Dictionary<Guid, LogDocSessionExpandedObj> docSessionRecords;
+        private Dictionary<string, Guid> docIds;
+        private List<LogViewTypeObj> viewTypes;
+        private Dictionary<Guid, MyPair> lastSTCs;
+        private List<LogWarningObj> warnings;
+        private List<WarningHashObj> docWarningItemHashes;
+        private List<LogAddInObj> addIns;
+        private ObservableCollection<LogLinkObj> externalLinks;
+        private List<MyVport> vports;
 
         /// <summary>
         /// The running add-in, under each of the names its pieces use.
@@ -95,7 +94,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// The synchronisation that ended is no longer tracked.
         /// </summary>
-        private void ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(Guid docId) => MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Remove(docId);
+        private void ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(Guid docId) => syncEventCounters.Remove(docId);
 
         /// <summary>
         /// The number of the activity, as the event's type.

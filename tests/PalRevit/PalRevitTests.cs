@@ -159,7 +159,7 @@ namespace Program.Tests.PalRevit
                 pal.Run("view 6");
 
                 Guid id = pal.App.DocIds.Values.Single();
-                Assert.Equal(30, Assert.Single(((Dictionary<Guid, List<MyElementInfo>>)Field(pal.App, "EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA"))[id]).ElementId);
+                Assert.Equal(30, Assert.Single(((Dictionary<Guid, List<MyElementInfo>>)Field(pal.App, "deletedElements"))[id]).ElementId);
                 var left = pal.Posted("s7980", 2).Single(e => (string)e["EventName"] == "ViewInit");
                 Assert.Equal(1, (int)left["ActionCt"]);
             }
