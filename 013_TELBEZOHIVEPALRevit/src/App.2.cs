@@ -102,7 +102,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         #region Doc Save As
         private void OnDocumentSavedAs(object sender, DocumentSavedAsEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(0, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 0, 0L);
         }
         #endregion Doc Save As
         
@@ -115,7 +115,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         #region Doc Saving As
         private void OnDocumentSavingAs(object sender, DocumentSavingAsEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(1, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 1, 0L);
         }
         #endregion Doc Saving As
 
@@ -129,14 +129,14 @@ namespace TELBEZO.HIVE.PAL.Revit
         // Handling event while saving the document
         private void OnDocumentSaving(object sender, DocumentSavingEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(2, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 2, 0L);
         }
         #endregion Doc Save        
         #region Doc Saved
 
         private void OnDocumentSaved(object sender, DocumentSavedEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(3, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 3, 0L);
         }        
         #endregion Doc Saved
 
@@ -292,10 +292,10 @@ namespace TELBEZO.HIVE.PAL.Revit
                         aViewName = aViewName.Substring(viewNameLen - 255, 255);      // Get rightmost chars
                     }
 
-                    // The first argument distinguishes the event. Each handler passes its own
+                    // The third argument distinguishes the event. Each handler passes its own
                     // constant (0, 1, 2, 3, 6 or 7), so a new handler needs a value not already
                     // used.
-                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(7, args.Document, aViewName, anId);
+                    DispatchDocumentEvent(args.Document, aViewName, 7, anId);
                 }
             }
         }
@@ -328,7 +328,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     }
 
 
-                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(6, args.Document, aViewName, anId);
+                    DispatchDocumentEvent(args.Document, aViewName, 6, anId);
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		/// await it or see its exceptions, so everything after the checks is wrapped in one catch
 		/// that only logs.
 		/// </summary>
-		private async void EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(Autodesk.Revit.DB.Document doc, string viewName, int action, long viewId)
+		private async void DispatchDocumentEvent(Autodesk.Revit.DB.Document doc, string viewName, int action, long viewId)
 		{
 			if (doc.IsFamilyDocument)
 			{
@@ -93,7 +93,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// The session record returned by the document log supplies the session id;
 						// on failure an empty record is returned, so the id may then be whatever a
 						// new record holds.
-						LogDocSessionExpandedObj sessionRecord = await FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(doc, centralFileName, actionDate, isDocWorkshared);
+						LogDocSessionExpandedObj sessionRecord = await WriteDocSessionLogAsync(doc, centralFileName, actionDate, isDocWorkshared);
 						docSessionId = sessionRecord.Id;
 						DocIds.Add(centralFileName, docSessionId);
 						DocSessionRecords.Add(docSessionId, sessionRecord);
@@ -117,9 +117,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 							viewStartTimes.Add(sessionKey, DateTime.Now);
 						}
 						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, isDocWorkshared);
-						ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(openEvent, isDocWorkshared);
+						SendEventLog(openEvent, isDocWorkshared);
 						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, isDocWorkshared);
-						EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(machineLog, isDocWorkshared);
+						SendMachineLog(machineLog, isDocWorkshared);
 						// Pauses the Revit thread half a second between posting the machine log
 						// and writing the add-in log; the posts above are fire-and-forget and are
 						// not awaited.
@@ -153,7 +153,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, isDocWorkshared);
 							}
 							LogEventObj closeEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(closeEvent, isDocWorkshared);
+							SendEventLog(closeEvent, isDocWorkshared);
 							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
 							// Once the last tracked file is closed, the final posting step runs
 							// for the whole application session.
@@ -174,7 +174,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								startCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
 							LogEventObj startEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(startEvent, isDocWorkshared);
+							SendEventLog(startEvent, isDocWorkshared);
 							break;
 						}
 					case 3:
@@ -189,7 +189,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								finishCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
 							LogEventObj finishEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, isDocWorkshared);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(finishEvent, isDocWorkshared);
+							SendEventLog(finishEvent, isDocWorkshared);
 							break;
 						}
 					case 4:
@@ -203,7 +203,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								beginCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
 							LogEventObj beginEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(beginEvent, isDocWorkshared);
+							SendEventLog(beginEvent, isDocWorkshared);
 							break;
 						}
 					case 5:
@@ -216,7 +216,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								endDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(syncEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
 							}
 							LogEventObj endEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, isDocWorkshared);
-							ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(endEvent, isDocWorkshared);
+							SendEventLog(endEvent, isDocWorkshared);
 							viewTypes = new List<LogViewTypeObj>();
 							LogSummaryObj endSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, endCount, actionDate, isDocWorkshared, out viewTypes);
 							PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(endSummary, isDocWorkshared, viewTypes);
@@ -249,7 +249,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								double viewDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(viewStart);
 								int viewCount = MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(docSessionId, viewName);
 								LogEventObj viewEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
-								ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(viewEvent, isDocWorkshared);
+								SendEventLog(viewEvent, isDocWorkshared);
 							}
 							// Runs whether or not a start time was found for the view.
 							EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(docSessionId, viewName);
@@ -284,7 +284,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		/// a freshly constructed empty record rather than throwing, so the caller always gets an
 		/// object.
 		/// </summary>
-		private async Task<LogDocSessionExpandedObj> FMIGDBMDIFCKHICPDANOFFBAABCBMEHDMKLL(Autodesk.Revit.DB.Document doc, string centralFileName, DateTime actionDate, bool isWorkshared)
+		private async Task<LogDocSessionExpandedObj> WriteDocSessionLogAsync(Autodesk.Revit.DB.Document doc, string centralFileName, DateTime actionDate, bool isWorkshared)
 		{
 			LogDocSessionExpandedObj emptyRecord = new LogDocSessionExpandedObj();
 			try
@@ -301,7 +301,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		/// <summary>
 		/// Fire-and-forget post of one event; failures are only logged and the result is discarded.
 		/// </summary>
-		private async void ACIOHAAGMNKABLBPNJBNMJJKOJPFLAGBGDIB(LogEventObj log, bool isWorkshared)
+		private async void SendEventLog(LogEventObj log, bool isWorkshared)
 		{
 			try
 			{
@@ -317,7 +317,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		/// Fire-and-forget post of the machine details for a session, with the same error handling
 		/// as the event post above.
 		/// </summary>
-		private async void EJFPLLNLPKAELGCNKMMGMMEBPLENLOLLJBMB(LogMachineObj log, bool isWorkshared)
+		private async void SendMachineLog(LogMachineObj log, bool isWorkshared)
 		{
 			try
 			{

@@ -65,7 +65,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
         private void UnsubscribeFromAllEvents(UIControlledApplication application) => UnsubscribeEvents(application);
 
-        private void WriteNewDocSessionRecords(NumDocSessionRecords action, Document doc, string viewName, int viewId) => EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(doc, viewName, (int)action, viewId);
+        private void WriteNewDocSessionRecords(NumDocSessionRecords action, Document doc, string viewName, int viewId) => DispatchDocumentEvent(doc, viewName, (int)action, viewId);
 
         private Guid GetGuidFromCentralFileFullPath(string centralFileName) => GetDocSessionGuid(centralFileName);
 

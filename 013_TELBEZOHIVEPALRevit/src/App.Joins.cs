@@ -70,7 +70,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static App FrameworkCommandData => Instance;
 
         // The event dispatcher and what it calls.
-        private void KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(int action, Document doc, string viewName, long viewId) => EOBAAFFINPHCEPGJFEBIGOPHHJALKPMNMIPL(doc, viewName, action, viewId);
         private Guid BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(string centralFileName) => GetDocSessionGuid(centralFileName);
         private void KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(string centralFileName) => RemoveDocId(centralFileName);
         private double AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(DateTime start) => GetSecondsSince(start);
