@@ -253,7 +253,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     // The outer catch drops the whole record if any step above throws, so one bad
                     // element loses the entire print entry.
-                    IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, sheetPrintCount,
+                    LogPrintJob(document, file, docSessionGuid, sheetPrintCount,
                                                          stringOfViews, stringOfSheets, NumLinesTxt, NumLinesCsv,
                                                          printingSheetListStart, DateTime.Now, isDocWorkshared);
                 }

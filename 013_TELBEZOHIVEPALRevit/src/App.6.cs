@@ -70,7 +70,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 				// session.
 				if (centralFileName != "")
 				{
-					Guid docSessionId = BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(centralFileName);
+					Guid docSessionId = GetDocSessionGuid(centralFileName);
 					List<LogViewTypeObj> viewTypes = new List<LogViewTypeObj>();
 					DateTime actionDate = DateTime.Now;
 					switch (action)
@@ -81,7 +81,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// opened again.
 						if (docSessionId != Guid.Empty)
 						{
-							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
+							RemoveDocId(centralFileName);
 						}
 						// The open timer starts here unless something earlier already set it; it
 						// is reset to MinValue at the end of this case so the next open measures
@@ -116,9 +116,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 						{
 							viewStartTimes.Add(sessionKey, DateTime.Now);
 						}
-						LogEventObj openEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, isDocWorkshared);
+						LogEventObj openEvent = BuildEventLog(doc, centralFileName, docSessionId, 0, 0, viewName, null, openViewCount, 0, GetSecondsSince(docOpeningTime), actionDate, isDocWorkshared);
 						SendEventLog(openEvent, isDocWorkshared);
-						LogMachineObj machineLog = GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(docSessionId, centralFileName, isDocWorkshared);
+						LogMachineObj machineLog = BuildMachineLog(docSessionId, centralFileName, isDocWorkshared);
 						SendMachineLog(machineLog, isDocWorkshared);
 						// Pauses the Revit thread half a second between posting the machine log
 						// and writing the add-in log; the posts above are fire-and-forget and are
@@ -126,8 +126,8 @@ namespace TELBEZO.HIVE.PAL.Revit
 						Thread.Sleep(500);
 						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, dataService, docSessionId, centralFileName, actionDate, isDocWorkshared);
 						viewTypes = new List<LogViewTypeObj>();
-						LogSummaryObj openSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, 0, actionDate, isDocWorkshared, out viewTypes);
-						PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(openSummary, isDocWorkshared, viewTypes);
+						LogSummaryObj openSummary = BuildSummaryLog(doc, centralFileName, docSessionId, 0, actionDate, isDocWorkshared, out viewTypes);
+						PostSessionSummary(openSummary, isDocWorkshared, viewTypes);
 						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
 						// Warnings are cleared only when the session was registered, before the
 						// call below gathers them for this session.
@@ -135,7 +135,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						{
 							Warnings.Clear();
 						}
-						EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, isDocWorkshared, true);
+						PostWarnings(doc, docSessionId, centralFileName, true, isDocWorkshared);
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 						{
 							ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
@@ -152,9 +152,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 							{
 								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, isDocWorkshared);
 							}
-							LogEventObj closeEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							LogEventObj closeEvent = BuildEventLog(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(closeEvent, isDocWorkshared);
-							KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(centralFileName);
+							RemoveDocId(centralFileName);
 							// Once the last tracked file is closed, the final posting step runs
 							// for the whole application session.
 							if (DocIds.Count == 0)
@@ -168,12 +168,12 @@ namespace TELBEZO.HIVE.PAL.Revit
 							int startCount = 0;
 							// The counter for this session is updated before its count is read, so
 							// the start event carries the new count.
-							GMPECBAOGPFOLJNKFIBMNIPMADPNPLNOPKAH(docSessionId);
+							UpdateEventCounter(docSessionId);
 							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
 								startCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj startEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							LogEventObj startEvent = BuildEventLog(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(startEvent, isDocWorkshared);
 							break;
 						}
@@ -185,10 +185,10 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// entry both count and duration stay 0.
 							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
-								finishDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(saveEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								finishDuration = GetSecondsSince(saveEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
 								finishCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj finishEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, isDocWorkshared);
+							LogEventObj finishEvent = BuildEventLog(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, isDocWorkshared);
 							SendEventLog(finishEvent, isDocWorkshared);
 							break;
 						}
@@ -196,13 +196,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 						{
 							// Same pattern as action 2, for the second counter set; action 5 reads
 							// it back.
-							GOKNBNDNBFNBMCIGGFAMHKACPPPPFMMPHDGG(docSessionId);
+							IncrementEventCounter(docSessionId);
 							int beginCount = 0;
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
 								beginCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
 							}
-							LogEventObj beginEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
+							LogEventObj beginEvent = BuildEventLog(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(beginEvent, isDocWorkshared);
 							break;
 						}
@@ -213,18 +213,18 @@ namespace TELBEZO.HIVE.PAL.Revit
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
 								endCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
-								endDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(syncEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								endDuration = GetSecondsSince(syncEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
 							}
-							LogEventObj endEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, isDocWorkshared);
+							LogEventObj endEvent = BuildEventLog(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, isDocWorkshared);
 							SendEventLog(endEvent, isDocWorkshared);
 							viewTypes = new List<LogViewTypeObj>();
-							LogSummaryObj endSummary = BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(doc, centralFileName, docSessionId, endCount, actionDate, isDocWorkshared, out viewTypes);
-							PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(endSummary, isDocWorkshared, viewTypes);
+							LogSummaryObj endSummary = BuildSummaryLog(doc, centralFileName, docSessionId, endCount, actionDate, isDocWorkshared, out viewTypes);
+							PostSessionSummary(endSummary, isDocWorkshared, viewTypes);
 							// These two calls receive the measured duration for the session; the
 							// tracking entry is removed only afterward, below.
-							DLKBJGNOLIHBCFOKELPECKONNLFNEJOJBMEJ(docSessionId, actionDate, endDuration);
-							BKJPBJCALEAMBHIKLBNBHFCACGNCCANHGNOC(docSessionId, actionDate, endDuration);
-							EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(doc, docSessionId, centralFileName, isDocWorkshared, false);
+							UpdateSessionStc(docSessionId, actionDate, endDuration);
+							UpdateLastStc(docSessionId, actionDate, endDuration);
+							PostWarnings(doc, docSessionId, centralFileName, false, isDocWorkshared);
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
 								ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(docSessionId);
@@ -241,18 +241,18 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// The counter is updated before reading; the count passed at 203
 							// indexes that dictionary directly, so it throws if no entry exists
 							// for this session.
-							GDGBILEIEEMNDAGKLCAELMFDLOGDHNDBCALH(docSessionId);
+							UpdateSecondaryEventCounter(docSessionId);
 							string viewKey = docSessionId.ToString() + viewName;
 							if (viewStartTimes.Count > 0 && viewStartTimes.ContainsKey(viewKey))
 							{
 								DateTime viewStart = viewStartTimes[viewKey];
-								double viewDuration = AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(viewStart);
-								int viewCount = MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(docSessionId, viewName);
-								LogEventObj viewEvent = AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
+								double viewDuration = GetSecondsSince(viewStart);
+								int viewCount = GetActionCount(docSessionId, viewName);
+								LogEventObj viewEvent = BuildEventLog(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
 								SendEventLog(viewEvent, isDocWorkshared);
 							}
 							// Runs whether or not a start time was found for the view.
-							EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(docSessionId, viewName);
+							ResetActionCount(docSessionId, viewName);
 							break;
 						}
 					case 7:
@@ -289,7 +289,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			LogDocSessionExpandedObj emptyRecord = new LogDocSessionExpandedObj();
 			try
 			{
-				return await DocumentLog.Write(dataService, doc, centralFileName, AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(docOpeningTime), actionDate, isWorkshared);
+				return await DocumentLog.Write(dataService, doc, centralFileName, GetSecondsSince(docOpeningTime), actionDate, isWorkshared);
 			}
 			catch (Exception ex)
 			{

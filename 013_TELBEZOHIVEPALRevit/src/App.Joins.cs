@@ -69,27 +69,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static App CalibrationState => Instance;
         internal static App FrameworkCommandData => Instance;
 
-        // The event dispatcher and what it calls.
-        private Guid BHCKBCLPDEPNCGPLDKJNAHBKJJPKLFJKMFHH(string centralFileName) => GetDocSessionGuid(centralFileName);
-        private void KLMFBFAEIFOFIMILPCLAABINOIHDCANMNAHJ(string centralFileName) => RemoveDocId(centralFileName);
-        private double AJDCEPILBGBKFEMAECFFJLDEIPNLPEHAFIIO(DateTime start) => GetSecondsSince(start);
-        private LogEventObj AFCJEONCJLJPJLGCHOHIBDMNLINDKFICIFMF(Document doc, string centralFileName, Guid docSessionId, int eventId, int eventType, string viewName, long? viewId, int openViewCt, int actionCt, double duration, DateTime logDate, bool isWorkshared) =>
-            BuildEventLog(doc, centralFileName, docSessionId, eventId, eventType, viewName, viewId, openViewCt, actionCt, duration, logDate, isWorkshared);
-        private LogMachineObj GLLDJHAIFOKKMNPGGCKJDCJEHEEIGJKPNPKD(Guid docGuid, string centralFileName, bool isWorkshared) => BuildMachineLog(docGuid, centralFileName, isWorkshared);
-        private LogSummaryObj BLDFDEDCNNHFKMJBPCAENEEKMHIDIAGFCDNB(Document doc, string centralFileName, Guid docGuid, int docCount, DateTime actionDate, bool isWorkshared, out List<LogViewTypeObj> views) =>
-            BuildSummaryLog(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out views);
-        private void PJDJEDNLICJALBGKMKBLBDBFHCMJCMJCDALL(LogSummaryObj log, bool isWorkshared, List<LogViewTypeObj> views) => PostSessionSummary(log, isWorkshared, views);
-        private void EIMMMKCBHDKAJNLOAHJPNEPGABJGIOIJJJGN(Document doc, Guid docId, string centralFileName, bool isWorkshared, bool isInitial) => PostWarnings(doc, docId, centralFileName, isInitial, isWorkshared);
-        private void GMPECBAOGPFOLJNKFIBMNIPMADPNPLNOPKAH(Guid docId) => UpdateEventCounter(docId);
-        private void GOKNBNDNBFNBMCIGGFAMHKACPPPPFMMPHDGG(Guid docId) => IncrementEventCounter(docId);
-        private void GDGBILEIEEMNDAGKLCAELMFDLOGDHNDBCALH(Guid docId) => UpdateSecondaryEventCounter(docId);
-        private void DLKBJGNOLIHBCFOKELPECKONNLFNEJOJBMEJ(Guid docId, DateTime stcTime, double stcDuration) => UpdateSessionStc(docId, stcTime, stcDuration);
-        private void BKJPBJCALEAMBHIKLBNBHFCACGNCCANHGNOC(Guid docId, DateTime stcTime, double stcDuration) => UpdateLastStc(docId, stcTime, stcDuration);
-        private int MKAJMFBLDELAGBNLJNPAADPAOBBKFPONFEGN(Guid docId, string viewName) => GetActionCount(docId, viewName);
-        private void EOLNFKJHPEFLNFGKBDLFFOMFADFKKMLABPAI(Guid docId, string viewName) => ResetActionCount(docId, viewName);
-        private void IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(Document doc, string centralFileName, Guid docGuid, int jobId, string printed, string failed, int printCt, int failCt, DateTime jobStart, DateTime jobEnd, bool isWorkshared) =>
-            LogPrintJob(doc, centralFileName, docGuid, jobId, printed, failed, printCt, failCt, jobStart, jobEnd, isWorkshared);
-
         /// <summary>
         /// The synchronisation that ended is no longer tracked.
         /// </summary>
