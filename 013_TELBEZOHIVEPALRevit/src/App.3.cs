@@ -337,7 +337,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 printLog.ViewWorksetOpenCt = worksetInfo.ViewWorksetOpenCt;
                 printLog.ViewWorksetEditCt = worksetInfo.ViewWorksetEditCt;
             }
-            Instance.GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(printLog);
+            Instance.PostPrintSet(printLog);
         }
 
         //////////////////////////////////////////////////////
@@ -346,7 +346,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // The summary is posted first. View types are then posted only when there are some and
             // their hash differs from the one last stored for this document session.
-            await Instance.PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(log);
+            await Instance.PostSummaryAsync(log);
             try
             {
                 // The view type map is created on first use so the steps below never see it as
@@ -428,7 +428,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 eventLog.DocSessionId = docSessionId;
                 eventLog.EventId = eventId;
-                eventLog.EventType = KAMDNBMOMFAENGAEKJAHKFFCPEHKHEMFPLJE(eventTypeInt);
+                eventLog.EventType = ToEventType(eventTypeInt);
                 eventLog.EventName = activityEvent.ToString();
                 eventLog.LogDate = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(logDate);
                 eventLog.EventDuration = eventDuration;
@@ -550,7 +550,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The summary is posted only on later passes.
             if (isInitial)
             {
-                Instance.DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA();
+                Instance.PostInitialSummary();
             }
             else
             {
@@ -570,23 +570,23 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             bool changed;
             string hash = HashUtils.ComputeWarningsHash(warnings);
-            if (OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Count == 0)
+            if (GetInitialWarningsHashes().Count == 0)
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Add(docId, hash);
+                GetInitialWarningsHashes().Add(docId, hash);
                 changed = true;
             }
-            else if (!OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().ContainsKey(docId))
+            else if (!GetInitialWarningsHashes().ContainsKey(docId))
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Add(docId, hash);
+                GetInitialWarningsHashes().Add(docId, hash);
                 changed = true;
             }
-            else if (OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN()[docId] == hash)
+            else if (GetInitialWarningsHashes()[docId] == hash)
             {
                 changed = false;
             }
             else
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN()[docId] = hash;
+                GetInitialWarningsHashes()[docId] = hash;
                 changed = true;
             }
             return changed;
@@ -764,23 +764,23 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             bool changed;
             string hash = HashUtils.ComputeViewsHash(views);
-            if (LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Count == 0)
+            if (Instance.ViewTypesPAL.Count == 0)
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Add(docId, hash);
+                Instance.ViewTypesPAL.Add(docId, hash);
                 changed = true;
             }
-            else if (!LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().ContainsKey(docId))
+            else if (!Instance.ViewTypesPAL.ContainsKey(docId))
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Add(docId, hash);
+                Instance.ViewTypesPAL.Add(docId, hash);
                 changed = true;
             }
-            else if (LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM()[docId] == hash)
+            else if (Instance.ViewTypesPAL[docId] == hash)
             {
                 changed = false;
             }
             else
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM()[docId] = hash;
+                Instance.ViewTypesPAL[docId] = hash;
                 changed = true;
             }
             return changed;

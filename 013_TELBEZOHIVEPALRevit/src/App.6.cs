@@ -227,7 +227,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							PostWarnings(doc, docSessionId, centralFileName, false, isDocWorkshared);
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
-								ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(docSessionId);
+								RemoveSyncEventCounter(docSessionId);
 							}
 							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 							{

@@ -72,31 +72,27 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// The synchronisation that ended is no longer tracked.
         /// </summary>
-        private void ICGDJPABOKKCCCGGFPKMFELDMNJPNBHPLMGH(Guid docId) => syncEventCounters.Remove(docId);
+        private void RemoveSyncEventCounter(Guid docId) => syncEventCounters.Remove(docId);
 
         /// <summary>
         /// The number of the activity, as the event's type.
         /// </summary>
-        private static int KAMDNBMOMFAENGAEKJAHKFFCPEHKHEMFPLJE(int eventType) => eventType;
-
-        private Dictionary<Guid, string> OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN() => GetInitialWarningsHashes();
-
-        private static Dictionary<Guid, string> LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM() => Instance.ViewTypesPAL;
+        private static int ToEventType(int eventType) => eventType;
 
         /// <summary>
         /// Posts a print job of the print set's kind.
         /// </summary>
-        private async void GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(LogPrintSet printLog) => await PostingUtils.PostAsync(printLog, EncryptedStrings.Get(8172), printLog.DocSessionId, true, Common.ApiUrl);
+        private async void PostPrintSet(LogPrintSet printLog) => await PostingUtils.PostAsync(printLog, EncryptedStrings.Get(8172), printLog.DocSessionId, true, Common.ApiUrl);
 
         /// <summary>
         /// Posts a summary of the summary log's kind.
         /// </summary>
-        private Task PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(LogSummaryObj log) => PostingUtils.PostAsync(log, EncryptedStrings.Get(8198), log.DocSessionId, true, Common.ApiUrl);
+        private Task PostSummaryAsync(LogSummaryObj log) => PostingUtils.PostAsync(log, EncryptedStrings.Get(8198), log.DocSessionId, true, Common.ApiUrl);
 
         /// <summary>
         /// A document's first summary: nothing more is posted than the open event already posts.
         /// </summary>
-        private void DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA()
+        private void PostInitialSummary()
         {
         }
 
