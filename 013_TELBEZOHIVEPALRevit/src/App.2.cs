@@ -566,18 +566,18 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             if (syncEventCounters.Count == 0)
             {
-                syncEventCounters.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { EventId = 1, Time = DateTime.Now });
             }
             else if (!syncEventCounters.ContainsKey(docGuid))
             {
-                syncEventCounters.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { EventId = 1, Time = DateTime.Now });
             }
             else
             {
                 // A new entry replaces the old one with the count plus one and a fresh time, so
                 // the stored time is always that of the latest event.
-                int x = syncEventCounters[docGuid].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
-                EventIdAndTime y = new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = x, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now };
+                int x = syncEventCounters[docGuid].EventId + 1;
+                EventIdAndTime y = new EventIdAndTime { EventId = x, Time = DateTime.Now };
                 syncEventCounters[docGuid] = y;
             }
         }

@@ -37,8 +37,8 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 saveEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
@@ -46,20 +46,20 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 saveEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
             // An existing document gets a fresh entry with the count plus one and the current
             // time, so after three calls for one docId the count is 3 and the time is that of the
             // third call.
-            int count = saveEventCounters[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = saveEventCounters[docId].EventId + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = count,
+                    Time = DateTime.Now
                 };
                 saveEventCounters[docId] = eventIdAndTime;
             }
@@ -74,8 +74,8 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 viewEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
@@ -83,17 +83,17 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 viewEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
-            int count = viewEventCounters[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = viewEventCounters[docId].EventId + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = count,
+                    Time = DateTime.Now
                 };
                 viewEventCounters[docId] = eventIdAndTime;
             }

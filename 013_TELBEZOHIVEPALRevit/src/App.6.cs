@@ -171,7 +171,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							UpdateEventCounter(docSessionId);
 							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
-								startCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								startCount = saveEventCounters[docSessionId].EventId;
 							}
 							LogEventObj startEvent = BuildEventLog(doc, centralFileName, docSessionId, startCount, 2, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(startEvent, isDocWorkshared);
@@ -185,8 +185,8 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// entry both count and duration stay 0.
 							if (saveEventCounters.Count > 0 && saveEventCounters.ContainsKey(docSessionId))
 							{
-								finishDuration = GetSecondsSince(saveEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
-								finishCount = saveEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								finishDuration = GetSecondsSince(saveEventCounters[docSessionId].Time);
+								finishCount = saveEventCounters[docSessionId].EventId;
 							}
 							LogEventObj finishEvent = BuildEventLog(doc, centralFileName, docSessionId, finishCount, 3, viewName, null, openViewCount, 0, finishDuration, actionDate, isDocWorkshared);
 							SendEventLog(finishEvent, isDocWorkshared);
@@ -200,7 +200,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							int beginCount = 0;
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
-								beginCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
+								beginCount = syncEventCounters[docSessionId].EventId;
 							}
 							LogEventObj beginEvent = BuildEventLog(doc, centralFileName, docSessionId, beginCount, 4, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(beginEvent, isDocWorkshared);
@@ -212,8 +212,8 @@ namespace TELBEZO.HIVE.PAL.Revit
 							int endCount = 0;
 							if (syncEventCounters.Count > 0 && syncEventCounters.ContainsKey(docSessionId))
 							{
-								endCount = syncEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO;
-								endDuration = GetSecondsSince(syncEventCounters[docSessionId].BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP);
+								endCount = syncEventCounters[docSessionId].EventId;
+								endDuration = GetSecondsSince(syncEventCounters[docSessionId].Time);
 							}
 							LogEventObj endEvent = BuildEventLog(doc, centralFileName, docSessionId, endCount, 5, viewName, null, openViewCount, 0, endDuration, actionDate, isDocWorkshared);
 							SendEventLog(endEvent, isDocWorkshared);
@@ -248,7 +248,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 								DateTime viewStart = viewStartTimes[viewKey];
 								double viewDuration = GetSecondsSince(viewStart);
 								int viewCount = GetActionCount(docSessionId, viewName);
-								LogEventObj viewEvent = BuildEventLog(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
+								LogEventObj viewEvent = BuildEventLog(doc, centralFileName, docSessionId, viewEventCounters[docSessionId].EventId, 6, viewName, viewId, openViewCount, viewCount, viewDuration, actionDate, isDocWorkshared);
 								SendEventLog(viewEvent, isDocWorkshared);
 							}
 							// Runs whether or not a start time was found for the view.

@@ -95,13 +95,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         private void PostInitialSummary()
         {
         }
-
-        private partial struct EventIdAndTime
-        {
-            public int LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO { get => EventId; set => EventId = value; }
-
-            public DateTime BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP { get => Time; set => Time = value; }
-        }
     }
 
     internal static partial class LinkLog
