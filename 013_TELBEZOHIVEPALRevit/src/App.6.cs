@@ -124,11 +124,11 @@ namespace TELBEZO.HIVE.PAL.Revit
 						// and writing the add-in log; the posts above are fire-and-forget and are
 						// not awaited.
 						Thread.Sleep(500);
-						AddInLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, dataService, docSessionId, centralFileName, actionDate, isDocWorkshared);
+						AddInLog.GetAddinLog(doc, dataService, docSessionId, centralFileName, actionDate, isDocWorkshared);
 						viewTypes = new List<LogViewTypeObj>();
 						LogSummaryObj openSummary = BuildSummaryLog(doc, centralFileName, docSessionId, 0, actionDate, isDocWorkshared, out viewTypes);
 						PostSessionSummary(openSummary, isDocWorkshared, viewTypes);
-						LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
+						LinkLog.SendLinks(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
 						// Warnings are cleared only when the session was registered, before the
 						// call below gathers them for this session.
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
@@ -138,7 +138,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 						PostWarnings(doc, docSessionId, centralFileName, true, isDocWorkshared);
 						if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 						{
-							ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
+							ReportLog.ReportDocSession(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
 						}
 						// Clearing the open timer means a later open that finds MinValue restarts
 						// timing from its own moment.
@@ -150,7 +150,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// is unregistered below, while the record can still be found.
 							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 							{
-								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, true, isDocWorkshared);
+								ReportLog.ReportDocSession(DocSessionRecords[docSessionId], centralFileName, true, isDocWorkshared);
 							}
 							LogEventObj closeEvent = BuildEventLog(doc, centralFileName, docSessionId, 0, 1, viewName, null, openViewCount, 0, 0.0, actionDate, isDocWorkshared);
 							SendEventLog(closeEvent, isDocWorkshared);
@@ -231,9 +231,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 							}
 							if (DocSessionRecords.Count > 0 && DocSessionRecords.ContainsKey(docSessionId))
 							{
-								ReportLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
+								ReportLog.ReportDocSession(DocSessionRecords[docSessionId], centralFileName, false, isDocWorkshared);
 							}
-							LinkLog.DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
+							LinkLog.SendLinks(doc, centralFileName, docSessionId, isDocWorkshared, dataService);
 							break;
 						}
 					case 6:

@@ -97,16 +97,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         }
     }
 
-    internal static partial class LinkLog
-    {
-        internal static void DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(Document doc, string centralFileName, Guid docGuid, bool isWorkshared, IRevitDataService svc) => SendLinks(doc, centralFileName, docGuid, isWorkshared, svc);
-    }
-
-    internal static partial class AddInLog
-    {
-        internal static void DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(Document doc, IRevitDataService svc, Guid docGuid, string userTimeZoneId, DateTime logDate, bool isWorkshared) => GetAddinLog(doc, svc, docGuid, userTimeZoneId, logDate, isWorkshared);
-    }
-
     internal static partial class AddIn
     {
         internal static Guid IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE => Deployment.Id;

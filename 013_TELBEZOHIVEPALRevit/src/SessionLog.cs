@@ -39,7 +39,7 @@ namespace TELBEZO.HIVE.PAL.Revit
     /// </summary>
     internal static class ReportLog
     {
-        internal static void DKHFGLPAEHPAGJCNMIABGIEGLIBDKGBEEEEP(LogDocSessionExpandedObj session, string centralFileName, bool isClosing, bool isWorkshared)
+        internal static void ReportDocSession(LogDocSessionExpandedObj session, string centralFileName, bool isClosing, bool isWorkshared)
         {
             MyLogger.GetInstance().AddToLog((isClosing ? "Closing " : "Session of ") + centralFileName + ": " + JsonConvert.SerializeObject(session), false, true);
         }
