@@ -38,9 +38,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             // and is shared by both the app and product records.
             string ProductVersion = Util.DebugTools.ProductInformation.GetInstalledTELBEZOProductVersion(Assembly.GetExecutingAssembly().Location);
 
-            TelbezoAppInfo appInfo = new TelbezoAppInfo(AddIn.IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE, AddIn.DEMIFHFDAMHLLFPOHIIHOCGAAKJDGKBLEGJB, ProductVersion);
+            TelbezoAppInfo appInfo = new TelbezoAppInfo(AddIn.Deployment.Id, AddIn.Deployment.Name, ProductVersion);
             // The same AddIn call is made twice, once for Id and once for Name.
-            TelbezoProductInfo productInfo = new TelbezoProductInfo(AddIn.HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP().Id, AddIn.HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP().Name, ProductVersion);
+            TelbezoProductInfo productInfo = new TelbezoProductInfo(AddIn.Deployment.Id, AddIn.Deployment.Name, ProductVersion);
 
             AutodeskAppInfo autodeskAppInfo = new AutodeskAppInfo(Common.NDLIOOHDDJFBEPEAOCIPBOGMALAAPNDBOPNF(), Common.IOMIDEMODBKIFJAGJCEIHIDDCBFCJPPFIFFL(), Common.MLNCJNBOADBFGAAGDDOIDLFHPJKGBIENOPKM(), Common.FDKOOJPONIIJONMAKPNMCMPHCCBEKJGJEPKE());
 
@@ -50,7 +50,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // null instead of stopping startup.
             try
             {
-                TELBEZO.Authentication.Shared.Models.User user = new Authentication.AddIns.AddInAuthentication(AddIn.GGKLFDJHJGENFPDIBOOKAHEKNENFJOGIABFL, TELBEZO.Authentication.Shared.AuthenticationEnvironment.Production).GetSignedInUser();
+                TELBEZO.Authentication.Shared.Models.User user = new Authentication.AddIns.AddInAuthentication(AddIn.Deployment.Name, TELBEZO.Authentication.Shared.AuthenticationEnvironment.Production).GetSignedInUser();
                 TelbezoOrganizationInfo organizationInfo = new TelbezoOrganizationInfo(user.OrganizationId, user.OrganizationName);
                 userInfo = new TelbezoUserInfo(user.Id, user.Email, user.DisplayName, organizationInfo);
 
@@ -70,7 +70,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 // The client is created with whatever userInfo ended up as, so a failed sign-in
                 // lookup still starts a session, just without user details.
-                analyticsClient = new AppAnalyticsClient(AddIn.ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB, appInfo, productInfo, autodeskAppInfo, userInfo);
+                analyticsClient = new AppAnalyticsClient(AddIn.Deployment.Name, appInfo, productInfo, autodeskAppInfo, userInfo);
                 analyticsClient.StartSession();
             }
             catch (Exception ex2)

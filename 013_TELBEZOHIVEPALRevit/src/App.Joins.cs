@@ -96,17 +96,4 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
         }
     }
-
-    internal static partial class AddIn
-    {
-        internal static Guid IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE => Deployment.Id;
-
-        internal static string DEMIFHFDAMHLLFPOHIIHOCGAAKJDGKBLEGJB => Deployment.Name;
-
-        internal static string GGKLFDJHJGENFPDIBOOKAHEKNENFJOGIABFL => Deployment.Name;
-
-        internal static string ODGBNHLHCAFAODMFJELABONGFPFOLODGPKCB => Deployment.Name;
-
-        internal static TELBEZO.Products.Data.ProductDeploymentData HOINKKAKNEJBBHMDHKPDKJCNCOCEJFAPDJHP() => Deployment;
-    }
 }

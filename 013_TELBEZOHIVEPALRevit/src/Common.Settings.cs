@@ -72,12 +72,12 @@ namespace TELBEZO.HIVE.PAL.Revit
 
         internal static string CurrentBIM360User => Environment.UserName;
 
-        internal static string GetApplicationId() => AddIn.IKPGDAACDEAJDMEBCAALKNANLFILABNGBPCE.ToString();
+        internal static string GetApplicationId() => AddIn.Deployment.Id.ToString();
 
         /// <summary>
         /// The id of the signed-in user.
         /// </summary>
-        internal static string GetCurrentUserGuid() => new AddInAuthentication(AddIn.GGKLFDJHJGENFPDIBOOKAHEKNENFJOGIABFL, AuthenticationEnvironment.Production).GetSignedInUser().Id.ToString();
+        internal static string GetCurrentUserGuid() => new AddInAuthentication(AddIn.Deployment.Name, AuthenticationEnvironment.Production).GetSignedInUser().Id.ToString();
 
         internal static string GetUserGuid() => GetCurrentUserGuid();
 
