@@ -319,8 +319,8 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // This reads the active UI document's current view rather than the event
                     // arguments. While activating, that is the view being left, so the id and name
                     // can differ from those in the activated handler.
-                    int anId = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Id.ConvertedValue();              // Get unique id
-                    string aViewName = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Name;                     // Get View name
+                    int anId = Common.TheUIApplication.ActiveUIDocument.ActiveView.Id.ConvertedValue();              // Get unique id
+                    string aViewName = Common.TheUIApplication.ActiveUIDocument.ActiveView.Name;                     // Get View name
                     int viewNameLen = aViewName.Length;                                         // Max size in backend is 255, exception occurs if more than 255
                     if (viewNameLen >= 255)
                     {
@@ -397,7 +397,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // call regardless.
                 if (stcDuration >= DocSessionRecords[docGuid].STCDuration)
                 {
-                    DocSessionRecords[docGuid].STCDateTime = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(stcTime);
+                    DocSessionRecords[docGuid].STCDateTime = Common.GetPalDateTimeOffset(stcTime);
                     DocSessionRecords[docGuid].STCDuration = stcDuration;
                 }
                 // Milliseconds are divided by 3,600,000 to get hours. A 90-minute span since the
@@ -480,9 +480,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 DocIds.Remove(docName);
             }
-            if (Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.ContainsKey(docName))
+            if (Common.SharedDocIds.ContainsKey(docName))
             {
-                Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.Remove(docName);
+                Common.SharedDocIds.Remove(docName);
             }
         }
 

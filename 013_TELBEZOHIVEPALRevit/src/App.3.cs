@@ -319,7 +319,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // unchanged.
             if (jobEnd == jobEnd.Date)
             {
-                printLog.LogDate = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(jobEnd);
+                printLog.LogDate = Common.GetPalDateTimeOffset(jobEnd);
             }
             // Workset counts are added only for workshared documents. Elsewhere those fields keep
             // their defaults.
@@ -430,9 +430,9 @@ namespace TELBEZO.HIVE.PAL.Revit
                 eventLog.EventId = eventId;
                 eventLog.EventType = ToEventType(eventTypeInt);
                 eventLog.EventName = activityEvent.ToString();
-                eventLog.LogDate = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(logDate);
+                eventLog.LogDate = Common.GetPalDateTimeOffset(logDate);
                 eventLog.EventDuration = eventDuration;
-                eventLog.ViewName = viewName ?? Common.NGICNJIGBPFLCLCFPAAMEGCFNBNBBJPDKJEL;
+                eventLog.ViewName = viewName ?? Common.DefaultViewName;
                 eventLog.OpenViewCt = openViewCt;
                 eventLog.ActionCt = actionCt;
                 eventLog.ActiveWorksetName = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(912);

@@ -42,7 +42,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The same AddIn call is made twice, once for Id and once for Name.
             TelbezoProductInfo productInfo = new TelbezoProductInfo(AddIn.Deployment.Id, AddIn.Deployment.Name, ProductVersion);
 
-            AutodeskAppInfo autodeskAppInfo = new AutodeskAppInfo(Common.NDLIOOHDDJFBEPEAOCIPBOGMALAAPNDBOPNF(), Common.IOMIDEMODBKIFJAGJCEIHIDDCBFCJPPFIFFL(), Common.MLNCJNBOADBFGAAGDDOIDLFHPJKGBIENOPKM(), Common.FDKOOJPONIIJONMAKPNMCMPHCCBEKJGJEPKE());
+            AutodeskAppInfo autodeskAppInfo = new AutodeskAppInfo(Common.GetRevitVersion(), Common.RevitSubVersion, Common.RevitLanguage, Common.RevitSubVersionNumber);
 
             TelbezoUserInfo userInfo = null;
 
@@ -147,7 +147,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // The command id is kept in a field, so a later call overwrites it.
             this.postedCommandId = RevitCommandId.LookupPostableCommandId((PostableCommand)33352);
-            Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.PostCommand(this.postedCommandId);
+            Common.TheUIApplication.PostCommand(this.postedCommandId);
             // PostCommand only queues the command; Revit runs it after control returns to the
             // host, so this fixed 3000 ms delay is the wait, with no check that the command
             // actually finished.

@@ -44,7 +44,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 					// With no view name given, the active view's name is used. Names of 255
 					// characters or more keep their last 255 characters, e.g. a 300-character name
 					// keeps characters 45 to 299.
-					string activeViewName = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Name;
+					string activeViewName = Common.TheUIApplication.ActiveUIDocument.ActiveView.Name;
 					int nameLength = activeViewName.Length;
 					if (nameLength >= 255)
 					{
@@ -52,12 +52,12 @@ namespace TELBEZO.HIVE.PAL.Revit
 					}
 					viewName = activeViewName;
 				}
-				int openViewCount = dataService.GetOpenViewCount(Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument);
+				int openViewCount = dataService.GetOpenViewCount(Common.TheUIApplication.ActiveUIDocument);
 				// Dereferenced already at the family check above, so a null doc would throw there
 				// before reaching this fallback.
 				if (doc == null)
 				{
-					doc = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.Document;
+					doc = Common.TheUIApplication.ActiveUIDocument.Document;
 				}
 				string centralFileName = dataService.GetCentralFileName(doc, out isDocWorkshared);
 				// Runs only while no file session is tracked, i.e. before the first file of this
@@ -159,7 +159,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// for the whole application session.
 							if (DocIds.Count == 0)
 							{
-								PostingUtils.OBLIGCEPHMFIIKLPNMKKAGNIPMHFJJEFCEGP(doc, centralFileName, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+								PostingUtils.OBLIGCEPHMFIIKLPNMKKAGNIPMHFJJEFCEGP(doc, centralFileName, Common.PostingURL);
 							}
 							break;
 						}
@@ -305,7 +305,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		{
 			try
 			{
-				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7980), log.DocSessionId, isWorkshared, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7980), log.DocSessionId, isWorkshared, Common.PostingURL);
 			}
 			catch (Exception ex)
 			{
@@ -321,7 +321,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		{
 			try
 			{
-				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8046), log.DocSessionId, isWorkshared, Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN);
+				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8046), log.DocSessionId, isWorkshared, Common.PostingURL);
 			}
 			catch (Exception ex)
 			{

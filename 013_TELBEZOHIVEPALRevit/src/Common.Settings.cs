@@ -31,7 +31,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static string ApiUrl;
         internal static string PostingURL;
         internal static string EndPoint;
-        internal static string DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN;
 
         internal static readonly Guid HIVE_PLUGIN_GUID = new Guid("5C2B0F4E-8D3A-4B7E-9E61-2F4A7C9D1B30");
         internal const string IINNFRSession_VendorId = "TELBEZO";
@@ -43,13 +42,11 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// The sessions of the documents by name, shared by the add-in's pieces.
         /// </summary>
-        internal static Dictionary<string, Guid> NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM = new Dictionary<string, Guid>();
+        internal static Dictionary<string, Guid> SharedDocIds = new Dictionary<string, Guid>();
 
-        internal static string NGICNJIGBPFLCLCFPAAMEGCFNBNBBJPDKJEL = string.Empty;
+        internal static string DefaultViewName = string.Empty;
 
         private static Guid s_localGuid;
-
-        internal static UIApplication DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP => TheUIApplication;
 
         internal static UIApplication CommandUtils => TheUIApplication;
 
@@ -93,16 +90,6 @@ namespace TELBEZO.HIVE.PAL.Revit
         internal static DateTimeOffset GetPalDateTimeOffset(DateTime time) => new DateTimeOffset(time);
 
         internal static DateTimeOffset GetLogDate(DateTime time) => GetPalDateTimeOffset(time);
-
-        internal static DateTimeOffset NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(DateTime time) => GetPalDateTimeOffset(time);
-
-        internal static string NDLIOOHDDJFBEPEAOCIPBOGMALAAPNDBOPNF() => RevitVersion;
-
-        internal static string IOMIDEMODBKIFJAGJCEIHIDDCBFCJPPFIFFL() => RevitSubVersion;
-
-        internal static string MLNCJNBOADBFGAAGDDOIDLFHPJKGBIENOPKM() => RevitLanguage;
-
-        internal static string FDKOOJPONIIJONMAKPNMCMPHCCBEKJGJEPKE() => RevitSubVersionNumber;
 
         /// <summary>
         /// The folder of a file's path, with Windows or Revit server separators ("\\srv\models\a.rvt" gives

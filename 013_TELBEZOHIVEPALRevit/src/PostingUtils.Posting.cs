@@ -19,7 +19,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         internal static void ReadPostingSettings()
         {
-            Common.PostingURL = Common.EndPoint = Common.DMICIJFFAKLBEEIJIHLJLPLIBJPPEEFLMAIN = Common.ApiUrl;
+            Common.PostingURL = Common.EndPoint = Common.ApiUrl;
         }
 
         /// <summary>
