@@ -365,7 +365,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] View type summary posting error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] View type summary posting error: " + ex.Message, true, false);
             }
         }
 
@@ -390,7 +390,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] Summary log build error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] Summary log build error: " + ex.Message, true, false);
             }
             return summary;
         }
@@ -413,7 +413,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             catch (Exception ex)
             {
                 string message = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1215) + ex.Message;
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(message, true, false);
+                MyLogger.GetInstance().AddToLog(message, true, false);
             }
         }
 
@@ -461,7 +461,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] Event log build error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] Event log build error: " + ex.Message, true, false);
             }
             return eventLog;
         }
@@ -487,7 +487,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             catch (Exception ex)
             {
                 string message = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1368) + ex.Message;
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(message, true, false);
+                MyLogger.GetInstance().AddToLog(message, true, false);
             }
         }
 

@@ -275,7 +275,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			catch (Exception ex)
 			{
-				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7866) + ex.Message, true, false);
+				MyLogger.GetInstance().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7866) + ex.Message, true, false);
 			}
 		}
 
@@ -293,7 +293,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			catch (Exception ex)
 			{
-				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7926) + ex.Message, true, false);
+				MyLogger.GetInstance().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7926) + ex.Message, true, false);
 				return emptyRecord;
 			}
 		}
@@ -309,7 +309,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			catch (Exception ex)
 			{
-				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8006) + ex.Message, true, false);
+				MyLogger.GetInstance().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8006) + ex.Message, true, false);
 			}
 		}
 
@@ -325,7 +325,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 			}
 			catch (Exception ex)
 			{
-				MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8076) + ex.Message, true, false);
+				MyLogger.GetInstance().AddToLog(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8076) + ex.Message, true, false);
 			}
 		}
 	}

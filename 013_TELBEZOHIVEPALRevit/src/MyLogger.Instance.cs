@@ -10,7 +10,5 @@ namespace TELBEZO.HIVE.PAL.Revit
         public static PALLogger GetInstance() => PALLogger;
 
         public static PALLogger PAL_Logger => PALLogger;
-
-        public static PALLogger KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE() => PALLogger;
     }
 }
