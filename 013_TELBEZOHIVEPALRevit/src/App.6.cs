@@ -64,7 +64,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 				// application session is registered.
 				if (DocIds.Count == 0)
 				{
-					PostingUtils.DBGOEFGEHKACKCMMECFJIHEOJONJDJEFHOMJ(dataService.GetJournalFile(doc));
+					PostingUtils.LogSessionJournal(dataService.GetJournalFile(doc));
 				}
 				// An empty central name skips all logging; only files that yield a name get a
 				// session.
@@ -159,7 +159,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 							// for the whole application session.
 							if (DocIds.Count == 0)
 							{
-								PostingUtils.OBLIGCEPHMFIIKLPNMKKAGNIPMHFJJEFCEGP(doc, centralFileName, Common.PostingURL);
+								PostingUtils.ClearSessionData(doc, centralFileName, Common.PostingURL);
 							}
 							break;
 						}
@@ -305,7 +305,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		{
 			try
 			{
-				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7980), log.DocSessionId, isWorkshared, Common.PostingURL);
+				_ = await PostingUtils.PostAsync(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(7980), log.DocSessionId, isWorkshared, Common.PostingURL);
 			}
 			catch (Exception ex)
 			{
@@ -321,7 +321,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 		{
 			try
 			{
-				_ = await PostingUtils.MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8046), log.DocSessionId, isWorkshared, Common.PostingURL);
+				_ = await PostingUtils.PostAsync(log, fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(8046), log.DocSessionId, isWorkshared, Common.PostingURL);
 			}
 			catch (Exception ex)
 			{

@@ -71,8 +71,6 @@ namespace TELBEZO.HIVE.PAL.Revit
             return await WriteToCloudQueueAsync(log, route.Replace('/', '_'), docGuid, isWorkshared, Common.s_strQueuePath);
         }
 
-        internal static Task<bool> MKLKDPAEMMMBAAKGCODMKBHEDMLHEOAPBMHG(object log, string route, Guid docGuid, bool isWorkshared, string url) => PostAsync(log, route, docGuid, isWorkshared, url);
-
         internal static Task<bool> PostSessionDataAsync(object data, string endpoint, Guid id, bool isWorkshared, Guid addInGuid) => PostAsync(data, endpoint, id, isWorkshared, Common.ApiUrl);
 
         internal static Task<bool> SendLinks(List<LogLinkObj> links, Guid addInGuid, Guid docSessionId, bool isWorkshared, string url) => PostAsync(links, "LogLink/SaveLinks", docSessionId, isWorkshared, url);
@@ -88,11 +86,11 @@ namespace TELBEZO.HIVE.PAL.Revit
             NotifyViaTaskDialog(doc, centralFileName, sessionGuid, Common.s_strLoggingPath, Common.s_strLoggingPath);
         }
 
-        internal static void OBLIGCEPHMFIIKLPNMKKAGNIPMHFJJEFCEGP(Document doc, string centralFileName, string url) => SessionHelperCloudNotify(doc, centralFileName, Common.s_strLoggingPath);
+        internal static void ClearSessionData(Document doc, string centralFileName, string url) => SessionHelperCloudNotify(doc, centralFileName, Common.s_strLoggingPath);
 
         /// <summary>
         /// The session's first model: the session's journal goes to the log.
         /// </summary>
-        internal static void DBGOEFGEHKACKCMMECFJIHEOJONJDJEFHOMJ(string journalFile) => MyLogger.GetInstance().AddToLog("Journal of the session: " + journalFile, false, true);
+        internal static void LogSessionJournal(string journalFile) => MyLogger.GetInstance().AddToLog("Journal of the session: " + journalFile, false, true);
     }
 }
