@@ -13,14 +13,13 @@ using TELBEZO.PAL.Shared;
 namespace TELBEZO.HIVE.PAL.Revit
 {
     /// <summary>
-    /// App's pieces come from two copies of the class: one names its members plainly (App.cs, App.7.cs and parts of
-    /// App.2-4), the other under obfuscated names (App.5.cs, App.6.cs and the rest of App.2-4). The obfuscated names
-    /// that the pieces use and no piece declares are declared here: its own state, and where the plain copy holds
-    /// the member that the call needs (the same parameters and the same work), a hand-on to it.
+    /// App's pieces come from two copies of the class: one is App.cs, App.7.cs and parts of App.2-4, the other
+    /// App.5.cs, App.6.cs and the rest of App.2-4. What the second copy's pieces use and no piece declares is declared here: their own state, the running
+    /// add-in under each of its names, and the few members with a body of their own that they call.
     /// </summary>
     public partial class App
     {
-        // The other copy's own state.
+        // The second copy's own state.
         private bool isDocWorkshared;
         private PropertyChangedEventHandler propertyChanged;
         private RevitCommandId postedCommandId;
