@@ -14,8 +14,8 @@ namespace TELBEZO.HIVE.PAL.Revit
 {
     /// <summary>
     /// The members that App's pieces call and none of them holds: most hand on to the piece that does the work under
-    /// another name (the event dispatcher of App.6.cs, the counters and lists of App.2-4); the web calls post to and
-    /// read from the PAL service of the settings.
+    /// another name (the event dispatcher of App.EventDispatcher.cs, the counters and lists of App.DocumentEvents.cs,
+    /// App.Logs.cs and App.ModelProperties.cs); the web calls post to and read from the PAL service of the settings.
     /// </summary>
     public partial class App
     {

@@ -13,8 +13,9 @@ using TELBEZO.PAL.Shared;
 namespace TELBEZO.HIVE.PAL.Revit
 {
     /// <summary>
-    /// App's pieces come from two copies of the class: one is App.cs, App.7.cs and parts of App.2-4, the other
-    /// App.5.cs, App.6.cs and the rest of App.2-4. What the second copy's pieces use and no piece declares is declared here: their own state, the running
+    /// App's pieces come from two copies of the class: one is App.cs, App.Posts.cs and parts of App.DocumentEvents.cs,
+    /// App.Logs.cs and App.ModelProperties.cs, the other App.Setup.cs, App.EventDispatcher.cs and the rest of those
+    /// three. What the second copy's pieces use and no piece declares is declared here: their own state, the running
     /// add-in under each of its names, and the few members with a body of their own that they call.
     /// </summary>
     public partial class App
