@@ -18,7 +18,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // The list is cleared before the try, so if the lookup fails or finds nothing, the
             // previous session's add-ins are gone.
-            App.FrameworkCommandData.AddIns.Clear(); //clear existing addins and add them in the new session
+            App.Instance.AddIns.Clear(); //clear existing addins and add them in the new session
 
             try
             {
@@ -36,7 +36,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 var status = await PostingUtils.LogAddinInformationAsync(addins, Common.EndPoint, docGuid, isWorkshared, Common.PostingOptions).ConfigureAwait(false);
 
                 // add also to Framework DATA...
-                App.FrameworkCommandData.AddIns = addins;
+                App.Instance.AddIns = addins;
             }
             catch (Exception ex)
             {

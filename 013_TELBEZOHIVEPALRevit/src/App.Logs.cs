@@ -428,7 +428,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 eventLog.DocSessionId = docSessionId;
                 eventLog.EventId = eventId;
-                eventLog.EventType = ToEventType(eventTypeInt);
+                eventLog.EventType = eventTypeInt;
                 eventLog.EventName = activityEvent.ToString();
                 eventLog.LogDate = Common.GetPalDateTimeOffset(logDate);
                 eventLog.EventDuration = eventDuration;

@@ -749,7 +749,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 summary.LogDate = locDTActionOffset;
                 // Side effect: the view count is also written, as a string, into shared
                 // application state.
-                App.CalibrationState.TotalViewCt = iViewCt.ToString();
+                App.Instance.TotalViewCt = iViewCt.ToString();
 
                 var warnings = doc.GetWarnings();
                 summary.WarningCt = warnings.Count;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.UI;
-using Autodesk.Revit.UI.Events;
-using TELBEZO.Analytics.Client;
 using TELBEZO.PAL.Shared;
 
 namespace TELBEZO.HIVE.PAL.Revit
@@ -16,7 +12,7 @@ namespace TELBEZO.HIVE.PAL.Revit
     /// App's pieces come from two copies of the class: one is App.cs, App.Posts.cs and parts of App.DocumentEvents.cs,
     /// App.Logs.cs and App.ModelProperties.cs, the other App.Setup.cs, App.EventDispatcher.cs and the rest of those
     /// three. What the second copy's pieces use and no piece declares is declared here: their own state, the running
-    /// add-in under each of its names, and the few members with a body of their own that they call.
+    /// add-in, and the few members with a body of their own that they call.
     /// </summary>
     public partial class App
     {
@@ -63,21 +59,14 @@ namespace TELBEZO.HIVE.PAL.Revit
         private List<MyVport> vports;
 
         /// <summary>
-        /// The running add-in, under each of the names its pieces use.
+        /// The running add-in.
         /// </summary>
         internal static App Instance => myapp;
-        internal static App CalibrationState => Instance;
-        internal static App FrameworkCommandData => Instance;
 
         /// <summary>
         /// The synchronisation that ended is no longer tracked.
         /// </summary>
         private void RemoveSyncEventCounter(Guid docId) => syncEventCounters.Remove(docId);
-
-        /// <summary>
-        /// The number of the activity, as the event's type.
-        /// </summary>
-        private static int ToEventType(int eventType) => eventType;
 
         /// <summary>
         /// Posts a print job of the print set's kind.
