@@ -140,13 +140,13 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// Update the document properties
         /// </summary>
-        /// <param name="doc1"></param>
-        /// <param name="pth1"></param>
-        /// <param name="uniqueDoc1"></param>
+        /// <param name="doc"></param>
+        /// <param name="path"></param>
+        /// <param name="uniqueDoc"></param>
         /// <param name="logOnly"></param>
         /// <param name="logWarnings"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void UpdateDocumentProperties(global::Autodesk.Revit.DB.Document doc1, string pth1, Guid uniqueDoc1, bool logOnly, bool logWarnings)
+        internal void UpdateDocumentProperties(global::Autodesk.Revit.DB.Document doc, string path, Guid uniqueDoc, bool logOnly, bool logWarnings)
         {
             try
             {
@@ -154,33 +154,33 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // ExternalLinks and LinkCt keep their earlier values.
                 if (!logOnly)
                 {
-                    UpdateExternalLinks(dataService, doc1, pth1, uniqueDoc1);
+                    UpdateExternalLinks(dataService, doc, path, uniqueDoc);
                 }
 
                 if (logWarnings)
                 {
-                    int warningCt1 = 0;
+                    int warningCount = 0;
 
                     // The count comes back through the out parameter, apart from the list, and is
                     // shown as text.
-                    Warnings = dataService.GetWarnings(doc1, uniqueDoc1, pth1, out warningCt1);
-                    WarningCt = warningCt1.ToString();
+                    Warnings = dataService.GetWarnings(doc, uniqueDoc, path, out warningCount);
+                    WarningCt = warningCount.ToString();
                 }
 
                 // The dictionary indexer throws KeyNotFoundException for an unknown document id.
                 // The catch below swallows it, so every later step in this block is skipped for
                 // that call.
-                DocSession = DocSessionRecords[uniqueDoc1];
+                DocSession = DocSessionRecords[uniqueDoc];
 
-                GetLastStc(uniqueDoc1);
+                GetLastStc(uniqueDoc);
 
-                List<MyItem> levels = dataService.GetLevelsAsMyItem(doc1);
+                List<MyItem> levels = dataService.GetLevelsAsMyItem(doc);
                 LevelAsMyItem = levels;
 
-                List<MyPair> roomsByLevel = dataService.GetRoomsCount(doc1);
+                List<MyPair> roomsByLevel = dataService.GetRoomsCount(doc);
                 RoomsByLevel = roomsByLevel;
 
-                List<MyPair> spacesByLevel = dataService.GetSpacesCount(doc1);
+                List<MyPair> spacesByLevel = dataService.GetSpacesCount(doc);
                 SpacesByLevel = spacesByLevel;
 
                 // Rooms are chosen only when there are strictly more room levels than space
@@ -195,11 +195,11 @@ namespace TELBEZO.HIVE.PAL.Revit
                     RoomOrSpace = 1;
                 }
 
-                List<MyPair> ftByCategory = dataService.GetFamilyCategoryCount(doc1);
+                List<MyPair> ftByCategory = dataService.GetFamilyCategoryCount(doc);
                 FamilyCountsByCat = ftByCategory;
 
-                int sheetCt1 = dataService.GetSheetCount(doc1);
-                TotalSheetCt = sheetCt1.ToString();
+                int sheetCount = dataService.GetSheetCount(doc);
+                TotalSheetCt = sheetCount.ToString();
             }
             catch
             {
@@ -214,17 +214,17 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// Get last stc and duration
         /// </summary>
-        /// <param name="doco11"></param>
+        /// <param name="docId"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetLastStc(Guid doco11)
+        private void GetLastStc(Guid docId)
         {
             // With no stored sync entry for the document, both the time and the duration get the
             // same fallback text, so the display is never left with the previous document's
             // values.
-            if (Instance.LastSTCs.ContainsKey(doco11))
+            if (Instance.LastSTCs.ContainsKey(docId))
             {
-                LastSTCDateTime = Instance.LastSTCs[doco11].Key;
-                LastSTCDuration = Instance.LastSTCs[doco11].Value;
+                LastSTCDateTime = Instance.LastSTCs[docId].Key;
+                LastSTCDuration = Instance.LastSTCs[docId].Value;
             }
             else
             {
@@ -236,43 +236,43 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// Get any viewports
         /// </summary>
-        /// <param name="rdsvc2"></param>
-        /// <param name="doc2"></param>
+        /// <param name="dataService"></param>
+        /// <param name="doc"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateViewports(IRevitDataService rdsvc2, global::Autodesk.Revit.DB.Document doc2)
+        private void UpdateViewports(IRevitDataService dataService, global::Autodesk.Revit.DB.Document doc)
         {
             // Vports is set to an empty list before the query, so if GetVports throws, the
             // property holds an empty list, not the previous document's viewports.
             List<MyVport> _vports = new List<MyVport>();
             Vports = _vports;
 
-            _vports = rdsvc2.GetVports(doc2);
+            _vports = dataService.GetVports(doc);
             Vports = _vports;
         }
 
         /// <summary>
         /// Update external links
         /// </summary>
-        /// <param name="rdsvc3"></param>
-        /// <param name="doc3"></param>
-        /// <param name="pth3"></param>
-        /// <param name="uniqueDoc3"></param>
+        /// <param name="dataService"></param>
+        /// <param name="doc"></param>
+        /// <param name="path"></param>
+        /// <param name="uniqueDoc"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateExternalLinks(IRevitDataService rdsvc3, global::Autodesk.Revit.DB.Document doc3, string pth3, Guid uniqueDoc3)
+        private void UpdateExternalLinks(IRevitDataService dataService, global::Autodesk.Revit.DB.Document doc, string path, Guid uniqueDoc)
         {
             // PathName is used as it stands. Contains would throw if it were null.
-            string fullPath3 = doc3.PathName;
+            string fullPath = doc.PathName;
 
             // possible cloud path
-            if (fullPath3.Contains(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1062)))
+            if (fullPath.Contains(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1062)))
             {
                 // Only paths containing the marker are translated by GetC4rPath. Other paths are
                 // passed to GetLinks unchanged.
-                fullPath3 = rdsvc3.GetC4rPath(doc3, fullPath3);
+                fullPath = dataService.GetC4rPath(doc, fullPath);
             }
 
             //retrieve the external links from the document
-            List<LogLinkObj> extLinks = rdsvc3.GetLinks(doc3, pth3, uniqueDoc3, fullPath3);
+            List<LogLinkObj> extLinks = dataService.GetLinks(doc, path, uniqueDoc, fullPath);
 
             // The links are copied into a new collection, not added to the existing one, so the
             // setter runs and LinkCt is updated from the new count.
@@ -596,7 +596,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         /// 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string GetRequestString(int req1)
+        private static string GetRequestString(int requestId)
         {
 
             // The initial value matches cases 0 and 1 and is overwritten on every path through the
@@ -604,7 +604,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             string path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
             // Request numbers pair up, with 0/1, 2/3, 4/5 and 6/7 each mapping to the same string.
             // Any other value, including a negative one, falls to the default string.
-            switch (req1)
+            switch (requestId)
             {
                 case 0:
                     path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
