@@ -149,15 +149,15 @@ namespace TELBEZO.HIVE.PAL.Revit
                 }
                 else if(HaveWarningsChanged(warnings, docId))
                 {
-                    CompareWarnings(docId, warnings, isInitial, out var divergent2);
-                    if (divergent2.Count > 0)
+                    CompareWarnings(docId, warnings, isInitial, out var divergentWarnings);
+                    if (divergentWarnings.Count > 0)
                     {
-                        await PostingUtils.PostAsync(divergent2, EncryptedStrings.Get(8284), docId, isWorkshared, Common.ApiUrl);
+                        await PostingUtils.PostAsync(divergentWarnings, EncryptedStrings.Get(8284), docId, isWorkshared, Common.ApiUrl);
 
                         List<LogWarningSummaryObj> warningSummaries = new List<LogWarningSummaryObj>();
                         // Summaries are built from the divergent subset only, so they cover just
                         // what changed.
-                        warningSummaries = GetWarningSummaries(divergent2);
+                        warningSummaries = GetWarningSummaries(divergentWarnings);
                         if (warningSummaries.Count > 0)
                         {
                             await PostingUtils.PostAsync(warningSummaries, EncryptedStrings.Get(8314), docId, isWorkshared, Common.ApiUrl);

@@ -500,9 +500,9 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // A missing parameter, sheet or view makes the loop throw, and the catch then
                     // returns only the viewports gathered before that point.
                     Parameter detail = vp.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.VIEWPORT_DETAIL_NUMBER);
-                    Parameter dtl2 = vp.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.VIEWPORT_ATTACHED_DETAIL_GROUP);
+                    Parameter detailTitleParameter = vp.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.VIEWPORT_ATTACHED_DETAIL_GROUP);
                     detailNumber = detail.AsString();
-                    detailTitle = dtl2.AsString();
+                    detailTitle = detailTitleParameter.AsString();
 
                     vport.ViewId = vp.ViewId.ConvertedValue();
                     vport.DetailNumber = detailNumber;
@@ -1767,9 +1767,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             try
             {
                 FilteredElementCollector anElmList = new FilteredElementCollector(doc);
-                var list2 = anElmList.OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Where(x => x.FamilyName.Equals(familyName)).ToList();
+                var symbols = anElmList.OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Where(x => x.FamilyName.Equals(familyName)).ToList();
 
-                foreach (FamilySymbol s in list2)
+                foreach (FamilySymbol s in symbols)
                 {
                     retVal.Add(new MyItem
                     {

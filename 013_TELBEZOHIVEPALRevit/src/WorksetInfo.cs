@@ -91,7 +91,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 try
                 {
-                    double size1 = 0.0;
+                    double speed = 0.0;
                     string name = string.Empty;
                     string line = string.Empty;
                     string all = string.Empty;
@@ -104,10 +104,10 @@ namespace TELBEZO.HIVE.PAL.Revit
                             name = managementObject.Properties["Description"].Value.ToString();
                             // Speed is scaled by 0.001, so 1000000000 becomes "1000000.000" with
                             // three decimals.
-                            size1 = 0.001 * Convert.ToUInt64(managementObject.Properties["Speed"].Value);
+                            speed = 0.001 * Convert.ToUInt64(managementObject.Properties["Speed"].Value);
                             // Each entry starts with a newline, so the first entry carries a
                             // leading one that is dropped below.
-                            line = string.Format("\n{0}:{1} ", (object)name, (object)size1.ToString("F3"));
+                            line = string.Format("\n{0}:{1} ", name, speed.ToString("F3"));
                             all = all + line;
                         }
                     }
@@ -456,9 +456,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                         // MaxCapacity is scaled like the video memory: divided by 1024^3 and
                         // rounded to 2 decimals. A missing value converts to 0, giving "0 GB".
-                        double size1 = Math.Round((double)Convert.ToDouble(record.Properties.Cast<PropertyData>().Where(p => p.Name == "MaxCapacity").Select(p => p.Value).FirstOrDefault()) / (1024 * 1024 * 1024), 2);
-                        string size2 = size1.ToString() + " GB";
-                        line = string.Format("({0},{1},{2})", record["DeviceID"].ToString().Trim(), size2, record["Status"]);
+                        double capacity = Math.Round(Convert.ToDouble(record.Properties.Cast<PropertyData>().Where(p => p.Name == "MaxCapacity").Select(p => p.Value).FirstOrDefault()) / (1024 * 1024 * 1024), 2);
+                        string capacityText = capacity.ToString() + " GB";
+                        line = string.Format("({0},{1},{2})", record["DeviceID"].ToString().Trim(), capacityText, record["Status"]);
                         myStringList.Add(line);
 
 
