@@ -89,9 +89,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string RefreshType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA; }
+            get { return refreshType; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JPNKAKHHFGGAIMCMHKMABBOCAODJDNPGHNMA = value; FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(value)); }
+            set { refreshType = value; propertyChanged?.Invoke(this, new PropertyChangedEventArgs(value)); }
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 // The add and remove accessors use a compare-and-swap loop so concurrent subscribe
                 // and unsubscribe calls do not overwrite each other's change to the handler chain.
-                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler current = propertyChanged;
                 PropertyChangedEventHandler previous;
                 do
                 {
@@ -113,19 +113,19 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // If another thread replaced the field between the read and this swap, the
                     // returned value differs from previous and the loop retries with the newer
                     // chain.
-                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, combined, previous);
+                    current = Interlocked.CompareExchange(ref propertyChanged, combined, previous);
                 } while (current != previous);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                PropertyChangedEventHandler current = FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA;
+                PropertyChangedEventHandler current = propertyChanged;
                 PropertyChangedEventHandler previous;
                 do
                 {
                     previous = current;
                     PropertyChangedEventHandler reduced = (PropertyChangedEventHandler)Delegate.Remove(previous, value);
-                    current = Interlocked.CompareExchange(ref FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA, reduced, previous);
+                    current = Interlocked.CompareExchange(ref propertyChanged, reduced, previous);
                 } while (current != previous);
             }
         }
@@ -135,18 +135,18 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
-            FCLDKFBIIDGBCKOMMEKIMMFKJFALBIAKCMIA?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
         /// <summary>
         /// Update the document properties
         /// </summary>
-        /// <param name="doc1"></param>
-        /// <param name="pth1"></param>
-        /// <param name="uniqueDoc1"></param>
+        /// <param name="doc"></param>
+        /// <param name="path"></param>
+        /// <param name="uniqueDoc"></param>
         /// <param name="logOnly"></param>
         /// <param name="logWarnings"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal void UpdateDocumentProperties(global::Autodesk.Revit.DB.Document doc1, string pth1, Guid uniqueDoc1, bool logOnly, bool logWarnings)
+        internal void UpdateDocumentProperties(global::Autodesk.Revit.DB.Document doc, string path, Guid uniqueDoc, bool logOnly, bool logWarnings)
         {
             try
             {
@@ -154,33 +154,33 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // ExternalLinks and LinkCt keep their earlier values.
                 if (!logOnly)
                 {
-                    UpdateExternalLinks(DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML, doc1, pth1, uniqueDoc1);
+                    UpdateExternalLinks(dataService, doc, path, uniqueDoc);
                 }
 
                 if (logWarnings)
                 {
-                    int warningCt1 = 0;
+                    int warningCount = 0;
 
                     // The count comes back through the out parameter, apart from the list, and is
                     // shown as text.
-                    Warnings = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWarnings(doc1, uniqueDoc1, pth1, out warningCt1);
-                    WarningCt = warningCt1.ToString();
+                    Warnings = dataService.GetWarnings(doc, uniqueDoc, path, out warningCount);
+                    WarningCt = warningCount.ToString();
                 }
 
                 // The dictionary indexer throws KeyNotFoundException for an unknown document id.
                 // The catch below swallows it, so every later step in this block is skipped for
                 // that call.
-                DocSession = DocSessionRecords[uniqueDoc1];
+                DocSession = DocSessionRecords[uniqueDoc];
 
-                GetLastStc(uniqueDoc1);
+                GetLastStc(uniqueDoc);
 
-                List<MyItem> levels = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetLevelsAsMyItem(doc1);
+                List<MyItem> levels = dataService.GetLevelsAsMyItem(doc);
                 LevelAsMyItem = levels;
 
-                List<MyPair> roomsByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetRoomsCount(doc1);
+                List<MyPair> roomsByLevel = dataService.GetRoomsCount(doc);
                 RoomsByLevel = roomsByLevel;
 
-                List<MyPair> spacesByLevel = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSpacesCount(doc1);
+                List<MyPair> spacesByLevel = dataService.GetSpacesCount(doc);
                 SpacesByLevel = spacesByLevel;
 
                 // Rooms are chosen only when there are strictly more room levels than space
@@ -195,11 +195,11 @@ namespace TELBEZO.HIVE.PAL.Revit
                     RoomOrSpace = 1;
                 }
 
-                List<MyPair> ftByCategory = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetFamilyCategoryCount(doc1);
+                List<MyPair> ftByCategory = dataService.GetFamilyCategoryCount(doc);
                 FamilyCountsByCat = ftByCategory;
 
-                int sheetCt1 = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSheetCount(doc1);
-                TotalSheetCt = sheetCt1.ToString();
+                int sheetCount = dataService.GetSheetCount(doc);
+                TotalSheetCt = sheetCount.ToString();
             }
             catch
             {
@@ -214,17 +214,17 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// Get last stc and duration
         /// </summary>
-        /// <param name="doco11"></param>
+        /// <param name="docId"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void GetLastStc(Guid doco11)
+        private void GetLastStc(Guid docId)
         {
             // With no stored sync entry for the document, both the time and the duration get the
             // same fallback text, so the display is never left with the previous document's
             // values.
-            if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs.ContainsKey(doco11))
+            if (Instance.LastSTCs.ContainsKey(docId))
             {
-                LastSTCDateTime = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Key;
-                LastSTCDuration = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.LastSTCs[doco11].Value;
+                LastSTCDateTime = Instance.LastSTCs[docId].Key;
+                LastSTCDuration = Instance.LastSTCs[docId].Value;
             }
             else
             {
@@ -236,43 +236,43 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// <summary>
         /// Get any viewports
         /// </summary>
-        /// <param name="rdsvc2"></param>
-        /// <param name="doc2"></param>
+        /// <param name="dataService"></param>
+        /// <param name="doc"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateViewports(IRevitDataService rdsvc2, global::Autodesk.Revit.DB.Document doc2)
+        private void UpdateViewports(IRevitDataService dataService, global::Autodesk.Revit.DB.Document doc)
         {
             // Vports is set to an empty list before the query, so if GetVports throws, the
             // property holds an empty list, not the previous document's viewports.
             List<MyVport> _vports = new List<MyVport>();
             Vports = _vports;
 
-            _vports = rdsvc2.GetVports(doc2);
+            _vports = dataService.GetVports(doc);
             Vports = _vports;
         }
 
         /// <summary>
         /// Update external links
         /// </summary>
-        /// <param name="rdsvc3"></param>
-        /// <param name="doc3"></param>
-        /// <param name="pth3"></param>
-        /// <param name="uniqueDoc3"></param>
+        /// <param name="dataService"></param>
+        /// <param name="doc"></param>
+        /// <param name="path"></param>
+        /// <param name="uniqueDoc"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void UpdateExternalLinks(IRevitDataService rdsvc3, global::Autodesk.Revit.DB.Document doc3, string pth3, Guid uniqueDoc3)
+        private void UpdateExternalLinks(IRevitDataService dataService, global::Autodesk.Revit.DB.Document doc, string path, Guid uniqueDoc)
         {
             // PathName is used as it stands. Contains would throw if it were null.
-            string fullPath3 = doc3.PathName;
+            string fullPath = doc.PathName;
 
             // possible cloud path
-            if (fullPath3.Contains(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1062)))
+            if (fullPath.Contains(fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1062)))
             {
                 // Only paths containing the marker are translated by GetC4rPath. Other paths are
                 // passed to GetLinks unchanged.
-                fullPath3 = rdsvc3.GetC4rPath(doc3, fullPath3);
+                fullPath = dataService.GetC4rPath(doc, fullPath);
             }
 
             //retrieve the external links from the document
-            List<LogLinkObj> extLinks = rdsvc3.GetLinks(doc3, pth3, uniqueDoc3, fullPath3);
+            List<LogLinkObj> extLinks = dataService.GetLinks(doc, path, uniqueDoc, fullPath);
 
             // The links are copied into a new collection, not added to the existing one, so the
             // setter runs and LinkCt is updated from the new count.
@@ -293,9 +293,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyItem> RoomsAsMyItem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK; }
+            get { return roomsAsMyItem; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DEAPFOJJLIFBEELPNCLBMDEOAPAKBKAPKCGK = value; }
+            set { roomsAsMyItem = value; }
         }
 
         /// <summary>
@@ -305,9 +305,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyItem> LevelAsMyItem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD; }
+            get { return levelAsMyItem; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { MKOJNIMPDHMDGMLLPFNHIEGDPJOHDPOHOOMD = value; }
+            set { levelAsMyItem = value; }
         }
 
         /// <summary>
@@ -316,9 +316,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> RoomsOrSpacesByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC; }
+            get { return roomsOrSpacesByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DPNPMGJIGHPFNGGDKPAIDGCONMCKDKLJNEOC = value; }
+            set { roomsOrSpacesByLevel = value; }
         }
 
         /// <summary>
@@ -327,9 +327,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> RoomsByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF; }
+            get { return roomsByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NOIHIFBFMHCIBIEAHCEPLCHPNDBHOOENFJFF = value; }
+            set { roomsByLevel = value; }
         }
 
         /// <summary>
@@ -338,9 +338,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> SpacesByLevel
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN; }
+            get { return spacesByLevel; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PLFOKJLNIBJKGCKJLHPMDHOLMLANFCDMHMGN = value; }
+            set { spacesByLevel = value; }
         }
 
         /// <summary>
@@ -349,9 +349,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public int RoomOrSpace
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH; }
+            get { return roomOrSpace; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { KKDNGMKKOIGDNOKJBMMDCHLECKBFDFOGCFIH = value; }
+            set { roomOrSpace = value; }
         }
 
         /// <summary>
@@ -360,9 +360,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyPair> FamilyCountsByCat
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN; }
+            get { return familyCountsByCat; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PBLMHCKMNPMPOEFLMNAEKNBNEJIJGAGAOCFN = value; }
+            set { familyCountsByCat = value; }
         }
 
         /// <summary>
@@ -371,9 +371,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string TotalViewCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC; }
+            get { return totalViewCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NHGNPPDAJDELGLKJNBNLJABPEOIOKKDMKKDC = value; }
+            set { totalViewCt = value; }
         }
 
         /// <summary>
@@ -382,9 +382,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string TotalSheetCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG; }
+            get { return totalSheetCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JLHBIKDCMJMKBPHDBKBCDEOGLILIMPMEIMOG = value; }
+            set { totalSheetCt = value; }
         }
 
         /// <summary>
@@ -393,9 +393,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string WarningCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA; }
+            get { return warningCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { MOFLMAPFBFCLMKAPAKAGFDGMNIOFJJMCIBGA = value; }
+            set { warningCt = value; }
         }
 
         /// <summary>
@@ -404,9 +404,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string WarningTypeCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD; }
+            get { return warningTypeCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { FMOEHCCKPDKIIJHJEGCJNEFAKPKFCDFAABJD = value; }
+            set { warningTypeCt = value; }
         }
 
         /// <summary>
@@ -415,9 +415,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public LogDocSessionExpandedObj DocSession
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN; }
+            get { return docSession; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { ANFMGMNLOOKKFHEHCDGMHAKBFCAOHEMONPIN = value; }
+            set { docSession = value; }
         }
 
         /// <summary>
@@ -427,9 +427,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<Guid, LogDocSessionExpandedObj> DocSessionRecords
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID; }
+            get { return docSessionRecords; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { BKDEKOMCLODKDCKDCJLAIDFKPEHDCIJHPHID = value; }
+            set { docSessionRecords = value; }
         }
 
         /// <summary>
@@ -439,9 +439,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<string, Guid> DocIds
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND; }
+            get { return docIds; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { OFLHMKADJMJHLELNGIADMNELEOLJNKLKOIND = value; }
+            set { docIds = value; }
         }
 
         /// <summary>
@@ -451,9 +451,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogViewTypeObj> ViewTypes
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH; }
+            get { return viewTypes; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { JOKNFIFBLPANCNJJOLCGIJLKECHPNMBIFFNH = value; }
+            set { viewTypes = value; }
         }
 
         /// <summary>
@@ -463,9 +463,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public Dictionary<Guid, MyPair> LastSTCs
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB; }
+            get { return lastSTCs; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { PJDPIAICBKLACFOFOFIFBBFDHLDBHAPEPKBB = value; }
+            set { lastSTCs = value; }
         }
 
         /// <summary>
@@ -475,9 +475,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogWarningObj> Warnings
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK; }
+            get { return warnings; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NAJILAMKEFJAKFLLNHBBINDJMIINKHPNHGBK = value; }
+            set { warnings = value; }
         }
 
         /// <summary>
@@ -487,9 +487,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<WarningHashObj> DocWarningItemHashes
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE; }
+            get { return docWarningItemHashes; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { FHMPJLLDBCGPCHDNALKKMHOBGBCGKLNHLMHE = value; }
+            set { docWarningItemHashes = value; }
         }
 
         /// <summary>
@@ -499,9 +499,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<LogAddInObj> AddIns
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH; }
+            get { return addIns; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { KLMLJNBNPAMIJDPJJLFAHBNICJMAHCLJAKDH = value; }
+            set { addIns = value; }
         }
 
         /// <summary>
@@ -511,9 +511,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LinkCt
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA; }
+            get { return linkCt; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { AMNPHIMEKDBKCLNDMELBPCCOEHJCFNFJOCMA = value; }
+            set { linkCt = value; }
         }
 
         /// <summary>
@@ -522,9 +522,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public ObservableCollection<LogLinkObj> ExternalLinks
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF; }
+            get { return externalLinks; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { OMNEJGGGGIGLLOIDDPMIFFFANADMBLFNAIKF = value; LinkCt = value.Count.ToString(); }
+            set { externalLinks = value; LinkCt = value.Count.ToString(); }
         }
 
         /// <summary>
@@ -533,9 +533,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public List<MyVport> Vports
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC; }
+            get { return vports; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { HDDBGEELFLAEEHBONCLIKKJAJDOIGKINJLFC = value; }
+            set { vports = value; }
         }
 
         /// <summary>
@@ -544,9 +544,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LastSTCDateTime
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL; }
+            get { return lastSTCDateTime; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { DFBHDMAAFIIDBCBGCHPMLEOLNOMMJGDKCMPL = value; }
+            set { lastSTCDateTime = value; }
         }
 
         /// <summary>
@@ -555,9 +555,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         public string LastSTCDuration
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN; }
+            get { return lastSTCDuration; }
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { NEMKOHHEPDGOJDOKHJGPIMNPGPHJHDHIEKKN = value; }
+            set { lastSTCDuration = value; }
         }
 
         /// <summary>
@@ -596,7 +596,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         /// 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string GetRequestString(int req1)
+        private static string GetRequestString(int requestId)
         {
 
             // The initial value matches cases 0 and 1 and is overwritten on every path through the
@@ -604,7 +604,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             string path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);
             // Request numbers pair up, with 0/1, 2/3, 4/5 and 6/7 each mapping to the same string.
             // Any other value, including a negative one, falls to the default string.
-            switch (req1)
+            switch (requestId)
             {
                 case 0:
                     path = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1080);

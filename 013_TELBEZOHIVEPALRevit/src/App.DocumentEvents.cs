@@ -31,26 +31,26 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // Every handler added here has a matching removal in UnsubscribeEvents. Add new
             // handlers to both, or they stay attached after shutdown.
-            application.ApplicationClosing += AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+            application.ApplicationClosing += Application_ApplicationClosing;
             
-            application.ControlledApplication.ApplicationInitialized += DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+            application.ControlledApplication.ApplicationInitialized += TELBEZOAppd_ApplicationInitialized;
             
             // Change doc event
-            application.ControlledApplication.DocumentChanged += ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+            application.ControlledApplication.DocumentChanged += m_Application_DocumentChanged;
 
             // Doc events
-            application.ControlledApplication.DocumentOpening += OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
-            application.ControlledApplication.DocumentOpened += KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
-            application.ControlledApplication.DocumentClosing += IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentOpening += m_Application_DocumentOpening;
+            application.ControlledApplication.DocumentOpened += m_Application_DocumentOpened;
+            application.ControlledApplication.DocumentClosing += m_Application_DocumentClosing;
             application.ControlledApplication.DocumentSavingAs += OnDocumentSavingAs;
             application.ControlledApplication.DocumentSavedAs += OnDocumentSavedAs;
             application.ControlledApplication.DocumentSaving += OnDocumentSaving;
             application.ControlledApplication.DocumentSaved += OnDocumentSaved;
-            application.ControlledApplication.DocumentSynchronizingWithCentral += KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
-            application.ControlledApplication.DocumentSynchronizedWithCentral += DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+            application.ControlledApplication.DocumentSynchronizingWithCentral += m_Application_DocumentSynchronizingWithCentral;
+            application.ControlledApplication.DocumentSynchronizedWithCentral += m_Application_DocumentSynchronizedWithCentral;
 
             // Doc Printing Events
-            application.ControlledApplication.DocumentPrinting += FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinting += m_Application_DocumentPrinting;
             application.ControlledApplication.DocumentPrinted += OnDocumentPrinted;
 
             // View related events, such as active view change
@@ -66,22 +66,22 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // Removal order does not matter, but the set of handlers must match SubscribeEvents
             // exactly.
-            application.ApplicationClosing -= AOPODLOGFFHDHIALJCELHPINGDBMDBPKLJBF;
+            application.ApplicationClosing -= Application_ApplicationClosing;
 
-            application.ControlledApplication.ApplicationInitialized -= DICJNKOGCALKPOOMPKPGCHLEJGIBCLHKINPH;
+            application.ControlledApplication.ApplicationInitialized -= TELBEZOAppd_ApplicationInitialized;
 
             // Change doc event
-            application.ControlledApplication.DocumentChanged -= ALJAJNEINBKNMAGCEABFJDMGFJPGFNOFFBOH;
+            application.ControlledApplication.DocumentChanged -= m_Application_DocumentChanged;
 
             // Doc events
-            application.ControlledApplication.DocumentOpening -= OPDDDHHBLCNLPLKHOFNLNBKFMPLELALKLNLL;
-            application.ControlledApplication.DocumentOpened -= KOHKMBFCONBCIBDHONCOCPJJJKIJELJMGIKJ;
-            application.ControlledApplication.DocumentClosing -= IEICNOCEPFCNGOLBLEGPGJKNHJPICGJGEOHD;
+            application.ControlledApplication.DocumentOpening -= m_Application_DocumentOpening;
+            application.ControlledApplication.DocumentOpened -= m_Application_DocumentOpened;
+            application.ControlledApplication.DocumentClosing -= m_Application_DocumentClosing;
             application.ControlledApplication.DocumentSavingAs -= OnDocumentSavingAs;
             application.ControlledApplication.DocumentSavedAs -= OnDocumentSavedAs;
             application.ControlledApplication.DocumentSaving -= OnDocumentSaving;
-            application.ControlledApplication.DocumentSynchronizingWithCentral -= KBACMBFJHMOOGEADBCLEKCAOOFFFLFIHEFEN;
-            application.ControlledApplication.DocumentSynchronizedWithCentral -= DEHKLMJILEMPAAGEPIKKAIIHFIPLFMHDOOEC;
+            application.ControlledApplication.DocumentSynchronizingWithCentral -= m_Application_DocumentSynchronizingWithCentral;
+            application.ControlledApplication.DocumentSynchronizedWithCentral -= m_Application_DocumentSynchronizedWithCentral;
             application.ControlledApplication.DocumentSaved -= OnDocumentSaved;
 
             // View related events, such as active view change
@@ -89,7 +89,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             application.ViewActivating -= OnViewActivating;
 
             // Doc Printing Events
-            application.ControlledApplication.DocumentPrinting -= FNDLKMCFGNIELOJHAGMPGLAANMAMFDPIHEMM;
+            application.ControlledApplication.DocumentPrinting -= m_Application_DocumentPrinting;
             application.ControlledApplication.DocumentPrinted -= OnDocumentPrinted;
 
         }
@@ -102,7 +102,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         #region Doc Save As
         private void OnDocumentSavedAs(object sender, DocumentSavedAsEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(0, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 0, 0L);
         }
         #endregion Doc Save As
         
@@ -115,7 +115,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         #region Doc Saving As
         private void OnDocumentSavingAs(object sender, DocumentSavingAsEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(1, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 1, 0L);
         }
         #endregion Doc Saving As
 
@@ -129,14 +129,14 @@ namespace TELBEZO.HIVE.PAL.Revit
         // Handling event while saving the document
         private void OnDocumentSaving(object sender, DocumentSavingEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(2, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 2, 0L);
         }
         #endregion Doc Save        
         #region Doc Saved
 
         private void OnDocumentSaved(object sender, DocumentSavedEventArgs args)
         {
-            KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(3, args.Document, "", 0L);
+            DispatchDocumentEvent(args.Document, "", 3, 0L);
         }        
         #endregion Doc Saved
 
@@ -161,7 +161,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             bool isCentral;
             // The central flag decides whether anything is recorded, and the returned name is the
             // key for the document session guid.
-            file = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.Document, out isCentral);
+            file = dataService.GetCentralFileName(args.Document, out isCentral);
             if (isCentral)
             {
                 
@@ -179,33 +179,33 @@ namespace TELBEZO.HIVE.PAL.Revit
                             var viewSheetElem = elem as ViewSheet;
                             if (String.IsNullOrWhiteSpace(viewSheetElem.SheetNumber))
                             {
-                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.Name);
+                                failedPrintViewNames.Add(viewSheetElem.Name);
                             }
                             else
                             {
-                                PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewSheetElem.SheetNumber);
+                                failedPrintViewNames.Add(viewSheetElem.SheetNumber);
                             }
                         }
                         catch
                         {
                             var viewElem = elem as View;
-                            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Add(viewElem.Name);
+                            failedPrintViewNames.Add(viewElem.Name);
                         }
                     }
 
                     // This keeps every record from the first list that is not among the failed
                     // names. When nothing failed, both branches add every record.
-                    foreach (string record in NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN)
+                    foreach (string record in lastPrintedSheetNumberList)
                     {
-                        if (PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Count == 0)
+                        if (failedPrintViewNames.Count == 0)
                         {
-                            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                            printedViewNames.Add(record);
                         }
                         else
                         {
-                            if (!PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Contains(record))
+                            if (!failedPrintViewNames.Contains(record))
                             {
-                                HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Add(record);
+                                printedViewNames.Add(record);
                             }
                         }
                     }
@@ -214,9 +214,9 @@ namespace TELBEZO.HIVE.PAL.Revit
                     // call.
                     Guid docSessionGuid = GetDocSessionGuid(file);
 
-                    string stringOfViews = String.Join("|", HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC);
+                    string stringOfViews = String.Join("|", printedViewNames);
 
-                    string stringOfSheets = String.Join("|", PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI);
+                    string stringOfSheets = String.Join("|", failedPrintViewNames);
 
                     // Fewer than two joined entries leave no separator. In that case the value is
                     // replaced by a fixed placeholder, so a list of one name is sent the same way
@@ -253,9 +253,9 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     // The outer catch drops the whole record if any step above throws, so one bad
                     // element loses the entire print entry.
-                    IENMOCIBAGABGNFBLIJHBCKCCAKKBGFFNJPI(document, file, docSessionGuid, PECFGKIGFONEIICPPJPCFJNCFMOBHMGDHPPE,
+                    LogPrintJob(document, file, docSessionGuid, sheetPrintCount,
                                                          stringOfViews, stringOfSheets, NumLinesTxt, NumLinesCsv,
-                                                         HGNPLKIKBOAMNFCHCKLKOMBLIIFFAMHLHPFH, DateTime.Now, GDHABGPCKFHCBFAKFEGJBGGJDGHNBELBLNCI);
+                                                         printingSheetListStart, DateTime.Now, isDocWorkshared);
                 }
                 catch { }
             }
@@ -267,7 +267,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         private void OnViewActivated(object sender, ViewActivatedEventArgs args)
         {
             // Nothing is recorded while either flag is set, and family documents return early.
-            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            if (!isDocCurrentlyOpening && !isDocCurrentlyClosing)
             {
                 if (args.CurrentActiveView.Document.IsFamilyDocument)
                 {
@@ -275,12 +275,12 @@ namespace TELBEZO.HIVE.PAL.Revit
                 }
 
                 bool isCentral;
-                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                dataService.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
                 if (isCentral)
                 {
                     // The document path is stored before the record call so it is available to
                     // later code even if that call fails.
-                    LFBPJOOPNEMDDKJANJNLBNKMMFGGOGMENCLN = args.CurrentActiveView.Document.PathName;
+                    viewActivatedDocPath = args.CurrentActiveView.Document.PathName;
                     string aViewName = args.CurrentActiveView.Name;                     // Get View name
                     int anId = args.CurrentActiveView.Id.ConvertedValue();              // and id
                     // Names of 255 characters or more keep their rightmost 255. A 300-character
@@ -292,10 +292,10 @@ namespace TELBEZO.HIVE.PAL.Revit
                         aViewName = aViewName.Substring(viewNameLen - 255, 255);      // Get rightmost chars
                     }
 
-                    // The first argument distinguishes the event. Each handler passes its own
+                    // The third argument distinguishes the event. Each handler passes its own
                     // constant (0, 1, 2, 3, 6 or 7), so a new handler needs a value not already
                     // used.
-                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(7, args.Document, aViewName, anId);
+                    DispatchDocumentEvent(args.Document, aViewName, 7, anId);
                 }
             }
         }
@@ -304,7 +304,7 @@ namespace TELBEZO.HIVE.PAL.Revit
 
         private void OnViewActivating(object sender, ViewActivatingEventArgs args)
         {
-            if (!PNHCKGFADMIPKIBPHOCHHFMJFIDNCEFAPPDO && !ENPGAABAFMNCEOBHAEJNGJPLPNLGMNAFAMPG)
+            if (!isDocCurrentlyOpening && !isDocCurrentlyClosing)
             {
                 if (args.CurrentActiveView == null || args.CurrentActiveView.Document.IsFamilyDocument)
                 {
@@ -312,15 +312,15 @@ namespace TELBEZO.HIVE.PAL.Revit
                 }
 
                 bool isCentral;
-                DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
+                dataService.GetCentralFileName(args.CurrentActiveView.Document, out isCentral);
                 if (isCentral)
                 {
-                    MCJAEBOHKJAAGLNKDNPMLGPAHCGMJIODLGHI = args.CurrentActiveView.Document.PathName;
+                    viewActivatingDocPath = args.CurrentActiveView.Document.PathName;
                     // This reads the active UI document's current view rather than the event
                     // arguments. While activating, that is the view being left, so the id and name
                     // can differ from those in the activated handler.
-                    int anId = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Id.ConvertedValue();              // Get unique id
-                    string aViewName = Common.DHHFPKFFKCOFIBKDMNLIBBDFDEEBCEPFLGMP.ActiveUIDocument.ActiveView.Name;                     // Get View name
+                    int anId = Common.TheUIApplication.ActiveUIDocument.ActiveView.Id.ConvertedValue();              // Get unique id
+                    string aViewName = Common.TheUIApplication.ActiveUIDocument.ActiveView.Name;                     // Get View name
                     int viewNameLen = aViewName.Length;                                         // Max size in backend is 255, exception occurs if more than 255
                     if (viewNameLen >= 255)
                     {
@@ -328,7 +328,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                     }
 
 
-                    KMCOBPDNPPCGOPJEACPGPHAAHBOOMKKHDAGG(6, args.Document, aViewName, anId);
+                    DispatchDocumentEvent(args.Document, aViewName, 6, anId);
                 }
             }
         }
@@ -342,9 +342,9 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         private void ClearPrintedElementLists()
         {
-            NNICLGJFIFHFKOHNFNMOFMNENEKOCOPAMPEN.Clear();
-            PLEJNAGJCCMOMPMNOHMCKCACFNDDKFFAGKCI.Clear();
-            HMFPEOELHMKPEEMAMMDCMJHDEJICFDCHJBOC.Clear();
+            lastPrintedSheetNumberList.Clear();
+            failedPrintViewNames.Clear();
+            printedViewNames.Clear();
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Count;
+                return addedElements[docGuid].Count;
             }
             catch
             {
@@ -367,7 +367,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Count;
+                return deletedElements[docGuid].Count;
             }
             catch
             {
@@ -379,7 +379,7 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             try
             {
-                return BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Count;
+                return modifiedElements[docGuid].Count;
             }
             catch
             {
@@ -397,7 +397,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // call regardless.
                 if (stcDuration >= DocSessionRecords[docGuid].STCDuration)
                 {
-                    DocSessionRecords[docGuid].STCDateTime = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(stcTime);
+                    DocSessionRecords[docGuid].STCDateTime = Common.GetPalDateTimeOffset(stcTime);
                     DocSessionRecords[docGuid].STCDuration = stcDuration;
                 }
                 // Milliseconds are divided by 3,600,000 to get hours. A 90-minute span since the
@@ -480,9 +480,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 DocIds.Remove(docName);
             }
-            if (Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.ContainsKey(docName))
+            if (Common.SharedDocIds.ContainsKey(docName))
             {
-                Common.NKNPFDBOINHDLOOONOECKHDLLHEOPJMLFBAM.Remove(docName);
+                Common.SharedDocIds.Remove(docName);
             }
         }
 
@@ -497,16 +497,16 @@ namespace TELBEZO.HIVE.PAL.Revit
             // A failure partway through keeps the ids already added, so counts can be partial.
             try
             {
-                if (!MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.ContainsKey(docGuid))
+                if (!addedElements.ContainsKey(docGuid))
                 {
-                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM.Add(docGuid, new List<MyElementInfo>());
+                    addedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
                     // ActionType 0 marks additions, 1 deletions and 2 modifications. Each
                     // collection uses its own value, and every element gets its own timestamp
                     // taken as it is logged.
-                    MADGDKNFGKNLGHAHMADBKGKNOMJINHCHEBLM[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 0 });
+                    addedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 0 });
                 }
             }
             catch
@@ -522,13 +522,13 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             try
             {
-                if (!EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.ContainsKey(docGuid))
+                if (!deletedElements.ContainsKey(docGuid))
                 {
-                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA.Add(docGuid, new List<MyElementInfo>());
+                    deletedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
-                    EAHOOAKLHCOJOCDNMFKDEKINBCLLFBCKJJBA[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 1 });
+                    deletedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 1 });
                 }
             }
             catch
@@ -544,13 +544,13 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             try
             {
-                if (!BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.ContainsKey(docGuid))
+                if (!modifiedElements.ContainsKey(docGuid))
                 {
-                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI.Add(docGuid, new List<MyElementInfo>());
+                    modifiedElements.Add(docGuid, new List<MyElementInfo>());
                 }
                 foreach (ElementId elementId in elementIds)
                 {
-                    BLKBPKFLGMBJNMCANKPOAJEAEBFPOIMKICBI[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 2 });
+                    modifiedElements[docGuid].Add(new MyElementInfo { ElementId = elementId.ConvertedValue(), LogDateTime = DateTime.Now, ActionType = 2 });
                 }
             }
             catch
@@ -564,21 +564,21 @@ namespace TELBEZO.HIVE.PAL.Revit
         /// </summary>
         private void IncrementEventCounter(Guid docGuid)
         {
-            if (MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Count == 0)
+            if (syncEventCounters.Count == 0)
             {
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { EventId = 1, Time = DateTime.Now });
             }
-            else if (!MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.ContainsKey(docGuid))
+            else if (!syncEventCounters.ContainsKey(docGuid))
             {
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG.Add(docGuid, new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now });
+                syncEventCounters.Add(docGuid, new EventIdAndTime { EventId = 1, Time = DateTime.Now });
             }
             else
             {
                 // A new entry replaces the old one with the count plus one and a fresh time, so
                 // the stored time is always that of the latest event.
-                int x = MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
-                EventIdAndTime y = new EventIdAndTime { LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = x, BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now };
-                MOGHBPHCABOJNDLKANPKAMELJKKOOIMCLFAG[docGuid] = y;
+                int x = syncEventCounters[docGuid].EventId + 1;
+                EventIdAndTime y = new EventIdAndTime { EventId = x, Time = DateTime.Now };
+                syncEventCounters[docGuid] = y;
             }
         }
 

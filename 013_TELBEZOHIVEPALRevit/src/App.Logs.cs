@@ -33,35 +33,35 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // An empty dictionary cannot contain docId, so this branch and the next one both start
             // a new counter at 1 for a document seen for the first time.
-            if (PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Count == 0)
+            if (saveEventCounters.Count == 0)
             {
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Add(docId, new EventIdAndTime
+                saveEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
-            if (!PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.ContainsKey(docId))
+            if (!saveEventCounters.ContainsKey(docId))
             {
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ.Add(docId, new EventIdAndTime
+                saveEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
             // An existing document gets a fresh entry with the count plus one and the current
             // time, so after three calls for one docId the count is 3 and the time is that of the
             // third call.
-            int count = PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = saveEventCounters[docId].EventId + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = count,
+                    Time = DateTime.Now
                 };
-                PDEIOELGOMLEINAOGKHKJEDOKJAFJHFEKPOJ[docId] = eventIdAndTime;
+                saveEventCounters[docId] = eventIdAndTime;
             }
         }
 
@@ -70,32 +70,32 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // This counter follows the same rules as the one above but is kept in a separate
             // dictionary, so the two counts for one document move independently.
-            if (EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Count == 0)
+            if (viewEventCounters.Count == 0)
             {
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Add(docId, new EventIdAndTime
+                viewEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
-            if (!EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.ContainsKey(docId))
+            if (!viewEventCounters.ContainsKey(docId))
             {
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD.Add(docId, new EventIdAndTime
+                viewEventCounters.Add(docId, new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = 1,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = 1,
+                    Time = DateTime.Now
                 });
                 return;
             }
-            int count = EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docId].LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO + 1;
+            int count = viewEventCounters[docId].EventId + 1;
             {
                 var eventIdAndTime = new EventIdAndTime
                 {
-                    LCHLOPFIMBPHJOOECDGGPMKNCMLJDCIBMFNO = count,
-                    BJHPHNPIJLHILKKNNPAHKOFONDEIMHEENKFP = DateTime.Now
+                    EventId = count,
+                    Time = DateTime.Now
                 };
-                EGCNPLFCGIPADEGLMIFPDLMDGIGFDGFJIIOD[docId] = eventIdAndTime;
+                viewEventCounters[docId] = eventIdAndTime;
             }
         }
 
@@ -110,18 +110,18 @@ namespace TELBEZO.HIVE.PAL.Revit
         {           
             try
             {
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0 || !BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (viewActionCounts.Count == 0 || !viewActionCounts.ContainsKey(docId))
                 {
                     var actionCounts = new Dictionary<string, int> { { actionName, count } };
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Add(docId, actionCounts);
+                    viewActionCounts.Add(docId, actionCounts);
                 }
-                else if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count > 0 && !BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].ContainsKey(actionName))
+                else if (viewActionCounts[docId].Count > 0 && !viewActionCounts[docId].ContainsKey(actionName))
                 {
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Add(actionName, count);
+                    viewActionCounts[docId].Add(actionName, count);
                 }
                 else
                 {
-                    BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName] += count;
+                    viewActionCounts[docId][actionName] += count;
                 }
             }
             catch
@@ -137,21 +137,21 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetActionCount(Guid docId, string actionName)
         {
-            if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0)
+            if (viewActionCounts.Count == 0)
             {
                 return;
             }
             try
             {
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (!viewActionCounts.ContainsKey(docId))
                 {
                     return;
                 }
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count == 0)
+                if (viewActionCounts[docId].Count == 0)
                 {
                     return;
                 }
-                BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName] = 0;
+                viewActionCounts[docId][actionName] = 0;
             }
             catch
             {
@@ -165,25 +165,25 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetActionCount(Guid docId, string actionName)
         {
-            if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.Count == 0)
+            if (viewActionCounts.Count == 0)
             {
                 return 0;
             }
             try
             {
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI.ContainsKey(docId))
+                if (!viewActionCounts.ContainsKey(docId))
                 {
                     return 0;
                 }
-                if (BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].Count == 0)
+                if (viewActionCounts[docId].Count == 0)
                 {
                     return 0;
                 }
-                if (!BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId].ContainsKey(actionName))
+                if (!viewActionCounts[docId].ContainsKey(actionName))
                 {
                     return 0;
                 }
-                return BICDFKLCCMLPJEBNKMNNCDKAAGACPLIMDBGI[docId][actionName];
+                return viewActionCounts[docId][actionName];
             }
             catch
             {
@@ -217,38 +217,38 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 if (session == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.OrganizationName == null || session.OrganizationGuid == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.Scrapes == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.RevitTier == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.Products == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
                 if (session.UserName == null || session.UserCenter == null || session.UserId == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
+                    Instance.DocSessionRecords = new Dictionary<Guid, LogDocSessionExpandedObj>();//flush this again
                     return null;
                 }
             }
             // Dictionary.Add throws if this DocSessionId is already cached, and the exception is
             // not caught in this method.
-            ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.Add(Convert.ToGuid(session.DocSessionId), session);
+            Instance.DocSessionRecords.Add(Convert.ToGuid(session.DocSessionId), session);
 
             if (session.Design == null)
             {
@@ -258,9 +258,9 @@ namespace TELBEZO.HIVE.PAL.Revit
             // object that is posted below.
             if (string.IsNullOrWhiteSpace(session.Design.DesignGuid))
             {
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(Convert.ToGuid(session.DocSessionId)))
+                if (Instance.DocSessionRecords.ContainsKey(Convert.ToGuid(session.DocSessionId)))
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[Convert.ToGuid(session.DocSessionId)].Design.DesignGuid = Guid.NewGuid().ToString();
+                    Instance.DocSessionRecords[Convert.ToGuid(session.DocSessionId)].Design.DesignGuid = Guid.NewGuid().ToString();
                 }
             }
             // Missing design fields are replaced with "undefined" before posting, so the posted
@@ -319,14 +319,14 @@ namespace TELBEZO.HIVE.PAL.Revit
             // unchanged.
             if (jobEnd == jobEnd.Date)
             {
-                printLog.LogDate = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(jobEnd);
+                printLog.LogDate = Common.GetPalDateTimeOffset(jobEnd);
             }
             // Workset counts are added only for workshared documents. Elsewhere those fields keep
             // their defaults.
             if (isWorkshared)
             {
                 WorksetInfo worksetInfo = new WorksetInfo();
-                worksetInfo = ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWorksetStatus(doc);
+                worksetInfo = Instance.dataService.GetWorksetStatus(doc);
                 printLog.ActiveWorksetName = worksetInfo.ActiveWorksetName;
                 printLog.FamilyWorksetOpenCt = worksetInfo.FamilyWorksetOpenCt;
                 printLog.FamilyWorksetEditCt = worksetInfo.FamilyWorksetEditCt;
@@ -337,7 +337,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 printLog.ViewWorksetOpenCt = worksetInfo.ViewWorksetOpenCt;
                 printLog.ViewWorksetEditCt = worksetInfo.ViewWorksetEditCt;
             }
-            ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.GDGPFEEBGKFDFPJCOECHNBFFEHFIFFIMLALO(printLog);
+            Instance.PostPrintSet(printLog);
         }
 
         //////////////////////////////////////////////////////
@@ -346,14 +346,14 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             // The summary is posted first. View types are then posted only when there are some and
             // their hash differs from the one last stored for this document session.
-            await ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.PHLFFDJPNEKOIDIKJCJNHBCABGNHINKPOHGP(log);
+            await Instance.PostSummaryAsync(log);
             try
             {
                 // The view type map is created on first use so the steps below never see it as
                 // null.
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypesPAL == null)
+                if (Instance.ViewTypesPAL == null)
                 {
-                    ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypesPAL = new Dictionary<Guid, string>();
+                    Instance.ViewTypesPAL = new Dictionary<Guid, string>();
                 }
                 if (views.Count > 0)
                 {
@@ -365,7 +365,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] View type summary posting error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] View type summary posting error: " + ex.Message, true, false);
             }
         }
 
@@ -379,18 +379,18 @@ namespace TELBEZO.HIVE.PAL.Revit
                 // GetSummary fills both the summary (through the out parameter) and the view list.
                 // If it throws, the caller gets the empty summary and view list created above, and
                 // the error is only logged.
-                views = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetSummary(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out summary);
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.ViewTypes = views;               
+                views = dataService.GetSummary(doc, centralFileName, docGuid, docCount, actionDate, isWorkshared, out summary);
+                Instance.ViewTypes = views;               
                 // Counts are copied into the cached session only when that session was recorded
                 // when the document was opened.
-                if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.Count > 0 && ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(docGuid))
+                if (Instance.DocSessionRecords.Count > 0 && Instance.DocSessionRecords.ContainsKey(docGuid))
                 {
                     UpdateDocSessionCounts(docGuid, summary);
                 }
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] Summary log build error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] Summary log build error: " + ex.Message, true, false);
             }
             return summary;
         }
@@ -413,7 +413,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             catch (Exception ex)
             {
                 string message = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1215) + ex.Message;
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(message, true, false);
+                MyLogger.GetInstance().AddToLog(message, true, false);
             }
         }
 
@@ -428,11 +428,11 @@ namespace TELBEZO.HIVE.PAL.Revit
             {
                 eventLog.DocSessionId = docSessionId;
                 eventLog.EventId = eventId;
-                eventLog.EventType = KAMDNBMOMFAENGAEKJAHKFFCPEHKHEMFPLJE(eventTypeInt);
+                eventLog.EventType = eventTypeInt;
                 eventLog.EventName = activityEvent.ToString();
-                eventLog.LogDate = Common.NEBLOMADEHOMCAAANEEOOGFHCNCNGOEGJBIM(logDate);
+                eventLog.LogDate = Common.GetPalDateTimeOffset(logDate);
                 eventLog.EventDuration = eventDuration;
-                eventLog.ViewName = viewName ?? Common.NGICNJIGBPFLCLCFPAAMEGCFNBNBBJPDKJEL;
+                eventLog.ViewName = viewName ?? Common.DefaultViewName;
                 eventLog.OpenViewCt = openViewCt;
                 eventLog.ActionCt = actionCt;
                 eventLog.ActiveWorksetName = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(912);
@@ -447,7 +447,7 @@ namespace TELBEZO.HIVE.PAL.Revit
                 if (eventTypeInt == 5 & isWorkshared)
                 {
                     WorksetInfo worksetInfo = new WorksetInfo();
-                    worksetInfo = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetWorksetStatus(doc);
+                    worksetInfo = dataService.GetWorksetStatus(doc);
                     eventLog.ActiveWorksetName = worksetInfo.ActiveWorksetName;
                     eventLog.FamilyWorksetOpenCt = new int?(worksetInfo.FamilyWorksetOpenCt);
                     eventLog.FamilyWorksetEditCt = new int?(worksetInfo.FamilyWorksetEditCt);
@@ -461,7 +461,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             }
             catch (Exception ex)
             {
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog("\n[!] Event log build error: " + ex.Message, true, false);
+                MyLogger.GetInstance().AddToLog("\n[!] Event log build error: " + ex.Message, true, false);
             }
             return eventLog;
         }
@@ -487,7 +487,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             catch (Exception ex)
             {
                 string message = fSxStKlmqHyEdGRUYu.m4bpguG5abU260W8Ln.KBDHNIGDKKMIECOHLCGJLCIBJOEACKHCABAA(1368) + ex.Message;
-                MyLogger.KMDMJDDPBBLCIEPPIHDJFNJHAHJELBPLLCIE().AddToLog(message, true, false);
+                MyLogger.GetInstance().AddToLog(message, true, false);
             }
         }
 
@@ -501,7 +501,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             LogMachineObj machineLog = new LogMachineObj();
             try
             {
-                machineLog = DCFGELNOMDJEJGFANJFNFAFNEEABPKNJHEML.GetMachinLog(docGuid, centralFileName, isWorkshared);
+                machineLog = dataService.GetMachinLog(docGuid, centralFileName, isWorkshared);
             }
             catch
             {
@@ -550,7 +550,7 @@ namespace TELBEZO.HIVE.PAL.Revit
             // The summary is posted only on later passes.
             if (isInitial)
             {
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DECJGEOFFMBKDNBAFGEPIGMEKIDPGFFEDCEA();
+                Instance.PostInitialSummary();
             }
             else
             {
@@ -570,23 +570,23 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             bool changed;
             string hash = HashUtils.ComputeWarningsHash(warnings);
-            if (OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Count == 0)
+            if (GetInitialWarningsHashes().Count == 0)
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Add(docId, hash);
+                GetInitialWarningsHashes().Add(docId, hash);
                 changed = true;
             }
-            else if (!OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().ContainsKey(docId))
+            else if (!GetInitialWarningsHashes().ContainsKey(docId))
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN().Add(docId, hash);
+                GetInitialWarningsHashes().Add(docId, hash);
                 changed = true;
             }
-            else if (OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN()[docId] == hash)
+            else if (GetInitialWarningsHashes()[docId] == hash)
             {
                 changed = false;
             }
             else
             {
-                OBOKMHONIIAEOECFKOKILGDDMNFMGPFAIPGN()[docId] = hash;
+                GetInitialWarningsHashes()[docId] = hash;
                 changed = true;
             }
             return changed;
@@ -764,23 +764,23 @@ namespace TELBEZO.HIVE.PAL.Revit
         {
             bool changed;
             string hash = HashUtils.ComputeViewsHash(views);
-            if (LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Count == 0)
+            if (Instance.ViewTypesPAL.Count == 0)
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Add(docId, hash);
+                Instance.ViewTypesPAL.Add(docId, hash);
                 changed = true;
             }
-            else if (!LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().ContainsKey(docId))
+            else if (!Instance.ViewTypesPAL.ContainsKey(docId))
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM().Add(docId, hash);
+                Instance.ViewTypesPAL.Add(docId, hash);
                 changed = true;
             }
-            else if (LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM()[docId] == hash)
+            else if (Instance.ViewTypesPAL[docId] == hash)
             {
                 changed = false;
             }
             else
             {
-                LGCIBIDBNLMGPDCKPLPBBIDAGEHFBEFGCPAM()[docId] = hash;
+                Instance.ViewTypesPAL[docId] = hash;
                 changed = true;
             }
             return changed;
@@ -793,25 +793,25 @@ namespace TELBEZO.HIVE.PAL.Revit
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void UpdateDocSessionCounts(Guid docSessionId, LogSummaryObj summary)
         {
-            if (ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords.ContainsKey(docSessionId))
+            if (Instance.DocSessionRecords.ContainsKey(docSessionId))
             {
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PhaseCt = summary.PhaseCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].DesOptCt = summary.DesOptCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].ViewCt = summary.ViewCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].ViewFilterCt = summary.ViewFilterCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].GroupCt = summary.GroupCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].FamilyCt = summary.FamilyCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].InstanceCt = summary.InstanceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnplacedFamilyCt = summary.UnplacedFamilyCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].InPlaceCt = summary.InPlaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnPlacedRoomCt = summary.UnPlacedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnenclosedRoomCt = summary.UnenclosedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PlacedRoomCt = summary.PlacedRoomCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnPlacedSpaceCt = summary.UnPlacedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].UnenclosedSpaceCt = summary.UnenclosedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].PlacedSpaceCt = summary.PlacedSpaceCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].MaterialCt = summary.MaterialCt;
-                ELJHKONPMFLAEEAOKGACANAIOOPGLJHLDDGC.DocSessionRecords[docSessionId].LevelCt = summary.LevelCt;
+                Instance.DocSessionRecords[docSessionId].PhaseCt = summary.PhaseCt;
+                Instance.DocSessionRecords[docSessionId].DesOptCt = summary.DesOptCt;
+                Instance.DocSessionRecords[docSessionId].ViewCt = summary.ViewCt;
+                Instance.DocSessionRecords[docSessionId].ViewFilterCt = summary.ViewFilterCt;
+                Instance.DocSessionRecords[docSessionId].GroupCt = summary.GroupCt;
+                Instance.DocSessionRecords[docSessionId].FamilyCt = summary.FamilyCt;
+                Instance.DocSessionRecords[docSessionId].InstanceCt = summary.InstanceCt;
+                Instance.DocSessionRecords[docSessionId].UnplacedFamilyCt = summary.UnplacedFamilyCt;
+                Instance.DocSessionRecords[docSessionId].InPlaceCt = summary.InPlaceCt;
+                Instance.DocSessionRecords[docSessionId].UnPlacedRoomCt = summary.UnPlacedRoomCt;
+                Instance.DocSessionRecords[docSessionId].UnenclosedRoomCt = summary.UnenclosedRoomCt;
+                Instance.DocSessionRecords[docSessionId].PlacedRoomCt = summary.PlacedRoomCt;
+                Instance.DocSessionRecords[docSessionId].UnPlacedSpaceCt = summary.UnPlacedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].UnenclosedSpaceCt = summary.UnenclosedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].PlacedSpaceCt = summary.PlacedSpaceCt;
+                Instance.DocSessionRecords[docSessionId].MaterialCt = summary.MaterialCt;
+                Instance.DocSessionRecords[docSessionId].LevelCt = summary.LevelCt;
             }
         }
 
