@@ -12,7 +12,7 @@ namespace TELBEZO.Hive.Cms.DesignApplication
         /// <summary>Not served: FileOpenRequest in, AcadFileData out.</summary>
         public const string FILE_OPEN = "api/acad/documents/open";
 
-        /// <summary>Served by 010 as a GET (AcadDesignApplication.2.cs POSTs it).</summary>
+        /// <summary>Served by 010 as a GET (AcadDesignApplication.WebApi.cs POSTs it).</summary>
         public const string FILE_CLOSE = "api/design-application/close";
 
         /// <summary>Not served.</summary>

@@ -17,10 +17,10 @@ using TELBEZO.Hive.Cms.UI.Shared.Requests.Acad;
 namespace TELBEZO.Hive.Cms.DesignApplication
 {
     /// <summary>
-    /// The drawing operations that AcadDesignApplication (AcadDesignApplication.2.cs) serves over
+    /// The drawing operations that AcadDesignApplication (AcadDesignApplication.WebApi.cs) serves over
     /// the AutoCAD add-in's web API. A design program whose add-in has no such route (Revit) keeps these
     /// defaults, which throw NotSupportedException naming the program and the operation.
-    /// The usings are those of AcadDesignApplication.2.cs that can hold the AutoCAD types named
+    /// The usings are those of AcadDesignApplication.WebApi.cs that can hold the AutoCAD types named
     /// here, so they resolve the same way in both files.
     /// </summary>
     public partial class DesignApplication
