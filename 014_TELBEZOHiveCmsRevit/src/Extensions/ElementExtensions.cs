@@ -16,14 +16,14 @@ internal static class ElementExtensions
     /// <summary>
     /// Returns the human readable name of the supplied Element, via an extension method
     /// </summary>
-    /// <param name="a">The input value, only allows Element as is strongly typed by function call</param>
-    internal static string GetCategoryName(this Element a)
+    /// <param name="element">The input value, only allows Element as is strongly typed by function call</param>
+    internal static string GetCategoryName(this Element element)
     {
-        if (a == null) throw new ArgumentNullException(nameof(a));
+        if (element == null) throw new ArgumentNullException(nameof(element));
 
         var returnVal = string.Empty;
 
-        var category = a.GetCategory();
+        var category = element.GetCategory();
 
         if (category != null)
         {
@@ -32,7 +32,7 @@ internal static class ElementExtensions
             // returns an empty string.
             if (category.Id.IntegerValue == (int)SupplementalRevitCategoryEnum.RevitInWallCategory)
             {
-                if (a is WallType wallType)
+                if (element is WallType wallType)
                 {
                     if (wallType.Kind == WallKind.Basic)
                     {
@@ -50,11 +50,11 @@ internal static class ElementExtensions
             {
                 returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitFaceBasedMassCategory).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalForwardSlash);
             }
-            else if (category.Id.ConvertedValueAsInt() == (int)BuiltInCategory.OST_DetailComponents && a is FilledRegionType)
+            else if (category.Id.ConvertedValueAsInt() == (int)BuiltInCategory.OST_DetailComponents && element is FilledRegionType)
             {
                 returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitFilledRegions).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalSpace);
             }
-            else if (a is View view && view.IsTemplate)
+            else if (element is View view && view.IsTemplate)
             {
                 returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitViewTemplates).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalSpace);
             }
@@ -67,11 +67,11 @@ internal static class ElementExtensions
         {
             // Elements without a category are named by their class; unknown classes get "(Empty
             // Category)".
-            if (a is ViewSchedule)
+            if (element is ViewSchedule)
             {
                 returnVal = "Schedules";
             }
-            else if (a is FillPatternElement fpe)
+            else if (element is FillPatternElement fpe)
             {
                 var fillPatternTarget = fpe.GetFillPattern().Target;
 
@@ -88,11 +88,11 @@ internal static class ElementExtensions
                     returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitModelPatterns).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalSpace).Replace("Pattern", "Patterns");
                 }
             }
-            else if (a is TextNoteType)
+            else if (element is TextNoteType)
             {
                 returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitTextNoteTypes).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalSpace);
             }
-            else if (a is DimensionType)
+            else if (element is DimensionType)
             {
                 returnVal = Enum.GetName(typeof(SupplementalRevitCategoryEnum), (SupplementalRevitCategoryEnum)SupplementalRevitCategoryEnum.RevitDimensionTypes).Replace(Constants.SupplementalConstants.SupplementalDash, Constants.SupplementalConstants.SupplementalSpace);
             }
@@ -108,19 +108,19 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to get the BuiltInCategoryId
     /// </summary>
-    /// <param name="a">The input for which to retreive the BuiltInCategoryId</param>
-    internal static int GetBuiltInCategoryId(this Element a)
+    /// <param name="element">The input for which to retreive the BuiltInCategoryId</param>
+    internal static int GetBuiltInCategoryId(this Element element)
     {
         // -1 is returned for a null element and for uncategorised elements of any class not
         // matched below.
         var returnVal = -1;
 
-        if (a == null)
+        if (element == null)
         {
             return returnVal;
         }
 
-        var category = a.GetCategory();
+        var category = element.GetCategory();
 
         if (category != null)
         {
@@ -131,37 +131,37 @@ internal static class ElementExtensions
             // Special case for the InWall Category
             if (returnVal == (int)SupplementalRevitCategoryEnum.RevitInWallCategory)
             {
-                if (a is WallType wallType && (wallType.Kind == WallKind.Basic))
+                if (element is WallType wallType && (wallType.Kind == WallKind.Basic))
                 {
                     returnVal = (int)SupplementalRevitCategoryEnum.RevitBasicInWallCategory;
                 }
             }
 
             // special case for a view template
-            if (a is View view && view.IsTemplate)
+            if (element is View view && view.IsTemplate)
             {
                 returnVal = (int)SupplementalRevitCategoryEnum.RevitViewTemplates;
             }
         }
         else
         {
-            if (a is ViewSchedule)
+            if (element is ViewSchedule)
             {
                 returnVal = (int)SupplementalRevitCategoryEnum.RevitSchedules;
             }
-            else if (a is DimensionType)
+            else if (element is DimensionType)
             {
                 returnVal = (int)SupplementalRevitCategoryEnum.RevitDimensionTypes;
             }
-            else if (a is TextNoteType)
+            else if (element is TextNoteType)
             {
                 returnVal = (int)SupplementalRevitCategoryEnum.RevitTextNoteTypes;
             }
-            else if (a is FilledRegion)
+            else if (element is FilledRegion)
             {
                 returnVal = (int)SupplementalRevitCategoryEnum.RevitFilledRegions;
             }
-            else if (a is FillPatternElement fpe)
+            else if (element is FillPatternElement fpe)
             {
                 var fillPatternTarget = fpe.GetFillPattern().Target;
 
@@ -182,25 +182,25 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a bitmap representation of the element supplied (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
+    /// <param name="element">The input for which to retrieve an image</param>
     /// <param name="addFrame">True to add a 3D frame around the element's image based on whether or not it supports it, false to not</param>
-    internal static System.Drawing.Bitmap GetPreviewImage(this Element a, bool addFrame)
+    internal static System.Drawing.Bitmap GetPreviewImage(this Element element, bool addFrame)
     {
-        return a.GetPreviewImage(new Size(256, 256), addFrame);
+        return element.GetPreviewImage(new Size(256, 256), addFrame);
     }
 
     /// <summary>
     /// Method to return a bitmap representation of the element supplied (size provided)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
+    /// <param name="element">The input for which to retrieve an image</param>
     /// <param name="size">The size of the image to retreive</param>
     /// <param name="addFrame">True to add a 3D frame around the element's image based on whether or not it supports it, false to not</param>
-    internal static System.Drawing.Bitmap GetPreviewImage(this Element a, Size size, bool addFrame)
+    internal static System.Drawing.Bitmap GetPreviewImage(this Element element, Size size, bool addFrame)
     {
-        if (a == null) throw new ArgumentNullException(nameof(a));
+        if (element == null) throw new ArgumentNullException(nameof(element));
 
         // special handling for filled region type
-        if (addFrame && a is FilledRegionType filledRegionType)
+        if (addFrame && element is FilledRegionType filledRegionType)
         {
             // Each rendered preview builds its own project container from the cloned objects, so
             // these branches open a document per call.
@@ -210,7 +210,7 @@ internal static class ElementExtensions
         }
 
         // special handling for text note type
-        if (a is TextNoteType textNoteType)
+        if (element is TextNoteType textNoteType)
         {
             var revitContainerProjectFactory = new RevitContainerProjectFactory(Common.GetCloneObject(), Common.GetCloneUiApp().Application);
             var revitProjectContainer = revitContainerProjectFactory.CreateRevitProject();
@@ -218,7 +218,7 @@ internal static class ElementExtensions
         }
 
         // special handling for ElementType
-        if (a is ElementType elementType)
+        if (element is ElementType elementType)
         {
             if (elementType is MEPSystemType)
             {
@@ -279,7 +279,7 @@ internal static class ElementExtensions
             {
                 // Any element type in the detail components category, which includes filled region
                 // types, gets the bundled filled region icon instead of a Revit preview.
-                if (a.GetBuiltInCategoryId() == (int)BuiltInCategory.OST_DetailComponents)
+                if (element.GetBuiltInCategoryId() == (int)BuiltInCategory.OST_DetailComponents)
                 {
                     return GetResourceBitmap("Misc.FilledRegion.png");
                 }
@@ -289,18 +289,18 @@ internal static class ElementExtensions
         }
 
         // ViewSchedule is tested before View because a schedule is also a View.
-        if (a is ViewSchedule viewSchedule)
+        if (element is ViewSchedule viewSchedule)
         {
             return viewSchedule.GetPreviewThumbnail();
         }
 
-        if (a is View view)
+        if (element is View view)
         {
             return view.GetPreviewThumbnail();
         }
 
         // special handling for FillPatternElement
-        if (addFrame && a is FillPatternElement fillPatternElement)
+        if (addFrame && element is FillPatternElement fillPatternElement)
         {
             var revitContainerProjectFactory = new RevitContainerProjectFactory(Common.GetCloneObject(), Common.GetCloneUiApp().Application);
             var revitProjectContainer = revitContainerProjectFactory.CreateRevitProject();
@@ -308,7 +308,7 @@ internal static class ElementExtensions
         }
 
         // special handling for Material
-        if (a is Material material)
+        if (element is Material material)
         {
             return ElementExtensions.GetMaterialImage(material);
         }
@@ -319,16 +319,16 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a system.drawing bitmap representation of a FillPatternElement which can be used to render a material swatch (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
-    /// <param name="d">The document in which the action will be performed</param>
+    /// <param name="fillPatternElement">The input for which to retrieve an image</param>
+    /// <param name="document">The document in which the action will be performed</param>
     /// <param name="addFrame">Whether or not to add a frame or not</param>
-    private static Bitmap GetFillPatternElementImage(FillPatternElement a, Document d, bool addFrame = true)
+    private static Bitmap GetFillPatternElementImage(FillPatternElement fillPatternElement, Document document, bool addFrame = true)
     {
         Bitmap returnVal = null;
         // All changes are made inside one transaction; it is committed before rendering so the
         // preview reflects the new pattern, and any unexpected exception rolls it back before
         // rethrowing.
-        using (var transaction = new Transaction(d, "Update Fill Pattern"))
+        using (var transaction = new Transaction(document, "Update Fill Pattern"))
         {
             try
             {
@@ -336,9 +336,9 @@ internal static class ElementExtensions
                 // Assumes the target document holds at least one FilledRegionType; First throws
                 // InvalidOperationException on an empty result, which the general catch rolls back
                 // and rethrows.
-                var drafting = new FilteredElementCollector(d).OfClass(typeof(FilledRegionType)).WhereElementIsElementType().ToElements().First();
+                var drafting = new FilteredElementCollector(document).OfClass(typeof(FilledRegionType)).WhereElementIsElementType().ToElements().First();
                 var targetType = drafting as FilledRegionType;
-                var viewCollector = new FilteredElementCollector(d).OfClass(typeof(View));
+                var viewCollector = new FilteredElementCollector(document).OfClass(typeof(View));
                 // SingleOrDefault returns null when no view has this name and throws if more than
                 // one does; a null view yields a null image rather than an exception.
                 var view = viewCollector.Cast<View>().SingleOrDefault(x => x.Name == "TelbezoFillPatternTempView");
@@ -346,7 +346,7 @@ internal static class ElementExtensions
                 // The pattern is duplicated into the target document so the filled region type
                 // there can point at it by id; the source element's id is not valid in this
                 // document.
-                var newFillPatternElement = FillPatternElement.Create(d, a.GetFillPattern());
+                var newFillPatternElement = FillPatternElement.Create(document, fillPatternElement.GetFillPattern());
                 if (parameter != null)
                 {
                     parameter.Set(newFillPatternElement.Id);
@@ -381,36 +381,36 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a system.drawing bitmap representation of a TextNoteType (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
-    /// <param name="d">The document in which the action will be performed</param>
-    private static Bitmap GetImageForTextNoteType(TextNoteType a, Document d)
+    /// <param name="noteType">The input for which to retrieve an image</param>
+    /// <param name="document">The document in which the action will be performed</param>
+    private static Bitmap GetImageForTextNoteType(TextNoteType noteType, Document document)
     {
         Bitmap returnVal = null;
-        using (var transaction = new Transaction(d, "Update Elem Properties"))
+        using (var transaction = new Transaction(document, "Update Elem Properties"))
         {
             try
             {
                 transaction.Start();
-                var viewCollector = new FilteredElementCollector(d);
+                var viewCollector = new FilteredElementCollector(document);
                 // Assumes the document already contains at least one placed TextNote; its type is
                 // swapped to the copied one so the named view renders the new style.
                 var targetType = viewCollector.OfClass(typeof(TextNote)).WhereElementIsNotElementType().ToElements().First() as TextNote;
-                var viewCollector2 = new FilteredElementCollector(d).OfClass(typeof(View));
+                var viewCollector2 = new FilteredElementCollector(document).OfClass(typeof(View));
                 var view = viewCollector2.Cast<View>().SingleOrDefault(x => x.Name == "TelbezoElementTempView");
 
                 var list = new List<ElementId>
                 {
-                    a.Id
+                    noteType.Id
                 };
                 // The type is copied from the active document of the cloned UI application into
                 // the render document; CopyElements returns the new ids in the target document.
                 var sourceView = Common.GetCloneUiApp().ActiveUIDocument.Document;
                 var option = new CopyPasteOptions();
-                var newTypeId = ElementTransformUtils.CopyElements(sourceView, list, d, Transform.Identity, option).FirstOrDefault();
+                var newTypeId = ElementTransformUtils.CopyElements(sourceView, list, document, Transform.Identity, option).FirstOrDefault();
 
                 // If nothing was copied, newTypeId is null and the pattern match fails, so the
                 // method commits and returns null.
-                if (d.GetElement(newTypeId) is TextNoteType textNoteType)
+                if (document.GetElement(newTypeId) is TextNoteType textNoteType)
                 {
                     if (targetType != null) targetType.TextNoteType = textNoteType;
                     //height / 48
@@ -448,21 +448,21 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a system.drawing bitmap representation of a FilledRegionType (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
-    /// <param name="d">The document in which the action will be performed</param>
-    private static Bitmap GetLineStyleImageForFilledRegionType(FilledRegionType a, Document d)
+    /// <param name="filledRegionType">The input for which to retrieve an image</param>
+    /// <param name="document">The document in which the action will be performed</param>
+    private static Bitmap GetLineStyleImageForFilledRegionType(FilledRegionType filledRegionType, Document document)
     {
         Bitmap returnVal = null;
-        using (var transaction = new Transaction(d, "Update Elem Properties"))
+        using (var transaction = new Transaction(document, "Update Elem Properties"))
         {
             try
             {
                 transaction.Start();
-                var viewCollector = new FilteredElementCollector(d);
+                var viewCollector = new FilteredElementCollector(document);
                 // Assumes at least one FilledRegionType exists in the render document; its
                 // patterns, colours and line weight are overwritten with those of the copied type.
                 var targetType = viewCollector.OfClass(typeof(FilledRegionType)).WhereElementIsElementType().ToElements().First() as FilledRegionType;
-                var viewCollector2 = new FilteredElementCollector(d).OfClass(typeof(View));
+                var viewCollector2 = new FilteredElementCollector(document).OfClass(typeof(View));
                 var view = viewCollector2.Cast<View>().SingleOrDefault(x => x.Name == "TelbezoFilledRegionTempView");
 
                 var sourceView = Common.GetCloneUiApp().ActiveUIDocument.Document;
@@ -470,11 +470,11 @@ internal static class ElementExtensions
 
                 var list = new List<ElementId>
                 {
-                    a.Id
+                    filledRegionType.Id
                 };
-                var newTypeId = ElementTransformUtils.CopyElements(sourceView, list, d, Transform.Identity, option).FirstOrDefault();
+                var newTypeId = ElementTransformUtils.CopyElements(sourceView, list, document, Transform.Identity, option).FirstOrDefault();
 
-                if (d.GetElement(newTypeId) is FilledRegionType fillRegionType)
+                if (document.GetElement(newTypeId) is FilledRegionType fillRegionType)
                 {
                     if (targetType != null)
                     {
@@ -508,22 +508,22 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a byte[] representation of the element supplied  (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
+    /// <param name="element">The input for which to retrieve an image</param>
     /// <param name="addFrame">True to add a 3D frame around the element's image based on whether or not it supports it, false to not</param>
-    internal static byte[] GetPreviewImageBytes(this Element a, bool addFrame)
+    internal static byte[] GetPreviewImageBytes(this Element element, bool addFrame)
     {
-        return a.GetPreviewImageBytes(new Size(256, 256), addFrame);
+        return element.GetPreviewImageBytes(new Size(256, 256), addFrame);
     }
 
     /// <summary>
     /// Method to return a byte[] representation of the element supplied (size provided)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
+    /// <param name="element">The input for which to retrieve an image</param>
     /// <param name="size">The size of the image to retrieve</param>
     /// <param name="addFrame">True to add a 3D frame around the element's image based on whether or not it supports it, false to not</param>
-    private static byte[] GetPreviewImageBytes(this Element a, Size size, bool addFrame)
+    private static byte[] GetPreviewImageBytes(this Element element, Size size, bool addFrame)
     {
-        var img = a.GetPreviewImage(size, addFrame);
+        var img = element.GetPreviewImage(size, addFrame);
 
         // A null image passes through as null rather than an empty array.
         return img == null ? null : ImageUtils.ConvertToBytes(img);
@@ -532,11 +532,11 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a System.Windows.Media.Imaging bitmap representation of the element supplied (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
+    /// <param name="element">The input for which to retrieve an image</param>
     /// <param name="addFrame">True to add a 3D frame around the element's image based on whether or not it supports it, false to not</param>
-    internal static BitmapImage GetPreviewImageBitMapImage(this Element a, bool addFrame)
+    internal static BitmapImage GetPreviewImageBitMapImage(this Element element, bool addFrame)
     {
-        var img = a.GetPreviewImage(addFrame);
+        var img = element.GetPreviewImage(addFrame);
 
         return img == null ? null : ImageUtils.ConvertToBitmapImage(img);
     }
@@ -544,11 +544,11 @@ internal static class ElementExtensions
     /// <summary>
     /// Get the category from a child element. Added for crash handling. Returns null if exception retreiving category is encountered.
     /// </summary>
-    /// <param name="a">Element for which to retrieve the category</param>
+    /// <param name="element">Element for which to retrieve the category</param>
     /// <returns></returns>
-    private static Category GetCategory(this Element a)
+    private static Category GetCategory(this Element element)
     {
-        if (a == null)
+        if (element == null)
         {
             return null;
         }
@@ -557,7 +557,7 @@ internal static class ElementExtensions
         {
             // Reading Category can throw for some elements; any exception is treated as having no
             // category.
-            return a.Category;
+            return element.Category;
         }
         catch
         {
@@ -568,11 +568,11 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a system.drawing bitmap representation of a Material (256x256)
     /// </summary>
-    /// <param name="a">The input for which to retrieve an image</param>
-    private static System.Drawing.Bitmap GetMaterialImage(Material a)
+    /// <param name="material">The input for which to retrieve an image</param>
+    private static System.Drawing.Bitmap GetMaterialImage(Material material)
     {
         RevitProjectMaterialService svc = new();
-        ResourceFileData materialAssetFileInfo = svc.GetMaterialAssetImageInfo(a);
+        ResourceFileData materialAssetFileInfo = svc.GetMaterialAssetImageInfo(material);
         FileInfo materialAsset = null;
         if (materialAssetFileInfo != null)
         {
@@ -594,7 +594,7 @@ internal static class ElementExtensions
             {
                 // The material colour is drawn fully opaque; any transparency setting of the
                 // material is not reflected.
-                using (var brush = new SolidBrush(System.Drawing.Color.FromArgb(255, a.Color.Red, a.Color.Green, a.Color.Blue)))
+                using (var brush = new SolidBrush(System.Drawing.Color.FromArgb(255, material.Color.Red, material.Color.Green, material.Color.Blue)))
                 {
                     g.FillRectangle(brush, 0, 0, 256, 256);
                 }
@@ -610,12 +610,12 @@ internal static class ElementExtensions
     /// <summary>
     /// Method to return a system.drawing bitmap of an embedded resource image
     /// </summary>
-    /// <param name="a">The name of the resource, relative to the resources folder</param>
-    private static System.Drawing.Bitmap GetResourceBitmap(string a)
+    /// <param name="element">The name of the resource, relative to the resources folder</param>
+    private static System.Drawing.Bitmap GetResourceBitmap(string element)
     {
         // The name is appended to the assembly's resource prefix, for example
         // "Misc.FilledRegion.png" becomes
         // "TELBEZO.Revit.Extensions2025.Resources.Misc.FilledRegion.png".
-        return ImageUtils.ConvertToBitmap("TELBEZO.Revit.Extensions2025.Resources." + a);
+        return ImageUtils.ConvertToBitmap("TELBEZO.Revit.Extensions2025.Resources." + element);
     }
 }

@@ -12,22 +12,22 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// symbols.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static FamilySymbol BuildInFamilySymbol(this Family a)
+        internal static FamilySymbol BuildInFamilySymbol(this Family family)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (family == null) throw new ArgumentNullException(nameof(family));
 
-            return a.GetFamilySymbolIds().Select(id => a.Document.GetElement(id) as FamilySymbol).FirstOrDefault();
+            return family.GetFamilySymbolIds().Select(id => family.Document.GetElement(id) as FamilySymbol).FirstOrDefault();
         }
 
         /// <summary>
         /// An in-place family, or one without types, has nothing that can be placed in another project.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CanBePlaced(this Family a)
+        internal static bool CanBePlaced(this Family family)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (family == null) throw new ArgumentNullException(nameof(family));
 
-            return !a.IsInPlace && a.GetFamilySymbolIds().Any();
+            return !family.IsInPlace && family.GetFamilySymbolIds().Any();
         }
     }
 }

@@ -13,28 +13,28 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// document, without transform.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static ElementId ConvertGroupTypeToModelType(this GroupType a, Document d, CopyPasteOptions co)
+        internal static ElementId ConvertGroupTypeToModelType(this GroupType groupType, Document document, CopyPasteOptions options)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (groupType == null) throw new ArgumentNullException(nameof(groupType));
 
-            var ids = new List<ElementId> { a.Id };
-            List<ElementId> detailIds = a.GetAdditionalInstanceIds();
+            var ids = new List<ElementId> { groupType.Id };
+            List<ElementId> detailIds = groupType.GetAdditionalInstanceIds();
             ids.AddRange(detailIds);
 
             // Only the first copied id is returned, which is taken to be the group type itself
             // because it leads the list.
-            return ElementTransformUtils.CopyElements(a.Document, ids, d, Transform.Identity, co).First();
+            return ElementTransformUtils.CopyElements(groupType.Document, ids, document, Transform.Identity, options).First();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<ElementId> GetAdditionalInstanceIds(this GroupType a)
+        private static List<ElementId> GetAdditionalInstanceIds(this GroupType groupType)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (groupType == null) throw new ArgumentNullException(nameof(groupType));
 
             var additionalInstances = new List<ElementId>();
             // Every attached detail group type available for this group is included, so the copy
             // keeps its detail groups.
-            var availableDetailTypeIds = a.GetAvailableAttachedDetailGroupTypeIds();
+            var availableDetailTypeIds = groupType.GetAvailableAttachedDetailGroupTypeIds();
             additionalInstances.AddRange(availableDetailTypeIds.ToList());
             return additionalInstances;
         }

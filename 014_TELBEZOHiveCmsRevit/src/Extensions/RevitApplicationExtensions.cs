@@ -17,14 +17,14 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// field is filled.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static ActiveRevitDocumentData GetActiveRevitDocumentData(this UIApplication a, RevitFileReadingFunctions rff)
+        internal static ActiveRevitDocumentData GetActiveRevitDocumentData(this UIApplication uiApplication, RevitFileReadingFunctions rff)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (uiApplication == null) throw new ArgumentNullException(nameof(uiApplication));
             if (rff == null) throw new ArgumentNullException(nameof(rff));
 
             var data = new ActiveRevitDocumentData();
 
-            var activeDocument = a.ActiveUIDocument?.Document;
+            var activeDocument = uiApplication.ActiveUIDocument?.Document;
             if (activeDocument == null)
                 return data;
 
@@ -34,7 +34,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             data.IsSaved = !string.IsNullOrWhiteSpace(filePath) && File.Exists(filePath);
             // VersionNumber is parsed as an integer; a non-numeric value throws FormatException
             // here.
-            data.Version = int.Parse(a.Application.VersionNumber);
+            data.Version = int.Parse(uiApplication.Application.VersionNumber);
             data.Type = activeDocument.IsFamilyDocument ? Shared.Models.DocumentType.Family : Shared.Models.DocumentType.Project;
 
             // The file is read for central model details only for workshared project documents
@@ -54,13 +54,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// still counts as open.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool IsDocumentOpened(this Autodesk.Revit.ApplicationServices.Application a, string filePath)
+        internal static bool IsDocumentOpened(this Autodesk.Revit.ApplicationServices.Application application, string filePath)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (application == null) throw new ArgumentNullException(nameof(application));
 
             DocumentUtils.ValidateFileExists(filePath);
 
-            foreach (Document doc in a.Documents)
+            foreach (Document doc in application.Documents)
             {
                 var path = doc.GetPath();
                 if (!string.IsNullOrWhiteSpace(path) && path.Equals(filePath, StringComparison.InvariantCultureIgnoreCase))
@@ -75,13 +75,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// to it.
         /// Workshared files are not opened; an exception is thrown for them instead.
         /// </summary>
-        /// <param name="a">The application instance</param>
+        /// <param name="application">The application instance</param>
         /// <param name="filePath">The path to the file, including the filename.</param>
         /// <param name="rff">The revit file data access</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Document OpenDocumentAndRespectWorksharingMode(this Autodesk.Revit.ApplicationServices.Application a, string filePath, RevitFileReadingFunctions rff)
+        internal static Document OpenDocumentAndRespectWorksharingMode(this Autodesk.Revit.ApplicationServices.Application application, string filePath, RevitFileReadingFunctions rff)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (application == null) throw new ArgumentNullException(nameof(application));
 
             DocumentUtils.ValidateFileExists(filePath);
 
@@ -89,22 +89,22 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             if (DocumentUtils.IsFileWorkshared(filePath, rff))
                 throw new HiveCmsException("Unable to Open Document File: " + filePath + " Due To Worksharing");
 
-            return a.OpenDocumentFile(filePath);
+            return application.OpenDocumentFile(filePath);
         }
 
         /// <summary>
         /// Gets the document if it's open or null if it's not.
         /// </summary>
-        /// <param name="a">The application instance</param>
+        /// <param name="application">The application instance</param>
         /// <param name="filePath">The path to the file, including the filename.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Document GetOpenDocument(this Autodesk.Revit.ApplicationServices.Application a, string filePath)
+        internal static Document GetOpenDocument(this Autodesk.Revit.ApplicationServices.Application application, string filePath)
         {
             // Unlike IsDocumentOpened, the path is not validated here beyond a blank check, and
             // the application is not null-checked.
             if (string.IsNullOrWhiteSpace(filePath)) throw new ArgumentNullException(nameof(filePath));
 
-            foreach (Document doc in a.Documents)
+            foreach (Document doc in application.Documents)
             {
                 var path = doc.GetPath();
                 if (!string.IsNullOrWhiteSpace(path) && path.Equals(filePath, StringComparison.InvariantCultureIgnoreCase))

@@ -15,23 +15,23 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// preview is taken, and the sheet is then deleted. Templates give null.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Bitmap GetPreviewThumbnail(this ViewSchedule a)
+        internal static Bitmap GetPreviewThumbnail(this ViewSchedule view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
-            if (a.IsTemplate)
+            if (view.IsTemplate)
                 return null;
 
             ViewSheet newSheet = null;
-            using (Transaction trans = new Transaction(a.Document))
+            using (Transaction trans = new Transaction(view.Document))
             {
                 trans.Start("Create ViewSheet");
 
                 try
                 {
                     // An invalid title block id creates the sheet without a title block.
-                    newSheet = ViewSheet.Create(a.Document, ElementId.InvalidElementId);
-                    ScheduleSheetInstance.Create(a.Document, newSheet.Id, a.Id, XYZ.Zero);
+                    newSheet = ViewSheet.Create(view.Document, ElementId.InvalidElementId);
+                    ScheduleSheetInstance.Create(view.Document, newSheet.Id, view.Id, XYZ.Zero);
 
                     trans.Commit();
                 }
@@ -47,7 +47,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
             // instance exist in the document.
             var previewThumbnail = newSheet.GetPreviewThumbnail();
 
-            using (Transaction trans = new Transaction(a.Document))
+            using (Transaction trans = new Transaction(view.Document))
             {
                 trans.Start("Delete ViewSheet");
 
@@ -55,7 +55,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 {
                     // Deleting the sheet also removes the schedule instance placed on it, leaving
                     // the model as before apart from the undo history.
-                    a.Document.Delete(newSheet.Id);
+                    view.Document.Delete(newSheet.Id);
 
                     trans.Commit();
                 }
@@ -71,11 +71,11 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static Bitmap GetPreviewThumbnail(this View a)
+        internal static Bitmap GetPreviewThumbnail(this View view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
-            if (a.IsTemplate)
+            if (view.IsTemplate)
                 return null;
 
             Bitmap thnBitmap = null;
@@ -103,8 +103,8 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                     ZoomType = ZoomFitType.FitToPage,
                     ImageResolution = ImageResolution.DPI_72
                 };
-                imgOptions.SetViewsAndSheets(new List<ElementId>() { a.Id });
-                a.Document.ExportImage(imgOptions);
+                imgOptions.SetViewsAndSheets(new List<ElementId>() { view.Id });
+                view.Document.ExportImage(imgOptions);
 
                 // No PNG found leaves the result null instead of throwing.
                 imageName = Directory.GetFiles(baseDirectory, "*.png").FirstOrDefault();
@@ -144,18 +144,18 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// view alone does not bring its view-specific elements.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static ElementId CopyTo(this ViewDrafting a, Document d, CopyPasteOptions co)
+        internal static ElementId CopyTo(this ViewDrafting view, Document document, CopyPasteOptions options)
         {
             // Single throws if the copy yields anything other than exactly one id.
-            var groupId = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a.Document, new List<ElementId> { a.Id }, d, Autodesk.Revit.DB.Transform.Identity, co).Single();
+            var groupId = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(view.Document, new List<ElementId> { view.Id }, document, Autodesk.Revit.DB.Transform.Identity, options).Single();
 
-            var c = d.GetElement(groupId) as ViewDrafting;
+            var copiedView = document.GetElement(groupId) as ViewDrafting;
             // If the copied element is not a drafting view, the line work is skipped and only the
             // view id is returned.
-            if (c != null)
+            if (copiedView != null)
             {
-                var ids = a.GetCurveIds();
-                Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a, ids, c, Autodesk.Revit.DB.Transform.Identity, co);
+                var ids = view.GetCurveIds();
+                Autodesk.Revit.DB.ElementTransformUtils.CopyElements(view, ids, copiedView, Autodesk.Revit.DB.Transform.Identity, options);
             }
 
             return groupId;
@@ -166,7 +166,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// refers to an element that no longer exists afterwards.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static ElementId CopyTo(this ViewDrafting a, Document destinationDocument, Document buildInDocument, CopyPasteOptions cpo)
+        internal static ElementId CopyTo(this ViewDrafting view, Document destinationDocument, Document buildInDocument, CopyPasteOptions options)
         {
             ElementId result = null;
 
@@ -180,13 +180,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 using (SubTransaction s = new SubTransaction(buildInDocument))
                 {
                     s.Start();
-                    result = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a.Document, new List<ElementId> { a.Id }, buildInDocument, Autodesk.Revit.DB.Transform.Identity, cpo).Single();
+                    result = Autodesk.Revit.DB.ElementTransformUtils.CopyElements(view.Document, new List<ElementId> { view.Id }, buildInDocument, Autodesk.Revit.DB.Transform.Identity, options).Single();
 
-                    var c = buildInDocument.GetElement(result) as ViewDrafting;
-                    if (c != null)
+                    var copiedView = buildInDocument.GetElement(result) as ViewDrafting;
+                    if (copiedView != null)
                     {
-                        var ids = a.GetCurveIds();
-                        Autodesk.Revit.DB.ElementTransformUtils.CopyElements(a, ids, c, Autodesk.Revit.DB.Transform.Identity, cpo);
+                        var ids = view.GetCurveIds();
+                        Autodesk.Revit.DB.ElementTransformUtils.CopyElements(view, ids, copiedView, Autodesk.Revit.DB.Transform.Identity, options);
                     }
                     s.Commit();
                 }
@@ -202,12 +202,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>The list of element Ids.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<ElementId> GetCurveIds(this ViewDrafting a)
+        private static List<ElementId> GetCurveIds(this ViewDrafting view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
             var collector =
-                new FilteredElementCollector(a.Document, a.Id);
+                new FilteredElementCollector(view.Document, view.Id);
 
             // Each filter is inverted: the first drops elements with no category, the second drops
             // Invisible Lines.
@@ -218,7 +218,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
 
             var visibleElementIds = collector.ToElementIds().ToList();
 
-            var hiddenElementIds = GetHiddenLineIds(a).ToList();
+            var hiddenElementIds = GetHiddenLineIds(view).ToList();
 
             // Except also removes duplicate ids from the visible list.
             if (hiddenElementIds.Any())
@@ -235,12 +235,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>The list of DetailLine Ids</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<ElementId> GetHiddenLinesIds(this ViewDrafting a)
+        private static List<ElementId> GetHiddenLinesIds(this ViewDrafting view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
             var detailLines = new List<ElementId>();
-            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
+            var detailCurves = new FilteredElementCollector(view.Document, view.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
 
             foreach (var item in detailCurves)
             {
@@ -259,12 +259,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>The list of DetailLine Ids</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<ElementId> GetHiddenLineIds(this ViewDrafting a)
+        private static List<ElementId> GetHiddenLineIds(this ViewDrafting view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
             var detailLines = new List<ElementId>();
-            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
+            var detailCurves = new FilteredElementCollector(view.Document, view.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_Lines);
 
             foreach (var item in detailCurves)
             {
@@ -281,12 +281,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>The list of DetailCurve Ids</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static List<ElementId> GetInvisibleLineIds(this ViewDrafting a)
+        private static List<ElementId> GetInvisibleLineIds(this ViewDrafting view)
         {
-            if (a == null) throw new ArgumentNullException(nameof(a));
+            if (view == null) throw new ArgumentNullException(nameof(view));
 
             var detailLines = new List<ElementId>();
-            var detailCurves = new FilteredElementCollector(a.Document, a.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_InvisibleLines);
+            var detailCurves = new FilteredElementCollector(view.Document, view.Id).OfClass(typeof(CurveElement)).OfCategory(BuiltInCategory.OST_InvisibleLines);
 
             foreach (var item in detailCurves)
             {
@@ -302,20 +302,20 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>True if all placed views are drafting views, renderings or legends, false otherwise.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool CheckHasView(this ViewSheet a)
+        private static bool CheckHasView(this ViewSheet sheet)
         {
             // A null sheet counts as not acceptable.
-            if (a == null)
+            if (sheet == null)
             {
                 return false;
             }
 
-            var placedViewIds = a.GetAllPlacedViews();
+            var placedViewIds = sheet.GetAllPlacedViews();
 
             foreach (var id in placedViewIds)
             {
                 // The cast throws if a placed id does not resolve to a View.
-                var view = (View)a.Document.GetElement(id);
+                var view = (View)sheet.Document.GetElement(id);
                 if (view.ViewType != ViewType.DraftingView && view.ViewType != ViewType.Rendering && view.ViewType != ViewType.Legend)
                 {
                     return false;
@@ -329,11 +329,11 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// The view's name, or Constants.MSG_ERROR_RetrievingName when it cannot be read.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static string GetName(this View a)
+        internal static string GetName(this View view)
         {
             try
             {
-                return a.Name;
+                return view.Name;
             }
             catch
             {
@@ -347,21 +347,21 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// </summary>
         /// <returns>True if a regular view or such a sheet, false otherwise.</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CheckIsAcceptableToCreateThumbnail(this View a)
+        internal static bool CheckIsAcceptableToCreateThumbnail(this View view)
         {
-            if (a == null)
+            if (view == null)
             {
                 return false;
             }
 
-            if (a.IsTemplate)
+            if (view.IsTemplate)
             {
                 return false;
             }
 
             // A sheet with no placed views passes, since the loop in CheckHasView then returns
             // true.
-            if (a is ViewSheet viewSheet)
+            if (view is ViewSheet viewSheet)
             {
                 return viewSheet.CheckHasView();
             }
