@@ -47,8 +47,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 		//------------------------------------------------------------------------
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public frmMain(ActiveDirectorySyncSettings o,
-			bool x // ForceManualSync
+		public frmMain(ActiveDirectorySyncSettings settings,
+			bool forceManualSync // ForceManualSync
 		)
 		{
 			mConfigFilePath = String.Empty;
@@ -64,14 +64,14 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 				mOldSyncDS = new ADGroupsAndUsersDS();
 				mOldSyncDS.Initialize(Common.GetStringResource76());
 
-				if (o == null)
+				if (settings == null)
 				{
 					// Create a new in memory settings object with all default values.
 					mActiveDirectorySyncSettings = new ActiveDirectorySyncSettings();
 				}
 				else
 				{
-					mActiveDirectorySyncSettings = o;
+					mActiveDirectorySyncSettings = settings;
 				}
 
 				if (!System.IO.File.Exists(ActiveDirectorySyncSettingsDALFile.GetDefaultFileName()))
@@ -91,7 +91,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 					mActiveDirectorySyncSettings,
 					this,
 					mTELBEZOUserID,
-					x);
+					forceManualSync);
 			}
 			catch (Exception ex)
 			{
@@ -101,7 +101,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 		//------------------------------------------------------------------------
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private EventLoggingDS PublishChangesToTELBEZOAccounts(ADGroupsAndUsersDS o, Guid x)
+		private EventLoggingDS PublishChangesToTELBEZOAccounts(ADGroupsAndUsersDS syncData, Guid userID)
 		{
 			// Create a central place to work an logging error messages.
 			EventLoggingDSFunctions el = new EventLoggingDSFunctions(Common.GetEventLogSourceName(), true, false, false);
@@ -113,13 +113,13 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 			{
 				Common.LogEvent(SeverityLevel.Startup, sMessage, sMethod, el);
 
-				DataSet ds = (DataSet)o;
+				DataSet ds = (DataSet)syncData;
 				// Mark all the rows in the ads as unchanged so
 				// their current values are their original values
 				// for update comparison below.
 				ds.AcceptChanges();
 
-				TELBEZOAccountsLink.StartImportUsers(x, o, el, false);
+				TELBEZOAccountsLink.StartImportUsers(userID, syncData, el, false);
 
 				mOldSyncDS = TELBEZOAccountsLink.LoadGroupsAndUsers(mTELBEZOUserID, el, mActiveDirectorySyncSettings);
 
@@ -139,16 +139,16 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 		//------------------------------------------------------------------------
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		EventLoggingDS IADSynchronizerClient.PublishChangesToTELBEZOAccounts(ADGroupsAndUsersDS o, Guid x)
+		EventLoggingDS IADSynchronizerClient.PublishChangesToTELBEZOAccounts(ADGroupsAndUsersDS syncData, Guid userID)
 		{
-			return PublishChangesToTELBEZOAccounts(o, x);
+			return PublishChangesToTELBEZOAccounts(syncData, userID);
 		}
 
 		//------------------------------------------------------------------------
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		bool IADSynchronizerClient.TestTELBEZOAccountsLogin(string o, string x, out Guid telbezoUserID, out string message)
+		bool IADSynchronizerClient.TestTELBEZOAccountsLogin(string email, string password, out Guid telbezoUserID, out string message)
 		{
-			return TELBEZOAccountsLink.TryValidateLogin(o, x, out telbezoUserID, out message);
+			return TELBEZOAccountsLink.TryValidateLogin(email, password, out telbezoUserID, out message);
 		}
 
 		//------------------------------------------------------------------------
@@ -238,7 +238,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void frmMain_FormClosing(object o, System.Windows.Forms.FormClosingEventArgs x)
+		private void frmMain_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs args)
 		{
 			try
 			{
@@ -248,7 +248,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 						StringResolver.GetString(3346), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question))
 					{
 						case DialogResult.Cancel:
-							x.Cancel = true;
+							args.Cancel = true;
 							break;
 						case DialogResult.Yes:
 							EventLoggingDS pel = PublishChangesToTELBEZOAccounts(mOldSyncDS, mTELBEZOUserID);
@@ -256,7 +256,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 							{
 								frmEventLoggingDSReport frm_pub = new frmEventLoggingDSReport(Common.GetEventLogSourceName(), pel, null, true, null, null);
 								frm_pub.ShowDialog(this);
-								x.Cancel = true;
+								args.Cancel = true;
 							}
 							break;
 						case DialogResult.No:
@@ -271,8 +271,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private async void frmMain_Shown(object o,
-			System.EventArgs x // No events
+		private async void frmMain_Shown(object sender,
+			System.EventArgs args // No events
 		)
 		{
 			string sMethod = StringResolver.GetString(14192);
@@ -422,7 +422,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void OnForceManualSync(object o, System.EventArgs x)
+		private void OnForceManualSync(object sender, System.EventArgs args)
 		{
 			try
 			{
@@ -435,7 +435,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void OnPublish(object o, System.EventArgs x)
+		private void OnPublish(object sender, System.EventArgs args)
 		{
 			try
 			{
@@ -449,7 +449,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void OnEditSettings(object o, System.EventArgs x)
+		private void OnEditSettings(object sender, System.EventArgs args)
 		{
 			try
 			{
@@ -471,7 +471,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void OnGetData(object o, System.EventArgs x)
+		private void OnGetData(object sender, System.EventArgs args)
 		{
 			EventLoggingDSFunctions el = null;
 			try
@@ -524,7 +524,7 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void OnHelp(object o, System.EventArgs x)
+		private void OnHelp(object sender, System.EventArgs args)
 		{
 			try
 			{
@@ -537,15 +537,15 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void frmMain_Resize(object o, System.EventArgs x)
+		private void frmMain_Resize(object sender, System.EventArgs args)
 		{
 			ctlADSynchronizer1.Height = (this.Height - 90);
 			ctlADSynchronizer1.Width = (this.Width - 20);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private async void OnSignOut(object o,
-			System.EventArgs x // No events
+		private async void OnSignOut(object sender,
+			System.EventArgs args // No events
 		)
 		{
 			try
