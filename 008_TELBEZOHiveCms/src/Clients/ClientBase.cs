@@ -530,9 +530,9 @@ namespace TELBEZO.Hive.Cms.Clients
         /// though CloseInput is false on the JSON reader.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public async Task<T> DeserializeJson<T>(Stream s)
+        public async Task<T> DeserializeJson<T>(Stream stream)
         {
-            using (var sr = new StreamReader(s))
+            using (var sr = new StreamReader(stream))
             using (var textReader = new JsonTextReader(sr) { CloseInput = false })
             {
                 return JsonSerializer.CreateDefault().Deserialize<T>(textReader);

@@ -244,7 +244,7 @@ namespace TELBEZO.Hive.Cms.Clients
 
     public interface ISupportClient
     {
-        System.Threading.Tasks.Task SubmitAsync(TELBEZO.Hive.Cms.Shared.Requests.SubmitSupportRequest r);
+        System.Threading.Tasks.Task SubmitAsync(TELBEZO.Hive.Cms.Shared.Requests.SubmitSupportRequest request);
     }
 
     public interface ITagClient

@@ -38,9 +38,9 @@ namespace TELBEZO.Hive.Cms.Clients
         /// <summary>
         /// Submits a ticket to the support desk about an issue or feedback.
         /// </summary>
-        /// <param name="r">The r.</param>
+        /// <param name="request">The request.</param>
         /// <returns>The asynchronous task.</returns>
-        public async Task SubmitAsync(SubmitSupportRequest r)
+        public async Task SubmitAsync(SubmitSupportRequest request)
         {
             var productKey = _authenticationTools.Configuration.ProductKey;
             var user = await _authenticationTools.GetCurrentUserAsync();
@@ -57,22 +57,22 @@ namespace TELBEZO.Hive.Cms.Clients
             // unrecognised key sends 0 for every product flag.
             _supportBaseUrl += $"ConstructionSpecifications={(productKey == "cms" ? 1 : 0)}";
             _supportBaseUrl += $"&TELBEZODrafting={(productKey == "drafting" ? 1 : 0)}";
-            _supportBaseUrl += $"&BIM360={(r.IssueType == FeedbackType.BIM360Issue ? 1 : 0)}";
+            _supportBaseUrl += $"&BIM360={(request.IssueType == FeedbackType.BIM360Issue ? 1 : 0)}";
             _supportBaseUrl += $"&CADToolkit={(productKey == "acad" ? 1 : 0)}";
             _supportBaseUrl += $"&UniversalFileConverter={(productKey == "pdf" ? 1 : 0)}";
             // The general support flag depends on whether a callback number was given, not on the
             // issue type.
-            _supportBaseUrl += $"&GeneralSupport={(!string.IsNullOrEmpty(r.CallBackNumber) ? 1 : 0)}";
+            _supportBaseUrl += $"&GeneralSupport={(!string.IsNullOrEmpty(request.CallBackNumber) ? 1 : 0)}";
             // At most one of the three issue-type flags is 1; an issue type matching none of them
             // sends 0 for all three.
-            _supportBaseUrl += $"&FunctionalityIssue={(r.IssueType == FeedbackType.Issue ? 1 : 0)}";
-            _supportBaseUrl += $"&FeatureRequest={(r.IssueType == FeedbackType.Feedback ? 1 : 0)}";
+            _supportBaseUrl += $"&FunctionalityIssue={(request.IssueType == FeedbackType.Issue ? 1 : 0)}";
+            _supportBaseUrl += $"&FeatureRequest={(request.IssueType == FeedbackType.Feedback ? 1 : 0)}";
             _supportBaseUrl += $"&Email={WebUtility.UrlEncode(user.Email)}";
             // With both name parts null, the encoded name is a single encoded space rather than
             // empty.
             _supportBaseUrl += $"&Name={WebUtility.UrlEncode($"{user.UserFirstName} {user.UserLastName}")}";
-            _supportBaseUrl += $"&PhoneNumber={WebUtility.UrlEncode(r.CallBackNumber)}";
-            _supportBaseUrl += $"&Subject={WebUtility.UrlEncode(r.Subject)}";
+            _supportBaseUrl += $"&PhoneNumber={WebUtility.UrlEncode(request.CallBackNumber)}";
+            _supportBaseUrl += $"&Subject={WebUtility.UrlEncode(request.Subject)}";
 
             // Revit submissions send product state and version but no description; other
             // submissions send the description instead.
@@ -80,15 +80,15 @@ namespace TELBEZO.Hive.Cms.Clients
             {
                 // Revit-specific fields
                 _supportBaseUrl += $"&MasterFormat=1";
-                _supportBaseUrl += $"&ProductState={WebUtility.UrlEncode(r.ProductState)}";
-                _supportBaseUrl += $"&ProductVersion={WebUtility.UrlEncode(r.ProductVersion)}";
+                _supportBaseUrl += $"&ProductState={WebUtility.UrlEncode(request.ProductState)}";
+                _supportBaseUrl += $"&ProductVersion={WebUtility.UrlEncode(request.ProductVersion)}";
                 _supportBaseUrl += $"&SubmitFeedback=Submit";
                 _supportBaseUrl += $"&p15=1";
             }
             else
             {
                 // Website-specific fields
-                _supportBaseUrl += $"&Desc={WebUtility.UrlEncode(r.Description)}";
+                _supportBaseUrl += $"&Desc={WebUtility.UrlEncode(request.Description)}";
                 _supportBaseUrl += $"&Inputvalues=Submit";
                 _supportBaseUrl += $"&p=1";
             }
