@@ -23,10 +23,10 @@ namespace TELBEZO.ACAD.SuiteStartup
 			try
 			{
 				// Only the per-user roaming application-data location is checked.
-				string text2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO", "HIVE CMS", "TELBEZO.CMS.exe");
-				if (File.Exists(text2))
+				string cmsExePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO", "HIVE CMS", "TELBEZO.CMS.exe");
+				if (File.Exists(cmsExePath))
 				{
-					Process.Start(text2);
+					Process.Start(cmsExePath);
 				}
 				else
 				{
@@ -77,8 +77,8 @@ namespace TELBEZO.ACAD.SuiteStartup
 			string directoryName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			// The wildcard pattern is returned as a path, so callers must treat it as a search
 			// pattern rather than a real file name.
-			string text = "TELBEZO_HIVECMS_OUTPUT\\" + fileName + ".*XLAUDIT";
-			return Path.Combine(directoryName, text);
+			string relativePattern = "TELBEZO_HIVECMS_OUTPUT\\" + fileName + ".*XLAUDIT";
+			return Path.Combine(directoryName, relativePattern);
 		}
 	}
 }

@@ -18,16 +18,15 @@ namespace TELBEZO.ACAD.SuiteStartup.Classes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Initialize()
 		{
-			string text = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "log.log");
-			string text2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO\\PackDLLs");
+			string logPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "log.log");
+			string packFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TELBEZO\\PackDLLs");
 			// When the root folder is missing, nothing is loaded, including the year folder, and
 			// only a log entry is written.
-			bool flag = !Directory.Exists(text2);
-			if (flag)
+			bool packFolderMissing = !Directory.Exists(packFolder);
+			if (packFolderMissing)
 			{
-				string text3 = "ERROR:  The following path does not exist: " + Environment.NewLine + Environment.NewLine + "{0}";
-				object arg = text2;
-				File.AppendAllText(text, string.Format("[{0}]: {1}", DateTime.Now, string.Format(text3, arg)));
+				string messageFormat = "ERROR:  The following path does not exist: " + Environment.NewLine + Environment.NewLine + "{0}";
+				File.AppendAllText(logPath, string.Format("[{0}]: {1}", DateTime.Now, string.Format(messageFormat, packFolder)));
 			}
 			else
 			{
@@ -35,27 +34,27 @@ namespace TELBEZO.ACAD.SuiteStartup.Classes
 				// still lets the year folder load.
 				try
 				{
-					this.LoadAssembliesFromFolder(text2);
+					this.LoadAssembliesFromFolder(packFolder);
 				}
 				catch (System.Exception ex)
 				{
-					string text4 = string.Format("Couldn't load DLLs root folder:  " + Environment.NewLine + Environment.NewLine + "{0}", ex.Message);
-					File.AppendAllText(text, string.Format("[{0}]: {1}", DateTime.Now, text4));
+					string message = string.Format("Couldn't load DLLs root folder:  " + Environment.NewLine + Environment.NewLine + "{0}", ex.Message);
+					File.AppendAllText(logPath, string.Format("[{0}]: {1}", DateTime.Now, message));
 				}
 				// With the year fixed at 2021 this resolves to a folder named YEAR_2021 under
 				// PackDLLs.
-				string text5 = Path.Combine(text2, "YEAR_" + this.GetAutoCADYear());
-				bool flag2 = Directory.Exists(text5);
-				if (flag2)
+				string yearFolder = Path.Combine(packFolder, "YEAR_" + this.GetAutoCADYear());
+				bool yearFolderExists = Directory.Exists(yearFolder);
+				if (yearFolderExists)
 				{
 					try
 					{
-						this.LoadAssembliesFromFolder(text5);
+						this.LoadAssembliesFromFolder(yearFolder);
 					}
 					catch (System.Exception ex2)
 					{
-						string text6 = string.Format("Couldn't load DLLs year root folder:  " + Environment.NewLine + Environment.NewLine + "This is not a critical error in most cases \r\n{0}", ex2.Message);
-						File.AppendAllText(text, string.Format("[{0}]: {1}", DateTime.Now, text6));
+						string message = string.Format("Couldn't load DLLs year root folder:  " + Environment.NewLine + Environment.NewLine + "This is not a critical error in most cases \r\n{0}", ex2.Message);
+						File.AppendAllText(logPath, string.Format("[{0}]: {1}", DateTime.Now, message));
 					}
 				}
 			}
@@ -102,34 +101,34 @@ namespace TELBEZO.ACAD.SuiteStartup.Classes
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void LoadAssembliesFromFolder(string folder)
 		{
-			bool flag = Directory.Exists(folder);
-			if (flag)
+			bool folderExists = Directory.Exists(folder);
+			if (folderExists)
 			{
 				StringBuilder stringBuilder = new StringBuilder();
 				// Subfolders are searched too, so every DLL below the folder is loaded.
-				foreach (string text in Directory.GetFiles(folder, "*.dll", SearchOption.AllDirectories))
+				foreach (string dllPath in Directory.GetFiles(folder, "*.dll", SearchOption.AllDirectories))
 				{
 					// Interface assemblies are skipped because the host application supplies them;
 					// the check ignores case.
-					bool flag2 = !text.ToUpperInvariant().EndsWith("AUTODESK.AUTOCAD.INTERFACE.DLL");
+					bool flag2 = !dllPath.ToUpperInvariant().EndsWith("AUTODESK.AUTOCAD.INTERFACE.DLL");
 					if (flag2)
 					{
-						bool flag3 = !text.ToUpperInvariant().EndsWith("AUTODESK.AUTOCAD.INTERFACE.DLL");
+						bool flag3 = !dllPath.ToUpperInvariant().EndsWith("AUTODESK.AUTOCAD.INTERFACE.DLL");
 						if (flag3)
 						{
 							try
 							{
-								Assembly.LoadFrom(text);
+								Assembly.LoadFrom(dllPath);
 							}
 							catch (System.Exception ex)
 							{
-								stringBuilder.AppendLine("\t* " + text + ". Exception:  " + ex.Message);
+								stringBuilder.AppendLine("\t* " + dllPath + ". Exception:  " + ex.Message);
 							}
 						}
 					}
 				}
-				bool flag4 = stringBuilder.Length > 0;
-				if (flag4)
+				bool anyLoadFailed = stringBuilder.Length > 0;
+				if (anyLoadFailed)
 				{
 					// Failures are collected so one bad file does not stop the rest from loading;
 					// a single exception then reports them all.
