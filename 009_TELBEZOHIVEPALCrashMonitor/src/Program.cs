@@ -32,7 +32,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
         private static void Main(string[] args)
         {
             string journalFolder = default(string), serviceType = default(string);
-            bool  text6 = default(bool), text7 = default(bool), text8 = default(bool), text9 = default(bool);
+            bool  holds2021Mutex = default(bool), holds2018Mutex = default(bool), holds2020Mutex = default(bool), holds2019Mutex = default(bool);
 
             // Names end with the current user name, so the one-instance rule holds per user and
             // per service type; another user's session gets separate mutexes.
@@ -63,20 +63,20 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
             {
                 // Common settings are filled before any lock is taken, so the queue, log and
                 // journal folders are set before the posting program is started.
-                TELBEZO.PAL.CommonSettings.ServiceSettings val = new TELBEZO.PAL.CommonSettings.ServiceSettings();
-                Common.QueueFolder = val.CurrentSettings.QueuePath;
-                Common.LogFolder = val.CurrentSettings.LoggingPath;
-                Common.HostName = val.CurrentSettings.HostName;
-                Common.LocalServiceVer = val.CurrentSettings.LocalServiceVer;
-                Common.CloudServiceURL = val.CurrentSettings.CloudServiceURL;
-                Common.LogFolderActual = val.GetActualFolder((string)val.CurrentSettings.LoggingPath);
+                TELBEZO.PAL.CommonSettings.ServiceSettings serviceSettings = new TELBEZO.PAL.CommonSettings.ServiceSettings();
+                Common.QueueFolder = serviceSettings.CurrentSettings.QueuePath;
+                Common.LogFolder = serviceSettings.CurrentSettings.LoggingPath;
+                Common.HostName = serviceSettings.CurrentSettings.HostName;
+                Common.LocalServiceVer = serviceSettings.CurrentSettings.LocalServiceVer;
+                Common.CloudServiceURL = serviceSettings.CurrentSettings.CloudServiceURL;
+                Common.LogFolderActual = serviceSettings.GetActualFolder(serviceSettings.CurrentSettings.LoggingPath);
                 Common.BehindFirewallCompanyId = TELBEZO.PAL.CommonSettings.ServiceSettings.COMPANY_ID_BEHIND_FIREWALL;
-                Common.PostMode = val.CurrentSettings.PostMode;
-                Common.LogDays = val.CurrentSettings.DeleteLogFilesOlderThanDays;
+                Common.PostMode = serviceSettings.CurrentSettings.PostMode;
+                Common.LogDays = serviceSettings.CurrentSettings.DeleteLogFilesOlderThanDays;
                 // The match is case-insensitive, so "Cloud" or "CLOUD" anywhere in the queue path
                 // selects the roaming ApplicationData root; any other path uses
                 // LocalApplicationData.
-                if (val.CurrentSettings.QueuePath.ToString().ToLower().Contains("cloud"))
+                if (serviceSettings.CurrentSettings.QueuePath.ToString().ToLower().Contains("cloud"))
                 {
                     Common.CloudQueueFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), TELBEZO.PAL.CommonSettings.ServiceSettings.QUEUE_FOLDER, TELBEZO.PAL.CommonSettings.ServiceSettings.CLOUD_QUEUE_FOLDER);
                 }
@@ -99,7 +99,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                     {
                         // The flag is set only after the lock is acquired, so the finally block
                         // releases only mutexes this process owns, even if RunApp throws.
-                        text9 = true;
+                        holds2019Mutex = true;
                         RunApp(serviceType, "TELBEZO.CS.Cloud.Posting.exe");
                     }
                 }
@@ -107,7 +107,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                 {
                     if (m_Mutex2020Cloud.WaitOne(0))
                     {
-                        text8 = true;
+                        holds2020Mutex = true;
                         RunApp(serviceType, "TELBEZO.CS.Cloud.Posting.exe");
                     }
                 }
@@ -115,7 +115,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                 {
                     if (m_Mutex2021Cloud.WaitOne(0))
                     {
-                        text6 = true;
+                        holds2021Mutex = true;
                         RunApp(serviceType, "TELBEZO.CS.Cloud.Posting.exe");
                     }
                 }
@@ -123,7 +123,7 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                 {
                     if (m_Mutex2018Cloud.WaitOne(0))
                     {
-                        text7 = true;
+                        holds2018Mutex = true;
                         RunApp(serviceType, "TELBEZO.CS.Cloud.Posting.exe");
                     }
                 }
@@ -137,25 +137,25 @@ namespace TELBEZO.HIVE.PAL.CrashMonitor
                 // Each mutex is released only when its flag shows this process acquired it,
                 // because releasing a mutex the thread does not own throws; release happens before
                 // dispose.
-                if (text6)
+                if (holds2021Mutex)
                 {
                     m_Mutex2021Cloud.ReleaseMutex();
                     m_Mutex2021Cloud.Dispose();
                 }
 
-                if (text7)
+                if (holds2018Mutex)
                 {
                     m_Mutex2018Cloud.ReleaseMutex();
                     m_Mutex2018Cloud.Dispose();
                 }
 
-                if (text9)
+                if (holds2019Mutex)
                 {
                     m_Mutex2019Cloud.ReleaseMutex();
                     m_Mutex2019Cloud.Dispose();
                 }
 
-                if (text8)
+                if (holds2020Mutex)
                 {
                     m_Mutex2020Cloud.ReleaseMutex();
                     m_Mutex2020Cloud.Dispose();
