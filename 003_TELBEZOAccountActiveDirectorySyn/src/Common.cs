@@ -80,8 +80,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static EmailFunctions GetEmailFunctions()
 		{
-			bool flag = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.EmailFunctionsInstance == null;
-			if (flag)
+			bool notCreated = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.EmailFunctionsInstance == null;
+			if (notCreated)
 			{
 				TELBEZO.Account.ActiveDirectory.Synchronizer.Common.EmailFunctionsInstance = new EmailFunctions(TELBEZO.Account.ActiveDirectory.Synchronizer.Common.GetEmailServer());
 			}
@@ -141,8 +141,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static ActiveDirectoryFunctions GetDirectoryFunctions()
 		{
-			bool flag = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.DirectoryFunctionsInstance == null;
-			if (flag)
+			bool notCreated = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.DirectoryFunctionsInstance == null;
+			if (notCreated)
 			{
 				TELBEZO.Account.ActiveDirectory.Synchronizer.Common.DirectoryFunctionsInstance = new ActiveDirectoryFunctions(TELBEZO.Account.ActiveDirectory.Synchronizer.Common.GetDirectoryDomain());
 			}
@@ -154,8 +154,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static IAuthenticationTools GetAuthenticationTools()
 		{
-			bool flag = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.AuthenticationToolsInstance == null;
-			if (flag)
+			bool notCreated = TELBEZO.Account.ActiveDirectory.Synchronizer.Common.AuthenticationToolsInstance == null;
+			if (notCreated)
 			{
 				// The authentication client is always created against the production environment.
 				AuthenticationEnvironment environment = AuthenticationEnvironment.Production;
@@ -169,21 +169,21 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static string GetApplicationDataFolder()
 		{
-			string text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.StringResolver.GetStringConstant(620));
-			bool flag = !Directory.Exists(text);
-			if (flag)
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), StringTable.StringResolver.GetStringConstant(620));
+			bool folderMissing = !Directory.Exists(folder);
+			if (folderMissing)
 			{
 				try
 				{
 					// Creation failures are swallowed and the path is still returned, so callers
 					// may receive a folder that does not exist.
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(folder);
 				}
 				catch
 				{
 				}
 			}
-			return text;
+			return folder;
 		}
 
 		internal static string ConfigFilePath = Path.Combine(TELBEZO.Account.ActiveDirectory.Synchronizer.Common.DataFolderPath, StringTable.StringResolver.GetStringConstant(1154));
@@ -191,24 +191,24 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static string FindConfigFilePath()
 		{
-			string text = string.Empty;
+			string candidatePath = string.Empty;
 			string path = StringTable.StringResolver.GetStringConstant(656);
 			// The application data folder is checked first, so a config file there overrides one
 			// placed beside the executable.
-			text = Path.Combine(TELBEZO.Account.ActiveDirectory.Synchronizer.Common.GetApplicationDataFolder(), path);
-			bool flag = File.Exists(text);
+			candidatePath = Path.Combine(TELBEZO.Account.ActiveDirectory.Synchronizer.Common.GetApplicationDataFolder(), path);
+			bool foundInAppData = File.Exists(candidatePath);
 			string result;
-			if (flag)
+			if (foundInAppData)
 			{
-				result = text;
+				result = candidatePath;
 			}
 			else
 			{
-				text = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), path);
-				bool flag2 = File.Exists(text);
-				if (flag2)
+				candidatePath = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), path);
+				bool foundBesideExe = File.Exists(candidatePath);
+				if (foundBesideExe)
 				{
-					result = text;
+					result = candidatePath;
 				}
 				else
 				{
@@ -225,8 +225,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		{
 			// A null logger makes logging a no-op, so callers can pass null when logging is not
 			// set up.
-			bool flag = logger != null;
-			if (flag)
+			bool hasLogger = logger != null;
+			if (hasLogger)
 			{
 				logger.AddEvent(new SeverityLevel?(severity), message, details);
 			}
@@ -260,8 +260,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 			// A null or whitespace-only message shows the original exception unchanged; otherwise
 			// it is wrapped so the dialog shows both texts while keeping the original as the inner
 			// exception.
-			bool flag = string.IsNullOrEmpty(message) || string.IsNullOrEmpty(message.Trim());
-			if (flag)
+			bool messageBlank = string.IsNullOrEmpty(message) || string.IsNullOrEmpty(message.Trim());
+			if (messageBlank)
 			{
 				exc = exception;
 			}
@@ -279,13 +279,13 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		{
 			try
 			{
-				bool flag = settings == null;
-				if (!flag)
+				bool settingsMissing = settings == null;
+				if (!settingsMissing)
 				{
 					// Zero or negative day counts disable deletion entirely; without the check,
 					// AddDays with zero would delete every matching file.
-					bool flag2 = settings.AutoDeleteLogFiles && settings.DeleteLogFilesOlderThanDays > 0 && Directory.Exists(settings.LogFilesFolder);
-					if (flag2)
+					bool deletionEnabled = settings.AutoDeleteLogFiles && settings.DeleteLogFilesOlderThanDays > 0 && Directory.Exists(settings.LogFilesFolder);
+					if (deletionEnabled)
 					{
 						DateTime now = DateTime.Now;
 						foreach (string path in Directory.GetFiles(settings.LogFilesFolder, StringTable.StringResolver.GetStringConstant(920)))
@@ -295,8 +295,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 							// is inclusive of nothing: a file exactly at the boundary is kept.
 							// With 30 days configured and now being noon on day 31, files created
 							// before noon on day 1 are deleted.
-							bool flag3 = fileInfo.CreationTime < now.AddDays((double)(-1 * settings.DeleteLogFilesOlderThanDays));
-							if (flag3)
+							bool isOlderThanCutOff = fileInfo.CreationTime < now.AddDays((double)(-1 * settings.DeleteLogFilesOlderThanDays));
+							if (isOlderThanCutOff)
 							{
 								try
 								{
@@ -322,8 +322,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 		{
 			// Checked up front so a missing settings object fails with a clear argument error
 			// before any decryption is attempted.
-			bool flag = settings == null;
-			if (flag)
+			bool settingsMissing = settings == null;
+			if (settingsMissing)
 			{
 				throw new ArgumentNullException(StringTable.StringResolver.GetStringConstant(934));
 			}
@@ -358,8 +358,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 					// The second argument is passed as false; an empty or whitespace name from
 					// GenerateLogFileName skips the export.
 					string fullOutputFile = settings.GenerateLogFileName(logName, false);
-					bool flag = !string.IsNullOrWhiteSpace(fullOutputFile);
-					if (flag)
+					bool hasFileName = !string.IsNullOrWhiteSpace(fullOutputFile);
+					if (hasFileName)
 					{
 						TELBEZO.Account.ActiveDirectory.Synchronizer.Common.SaveEventLogToExcel(logger, fullOutputFile);
 					}
@@ -388,8 +388,8 @@ namespace TELBEZO.Account.ActiveDirectory.Synchronizer
 			// Directory.Exists returns false for null or empty paths, so this one check covers a
 			// P/Invoke exception, a failed lookup and a folder that does not exist on this
 			// machine.
-			bool flag = !Directory.Exists(path);
-			if (flag)
+			bool folderMissing = !Directory.Exists(path);
+			if (folderMissing)
 			{
 				path = Path.GetTempPath();
 			}
