@@ -17,14 +17,14 @@ namespace TELBEZO.RET.SuiteExternalApp
             return "Northwind Suite of Applications";
         }
 
-        internal static void WriteLog(string s)
+        internal static void WriteLog(string message)
         {
             try
             {
                 if (LoggingEnabled)
                 {
                     // Errors are swallowed so that logging can never break Revit startup.
-                    System.IO.File.AppendAllText(Common.GetLogFilePath(), DateTime.Now.ToString() + " - " + s + System.Environment.NewLine);
+                    System.IO.File.AppendAllText(Common.GetLogFilePath(), DateTime.Now.ToString() + " - " + message + System.Environment.NewLine);
                 }
             }
             catch { }
