@@ -166,11 +166,11 @@ namespace TELBEZO.Hive.Cms.Revit
 			return await GetDesingDataAsync();
 		}
 
-		private UIApplication GetUIApplication(UIControlledApplication a)
+		private UIApplication GetUIApplication(UIControlledApplication controlledApplication)
 		{
 			try
 			{
-				Type type = a.GetType();
+				Type type = controlledApplication.GetType();
 				System.Reflection.BindingFlags bindingFlags	= System.Reflection.BindingFlags.Instance |
 															  System.Reflection.BindingFlags.Public |
 															  System.Reflection.BindingFlags.NonPublic |
@@ -185,7 +185,7 @@ namespace TELBEZO.Hive.Cms.Revit
 										  System.Reflection.BindingFlags.NonPublic |
 										  System.Reflection.BindingFlags.GetField,
 										  null,
-										  a,
+										  controlledApplication,
 										  null);
 				if (uiApp != null)
 					return (UIApplication)uiApp;

@@ -101,7 +101,7 @@ namespace TELBEZO.Hive.Cms.Revit
                         revitFamilyData = new RevitFamilyData(
                             Path.GetFileName(familyFilePath),
                             familyFilePath,
-                            (long)FileUtils.GetFileSizeInBytes(familyFilePath),
+                            FileUtils.GetFileSizeInBytes(familyFilePath),
                             FileUtils.GetCreatedDateUtc(familyFilePath),
                             FileUtils.GetLastModifiedDateUtc(familyFilePath),
                             familyFileBytes,

@@ -282,7 +282,7 @@ namespace TELBEZO.Hive.Cms.Revit
             // A file that cannot be loaded as an image is still listed, with null preview bytes.
             resourceFile.PreviewImageBytes=GetImageBytes(resourceFile.FilePath);
             resourceFile.Name=FileUtils.GetNameOnly(fileInfo.FullName);
-            resourceFile.FileSizeInBytes=(long)FileUtils.GetFileSizeInBytes(fileInfo.FullName);
+            resourceFile.FileSizeInBytes=FileUtils.GetFileSizeInBytes(fileInfo.FullName);
             resourceFile.FileCreatedAt=FileUtils.GetCreatedDateUtc(fileInfo.FullName);
             resourceFile.FileModifiedAt=FileUtils.GetLastModifiedDateUtc(fileInfo.FullName);
             if(!materialAssetFile.Where(i=>i.

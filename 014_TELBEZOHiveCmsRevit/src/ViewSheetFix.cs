@@ -320,9 +320,9 @@ namespace TELBEZO.Hive.Cms.Revit
         public int TypeParameter_Show() { return TYPE_PARAMETER_SHOW; }
         public void TypeParameter_Show(int show) { TYPE_PARAMETER_SHOW = show; }
         public string EstablishPropertiesLOVALT() { return LOVALT; }
-        public void EstablishPropertiesLOVALT(string a)
+        public void EstablishPropertiesLOVALT(string title)
         {
-            LOVALT = a;
+            LOVALT = title;
         }
         /// <summary>
         /// Leaves the title text null, so records built with this constructor never match in the

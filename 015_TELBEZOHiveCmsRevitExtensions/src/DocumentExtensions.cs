@@ -14,12 +14,12 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
         /// unchanged, so callers can run every value through it. A null argument throws at the
         /// ToUpper call rather than falling to the default case.
         /// </summary>
-        private static string GetMaterialDisplayName(string a)
+        private static string GetMaterialDisplayName(string identifier)
         {
             // ToUpper makes the lookup case-insensitive, so every case label must be written in
             // upper case, angle brackets included, or it can never match. ToUpper uses the current
             // culture, so the match can depend on the machine's culture settings.
-            switch (a.ToUpper())
+            switch (identifier.ToUpper())
             {
                 case "<FDK9NVGGIN8UGBV1DHQJ93GNFDTKINFDB4ABAJAWI0R1>":
                     return "High Precision Plastics";
@@ -56,7 +56,7 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 // The default returns the original argument, not the upper-cased copy, so unknown
                 // identifiers keep their original casing.
                 default:
-                    return a;
+                    return identifier;
             }
         }
     }
