@@ -70,9 +70,9 @@ namespace TELBEZO.Hive.Cms.Acad
 			// reflected; an unnamed or never-saved drawing fails to load and yields -1.
 			string name = Acap.DocumentManager.MdiActiveDocument.Name;
 
-			string text = string.Empty;
+			string versionName = string.Empty;
 
-			int num = 0;
+			int versionNumber = 0;
 
 			int result = 0;
 
@@ -86,27 +86,27 @@ namespace TELBEZO.Hive.Cms.Acad
 					// used instead.
 					if (database.LastSavedAsVersion == DwgVersion.MC0To0)
 					{
-						text = database.OriginalFileVersion.ToString();
+						versionName = database.OriginalFileVersion.ToString();
 					}
 					else
 					{
-						text = database.LastSavedAsVersion.ToString();
+						versionName = database.LastSavedAsVersion.ToString();
 					}
 
 					// Only six-character version names are parsed; the last two characters are
 					// taken as the number, e.g. a name ending in "27" gives 27, which maps to
-					// 2013. Other lengths leave num at 0 and the result at 0.
-					if (!string.IsNullOrWhiteSpace(text) && text.Length == 6)
+					// 2013. Other lengths leave versionNumber at 0 and the result at 0.
+					if (!string.IsNullOrWhiteSpace(versionName) && versionName.Length == 6)
 					{
-						text = text.Substring(text.Length - 2);
+						versionName = versionName.Substring(versionName.Length - 2);
 						// int.Parse throws if the two characters are not digits; the catch below
 						// turns that into -1.
-						num = int.Parse(text);
+						versionNumber = int.Parse(versionName);
 					}
 
-					if (num > 0)
+					if (versionNumber > 0)
 					{
-						result = DwgVersionToYear(num);
+						result = DwgVersionToYear(versionNumber);
 					}
 				}
 			}

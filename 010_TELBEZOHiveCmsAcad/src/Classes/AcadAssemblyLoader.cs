@@ -89,7 +89,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
         {
             string newName = prefixName;
             bool exit = false;
-            int x = 1;
+            int suffix = 1;
             do
             {
                 ObjectId aslypeid = ObjectId.Null;
@@ -103,8 +103,8 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                 }
                 else
                 {
-                    newName = string.Format($"{prefixName}_{x}", Array.Empty<object>());
-                    x++;
+                    newName = string.Format($"{prefixName}_{suffix}", Array.Empty<object>());
+                    suffix++;
                 }
             } while (!exit);
             return newName;
@@ -113,13 +113,13 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
         internal AssemblyInsertData GetAssemblyInsertData(LoadAcadAssemblyRequest request, int pWidth, int pHeight, AssemblyInsertData asmData)
         {
             DocumentCollection docMgr = Application.DocumentManager;
-            bool flag = false;
+            bool activationEnabledHere = false;
             // Outside application context, document switching has to be enabled so the new
             // document can become active. The flag restores the setting at the end.
             if (!AcadApplicationExtensions.IsAllowingAutoCADDocumentActivation())
             {
                 docMgr.DocumentActivationEnabled = true;
-                flag = true;
+                activationEnabledHere = true;
             }
             Document doc = DocumentCollectionExtension.Add(docMgr, null);
             docMgr.MdiActiveDocument = doc;
@@ -173,7 +173,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
             }
             doc.Database.Dispose();
             DocumentExtension.CloseAndDiscard(doc);
-            if (flag)
+            if (activationEnabledHere)
             {
                 docMgr.DocumentActivationEnabled = false;
             }

@@ -194,7 +194,7 @@ namespace TELBEZO.Hive.Cms.Acad.Classes
                                         c3DStyleInsertData.FilePath = c3dStyleRequest.SourceFilePath;
                                         c3DStyleInsertData.FileBytes = File.ReadAllBytes(tempFilePath);
                                         c3DStyleInsertData.FileSizeInBytes =
-                                            (long)tempFilePath.GetFileSizeInBytes();
+                                            tempFilePath.GetFileSizeInBytes();
                                         c3DStyleInsertData.FileCreatedAt = tempFilePath.GetCreatedDateUtc();
                                         c3DStyleInsertData.FileModifiedAt =
                                             tempFilePath.GetLastModifiedDateUtc();

@@ -64,8 +64,7 @@ namespace TELBEZO.Hive.Cms.Acad.Controllers
     [HttpPost]
     public async Task<IHttpActionResult> GetSheetSetProperties([FromBody] string filePath)
     {
-      string filePath1 = filePath;
-      ContentProperty property = await AcadTask.Run<ContentProperty>((Func<ContentProperty>) (() => AcadApplicationExtensions.GetDwgContentProperty(filePath1)));
+      ContentProperty property = await AcadTask.Run<ContentProperty>((Func<ContentProperty>) (() => AcadApplicationExtensions.GetDwgContentProperty(filePath)));
       return (IHttpActionResult) this.Ok<ContentProperty>(property);
     }
   }
