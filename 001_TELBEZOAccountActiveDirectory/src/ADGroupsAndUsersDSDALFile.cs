@@ -9,8 +9,7 @@ namespace TELBEZO.Account.ActiveDirectory
     {
         public static string GetDefaultFileName()
         {
-            string fileName = System.IO.Path.Combine(Common.GetProgramDataFolder(), "Initial.xml");
-            return fileName;
+            return System.IO.Path.Combine(Common.GetProgramDataFolder(), "Initial.xml");
         }
 
         /// <summary>

@@ -13,8 +13,7 @@ namespace TELBEZO.Account.ActiveDirectory
 
         public static string GetDefaultFileName()
         {
-            string fileName = System.IO.Path.Combine(Common.GetProgramDataFolder(), "ADSyncSettings.xml");
-            return fileName;
+            return System.IO.Path.Combine(Common.GetProgramDataFolder(), "ADSyncSettings.xml");
         }
 
         public static void Save(ActiveDirectorySyncSettings settings, string fileName)
