@@ -13,8 +13,7 @@ namespace TELBEZO.Hive.Cms.Converters
         {
             // Throws if the value is not a Color, including null, since the unboxing cast has no
             // check.
-            SolidColorBrush returnVal = new SolidColorBrush((Color)value);
-            return returnVal;
+            return new SolidColorBrush((Color)value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
