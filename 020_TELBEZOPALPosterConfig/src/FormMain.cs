@@ -119,7 +119,7 @@ namespace TELBEZO.PAL.PosterConfig
           
         private string PickPath(string FolderUse)
         {
-            string s = null;
+            string selectedPath = null;
 
             // The folderUse argument is not used here. The dialog always describes and starts from
             // the log folder.
@@ -128,10 +128,10 @@ namespace TELBEZO.PAL.PosterConfig
 
             if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
             {
-                s = folderBrowserDialog1.SelectedPath;
+                selectedPath = folderBrowserDialog1.SelectedPath;
             }
 
-            return s;
+            return selectedPath;
         }
 
         private void SetPostModeDisplay()
