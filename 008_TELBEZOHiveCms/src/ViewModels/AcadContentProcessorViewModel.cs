@@ -155,10 +155,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
             if (AcadLayerProps.Count == 0)
             {
-                var r = CmsAcadHelpers.GetCmsLayerProps();
-                if (r.IsSuccess)
+                var loadResult = CmsAcadHelpers.GetCmsLayerProps();
+                if (loadResult.IsSuccess)
                 {
-                    foreach (var p in r.Value)
+                    foreach (var p in loadResult.Value)
                         AcadLayerProps.Add(p);
                 }
                 else
