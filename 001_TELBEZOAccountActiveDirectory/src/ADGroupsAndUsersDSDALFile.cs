@@ -36,14 +36,15 @@ namespace TELBEZO.Account.ActiveDirectory
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fileName));
             }
 
-            foreach (ADGroupsAndUsersDS.CTCADGroupRow group in adGroupsAndUsersDS.CTCADGroup)
+            foreach (ADGroupsAndUsersDS.CTCADGroupRow group in adGroupsAndUsersDS.CTCADGroup.Select())
             {
                 if (group.ChangeStatesEnum.HasFlag(ChangeStates.DeletedFromAD) ||
                     group.ChangeStatesEnum.HasFlag(ChangeStates.DisabledInAD) ||
                     group.ChangeStatesEnum.HasFlag(ChangeStates.DeletedManually))
                 {
                     // Delete on a row that is already Added removes it outright, and on any other
-                    // row only marks it; AcceptChanges below then removes the marked rows.
+                    // row only marks it; AcceptChanges below then removes the marked rows. The
+                    // loops walk Select()'s copy of the rows, as the table loses the Added ones.
                     group.Delete();
                     continue;
                 }
@@ -63,7 +64,7 @@ namespace TELBEZO.Account.ActiveDirectory
                 user.ChangeStatesEnum = ChangeStates.Unchanged;
             }
 
-            foreach (ADGroupsAndUsersDS.GroupUserLookupRow groupUserLookup in adGroupsAndUsersDS.GroupUserLookup)
+            foreach (ADGroupsAndUsersDS.GroupUserLookupRow groupUserLookup in adGroupsAndUsersDS.GroupUserLookup.Select())
             {
                 // The memberships of a group deleted above were deleted with it.
                 if (groupUserLookup.RowState == System.Data.DataRowState.Deleted)
