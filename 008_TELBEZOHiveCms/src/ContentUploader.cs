@@ -809,9 +809,10 @@ namespace TELBEZO.Hive.Cms
       }
 
       /// <summary>
-      /// Builds a parameter with an empty type, no storage type, and no host-unit value, and that
-      /// is not read-only or shared. The storage unit type number is stored as text in the
-      /// parameter-type slot. For example, an integer storage type of 1 becomes ParameterType "1".
+      /// Builds a parameter with an empty type and no storage type, whose host-unit value is the
+      /// numeric value given, and that is not read-only or shared. The storage unit type number is
+      /// stored as text in the parameter-type slot. For example, an integer storage type of 1
+      /// becomes ParameterType "1".
       /// </summary>
       private RevitParameter AcadPropAsRevitParam(
          string name,
@@ -826,7 +827,7 @@ namespace TELBEZO.Hive.Cms
             storageType: null,
             false,
             false,
-            valueInHostUnits: null,
+            valueInHostUnits: valueDbl,
             hostUnitsType: default,
             storageUnitType.ToString());
 
