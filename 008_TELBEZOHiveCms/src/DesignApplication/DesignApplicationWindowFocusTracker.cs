@@ -72,10 +72,10 @@ namespace TELBEZO.Hive.Cms.DesignApplication
 							});
 						}
 					}
-					else
+					else if (windowProcessId == process.Id || windowProcessId == Process.GetCurrentProcess().Id)
 					{
-						// A hidden window is shown again on the next tick whenever a process
-						// exists, regardless of which window is in front.
+						// A hidden window is shown again once the design application or this
+						// program owns the foreground window.
 						Application.Current.Dispatcher.Invoke(() =>
 						{
 							Application.Current.MainWindow.Visibility = Visibility.Visible;
