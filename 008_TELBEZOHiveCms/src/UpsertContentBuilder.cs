@@ -139,8 +139,9 @@ namespace TELBEZO.Hive.Cms
 
             var file = new FileInfo(filePath);
             // The \\?\ prefix asks the shell for an extended-length path, which lets paths longer
-            // than MAX_PATH be read; it only works when filePath is already absolute.
-            var shellFile = ShellFile.FromFilePath(@"\\?\" + filePath);
+            // than MAX_PATH be read; it takes the full path, and a share's \\server\share path as
+            // \\?\UNC\server\share.
+            var shellFile = ShellFile.FromFilePath(file.FullName.StartsWith(@"\\") ? @"\\?\UNC\" + file.FullName.Substring(2) : @"\\?\" + file.FullName);
             // This takes everything before the first backslash, for example "C:" from
             // "C:\a\b.rvt"; for a UNC path starting with \\ it yields an empty string.
             var drivePrefix = file.FullName.Substring(0, file.FullName.IndexOf(@"\"));

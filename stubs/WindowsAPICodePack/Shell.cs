@@ -33,7 +33,8 @@ namespace Microsoft.WindowsAPICodePack.Shell
         public override ShellProperties Properties => _properties;
 
         /// <summary>
-        /// The file at the path (an extended-length \\?\ prefix is taken off); throws when it does not exist.
+        /// The file at the path (an extended-length \\?\ prefix, which takes a full path or \\?\UNC\server\share,
+        /// is taken off); throws when it does not exist.
         /// </summary>
         public static ShellFile FromFilePath(string path)
         {
@@ -45,6 +46,14 @@ namespace Microsoft.WindowsAPICodePack.Shell
             if (path.StartsWith(@"\\?\", StringComparison.Ordinal))
             {
                 path = path.Substring(4);
+                if (path.StartsWith(@"UNC\", StringComparison.Ordinal))
+                {
+                    path = @"\\" + path.Substring(4);
+                }
+                else if (!System.IO.Path.IsPathRooted(path))
+                {
+                    throw new ArgumentException("An extended-length path is a full path.", nameof(path));
+                }
             }
 
             var file = new FileInfo(path);
