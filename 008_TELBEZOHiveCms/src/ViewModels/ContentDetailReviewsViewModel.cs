@@ -314,10 +314,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
 
         private void UpdateCanWriteNewReview()
         {
-            // Only reviews whose author has a non-empty ProfileImagePath are considered, and only
-            // pages already loaded are searched. A review of the user's on an unloaded page is not
-            // found.
-            ContentReview review = this._reviews.Where(cr => cr.User.ProfileImagePath != "").FirstOrDefault(cr => cr.UserId == App.ActiveUser.Id);
+            // Only pages already loaded are searched. A review of the user's on an unloaded page is
+            // not found.
+            ContentReview review = this._reviews.FirstOrDefault(cr => cr.UserId == App.ActiveUser.Id);
             if (review == null)
             {
                 // No review from the current user was found, so posting is allowed and there is
