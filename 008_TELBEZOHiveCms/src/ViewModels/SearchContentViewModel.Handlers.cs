@@ -62,9 +62,10 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 var missingPalettes = requiredPaletteBlocks.Where(b => b.LocalPath == null).ToList();
                 eventLogger.WriteToAssemblyLog("Missing Palettes: " + (missingPalettes.Count < 1 ? "None" : string.Join(", ", missingPalettes.Select(p => p.PartFamilyName+".blk"))), EventTypesLogging.APPLICATION_INFO);
 
-                // The loop only ends once a fresh fetch, taken with an emptied cache, returns no
-                // block with a null LocalPath. A block that never gets a local path keeps this
-                // loop running, because the loop has no attempt limit.
+                // The loop ends once a fresh fetch, taken with an emptied cache, returns no block
+                // with a null LocalPath, or when a pass's downloads left as many blocks missing
+                // as before them (a download that fails would otherwise be tried forever).
+                var lastMissingCount = int.MaxValue;
                 while (missingPalettes.Count > 0)
                 {
                     eventLogger.WriteToAssemblyLog("Downloading Palettes: " + string.Join(", ", missingPalettes.Select(b => b.PartFamilyName + ".blk")), EventTypesLogging.APPLICATION_INFO);
@@ -73,6 +74,9 @@ namespace TELBEZO.Hive.Cms.ViewModels
                     requiredPaletteBlocks = await HiveAppManager.GetEnhancedView3dPaletteBlocks(content.ContentGuid.ToString(), emptyCache: true);
                     // get the missing palette objects
                     missingPalettes = requiredPaletteBlocks.Where(b => b.LocalPath == null).ToList();
+                    if (missingPalettes.Count >= lastMissingCount)
+                        break;
+                    lastMissingCount = missingPalettes.Count;
 
                     foreach (var requiredPaletteContent in missingPalettes)
                     {
