@@ -12,8 +12,7 @@ namespace TELBEZO.Hive.Cms.Revit
     internal static partial class DocumentUtils
     {
         /// <summary>
-        /// Queues the Dynamo script for the Dynamo external event, the way LoadActiveDocumentData queues a project,
-        /// and returns the active document's data.
+        /// Queues the Dynamo script for the Dynamo external event and returns the active document's data.
         /// </summary>
         internal static ActiveRevitDocumentData LoadDynamoScript(RevitFileReadingFunctions fileFunctions, string filePath)
         {

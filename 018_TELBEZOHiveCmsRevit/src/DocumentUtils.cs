@@ -99,9 +99,9 @@ namespace TELBEZO.Hive.Cms.Revit
             // The path is handed over through shared state; the handler reads it and then sets it
             // back to null.
             Common.OpenFileProject = new OpenRevitProjectFileRequest { ModelFilePath = filePath, OpenFileAsIs = true };
-            // Raise only queues the request, and Revit runs it later. The data read on the next
-            // line can therefore come from the document that was active before the open.
-            App.ExternalProjectEvent.Raise();
+            // The open event's handler runs here, in the caller's Revit API context, so the data
+            // read on the next line is the opened project's.
+            new OpenProjectExternalEventHandler().Execute(Common.GetUiApplication());
 
             return Common.GetUiApplication().GetActiveRevitDocumentData(fileFunctions);
         }
