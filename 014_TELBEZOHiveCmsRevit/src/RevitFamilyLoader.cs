@@ -237,6 +237,7 @@ namespace TELBEZO.Hive.Cms.Revit
 					// read from the family file.
 					if (loadedFamily is null) 
 					{
+						bool familyWasOpen = _uiApplication.Application.IsDocumentOpened(familyFilePath);
 						var revitFamilyDocument = _uiApplication
 							.Application
 							.OpenDocumentFile(familyFilePath);
@@ -248,6 +249,12 @@ namespace TELBEZO.Hive.Cms.Revit
 							revitDocument.LoadFamilySymbol(
 								familyFilePath,
 								familyElementType.Name);
+						}
+
+						// A family document opened only to read its type names is closed again.
+						if (!familyWasOpen)
+						{
+							revitFamilyDocument.Close(false);
 						}
 					}
 
