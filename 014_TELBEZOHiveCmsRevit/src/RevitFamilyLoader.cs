@@ -365,9 +365,14 @@ namespace TELBEZO.Hive.Cms.Revit
 			{
 				// Each type gets its own transaction, so types loaded before a later failure stay
 				// committed in the document.
+				// A type already loaded unchanged loads no symbol; the document's own type of that
+				// name is then the one requested.
 				elementType = LoadFamilySymbol(
 					familyName: elementTypeName,
-					fFileName: familyFilePath);
+					fFileName: familyFilePath)
+					?? _uiApplication.ActiveUIDocument.Document.GetFamilyByName(familyName)?.GetFamilySymbolIds()
+						.Select(id => _uiApplication.ActiveUIDocument.Document.GetElement(id) as FamilySymbol)
+						.FirstOrDefault(symbol => symbol?.Name == elementTypeName);
 
 				// A null symbol for any listed type stops the whole request with an error naming
 				// the family.
