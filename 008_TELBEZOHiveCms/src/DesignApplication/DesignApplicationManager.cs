@@ -82,7 +82,8 @@ namespace TELBEZO.Hive.Cms.DesignApplication
             }
             set
             {
-                _selectedDesignApplication = value;
+                if (Set(ref _selectedDesignApplication, value))
+                    OnSelectionChanged?.Invoke(this, value?.Id);
             }
         }
 
