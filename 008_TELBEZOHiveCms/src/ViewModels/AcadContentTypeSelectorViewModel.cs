@@ -171,7 +171,7 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 var name = tTypeDetail.Name;
                 // Matches by exact, case-sensitive name; with no match SelectedContent becomes
                 // null.
-                _selectedContent = acadVersionModel.ContentFileComponents.FirstOrDefault(x => x.Name == name);
+                _selectedContent = acadVersionModel.ContentFileComponents.FirstOrDefault(x => x?.Name == name);
             }
         }
     }
