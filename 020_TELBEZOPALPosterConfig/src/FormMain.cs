@@ -296,9 +296,10 @@ namespace TELBEZO.PAL.PosterConfig
             var rx = new Regex(@"^http(s)?://([\w-]+.)+[\w-]+(/[\w- ;,./?%&=]*)?$");
             var validHostName = rx.IsMatch(txtHost.Text);
 
+            // In Cloud mode the host is a well-formed URL in the cloud domain.
             if (RadCloud.Checked == true &&
-                (false == (txtHost.Text.Contains("hivecloud.example") ||
-                !validHostName)))
+                (false == (txtHost.Text.Contains("hivecloud.example") &&
+                validHostName)))
             {
                 message = String.Format(WmxTranslations.MSG_INVALID_HOST, txtHost.Text);
             }
