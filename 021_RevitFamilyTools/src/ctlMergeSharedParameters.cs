@@ -132,6 +132,10 @@ namespace RevitFamilyTools
             // the previous attempt.
             m_oMergedSharedParams = new SharedParameters();
 
+            // A FROM or TO file that failed to load (the load said so) leaves nothing to merge.
+            if (m_oFromSharedParams == null || m_oToSharedParams == null)
+                return;
+
             // Create combined collection...
             m_oMergedSharedParams.LoadFromText(m_oToSharedParams.SerializeToText());
 
