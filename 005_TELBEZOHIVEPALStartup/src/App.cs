@@ -286,8 +286,8 @@ namespace TELBEZO.HIVE.PAL.Startup
 
                 // Load assemblies from the user startup folder
                 StringBuilder sb = new StringBuilder();
-                // Searches subfolders too, so the Revit<version> folders are included here. DLLs
-                // whose parent folder name starts with "TELBEZO4Revit" are skipped on this call.
+                // Only the folder's own DLLs; the Revit<version> subfolders are left to the call
+                // below for the running version.
                 CopyFiles(currentStartupLocal, sb, true);
 
                 // Example: version "2026" gives %AppData%\TELBEZO\PAL\Startup\Revit2026.
@@ -364,7 +364,7 @@ namespace TELBEZO.HIVE.PAL.Startup
         {
             if (Directory.Exists(folderPath))
             {
-                string[] dllFiles = Directory.GetFiles(folderPath, "*.dll", SearchOption.AllDirectories);
+                string[] dllFiles = Directory.GetFiles(folderPath, "*.dll", Recurse_should_be_false ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories);
                 foreach (string dllFile in dllFiles)
                 {
                     // A case-insensitive suffix match, so any file name ending in these names is
