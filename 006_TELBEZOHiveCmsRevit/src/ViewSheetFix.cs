@@ -280,7 +280,8 @@ namespace TELBEZO.Hive.Cms.Revit
                         if (viewSheet != null)
                         {
                             var viewportIds = viewSheet.GetAllViewports();
-                            var validTypes = document.GetElement(viewportIds.First()).GetValidTypes();
+                            // A sheet without viewports has no viewport types to restore.
+                            var validTypes = viewportIds.Count == 0 ? new List<ElementId>() : document.GetElement(viewportIds.First()).GetValidTypes();
 
                             foreach (var typeId in validTypes)
                             {
