@@ -376,6 +376,21 @@ namespace Program.Tests.Cms
         }
 
         [Fact]
+        public async Task A_component_listed_after_an_empty_entry_loads()
+        {
+            // Version 1 lists Single, an empty entry, then Double; Double is chosen.
+            var details = await ReadDetails();
+            var vm = new AcadContentTypeSelectorViewModel(details, 2020);
+            vm.AcadFileTypes[0].IsSelected = false;
+            vm.AcadFileTypes[1].IsSelected = true;
+
+            vm.LoadSelectedAcadFileTypeCommand.Execute(null);
+
+            Assert.Same(details.ContentFileDetails[0].VersionProperties.ContentFileComponents[2], vm.SelectedContent);
+            Assert.True(vm.DialogResult);
+        }
+
+        [Fact]
         public async Task Nothing_loads_without_a_chosen_component_and_a_version_without_AutoCAD_properties_lists_none()
         {
             var details = await ReadDetails();

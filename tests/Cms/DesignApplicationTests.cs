@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using TELBEZO.Hive.Cms;
@@ -21,7 +22,7 @@ namespace Program.Tests.Cms
     /// <summary>
     /// The design-application layer of HIVE CMS (008) without Revit or AutoCAD: the proxies' HTTP
     /// calls against a web API served here on 127.0.0.1, the monitor dropping programs whose
-    /// process has exited, and the scanner finding an "acad.exe" process.
+    /// process has exited, the manager announcing a new selection, and the scanner finding an "acad.exe" process.
     /// </summary>
     public class DesignApplicationTests
     {
@@ -140,6 +141,30 @@ namespace Program.Tests.Cms
             Thread.Sleep(TimeSpan.FromSeconds(6));
             Assert.Empty(removed);
             lock (available) Assert.Same(running, Assert.Single(available));
+        }
+
+        // ---- the manager ----
+
+        [Fact]
+        public void Selecting_another_design_application_is_announced_once()
+        {
+            // As the constructor leaves it with no design application (it builds a WPF collection view, which Mono lacks).
+            var manager = (DesignApplicationManager)FormatterServices.GetUninitializedObject(typeof(DesignApplicationManager));
+            var changed = new List<string>();
+            var selected = new List<string>();
+            manager.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            manager.OnSelectionChanged += (s, id) => selected.Add(id);
+            var revit = new UiDesignApplication { Id = "revit-2020", DisplayName = "Revit 2020" };
+
+            manager.SelectedDesignApplication = revit;
+            Assert.Same(revit, manager.SelectedDesignApplication);
+            Assert.Equal(new[] { nameof(DesignApplicationManager.SelectedDesignApplication) }, changed);
+            Assert.Equal(new[] { "revit-2020" }, selected);
+
+            // The same one again: nothing is announced.
+            manager.SelectedDesignApplication = revit;
+            Assert.Single(changed);
+            Assert.Single(selected);
         }
 
         // ---- the scanner ----

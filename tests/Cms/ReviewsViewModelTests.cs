@@ -153,9 +153,9 @@ namespace Program.Tests.Cms
         }
 
         [Fact]
-        public async Task Who_may_review_follows_the_role_in_the_contents_library_and_my_review_is_found_only_with_a_picture()
+        public async Task Who_may_review_follows_the_role_in_the_contents_library_and_my_review_is_found_without_a_picture()
         {
-            // Not a member of the library: no review; my review without a picture is not taken as mine.
+            // Not a member of the library: no review; my review without a picture is mine, to edit or delete, not to post again.
             var vm = Panel(LibraryRole.Viewer);
             vm.Cache = Fake<ICacheManager>.Create(c => c.MethodName == "get_Libraries"
                 ? Fake<ILibraryCache>.Create(l => l.MethodName == "GetEnumerator" ? (object)new List<MyLibrary>().GetEnumerator() : null) : null);
@@ -163,8 +163,8 @@ namespace Program.Tests.Cms
             _cms.Reply("GET " + Route + "/review/summary", "4");
             await vm.UpdateViewModelAsync(new ContentDetails { Id = _contentId, OrganizationLibraryId = _libraryId }, null);
             Assert.False(vm.CanReview);
-            Assert.True(vm.CanPostReview);
-            Assert.Null(vm.MyContentReview);
+            Assert.False(vm.CanPostReview);
+            Assert.Same(Reviews(vm)[0], vm.MyContentReview);
 
             // An administrator of the library keeps what CanReview was.
             var admin = await LoadedPanel(LibraryRole.Admin);
