@@ -73,6 +73,22 @@ namespace Program.Tests.AdSync
         }
 
         [Fact]
+        public void Saving_drops_a_group_and_a_membership_added_since_the_last_save_and_gone_from_AD()
+        {
+            var ds = Snapshot(out var sales, out var ann, out var bob);
+            // Rows added since the last save, already gone from AD: a group, and Bob's membership of Sales.
+            ds.CTCADGroup.AddCTCADGroupRow(Guid.NewGuid(), (int)ChangeStates.DeletedFromAD, "S-1-5-21-1-2-3-1200", "S-1-5-21-1-2-3", "Design", "Design", "");
+            ds.GroupUserLookup.AddGroupUserLookupRow(sales, bob, (int)ChangeStates.DeletedFromAD);
+
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Initial.xml");
+            ADGroupsAndUsersDSDALFile.Save(ds, file);
+            var loaded = ADGroupsAndUsersDSDALFile.Load(file);
+            Assert.Equal(new[] { "Sales" }, loaded.CTCADGroup.Select(g => g.DisplayName));
+            Assert.Equal(ann.ID, loaded.GroupUserLookup.Single().UserID);
+            Assert.Equal(2, loaded.TELBEZOUser.Count);
+        }
+
+        [Fact]
         public void Settings_keep_the_unattended_password_encrypted_and_round_trip_through_their_file()
         {
             var settings = new ActiveDirectorySyncSettings();

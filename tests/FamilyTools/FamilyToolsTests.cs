@@ -185,5 +185,25 @@ namespace Program.Tests.FamilyTools
             Assert.Contains("Added: 1", report);
             Assert.Contains("Matched: 1", report);
         }
+
+        [Fact]
+        public void A_merge_after_the_TO_file_failed_to_load_merges_nothing()
+        {
+            string from = FamilyFiles.SharedParameters(Path.Combine(_folder, "from.txt"), "Fire", "Cost:22222222-2222-2222-2222-222222222222:NUMBER");
+            string to = Path.Combine(_folder, "to.txt");
+            File.WriteAllText(to, "GROUP\r\n");
+            var merge = Tab(_window.MergeSharedParameters);
+            merge.txtFromSharedParams.Text = from;
+            merge.txtToSharedParams.Text = to;
+            using (var dialogs = new Dialogs(DialogResult.OK))
+            {
+                merge.btnLoadFromParams.PerformClick();
+                Assert.Equal(new[] { "There was a problem loading the TO Shared Parameters File..." }, dialogs.Shown);
+            }
+
+            merge.btnMergeAndPreview.PerformClick();
+            Assert.Empty(Field<ctlGroupsGrid>(merge, "ctlGroupsGrid1").m_oGroupsDS.Group.Rows);
+            Assert.False(merge.btnSave.Enabled);
+        }
     }
 }

@@ -130,6 +130,27 @@ namespace Program.Tests.Pal
         }
 
         [Fact]
+        public void In_Cloud_mode_a_malformed_host_is_refused_with_or_without_the_cloud_domain()
+        {
+            using (var pal = new PalSetup())
+            {
+                pal.SaveSettings();
+                foreach (var host in new[] { "not a url", "http//posts.hivecloud.example" })
+                {
+                    // Save closes the window whether or not it saved.
+                    var form = Open(true);
+                    Control<TextBox>(form, "txtHost").Text = host;
+                    using (var dialogs = new Dialogs(DialogResult.OK))
+                    {
+                        Control<Button>(form, "BtnSave").PerformClick();
+                        Assert.Equal(new[] { "The server address " + host + " is not a valid Cloud HIVE address." }, dialogs.Shown);
+                    }
+                }
+                Assert.Equal(pal.Url + "hivecloud.example", new ServiceSettings().DatabaseServer);
+            }
+        }
+
+        [Fact]
         public void Cloud_can_be_chosen_and_saved_when_the_stored_server_is_local()
         {
             using (var pal = new PalSetup())
