@@ -228,7 +228,7 @@ namespace Program.Tests.Cms
         #region Refresh
 
         [Fact]
-        public async Task Refresh_reloads_the_cache_of_the_sub_view_shown_and_on_the_home_screen_goes_home()
+        public async Task Refresh_reloads_the_cache_and_the_sub_tiles_of_the_sub_view_shown_and_on_the_home_screen_goes_home()
         {
             var vm = Home(App(false, HomeTilePermissions.Concat(new[] { Permissions.LibrariesFeaturePermission }).ToArray()));
             await vm.InitializeViewModelAsync();
@@ -242,6 +242,7 @@ namespace Program.Tests.Cms
             Assert.Equal(new[] { "GET /cms/api/Library/my" }, _cms.Paths);
             Assert.Equal("Stairs", _caches.Libraries.Single().Name);
             Assert.Equal(HomeScreen.MyLibraries, vm.ActiveScreen);
+            Assert.Equal(new[] { "Stairs" }, Names(vm.HomeSubTileView));
 
             // On the home screen, refresh shows the home view again without asking the server.
             vm.DisplayHomeViewCommand.Execute(null);

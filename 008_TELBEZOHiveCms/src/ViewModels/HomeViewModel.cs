@@ -369,21 +369,26 @@ namespace TELBEZO.Hive.Cms.ViewModels
                 // enter state.
                 switch (ActiveScreen)
                 {
-                    // Reload the cache for the given home tiles.
+                    // Reload the cache for the given home tiles, and the sub tiles shown from it.
                     case HomeScreen.MyLibraries:
                         await _libraryCache.RefreshAsync();
+                        _homeSubTiles.Reset(_libraryCache.Select(l => new HomeSubTile(l.Name, Shared.Models.HomeTileType.MyLibraries, l)));
                         break;
                     case HomeScreen.RevitCategories:
                         await _revitCategoryCache.RefreshAsync();
+                        _homeSubTiles.Reset(_revitCategoryCache.Select(rc => new HomeSubTile(rc.Name, Shared.Models.HomeTileType.RevitCategories, rc)));
                         break;
                     case HomeScreen.AcadCategories:
                         await _acadCategoryCache.RefreshAsync();
+                        _homeSubTiles.Reset(_acadCategoryCache.Select(rc => new HomeSubTile(rc.Name, Shared.Models.HomeTileType.AcadCategories, rc)));
                         break;
                     case HomeScreen.SavedSearches:
                         await _savedSearchCache.RefreshAsync();
+                        _homeSubTiles.Reset(_savedSearchCache.Select(ss => new HomeSubTile(ss.Name, Shared.Models.HomeTileType.SavedSearches, ss)));
                         break;
                     case HomeScreen.Tags:
                         await _tagCache.RefreshAsync();
+                        _homeSubTiles.Reset(_tagCache.Select(t => new HomeSubTile(t.Name, Shared.Models.HomeTileType.Tags, t)));
                         break;
                     // If the user clicked the refresh icon whilst on the home view, reload it.
                     case HomeScreen.Home:
