@@ -218,15 +218,13 @@ namespace TELBEZO.HIVE.PAL.Revit
 
                     string stringOfSheets = String.Join("|", failedPrintViewNames);
 
-                    // Fewer than two joined entries leave no separator. In that case the value is
-                    // replaced by a fixed placeholder, so a list of one name is sent the same way
-                    // as an empty list.
-                    if (!stringOfViews.Contains("|"))
+                    // An empty list is replaced by a fixed placeholder.
+                    if (printedViewNames.Count == 0)
                     {
                         stringOfViews = "HIVE|UNKNOWN-VIEW";
                     }
 
-                    if (!stringOfSheets.Contains("|"))
+                    if (failedPrintViewNames.Count == 0)
                     {
                         stringOfSheets = "HIVE|UNKNOWN-VIEW";
                     }
@@ -240,8 +238,8 @@ namespace TELBEZO.HIVE.PAL.Revit
                     int NumLinesCsv = stringOfSheets.Split(new char[] { '|' }).Length;
 
                     // The placeholder gets a count of zero rather than its split length of three.
-                    // Two names "A|B" become "A|B|" and split into 3 parts, so real lists are
-                    // counted as entries plus one.
+                    // One name "A" becomes "A|" and splits into 2 parts, so real lists are counted
+                    // as entries plus one.
                     if (stringOfViews == "HIVE|UNKNOWN-VIEW|")
                     {
                         NumLinesTxt = 0;

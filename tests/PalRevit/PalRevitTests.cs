@@ -178,8 +178,13 @@ namespace Program.Tests.PalRevit
                 pal.Run("print 5;7;8;9");
 
                 var job = pal.Posted("s8172").Single();
-                // A list of one name would be sent as none (HIVE|UNKNOWN-VIEW); the counts are the names plus one.
+                // The counts are the names plus one.
                 Assert.Equal(new object[] { "Level 1 Plan|A101|", "Plan Template|Section Template|", 3, 3 }, new object[] { (string)job["Printer"], (string)job["Papers"], (int)job["PrintCt"], (int)job["FailureCt"] });
+
+                // A list of one name is sent with its name.
+                pal.Run("print 5;8");
+                job = pal.Posted("s8172", 2).Last();
+                Assert.Equal(new object[] { "Level 1 Plan|", "Plan Template|", 2, 2 }, new object[] { (string)job["Printer"], (string)job["Papers"], (int)job["PrintCt"], (int)job["FailureCt"] });
             }
         }
 
