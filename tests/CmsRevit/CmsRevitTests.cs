@@ -264,6 +264,20 @@ namespace Program.Tests.CmsRevit
             Assert.Equal("Linear 2mm", target.GetElement(dimension.GetTypeId())?.Name);
         }
 
+        [Fact]
+        public void A_material_copied_over_one_of_its_name_gives_its_new_assets_names_not_yet_taken()
+        {
+            string source = _cms.Saved("Materials.rvt", "<RevitDocument><Element id=\"40\" class=\"PropertySetElement\" name=\"Steel\" /><Element id=\"41\" class=\"PropertySetElement\" name=\"Heat\" />" +
+                "<Element id=\"30\" class=\"Material\" name=\"Concrete\" category=\"OST_Materials\"><Ref name=\"StructuralAssetId\" id=\"40\" /><Ref name=\"ThermalAssetId\" id=\"41\" /></Element></RevitDocument>");
+            _cms.Run("open " + _cms.Saved("Assets.rvt", "<RevitDocument><Element id=\"3\" class=\"PropertySetElement\" name=\"Steel\" /><Element id=\"4\" class=\"PropertySetElement\" name=\"Heat\" />" +
+                "<Element id=\"5\" class=\"PropertySetElement\" name=\"Steel_0\" /><Element id=\"6\" class=\"PropertySetElement\" name=\"Heat_0\" />" +
+                "<Element id=\"7\" class=\"Material\" name=\"Concrete\" category=\"OST_Materials\"><Ref name=\"StructuralAssetId\" id=\"3\" /><Ref name=\"ThermalAssetId\" id=\"4\" /></Element></RevitDocument>"));
+            var target = _cms.Host.UIApplication.ActiveUIDocument.Document;
+            _cms.Post("api/revit/projects/elements/load", new { ElementId = 30, ElementName = "Concrete", SourceProjectFilePath = source });
+            var material = (Autodesk.Revit.DB.Material)target.GetElement(new Autodesk.Revit.DB.ElementId(7));
+            Assert.Equal(new[] { "Steel_1", "Heat_1" }, new[] { target.GetElement(material.StructuralAssetId).Name, target.GetElement(material.ThermalAssetId).Name });
+        }
+
         /// <summary>
         /// The copy gives a viewport type without a title the first title of the source for the time of the copy: the
         /// copied type has none again afterwards, and a target's own type of that name keeps its title.

@@ -255,6 +255,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 }
             }
 
+            // A suffixed name that another asset already holds moves on to the next suffix.
+            while (originalName != nameToUse && assets.Any( x => x.Name == nameToUse ))
+            {
+                nameToUse = $"{ originalName }_{ counter }";
+                counter++;
+            }
+
             return Tuple.Create<bool, string>( originalName != nameToUse, nameToUse );
         }
 
@@ -281,6 +288,13 @@ namespace TELBEZO.Hive.Cms.Revit.Extensions
                 {
 
                 }
+            }
+
+            // A suffixed name that another asset already holds moves on to the next suffix.
+            while (originalName != nameToUse && assets.Any( x => x.Name == nameToUse ))
+            {
+                nameToUse = $"{ originalName }_{ counter }";
+                counter++;
             }
 
             return Tuple.Create<bool, string>( originalName != nameToUse, nameToUse );
