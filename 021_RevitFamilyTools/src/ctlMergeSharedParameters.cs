@@ -516,9 +516,9 @@ namespace RevitFamilyTools
                 // default to the filename in the .rvt or .rfa as a last resort...
                 string sPriorPath = txtSaveTo.Text;
                 txtSaveTo.Text = TELBEZOStringUtils.ExtractPathWithoutFileName(sPriorPath) + TELBEZOStringUtils.ExtractFileNameWithoutExtension(Globals.RevitCurrentFamilyPathAndName) + TELBEZOStringUtils.ExtractFileExtension(Globals.RevitCurrentFamilyPathAndName);
-                // A .rvt source gets a .txt extension, so the suggested output is a text shared
-                // parameters file. For example, "X.rvt" becomes "<prior folder>X.txt".
-                if (m_oFromSharedParams.FileName.ToUpper().EndsWith(".RVT"))
+                // The name of an open .rvt or .rfa gets a .txt extension, so the suggested output
+                // is a text shared parameters file. For example, "X.rvt" becomes "<prior folder>X.txt".
+                if (!string.IsNullOrEmpty(Globals.RevitCurrentFamilyPathAndName))
                 {
                     txtSaveTo.Text = TELBEZOStringUtils.ExtractPathWithoutFileName(sPriorPath) + TELBEZOStringUtils.ExtractFileNameWithoutExtension(Globals.RevitCurrentFamilyPathAndName) + ".txt";
                 }

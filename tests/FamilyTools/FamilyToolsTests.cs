@@ -187,6 +187,25 @@ namespace Program.Tests.FamilyTools
         }
 
         [Fact]
+        public void With_the_FROM_file_missing_the_open_models_name_is_suggested_as_a_text_file()
+        {
+            var merge = Tab(_window.MergeSharedParameters);
+            merge.txtFromSharedParams.Text = Path.Combine(_folder, "missing.txt");
+            merge.txtToSharedParams.Text = string.Empty;
+            merge.txtSaveTo.Text = Path.Combine(_folder, "out", "old.txt");
+            TELBEZO.Revit.Globals.RevitCurrentFamilyPathAndName = Path.Combine(_folder, "models", "Door.rfa");
+            try
+            {
+                merge.btnLoadFromParams.PerformClick();
+            }
+            finally
+            {
+                TELBEZO.Revit.Globals.RevitCurrentFamilyPathAndName = null;
+            }
+            Assert.Equal(Path.Combine(_folder, "out", "Door.txt"), merge.txtSaveTo.Text);
+        }
+
+        [Fact]
         public void A_merge_after_the_TO_file_failed_to_load_merges_nothing()
         {
             string from = FamilyFiles.SharedParameters(Path.Combine(_folder, "from.txt"), "Fire", "Cost:22222222-2222-2222-2222-222222222222:NUMBER");
