@@ -619,8 +619,11 @@ namespace TELBEZO.Hive.Cms.Acad
                     //lock the document
                     using (doc.LockDocument())
                     {
-                        // The reference is added to the transaction here but is never appended to
-                        // the current space in this method.
+                        // The reference is appended to the current space before it is added to the
+                        // transaction.
+                        BlockTableRecord blockSpace = (BlockTableRecord)tr.GetObject(db.CurrentSpaceId, OpenMode.ForWrite);
+                        blockSpace.AppendEntity(br);
+
                         try
                         {
                             br.BlockUnit = (Autodesk.AutoCAD.DatabaseServices.UnitsValue)insertionData.InsertUnits;

@@ -96,6 +96,25 @@ namespace Program.Tests.CmsAcad
         }
 
         [Fact]
+        public void A_preview_request_places_the_block_in_the_drawing()
+        {
+            using (var acad = new AcadProcess())
+            {
+                string valves = MakeValves(acad.Folder);
+                string plan = NewDrawing(acad);
+                var result = acad.Post("api/acad/documents/blocks/load", new { BlockName = "Valve", BlockFilePath = valves, CreatingPreview = true, BlockInsertInstructions = new { ScaleFactor = 1 } });
+                acad.Type("saveas " + plan);
+                acad.WaitForOutput("saved " + plan);
+
+                using (var db = Read(plan))
+                {
+                    var id = db.GetObjectId(false, new Handle(Convert.ToInt64((string)result["Handle"], 16)), 0);
+                    Assert.Equal("Valve", ((BlockReference)id.GetObject(OpenMode.ForRead)).Name);
+                }
+            }
+        }
+
+        [Fact]
         public void Copying_a_block_brings_only_its_definition()
         {
             using (var acad = new AcadProcess())
