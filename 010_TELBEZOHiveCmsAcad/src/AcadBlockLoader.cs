@@ -1073,8 +1073,9 @@ namespace TELBEZO.Hive.Cms.Acad
                     DBObject obj = tr.GetObject(id, OpenMode.ForRead);
                     if (obj is BlockReference)
                     {
-                        // The objects were opened in a transaction that has been committed, so
-                        // callers read them as they were when the list was made.
+                        // The objects stay open only inside a transaction of the caller, which
+                        // takes them over when this one commits (as MyBlockTools.GetBlockNames
+                        // reads its list).
                         progressBlocks.Add((BlockReference)obj);
                     }
                 }
